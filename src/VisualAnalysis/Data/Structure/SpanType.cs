@@ -1,0 +1,13 @@
+namespace IXRARIX.VisualAnalysis.Data.Structure
+{
+    /// <summary>
+    /// One two-way option and three one-way variants, told apart by suffix.
+    /// </summary>
+    public enum SpanType
+    {
+        TwoWay,
+        OneWayGlobal,
+        OneWayVertex,
+        OneWaySide
+    }
+}

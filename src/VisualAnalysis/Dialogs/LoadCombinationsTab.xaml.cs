@@ -1,0 +1,577 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using IXRARIX.UI.Utilities;
+using IXRARIX.Data;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Load;
+using IXRARIX.Core.Licensing;
+using IXRARIX.VisualAnalysis.Management;
+using IXRARIX.VisualAnalysis.Data;
+using IXRARIX.VisualAnalysis.Data.Loads;
+using IXRARIX.VisualAnalysis.Management.ViewModels;
+
+// ReSharper Disable ConditionIsAlwaysTrueOrFalse
+
+namespace IXRARIX.VisualAnalysis.Dialogs
+{
+  /// <summary>
+  /// Interaction logic for LoadCombinationsTab.xaml
+  /// </summary>
+  public partial class LoadCombinationsTab : UserControl, INotifyPropertyChanged
+  {
+    private IEnumerable<string> mBuildingCodeNames;
+    /// <summary>
+    /// Static, so the warning appears once per process, not once per tab instance.
+    /// </summary>
+    private static bool mWarnDeleteBuildingCodes;
+    /// <summary>
+    /// Static, so the column layout saved by Close carries over to the next tab instance.
+    /// </summary>
+    private static DataGridColumnState.State[] mColumnState;
+
+    /// <summary>
+    /// Reads the current project's manager on every access, so it follows project changes.
+    /// </summary>
+    private IReadonlyLoadManager mLoadCaseManager =>
+      VA.Controller.Project.LoadManager;
+
+    public LoadCombinationsTab()
+    {
+      InitializeComponent();
+
+      this.Equations =
+        new ObservableCollection<UIFactoredCombination>();
+
+      this.DataContext = this;
+
+      foreach (var option in UIFactoredCombination.CombinationTypeOptions.Values)
+      {
+        this.DesignCategoryComboBox.Items.Add(option);
+      }
+
+      this.Loaded += (s, e) => this.BuildingCodeListBox.Focus();
+
+      DataGridColumnState.Get(this.EquationDataGrid, mColumnState);
+    }
+
+    public void Close()
+    {
+      // Close must run before the tab is discarded, or layout changes are not kept.
+      mColumnState = DataGridColumnState.Save(this.EquationDataGrid);
+    }
+
+    public ObservableCollection<UIFactoredCombination> Equations { get; private set; }
+
+    public bool CanDelete => this.HaveOnlyCustomCasesSelected;
+
+    public bool CanModify =>
+      this.EquationDataGrid.SelectedItems.Count == 1 && this.HaveOnlyCustomCasesSelected;
+
+    public string GeneratedComboText
+    {
+      get { return $"{this.Equations.Count} Factored Combinations"; }
+    }
+
+    public void Setup()
+    {
+      mBuildingCodeNames = mLoadCaseManager.BuildingCodeNames;
+
+      this.Equations.Clear();
+      foreach (FactoredCombination combination in mLoadCaseManager.FactoredCombinations)
+      {
+        // "Service Case" combinations are kept out of the grid and the count.
+        if (combination.CodeName != "Service Case")
+        {
+          this.Equations.Add(new UIFactoredCombination(combination));
+        }
+      }
+
+      this.EquationDataGrid.ItemsSource = this.Equations;
+
+      this.SetupBuildingCodeList();
+
+      this.IncludeInAnalysis.IsEnabled = false;
+    }
+
+    public void RefreshEquations()
+    {
+      this.Equations.Clear();
+      foreach (FactoredCombination combination in mLoadCaseManager.FactoredCombinations)
+      {
+        if (combination.CodeName != "Service Case")
+        {
+          this.Equations.Add(new UIFactoredCombination(combination));
+        }
+      }
+      // GeneratedComboText is computed, so its binding updates only when notified.
+      OnPropertyChanged(nameof(this.GeneratedComboText));
+    }
+
+    private void SetupBuildingCodeList()
+    {
+      this.BuildingCodeListBox.Items.Clear();
+
+      foreach (string codeName in mBuildingCodeNames)
+      {
+        if (!string.IsNullOrWhiteSpace(codeName))
+        {
+          this.BuildingCodeListBox.Items.Add(codeName);
+
+          if (mLoadCaseManager.IsCodeEnabled(codeName))
+          {
+            // Selecting here raises BuildingCodeListBox_SelectionChanged. That handler returns
+            // early because these codes are already enabled.
+            this.BuildingCodeListBox.SelectedItems.Add(codeName);
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// False for an empty selection. Items that are not UIFactoredCombination do not block.
+    /// </summary>
+    private bool HaveOnlyCustomCasesSelected
+    {
+      get
+      {
+        if (this.EquationDataGrid.SelectedItems.Count == 0)
+        {
+          return false;
+        }
+
+        for (int i = this.EquationDataGrid.SelectedItems.Count - 1; i >= 0; i--)
+        {
+          var selected =
+            this.EquationDataGrid.SelectedItems[i] as UIFactoredCombination;
+          if (selected != null)
+          {
+            FactoredCombination combination = selected.WrappedCombination;
+            if (combination?.IsAutoGenerated == true)
+            {
+              return false;
+            }
+          }
+        }
+
+        return true;
+      }
+    }
+
+    private void DeleteSelectedCombinations()
+    {
+      for (int i = this.EquationDataGrid.SelectedItems.Count - 1; i >= 0; i--)
+      {
+        var selected =
+          this.EquationDataGrid.SelectedItems[i] as UIFactoredCombination;
+        if (selected != null)
+        {
+          FactoredCombination combination = selected.WrappedCombination;
+          if (combination?.IsAutoGenerated == true)
+          {
+            this.DeleteBuildingCodeWarning();
+            return;
+          }
+        }
+      }
+
+      // Wrappers are copied out before RefreshEquations clears and rebuilds the grid's items.
+      var list = this.EquationDataGrid.SelectedItems;
+
+      var combinations = new List<FactoredCombination>();
+      foreach (UIFactoredCombination combo in list)
+      {
+        combinations.Add(combo.WrappedCombination);
+      }
+
+      VA.Controller.DeleteCustomCombinations(combinations);
+
+      this.RefreshEquations();
+    }
+
+    private void DeleteBuildingCodeWarning()
+    {
+      if (!mWarnDeleteBuildingCodes)
+      {
+        mWarnDeleteBuildingCodes = true;
+
+        string productName = Controller<VAProject, Change>.ProductName;
+        string msg = "Deleting an automatically generated Building Code Combination is not allowed.";
+        MessageBox.Show(msg, productName,
+          MessageBoxButton.OK, MessageBoxImage.Asterisk);
+      }
+    }
+
+    private void CreateCombination_Click(object sender, RoutedEventArgs e)
+    {
+      // A new custom combination gets the next free case name and starts with no design category.
+      // The list refreshes whatever the dialog result.
+      var combo = new CustomFactoredCaseDialog(
+        new FactoredCombination(
+          VA.Controller.Project.LoadManager.NextCaseName<FactoredCombination>(),
+          "Custom",
+          CombinationType.NoDesign, // default
+          false,
+          true,
+          false),
+        Window.GetWindow(this));
+
+      combo.ShowDialog();
+
+      this.RefreshEquations();
+    }
+
+    private void Modify_Click(object sender, RoutedEventArgs e)
+    {
+      if (this.CanModify)
+      {
+        object obj = this.EquationDataGrid.SelectedItems[0];
+        var combination = obj as UIFactoredCombination;
+
+        if (combination != null)
+        {
+          var t = new CustomFactoredCaseDialog(combination.WrappedCombination,
+            Window.GetWindow(this));
+          bool? result = t.ShowDialog();
+
+          // Refreshes only when the dialog was accepted.
+          if (result == true)
+          {
+            this.RefreshEquations();
+          }
+        }
+      }
+    }
+
+    private void Delete_Click(object sender, RoutedEventArgs e)
+    {
+      this.DeleteSelectedCombinations();
+    }
+
+    private void ConvertToCustom_Click(object sender, RoutedEventArgs e)
+    {
+      var list = this.EquationDataGrid.SelectedItems;
+
+      var combinations = new List<FactoredCombination>();
+      foreach (UIFactoredCombination combo in list)
+      {
+        combinations.Add(combo.WrappedCombination);
+      }
+
+      VA.Controller.ConvertCasesToCustom(combinations);
+      this.RefreshEquations();
+    }
+
+    private void BuildingCodeListBox_SelectionChanged(object sender,
+                                                      SelectionChangedEventArgs e)
+    {
+      IEnumerable<string> selectedItems = e.AddedItems.Cast<string>();
+      IEnumerable<string> deselectedItems = e.RemovedItems.Cast<string>();
+
+      // Only calls the controller when a toggled code differs from its enabled state, so
+      // repopulating the list makes no changes.
+      bool changed =
+        selectedItems.Any(c => !VA.Controller.Project.LoadManager.IsCodeEnabled(c)) ||
+          deselectedItems.Any(c => VA.Controller.Project.LoadManager.IsCodeEnabled(c));
+
+      if (!changed)
+      {
+        return;
+      }
+
+      VA.Controller.ModifyActiveBldgCodes(selectedItems, deselectedItems);
+      this.RefreshEquations();
+    }
+
+    private void CombinationGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+      this.Modify.IsEnabled = this.CanModify;
+      this.Delete.IsEnabled = this.CanDelete;
+
+      bool canEdit = false;
+      bool includeInAnalysisIsDifferent = false;
+      bool hasAutoGenerated = false;
+
+
+      // Disabled first so that changing its selection below does not trigger
+      // DesignCategoryComboBox_SelectionChanged, which only writes back while the box is enabled.
+      this.DesignCategoryComboBox.IsEnabled = false;
+
+      if (this.EquationDataGrid.SelectedItems.Count > 0)
+      {
+        bool designCategoryIsDifferent = false;
+
+        CombinationType designCategoryType =
+          ((UIFactoredCombination)this.EquationDataGrid.SelectedItems[0]).DesignCategoryType;
+
+        // Every selected item's category must be a key of CombinationTypeOptions, or the indexer
+        // throws.
+        string designCategory = UIFactoredCombination.CombinationTypeOptions[designCategoryType];
+
+        if (((UIFactoredCombination)this.EquationDataGrid.SelectedItems[0]).IsAutoGenerated == false)
+        {
+          canEdit = true;
+        }
+        else
+        {
+          hasAutoGenerated = true;
+        }
+
+        for (int i = 1; i < this.EquationDataGrid.SelectedItems.Count; i++)
+        {
+          if (((UIFactoredCombination)this.EquationDataGrid.SelectedItems[i]).DesignCategoryType
+           != designCategoryType)
+          {
+            designCategoryIsDifferent = true;
+          }
+
+          if (((UIFactoredCombination)this.EquationDataGrid.SelectedItems[i]).IsAutoGenerated == false)
+          {
+            canEdit = true;
+          }
+          else
+          {
+            hasAutoGenerated = true;
+          }
+
+          // Compares each item with the previous one, so one mismatch anywhere marks the selection
+          // as mixed.
+          if (((UIFactoredCombination)this.EquationDataGrid.SelectedItems[i]).IncludeInAnalysis
+           != ((UIFactoredCombination)this.EquationDataGrid.SelectedItems[i - 1]).IncludeInAnalysis)
+          {
+            includeInAnalysisIsDifferent = true;
+          }
+        }
+
+        // "Varies" is an extra last item, present only when the item count is one more than the
+        // option count. It is added for a mixed selection and removed otherwise, so it never
+        // appears twice.
+        if (designCategoryIsDifferent
+            && this.DesignCategoryComboBox.Items.Count == UIFactoredCombination.CombinationTypeOptions.Count)
+        {
+          this.DesignCategoryComboBox.Items.Add("Varies");
+        }
+        else if (!designCategoryIsDifferent
+                 && this.DesignCategoryComboBox.Items.Count == UIFactoredCombination.CombinationTypeOptions.Count + 1)
+        {
+          this.DesignCategoryComboBox.Items.Remove("Varies");
+        }
+
+        if (designCategoryIsDifferent)
+        {
+          // Index equal to the option count selects the "Varies" item appended after the options.
+          this.DesignCategoryComboBox.SelectedIndex = UIFactoredCombination.CombinationTypeOptions.Count;
+        }
+        else
+        {
+          this.DesignCategoryComboBox.SelectedValue = designCategory;
+        }
+      }
+
+      this.DesignCategoryComboBox.IsEnabled = canEdit;
+      this.ConvertToCustom.IsEnabled = hasAutoGenerated;
+
+      if (this.EquationDataGrid.SelectedItems.Count > 0)
+      {
+        this.IncludeInAnalysis.IsEnabled = canEdit;
+        // For a mixed selection the checkbox keeps its previous state.
+        if (!includeInAnalysisIsDifferent)
+        {
+          this.IncludeInAnalysis.IsChecked = ((UIFactoredCombination)
+            this.EquationDataGrid.SelectedItems[0]).WrappedCombination.IncludeInAnalysis;
+        }
+      }
+      else
+      {
+        this.IncludeInAnalysis.IsEnabled = false;
+      }
+    }
+
+    private void IncludeInAnalysis_Click(object sender, RoutedEventArgs e)
+    {
+      // Ignored while disabled, which is when no selected combination is custom.
+      if (this.IncludeInAnalysis.IsEnabled)
+      {
+        this.ModifySelectedCustomCases();
+      }
+    }
+
+    private void CreateReducedLiveLoadCases_Click(object sender, RoutedEventArgs e)
+    {
+      var t =
+        new LiveLoadReductionFactors(this);
+      bool? result = t.ShowDialog();
+      if (result == true)
+      {
+        this.RefreshEquations();
+      }
+    }
+
+    private void OnKeyDown(object sender, KeyEventArgs e)
+    {
+      if (e.Key == Key.Delete)
+      {
+        this.DeleteSelectedCombinations();
+      }
+    }
+
+    private void OnPropertyChanged(string propertyName)
+    {
+      this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    #region events
+
+    private void DesignCategoryComboBox_SelectionChanged(object sender,
+                                                         SelectionChangedEventArgs e)
+    {
+      if (this.DesignCategoryComboBox.IsEnabled)
+      {
+        this.ModifySelectedCustomCases();
+      }
+    }
+
+    private void CustomizeBuildingCodes_Click(object sender, RoutedEventArgs e)
+    {
+      VA.Controller.ShowCombinationEditor();
+      // Setup runs again so that code names changed in the editor reach the list.
+      this.Setup();
+    }
+
+    private void ModifySelectedCustomCases()
+    {
+      // A null checkbox state or no selected category means nothing is applied.
+      if (this.DesignCategoryComboBox.SelectedValue == null ||
+          this.IncludeInAnalysis.IsChecked == null)
+      {
+        return;
+      }
+
+      var changes = new ModificationSet<FactoredCombination>();
+
+      string typeName = this.DesignCategoryComboBox.SelectedValue.ToString();
+      var combType = CombinationType.NoDesign;
+
+      // With "Varies", each combination keeps its own category, and combType stays unused.
+      if (typeName != "Varies" &&
+        UIFactoredCombination.CombinationTypeOptions.Values.Contains(typeName))
+      {
+        combType = UIFactoredCombination.CombinationTypeOptions.FirstOrDefault(
+          vt => vt.Value == typeName).Key;
+      }
+
+      foreach (UIFactoredCombination eachItem in this.EquationDataGrid.SelectedItems)
+      {
+        CombinationType categoryType = eachItem.WrappedCombination.CombinationType;
+
+        if (eachItem.IsAutoGenerated == false)
+        {
+          bool currentInclude = eachItem.WrappedCombination.IncludeInAnalysis;
+          // Only combinations that actually differ become modification pairs. If none do, the
+          // controller is not called.
+          if (currentInclude != this.IncludeInAnalysis.IsChecked ||
+            UIFactoredCombination.CombinationTypeOptions[categoryType]
+            != (string)this.DesignCategoryComboBox.SelectedValue)
+          {
+            // Copies the existing combination and overrides only the changed fields, leaving the
+            // original as the "before" half of the pair.
+            var modded = new FactoredCombination(
+              eachItem.WrappedCombination)
+            {
+              IncludeInAnalysis = (bool)this.IncludeInAnalysis.IsChecked,
+            };
+
+            if (typeName != "Varies")
+            {
+              modded.CombinationType = combType;
+            }
+
+            changes.Add(ModificationPair.Create(eachItem.WrappedCombination, modded));
+          }
+        }
+      }
+
+      if (changes.Count > 0)
+      {
+        VA.Controller.ModifyCustomCombinations(changes);
+        this.RefreshEquations();
+      }
+    }
+
+    #endregion events
+
+    private void ImportFromClipboard_Click(object sender, RoutedEventArgs e)
+    {
+      // Clipboard import is available only with the advanced licence level.
+      if (!LicenseeInformation.VAHasAdvanced)
+      {
+        MainWindow.ShowMessage("Feature requires the advanced level of VisualAnalysis.");
+        return;
+      }
+
+      // The predicate matches any string containing "COMBINATION" in any letter case.
+      var textImport = new TextImport(TryGetClipboardText(), VA.Controller.Project,
+        s => s.ToUpper().Contains("COMBINATION"));
+
+      // Merges only when at least one custom combination was read. Otherwise the first error is
+      // shown, or a format hint if there was none.
+      if (textImport.Project.LoadManager.FactoredCombinations.Any(c => c.IsCustom))
+      {
+        VA.Controller.MergeProject(textImport.Project);
+        this.RefreshEquations();
+      }
+      else
+      {
+        if (textImport.Errors.Any())
+        {
+          MainWindow.ShowMessage("Import failed. Details: " + textImport.Errors.First());
+        }
+        else
+        {
+          MainWindow.ShowMessage(
+            "There were no custom combinations on the clipboard, see the help file for the correct format.");
+        }
+      }
+    }
+
+    /// <summary>
+    /// Clipboard access can throw when another process holds the clipboard. Any failure becomes
+    /// null.
+    /// </summary>
+    private static string TryGetClipboardText()
+    {
+      try
+      {
+        return Clipboard.GetText();
+      }
+      catch
+      {
+        return null;
+      }
+    }
+
+    private void EquationDataGrid_MouseUp(object sender, MouseButtonEventArgs e)
+    {
+      // A click on the grid's empty area, where the ScrollViewer is under the pointer, clears the
+      // selection.
+      if (Mouse.DirectlyOver is ScrollViewer) this.EquationDataGrid.UnselectAll();
+    }
+
+    private void EquationDataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+    {
+      // Double-click opens the editor only for a single custom combination.
+      if (this.CanModify)
+      {
+        this.Modify_Click(sender, e);
+      }
+    }
+  }
+}

@@ -1,0 +1,43 @@
+#pragma warning disable CS0105, CS0108, CS1572, CS1573, CS1574, CS1587, CS1591
+
+using IXRARIX.UI.Inspector;
+using IXRARIX.VisualAnalysis.Data.Integration.SDNF;
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace IXRARIX.VisualAnalysis.Dialogs
+{
+  public partial class SDNFExportDialog : Window, IComponentConnector
+  {
+    private ExportOptions mOptions;
+
+    /// <summary>
+    /// The ShowDialog result is ignored. Callers get the options object even when the window is
+    /// closed without OK.
+    /// </summary>
+    public static ExportOptions GetOptions()
+    {
+      SDNFExportDialog sdnfExportDialog = new SDNFExportDialog();
+      sdnfExportDialog.ShowDialog();
+      return sdnfExportDialog.mOptions;
+    }
+
+    private SDNFExportDialog()
+    {
+      this.mOptions = new ExportOptions();
+      this.Owner = Application.Current.MainWindow;
+      this.DataContext = (object) this;
+      this.InitializeComponent();
+      // The inspector edits mOptions directly. This must come after InitializeComponent, which
+      // creates mInspector.
+      this.mInspector.Inspector = (object) new SingleInspector((object) this.mOptions);
+    }
+
+    private void OKClick(object sender, RoutedEventArgs e)
+    {
+      this.DialogResult = new bool?(true);
+    }
+  }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using IXRARIX.VisualAnalysis.Management.VA.Controller;
+using IXRARIX.UI.Validation;
+using IXRARIX.Data;
+
+namespace IXRARIX.VisualAnalysis.Validation
+{
+    public class TossResultsAction : SynchronousActionCommand
+    {
+        #region Constructors
+
+        public TossResultsAction()
+            : base("TossResults")
+        {
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Always succeeds; it deletes every result so that later commands start without any.
+        /// </summary>
+        protected override string Validate(IReadOnlyList<string> tokens)
+        {
+            VA.Controller.DeleteAllResults();
+            return null;
+        }
+    }
+}
