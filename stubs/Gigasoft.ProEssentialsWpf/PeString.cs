@@ -1,0 +1,10 @@
+// Stand-in for the outside chart control (Gigasoft.ProEssentials), written from its callers: titles and labels.
+namespace Gigasoft.ProEssentials {
+    public class PeString {
+        public string MainTitle { get; set; }
+        public string SubTitle { get; set; }
+        public string YAxisLabel { get; set; }
+        public string XAxisLabel { get; set; }
+        public PeValues<string> SubsetLabels { get; } = new PeValues<string>();
+    }
+}
