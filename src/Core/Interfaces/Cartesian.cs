@@ -1,0 +1,12 @@
+namespace IXRARIX.Core.Interfaces
+{
+    /// <summary>
+    /// The global axes.
+    /// </summary>
+    public enum Cartesian
+    {
+        X,
+        Y,
+        Z
+    }
+}

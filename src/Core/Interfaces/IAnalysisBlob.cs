@@ -1,0 +1,9 @@
+namespace IXRARIX.Core.Interfaces
+{
+    /// <summary>
+    /// Marks a cross section whose properties come from analysing its own outline.
+    /// </summary>
+    public interface IAnalysisBlob
+    {
+    }
+}
