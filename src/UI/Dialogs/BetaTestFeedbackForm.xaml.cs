@@ -2,7 +2,6 @@ using System;
 
 using System.Windows.Controls;
 using IXRARIX.Core.Localisation;
-using IXRARIX.Core.FileFormat;
 using IXRARIX.Core.Utility;
 using System.Windows;
 using System.Windows.Media;
@@ -18,6 +17,25 @@ namespace IXRARIX.UI.Dialogs
         public int ReportType { get; private set; }
         public bool SendProjectFile { get; private set; }
         public bool SendGraphic { get; private set; }
+
+        public BetaTestFeedbackForm(bool canSaveProject)
+        {
+            InitializeComponent();
+
+            Title = Product.Information.Name + " " + TM.S("feedback-title");
+            mAreaOption.ItemsSource = TM.S("feedback-areas").Split('|');
+            mAreaOption.SelectedIndex = 0;
+            mTypeOption.ItemsSource = TM.S("feedback-types").Split('|');
+            mTypeOption.SelectedIndex = 0;
+            mCustomerMessage.MaxLength = 256;
+            mSendProjectFile.Content = TM.S("feedback-send-project");
+            mSendProjectFile.IsEnabled = canSaveProject;
+            mSendGraphics.Content = TM.S("feedback-send-graphics");
+            mSubmitButton.Content = TM.S("feedback-submit");
+            mCancelButton.Content = TM.S("feedback-cancel");
+            mCharactersRemaining.Visibility = Visibility.Hidden;
+            mError.Visibility = Visibility.Hidden;
+        }
 
         private void mSubmitButton_Click(object sender, RoutedEventArgs e)
         {
@@ -73,7 +91,7 @@ namespace IXRARIX.UI.Dialogs
             // remain, for example at 240 characters.
             if (mCustomerMessage.Text.Length > 50)
             {
-                mCharactersRemaining.Content = String.Format(TM.S("feedback-characters-remaining"), mCustomerMessage.Text.Length);
+                mCharactersRemaining.Content = String.Format(TM.S("feedback-characters-remaining"), len);
                 mCharactersRemaining.Visibility = Visibility.Visible;
 
                 if (len < maxMessageSize)

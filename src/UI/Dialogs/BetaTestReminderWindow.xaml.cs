@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows;
 using IXRARIX.Core.Localisation;
-using IXRARIX.Core.Versioning;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Licensing;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Mail;
 using System.Windows;
+using IXRARIX.Core.Licensing;
 
 namespace IXRARIX.UI.Dialogs
 {
@@ -11,9 +12,12 @@ namespace IXRARIX.UI.Dialogs
 	{
 		public string Engineer { get; private set; }
 		public string Email { get; private set; }
-		public BetaTestUserDialog()
+		public BetaTestUserDialog(IXRARIXProduct product, string engineer, string email)
 		{
 			InitializeComponent();
+			mInstructions.Content = string.Format(AnalysisResources.DlgBetaTestUser, product);
+			mName.Text = engineer;
+			mEmail.Text = email;
 		}
 
 		private void uxOkayBtn_Click(object sender, RoutedEventArgs e)

@@ -11,6 +11,19 @@ namespace IXRARIX.UI.Dialogs
     {
         String HTMLData;
 
+        public BetaTestWelcomeDialog(string url, DateTime expires)
+        {
+            InitializeComponent();
+
+            Title = Product.Information.ProductNameAndVersion;
+            mLoading.Content = TM.S("beta-welcome-loading");
+            mExpires.Content = string.Format(TM.S("beta-welcome-expires"), expires.ToShortDateString());
+            mRunButton.Content = TM.S("beta-welcome-run");
+            // The run button waits until the welcome page has loaded.
+            mRunButton.IsEnabled = false;
+            mBrowserHolder.Source = new Uri(url);
+        }
+
         /// <summary>
         /// Setting DialogResult to true closes the dialog and tells the caller the user chose to
         /// run.

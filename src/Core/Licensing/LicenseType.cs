@@ -1,0 +1,16 @@
+// Stand-in for the maker's licence client (IXRARIX.Core.Licensing): the kinds of licence.
+
+namespace IXRARIX.Core.Licensing
+{
+    /// <summary>
+    /// The kind of licence the program runs under; None where no licence is installed.
+    /// </summary>
+    public enum LicenseType
+    {
+        None,
+        SingleUser,
+        NetworkUser,
+        CCNFL,
+        Educational
+    }
+}
