@@ -1,0 +1,78 @@
+using System.IO;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Design.Members.Model;
+
+namespace IXRARIX.Design.Members
+{
+    /// <summary>
+    /// The editable design parameters of a member design group; each code has its own subclass.
+    /// This base holds what every code shares: the bracing, the size constraints of a design
+    /// search and the strong (dy) and weak (dz) axis deflection limits (null for no limit). The
+    /// shared values are immutable, so a copy made with the copy constructor may share them.
+    /// </summary>
+    public abstract class ParametersBuilder
+    {
+        private const int Version = 20180515;
+
+        private Bracing mBracing = Bracing.Default;
+        private SizeConstraint mSizeConstraints = SizeConstraint.None;
+        private DeflectionLimit mStrongDeflectionLimit = DeflectionLimit.PreferedLimit(true);
+        private DeflectionLimit mWeakDeflectionLimit;
+
+        /// <summary>
+        /// The defaults: no torsional restraint, no size limit, the preferred span ratios in the
+        /// strong direction and no weak-direction limit.
+        /// </summary>
+        protected ParametersBuilder()
+        {
+        }
+
+        /// <summary>
+        /// Copies the shared values; a subclass's copy constructor copies its own after.
+        /// </summary>
+        protected ParametersBuilder(ParametersBuilder other)
+        {
+            mBracing = other.mBracing;
+            mSizeConstraints = other.mSizeConstraints;
+            mStrongDeflectionLimit = other.mStrongDeflectionLimit;
+            mWeakDeflectionLimit = other.mWeakDeflectionLimit;
+        }
+
+        public abstract MemberDesignType DesignType { get; }
+
+        public Bracing Bracing { get { return mBracing; } set { mBracing = value; } }
+
+        public SizeConstraint SizeConstraints { get { return mSizeConstraints; } set { mSizeConstraints = value; } }
+
+        public DeflectionLimit StrongDeflectionLimit { get { return mStrongDeflectionLimit; } set { mStrongDeflectionLimit = value; } }
+
+        public DeflectionLimit WeakDeflectionLimit { get { return mWeakDeflectionLimit; } set { mWeakDeflectionLimit = value; } }
+
+        /// <summary>
+        /// Writes the shared values in a block framed by its version. A subclass overrides this to
+        /// call it first and then write its own values (ParameterFactory frames the whole).
+        /// </summary>
+        public virtual void Write(BinaryWriter stream)
+        {
+            stream.Write(Version);
+            mBracing.Write(stream);
+            mSizeConstraints.Write(stream);
+            DeflectionLimit.Write(stream, mStrongDeflectionLimit);
+            DeflectionLimit.Write(stream, mWeakDeflectionLimit);
+            stream.Write(Version);
+        }
+
+        /// <summary>
+        /// Reads what Write wrote; a subclass calls it first and then reads its own values.
+        /// </summary>
+        public virtual void Read(BinaryReader stream, IReadReference project)
+        {
+            int version = ReadFile.CheckVersion(stream, "ParametersBuilder", Version);
+            mBracing = Bracing.Read(stream);
+            mSizeConstraints = SizeConstraint.Read(stream);
+            mStrongDeflectionLimit = DeflectionLimit.Read(stream);
+            mWeakDeflectionLimit = DeflectionLimit.Read(stream);
+            ReadFile.DoubleCheckVersion(stream, version);
+        }
+    }
+}
