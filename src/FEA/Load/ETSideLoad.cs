@@ -1,5 +1,3 @@
-using IXRARIX.FEA.Load.Analysis;
-
 namespace IXRARIX.FEA.Load
 {
     /// <summary>

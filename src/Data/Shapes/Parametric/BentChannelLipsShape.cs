@@ -1,6 +1,5 @@
 namespace IXRARIX.Data.Shapes.Parametric;
 
-using Core.DataStructures;
 using Core.Geometry;
 using Core.Interfaces;
 using Core.Utility.Reflection;

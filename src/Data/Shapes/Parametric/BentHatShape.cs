@@ -303,6 +303,7 @@ namespace IXRARIX.Data.Shapes.Parametric
 			AddCurvedEdge(pQ, pR, pF, Sweep.CounterClockwise, mOutline, false);
 			AddStraightEdge(pR, pS, mOutline, false);
 			AddCurvedEdge(pS, pT, pC, Sweep.Clockwise, mOutline, true);
+			AddStraightEdge(tempY1, tempY2, tempY1, -d / 2, mOutline, false);
 		}
 		protected override void CalculateProperties()
 		{

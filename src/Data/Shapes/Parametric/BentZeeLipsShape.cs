@@ -4,6 +4,7 @@ namespace IXRARIX.Data.Shapes.Parametric
 	using System.ComponentModel;
 	using System.IO;
 	using IXRARIX.Core.Geometry;
+	using IXRARIX.Core.Interfaces;
 	using IXRARIX.Core.Units;
 	using IXRARIX.Core.Utility;
 	using IXRARIX.Core.Utility.Reflection;
