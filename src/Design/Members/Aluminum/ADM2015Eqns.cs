@@ -990,7 +990,7 @@ namespace IXRARIX.Design.Members.Aluminum
 			// Unequal-leg angles use the B1 formula. Equal legs, compared by depth and width, use
 			// the simpler closed form.
 			if (!DoubleUtility.Equals(a.Depth, a.Width))
-				return (4.9 * a.E * a.I2 * Cb / Pow(Lb, 2) * (Sqrt(Pow(a.B1, 2) + 0.052 * Pow(Lb * a.Tf / a.Shape.R2, 2)) - a.B1), Equations.Mn_BB6_Eqn_50_51);
+				return (4.9 * a.E * a.I2 * Cb / Pow(Lb, 2) * (Sqrt(Pow(a.B1, 2) + 0.052 * Pow(Lb * a.Tf / a.Shape.r2, 2)) - a.B1), Equations.Mn_BB6_Eqn_50_51);
 
 			return (Cb * 0.46 * a.E * Pow(a.Depth, 2) * Pow(a.Width, 2) / Lb, Equations.Mn_B6_Eqn_49);
 		}

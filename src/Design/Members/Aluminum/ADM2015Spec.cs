@@ -68,7 +68,7 @@ namespace IXRARIX.Design.Members.Aluminum
 
             // Only angles use a slenderness about the principal R2 axis, taken with the larger of
             // the two effective lengths. For other shapes it is 0, so that mode is not used.
-            if (shape.IsAngle) Lratioa = maxL / shape.Shape.R2;
+            if (shape.IsAngle) Lratioa = maxL / shape.Shape.r2;
             else Lratioa = 0;
 
             cap = ADM2015Eqns.Pcr(shape, Lratioz, Lratioy, Lratioa, maxL);
@@ -317,7 +317,7 @@ namespace IXRARIX.Design.Members.Aluminum
             // result.
             var warning = new[] {
                 Force, StrongBending, WeakBending, StrongShear, WeakShear, Torque
-            }.Enumerate().Select(u => u.Warning).FirstOrDefault();
+            }.Enumerate().Select(u => u.Warning).FirstOrDefault(w => w != null);
 
             return new CheckUnity(total, isASD ? nameof(CombinedForPipesRod) : "PipeRodTHCombined")
                 .WithDetail(Strings.Fx, (double)Force, ETUnit.UNITLESS_UNIT)
