@@ -1,8 +1,5 @@
 using System.ComponentModel;
-using IXRARIX.Core.Load;
-using IXRARIX.Core.Load.Guid;
 using IXRARIX.Core.Utility.Reflection;
-using IXRARIX.DataUtility.Load.LoadAS;
 
 namespace IXRARIX.Data.Load.ASCE7
 {

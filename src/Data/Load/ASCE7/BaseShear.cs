@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
-using IXRARIX.Core.Enumerations;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Load.Building_Codes.ASCE7;
 

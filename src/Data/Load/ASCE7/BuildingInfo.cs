@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Enumerations;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data.Load.Building_Codes.ASCE7;
@@ -126,6 +125,8 @@ namespace IXRARIX.Data.Load.ASCE7 {
             private int mNumberOfStores = 1;
             private List<double> mStoryHeights = new List<double>{ 120.0f };
             private List<double> mStoryWeights = new List<double> {100.0f};
+
+            public Builder() : this(Default) { }
 
             /// <summary>
             /// The lists are copied, so edits in the builder leave the source BuildingInfo

@@ -244,6 +244,7 @@ namespace IXRARIX.Data.Load.ASCE7
                 xml.Add( loadXml );
             }
 
+            mDataPath.Directory.Create();
             var xmlDoc = new XDocument( xml );
             // Save overwrites the file in place. An exception, such as a locked file or no write
             // access, propagates to the caller after the in-memory list has already changed.

@@ -1,7 +1,4 @@
 using System.ComponentModel;
-using IXRARIX.Core.Load;
-using IXRARIX.Core.Load.Guid;
-using IXRARIX.DataUtility.Load.LoadAS;
 
 namespace IXRARIX.Data.Load.ASCE7
 {

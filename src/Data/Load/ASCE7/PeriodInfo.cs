@@ -249,6 +249,8 @@ namespace IXRARIX.Data.Load.ASCE7
             private double mCTExponent = 1;
             private double mBaseArea = 1;
 
+            public Builder() : this(Default) { }
+
             /// <summary>
             /// Constructor.
             /// </summary>

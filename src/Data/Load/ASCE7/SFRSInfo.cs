@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Interfaces.Checks;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
@@ -76,6 +75,8 @@ namespace IXRARIX.Data.Load.ASCE7
             /// Bump this when the field layout in Write and Read changes.
             /// </summary>
             private const int CurrentVersion = 20201022;
+
+            public Builder() : this(Default) { }
 
             public Builder(SFRSInfo data)
             {

@@ -6,16 +6,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using IXRARIX.Core.DataInterface;
-using IXRARIX.Core.Debugable;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.MachineLearning;
 using IXRARIX.Core.Properties;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Load.Building_Codes.ASCE7;
 using IXRARIX.Data.Report;
-using JetBrains.Annotations;
 
 namespace IXRARIX.Data.Load.ASCE7.Wind
 {
