@@ -4,7 +4,7 @@ using System.Collections.Immutable;
 using IXRARIX.Data;
 using IXRARIX.Data.Manufacturers;
 using IXRARIX.Data.Shapes.Database;
-using IXRARIX.Data.UIObject;
+using static IXRARIX.Data.UIObject;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;
