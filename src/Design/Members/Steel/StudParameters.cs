@@ -17,6 +17,9 @@ namespace IXRARIX.Design.Members.Steel
         private readonly int mRowCount;
         private readonly ImmutableList<double> mSpacings;
 
+        /// <summary>
+        /// Spacings: one for each equal division of the member, from its start.
+        /// </summary>
         public StudParameters(double diameter, double length, int rowCount, ImmutableList<double> spacings)
         {
             mDiameter = diameter;
@@ -25,20 +28,9 @@ namespace IXRARIX.Design.Members.Steel
             mSpacings = spacings;
         }
 
-        public double Diameter => mDiameter;
-
-        public double Length => mLength;
-
-        public int RowCount => mRowCount;
-
-        /// <summary>
-        /// One spacing for each equal division of the member, from its start.
-        /// </summary>
-        public ImmutableList<double> Spacings => mSpacings;
-
         public string PrintStuds => $"{Unit.ShowWithUnit(mDiameter, ETUnit.LENGTH_SMALL_UNIT)} x {Unit.ShowWithUnit(mLength, ETUnit.LENGTH_SMALL_UNIT)}, {mRowCount} per row";
 
-        public string PrintSpacing => $"{mSpacings.Count} @ " + string.Join(", ", mSpacings.Select(s => Unit.ShowWithUnit(s, ETUnit.LENGTH_SMALL_UNIT)));
+        public string PrintSpacing => $"{mSpacings.Count} division(s): " + string.Join(", ", mSpacings.Select(s => Unit.ShowWithUnit(s, ETUnit.LENGTH_SMALL_UNIT)));
 
         public void Write(BinaryWriter stream)
         {
