@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using IXRARIX.UI.Inspector;
-using IXRARIX.Core.Utility.Collections;
 using IXRARIX.Core.Units;
 
 namespace IXRARIX.UI.Dialogs

@@ -6,7 +6,6 @@ namespace IXRARIX.UI.Dialogs
     using System.Windows;
     using System.Windows.Threading;
     using IXRARIX.UI.Controls;
-    using IXRARIX.UI.Core;
 
     /// <summary>
     /// Standard pattern to use for progress dialogs that allow

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CadlibDXF;
+using static IXRARIX.UI.Utilities.CadlibDXF;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
@@ -136,7 +136,7 @@ namespace IXRARIX.UI.Utilities
                 throw new IXRARIXException(
                     "Need at least three distinct locations to form a polygon.");
             var points = from l in pts select (ConvertDxfPoint3D(l));
-            var polygon = Polygon3D.TryConstructPolygon3D(points.DistinctByLocation().Select(p => DxfToInternal(p, options.CadMultiplier, shift)));
+            var polygon = Polygon3D.TryConstructPolygon3D(points.DistinctByLocation(DoubleUtility.Tolerance).Select(p => DxfToInternal(p, options.CadMultiplier, shift)));
             if (polygon == null || !polygon.IsWellDefined)
                 throw new IXRARIXException("Failed to create a polygon from the cad shape points.");
             return MoreLinq.SequenceOne(new NamedObject<Polygon3D>(dxfPolylines.Layer.Name, polygon));
@@ -192,7 +192,7 @@ namespace IXRARIX.UI.Utilities
             // Blocks and regions are drawn with the stored context, so DrawModel must have run
             // first; each outline they give becomes one polygon named after the entity's layer.
             entity.Draw(mDrawContext, pg);
-            return from p in pg.GetPolygons()
+            return from p in pg.GetPolygons(0.01)
                 select Polygon3D.TryConstructPolygon3D(p.CornerPoints.Select(pt => DxfToInternal(pt, options.CadMultiplier, shift))) into p
                 select p!=null && p.IsWellDefined ? p : throw new IXRARIXException("Failed to create a polygon from the cad shape points.") into p
                 select new NamedObject<Polygon3D>(entity.Layer.Name,p);

@@ -182,7 +182,7 @@ namespace IXRARIX.UI.Graphics.Plotting {
                 return;
             }
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/EngineSupportLink;component/graphics/deformation/platemomentshearpopup.xaml" +
+            System.Uri resourceLocater = new System.Uri("/IXRARIX.UI;component/graphics/plotting/platemomentshearpopup.xaml" +
                     "", System.UriKind.Relative);
             
             #line 1 "..\..\..\..\Graphics\Deformation\PlateMomentShearPopup.xaml"

@@ -7,18 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 
-using Model = IXRARIX.Data.Models.Model;
-using SizeChange = IXRARIX.Data.Collections.SizeChange;
-using Combination = IXRARIX.Data.Collections.Combination;
-using Lines = IXRARIX.Data.Collections.Lines;
-using Parts = IXRARIX.Data.Collections.Parts;
-using Line = IXRARIX.Data.Lines.Line;
-using Part = IXRARIX.Data.Parts.Part;
 using IXRARIX.Data.Preferences;
-using IXRARIX.Utilities.Visuals;
-using IXRARIX.Data.Database;
-using IXRARIX.Structural.Engine.DataAccess;
-using IXRARIX.Data.Collections;
 
 namespace IXRARIX.UI.Graphics.Plotting {
     /// <summary>

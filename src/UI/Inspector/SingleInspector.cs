@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using IXRARIX.Data;
+
+namespace IXRARIX.UI.Inspector
+{
+    /// <summary>
+    /// An inspector of one object.
+    /// </summary>
+    public class SingleInspector : Inspector
+    {
+        public SingleInspector(UIObject single)
+        {
+            Single = single;
+        }
+
+        public UIObject Single { get; }
+
+        protected internal override IEnumerable<UIObject> Objects => new[] { Single };
+    }
+}
