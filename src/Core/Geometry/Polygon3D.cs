@@ -183,7 +183,7 @@ namespace IXRARIX.Core.Geometry
 
         private static bool IsZeroArea(IReadOnlyList<IPoint3D> corners) => DoubleUtility.IsZero(Math.Sqrt(Dot(Normal(corners), Normal(corners))) / 2);
 
-        private static int DominantAxis(double[] normal)
+        internal static int DominantAxis(double[] normal)
         {
             double x = Math.Abs(normal[0]), y = Math.Abs(normal[1]), z = Math.Abs(normal[2]);
             return z >= x && z >= y ? 2 : x >= y ? 0 : 1;
@@ -193,7 +193,7 @@ namespace IXRARIX.Core.Geometry
         /// The points on the global plane normal to the axis, with the two remaining axes in
         /// cyclic order so a turn about the positive axis stays counterclockwise.
         /// </summary>
-        private static List<double[]> Project(IEnumerable<IPoint3D> points, int axis)
+        internal static List<double[]> Project(IEnumerable<IPoint3D> points, int axis)
             => points.Select(p => new[] { p.X, p.Y, p.Z }).Select(c => new[] { c[(axis + 1) % 3], c[(axis + 2) % 3] }).ToList();
 
         private static Point3D Centroid(IReadOnlyList<Point3D> corners)

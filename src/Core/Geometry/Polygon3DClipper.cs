@@ -7,16 +7,17 @@ using IXRARIX.Core.Interfaces;
 namespace IXRARIX.Core.Geometry
 {
     /// <summary>
-    /// Boolean operations on two polygons in one plane, done by the Clipper2 library in the plane
-    /// of the first polygon. The pieces keep the first polygon's facing. An operation fails when
-    /// the second polygon is not in that plane or a piece would have a hole.
+    /// Boolean operations on two polygons in one plane, done by the Clipper2 library on the global
+    /// plane the first polygon faces most. The pieces keep the first polygon's facing. An
+    /// operation fails when the second polygon is not in the first one's plane or a piece would
+    /// have a hole.
     /// </summary>
     public class Polygon3DClipper
     {
         /// <summary>
         /// Decimal places the coordinates are kept to while clipping.
         /// </summary>
-        private const int mPrecision = 6;
+        private const int mPrecision = 8;
 
         public static Polygon3DClipper Default { get; } = new Polygon3DClipper();
 
@@ -37,22 +38,28 @@ namespace IXRARIX.Core.Geometry
         {
             result = new List<Polygon3D>();
             var corners = first.CornerPoints;
-            var normal = Polygon3D.Unit(Polygon3D.Normal(corners));
+            var normal = Polygon3D.Normal(corners);
+            var unit = Polygon3D.Unit(normal);
             double tolerance = Math.Max(Polygon3D.PlaneTolerance(corners), Polygon3D.PlaneTolerance(second.CornerPoints));
-            if (second.CornerPoints.Any(c => Math.Abs(Polygon3D.Dot(normal, Polygon3D.Difference(c, corners[0]))) > tolerance))
+            if (second.CornerPoints.Any(c => Math.Abs(Polygon3D.Dot(unit, Polygon3D.Difference(c, corners[0]))) > tolerance))
                 return false;
 
-            // Plane axes: u along the first side, v = normal x u, so the pieces face as the first
-            // polygon does.
-            var side = Polygon3D.Difference(corners[1], corners[0]);
-            double along = Polygon3D.Dot(side, normal);
-            var u = Polygon3D.Unit(new[] { side[0] - along * normal[0], side[1] - along * normal[1], side[2] - along * normal[2] });
-            var v = new[] { normal[1] * u[2] - normal[2] * u[1], normal[2] * u[0] - normal[0] * u[2], normal[0] * u[1] - normal[1] * u[0] };
-
+            // Clipped on the global plane the polygon faces most; a corner is lifted back onto the
+            // polygon's plane along the axis left out.
+            int axis = Polygon3D.DominantAxis(normal);
             PathD ToPlane(Polygon3D polygon)
             {
-                var path = new PathD(polygon.CornerPoints.Select(c => Polygon3D.Difference(c, corners[0])).Select(d => new PointD(Polygon3D.Dot(d, u), Polygon3D.Dot(d, v))));
+                var path = new PathD(Polygon3D.Project(polygon.CornerPoints, axis).Select(p => new PointD(p[0], p[1])));
                 return Clipper.IsPositive(path) ? path : new PathD(Enumerable.Reverse(path));
+            }
+            IPoint3D Lift(PointD p)
+            {
+                var c = new double[3];
+                c[(axis + 1) % 3] = p.x;
+                c[(axis + 2) % 3] = p.y;
+                var d = new[] { c[0] - corners[0].X, c[1] - corners[0].Y, c[2] - corners[0].Z };
+                c[axis] -= Polygon3D.Dot(normal, d) / normal[axis];
+                return new Point3D(c[0], c[1], c[2]);
             }
 
             var paths = Clipper.BooleanOp(operation, new PathsD { ToPlane(first) }, new PathsD { ToPlane(second) }, FillRule.NonZero, mPrecision);
@@ -61,10 +68,11 @@ namespace IXRARIX.Core.Geometry
                 if (!Clipper.IsPositive(path))
                     return false;
                 var outline = removeCollinear ? Clipper.TrimCollinear(path, mPrecision) : path;
-                var polygon = Polygon3D.TryConstructPolygon3D(outline.Select(p => (IPoint3D)new Point3D(
-                    corners[0].X + p.x * u[0] + p.y * v[0], corners[0].Y + p.x * u[1] + p.y * v[1], corners[0].Z + p.x * u[2] + p.y * v[2])));
+                var polygon = Polygon3D.TryConstructPolygon3D(outline.Select(Lift));
                 if (polygon == null)
                     return false;
+                if (normal[axis] < 0)
+                    polygon.ReverseCorners();
                 result.Add(polygon);
             }
             return true;
