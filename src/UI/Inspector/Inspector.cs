@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using IXRARIX.Data;
 
 namespace IXRARIX.UI.Inspector
@@ -13,6 +14,23 @@ namespace IXRARIX.UI.Inspector
         /// The objects inspected; the grid lists the rows of the first and sets an edited value on
         /// each.
         /// </summary>
-        protected internal abstract IEnumerable<UIObject> Objects { get; }
+        protected abstract IEnumerable<UIObject> Objects { get; }
+
+        /// <summary>
+        /// The categories in the order they are shown; by default the order of the rows. A
+        /// category left out of the order is shown after the others.
+        /// </summary>
+        protected virtual List<string> CustomCategoryOrder(IEnumerable<string> categoryNames) => categoryNames.ToList();
+
+        /// <summary>
+        /// Called after the grid has set an edit on the objects.
+        /// </summary>
+        public virtual void OnObjectsModified()
+        {
+        }
+
+        internal IEnumerable<UIObject> InspectedObjects => Objects;
+
+        internal List<string> CategoryOrder(IEnumerable<string> categoryNames) => CustomCategoryOrder(categoryNames);
     }
 }

@@ -17,8 +17,8 @@ namespace IXRARIX.UI.Inspector
     /// category, each with its display name and an editor (a text box read in the row's units, a
     /// drop-down for an enum or a string choice, a check box, a button for a dialog). Read-only
     /// rows are text, a dictionary gives a row per key and a UIObject property gives its own rows.
-    /// An edit is set on every inspected object and the grid is built again, since rows may come
-    /// or go.
+    /// An edit is set on every inspected object, the inspector is told, and the grid is built
+    /// again, since rows may come or go.
     /// </summary>
     public class InspectorControl : UserControl
     {
@@ -49,7 +49,7 @@ namespace IXRARIX.UI.Inspector
         private void Rebuild()
         {
             mRows.Children.Clear();
-            var objects = mInspector?.Objects.ToList();
+            var objects = mInspector?.InspectedObjects.ToList();
             if (objects != null && objects.Count > 0 && objects.All(o => o != null))
                 AddRows(objects, 0);
         }
@@ -57,7 +57,9 @@ namespace IXRARIX.UI.Inspector
         private void AddRows(IReadOnlyList<UIObject> objects, double indent)
         {
             var first = objects[0];
-            foreach (var category in first.BrowsableProperties().Where(p => p.IsVisible).GroupBy(p => p.Category))
+            var categories = first.BrowsableProperties().Where(p => p.IsVisible).GroupBy(p => p.Category).ToList();
+            var order = mInspector.CategoryOrder(categories.Select(c => c.Key));
+            foreach (var category in categories.OrderBy(c => order.Contains(c.Key) ? order.IndexOf(c.Key) : order.Count))
             {
                 mRows.Children.Add(new TextBlock { Text = category.Key, FontWeight = FontWeights.Bold, Margin = new Thickness(indent, 6, 0, 2) });
                 foreach (var row in category)
@@ -166,6 +168,7 @@ namespace IXRARIX.UI.Inspector
         {
             foreach (var o in objects)
                 edit(o);
+            mInspector.OnObjectsModified();
             Dispatcher.BeginInvoke(new Action(Rebuild));
             return true;
         }

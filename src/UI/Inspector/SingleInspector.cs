@@ -15,6 +15,6 @@ namespace IXRARIX.UI.Inspector
 
         public UIObject Single { get; }
 
-        protected internal override IEnumerable<UIObject> Objects => new[] { Single };
+        protected override IEnumerable<UIObject> Objects => new[] { Single };
     }
 }
