@@ -70,5 +70,17 @@ namespace IXRARIX.Core.Interfaces
             for (int i = 0; i < count; i++)
                 items.Add(stream.ReadInt32());
         }
+
+        /// <summary>
+        /// Writes whether there is a value, then the value when there is one.
+        /// </summary>
+        public static void WriteOptional(this BinaryWriter stream, double? value)
+        {
+            stream.Write(value.HasValue);
+            if (value.HasValue)
+                stream.Write(value.Value);
+        }
+
+        public static double? ReadOptional(this BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : default(double?);
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using IXRARIX.Core.Interfaces;
 
 namespace IXRARIX.Design.Members
 {
@@ -69,23 +70,14 @@ namespace IXRARIX.Design.Members
         public void Write(BinaryWriter stream)
         {
             stream.Write(mLimitDepth);
-            WriteValue(stream, mMinDepth);
-            WriteValue(stream, mMaxDepth);
+            stream.WriteOptional(mMinDepth);
+            stream.WriteOptional(mMaxDepth);
             stream.Write(mLimitWidth);
-            WriteValue(stream, mMinWidth);
-            WriteValue(stream, mMaxWidth);
+            stream.WriteOptional(mMinWidth);
+            stream.WriteOptional(mMaxWidth);
         }
 
         public static SizeConstraint Read(BinaryReader stream)
-            => new SizeConstraint(stream.ReadBoolean(), ReadValue(stream), ReadValue(stream), stream.ReadBoolean(), ReadValue(stream), ReadValue(stream));
-
-        private static void WriteValue(BinaryWriter stream, double? value)
-        {
-            stream.Write(value.HasValue);
-            if (value.HasValue)
-                stream.Write(value.Value);
-        }
-
-        private static double? ReadValue(BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : default(double?);
+            => new SizeConstraint(stream.ReadBoolean(), stream.ReadOptional(), stream.ReadOptional(), stream.ReadBoolean(), stream.ReadOptional(), stream.ReadOptional());
     }
 }

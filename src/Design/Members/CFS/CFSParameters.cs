@@ -88,10 +88,10 @@ namespace IXRARIX.Design.Members.CFS
                 stream.Write(R);
                 stream.Write(Kf);
                 stream.Write(ElasticBuckling);
-                WriteValue(stream, Cbz);
-                WriteValue(stream, Cby);
-                WriteValue(stream, Cmz);
-                WriteValue(stream, Cmy);
+                stream.WriteOptional(Cbz);
+                stream.WriteOptional(Cby);
+                stream.WriteOptional(Cmz);
+                stream.WriteOptional(Cmy);
                 stream.Write(Version);
             }
 
@@ -105,21 +105,12 @@ namespace IXRARIX.Design.Members.CFS
                 R = stream.ReadDouble();
                 Kf = stream.ReadDouble();
                 ElasticBuckling = stream.ReadBoolean();
-                Cbz = ReadValue(stream);
-                Cby = ReadValue(stream);
-                Cmz = ReadValue(stream);
-                Cmy = ReadValue(stream);
+                Cbz = stream.ReadOptional();
+                Cby = stream.ReadOptional();
+                Cmz = stream.ReadOptional();
+                Cmy = stream.ReadOptional();
                 ReadFile.DoubleCheckVersion(stream, version);
             }
-
-            private static void WriteValue(BinaryWriter stream, double? value)
-            {
-                stream.Write(value.HasValue);
-                if (value.HasValue)
-                    stream.Write(value.Value);
-            }
-
-            private static double? ReadValue(BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : default(double?);
         }
     }
 }

@@ -92,9 +92,9 @@ namespace IXRARIX.Design.Members.Steel
                 stream.Write((int)mSeismicDuctileType);
                 stream.Write(mMaterialRy);
                 stream.Write(mCheckConstrainedFTB);
-                WriteOptional(stream, mFy);
-                WriteOptional(stream, mCb);
-                WriteOptional(stream, mHSStdes);
+                stream.WriteOptional(mFy);
+                stream.WriteOptional(mCb);
+                stream.WriteOptional(mHSStdes);
                 mTorsionParameters.Write(stream);
                 stream.Write(Version);
             }
@@ -109,21 +109,12 @@ namespace IXRARIX.Design.Members.Steel
                 mSeismicDuctileType = (SeismicDuctility2010)stream.ReadInt32();
                 mMaterialRy = stream.ReadDouble();
                 mCheckConstrainedFTB = stream.ReadBoolean();
-                mFy = ReadOptional(stream);
-                mCb = ReadOptional(stream);
-                mHSStdes = ReadOptional(stream);
+                mFy = stream.ReadOptional();
+                mCb = stream.ReadOptional();
+                mHSStdes = stream.ReadOptional();
                 mTorsionParameters = TorsionParameters.Read(stream);
                 ReadFile.DoubleCheckVersion(stream, version);
             }
-
-            private static void WriteOptional(BinaryWriter stream, double? value)
-            {
-                stream.Write(value.HasValue);
-                if (value.HasValue)
-                    stream.Write(value.Value);
-            }
-
-            private static double? ReadOptional(BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : (double?)null;
         }
     }
 }

@@ -121,7 +121,7 @@ namespace IXRARIX.Design.Members.Wood
         stream.Write((int)BeamType);
         stream.Write((int)LoadingPattern);
         stream.Write(TensionFlangeOnBottom);
-        WriteValue(stream, Lbi);
+        stream.WriteOptional(Lbi);
         stream.Write(BearingLengthStart);
         stream.Write(BearingLengthEnd);
         stream.Write(CheckBearingAtStart);
@@ -132,8 +132,8 @@ namespace IXRARIX.Design.Members.Wood
         CData.Write(stream);
         stream.Write((int)ConditionTreatment);
         stream.Write(PolePileGroupCount);
-        WriteValue(stream, Ft);
-        WriteValue(stream, Fcp);
+        stream.WriteOptional(Ft);
+        stream.WriteOptional(Fcp);
         stream.Write(NeglectBeamStringerSizeConstraints);
         stream.Write(Version);
       }
@@ -147,7 +147,7 @@ namespace IXRARIX.Design.Members.Wood
         BeamType = (WoodBeamType)stream.ReadInt32();
         LoadingPattern = (LoadingPattern)stream.ReadInt32();
         TensionFlangeOnBottom = stream.ReadBoolean();
-        Lbi = ReadValue(stream);
+        Lbi = stream.ReadOptional();
         BearingLengthStart = stream.ReadDouble();
         BearingLengthEnd = stream.ReadDouble();
         CheckBearingAtStart = stream.ReadBoolean();
@@ -158,20 +158,11 @@ namespace IXRARIX.Design.Members.Wood
         CData = CData.Read(stream);
         ConditionTreatment = (ConditionTreatment)stream.ReadInt32();
         PolePileGroupCount = stream.ReadInt32();
-        Ft = ReadValue(stream);
-        Fcp = ReadValue(stream);
+        Ft = stream.ReadOptional();
+        Fcp = stream.ReadOptional();
         NeglectBeamStringerSizeConstraints = stream.ReadBoolean();
         ReadFile.DoubleCheckVersion(stream, version);
       }
-
-      private static void WriteValue(BinaryWriter stream, double? value)
-      {
-        stream.Write(value.HasValue);
-        if (value.HasValue)
-          stream.Write(value.Value);
-      }
-
-      private static double? ReadValue(BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : default(double?);
     }
   }
 }
