@@ -5,6 +5,7 @@ using System.Linq;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
+using IXRARIX.Data.Load;
 
 namespace IXRARIX.Design.Members
 {
