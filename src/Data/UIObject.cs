@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
+using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Utility.Reporting;
@@ -154,6 +155,29 @@ namespace IXRARIX.Data
             var categories = BrowsableProperties().Where(p => p.IsVisible).GroupBy(p => p.Category)
                 .Select(c => new ReportCategory(c.Key, c.SelectMany(ReportRows), Enumerable.Empty<ReportCategory>()));
             return new ReportCategory(Heading(false), Enumerable.Empty<ReportResult>(), categories);
+        }
+
+        /// <summary>
+        /// The public property of this object with the given name; null when there is none.
+        /// </summary>
+        protected PropertyInfo GetProperty(string propertyName) => Property(propertyName);
+
+        /// <summary>
+        /// The property's current value as it is, before any formatting; null when there is no
+        /// such property.
+        /// </summary>
+        protected object GetRawValue(string propertyName) => Property(propertyName)?.GetValue(this);
+
+        /// <summary>
+        /// How the property's numbers are written: the format and decimals of its Format
+        /// attribute, or the nice format with the user's decimals (-1) when it has none. A null
+        /// property is looked up by name.
+        /// </summary>
+        protected void GetFormat(string propertyName, PropertyInfo property, out ETUnitFormat format, out int significantDigits)
+        {
+            var attribute = (property ?? Property(propertyName))?.GetCustomAttribute<FormatAttribute>();
+            format = attribute?.Format ?? ETUnitFormat.NICE_UNIT;
+            significantDigits = attribute?.Decimals ?? -1;
         }
 
         private IEnumerable<ReportResult> ReportRows(IXRARIXPropertyInfo row)

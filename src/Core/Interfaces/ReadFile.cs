@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.Core.Interfaces
@@ -23,6 +24,16 @@ namespace IXRARIX.Core.Interfaces
             if (found > version)
                 throw new IXRARIXException($"The {name} data is from version {found}, newer than this program can read ({version}).");
             return found;
+        }
+
+        /// <summary>
+        /// The version a file header ends with ("… Version 20"): the number after its last space,
+        /// or null when the header ends in no number.
+        /// </summary>
+        public static int? ParseHeaderVersion(string header)
+        {
+            var last = header?.Trim().Split(' ').LastOrDefault();
+            return int.TryParse(last, out var version) ? version : (int?)null;
         }
 
         /// <summary>

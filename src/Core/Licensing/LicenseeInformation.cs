@@ -36,6 +36,44 @@ namespace IXRARIX.Core.Licensing
         public static string Email => string.Empty;
 
         /// <summary>
+        /// The product level the licence unlocks: with no licence, analysis only.
+        /// </summary>
+        public static ProductLevel VALevel => ProductLevel.AnalysisOnly;
+
+        /// <summary>
+        /// Whether the licence unlocks design of 2-D frames (or more).
+        /// </summary>
+        public static bool VAHas2DDesign => VALevel >= ProductLevel.TwoDDesign;
+
+        /// <summary>
+        /// Whether the licence unlocks full design (or more).
+        /// </summary>
+        public static bool VAHasDesign => VALevel >= ProductLevel.FullDesign;
+
+        /// <summary>
+        /// Whether the licence unlocks the advanced level.
+        /// </summary>
+        public static bool VAHasAdvanced => VALevel >= ProductLevel.Advanced;
+
+        /// <summary>
+        /// The name of a product level, as messages show it.
+        /// </summary>
+        public static string LevelText(ProductLevel level)
+        {
+            switch (level)
+            {
+                case ProductLevel.TwoDDesign:
+                    return "2D Design";
+                case ProductLevel.FullDesign:
+                    return "Full Design";
+                case ProductLevel.Advanced:
+                    return "Advanced";
+                default:
+                    return "Analysis Only";
+            }
+        }
+
+        /// <summary>
         /// The name of a kind of licence, as messages show it.
         /// </summary>
         public static string LicenseText(LicenseType license)

@@ -52,5 +52,22 @@ namespace IXRARIX.Core.Mesher
         public MesherOptions WithMaxAngle(double? maximumAngle) => new MesherOptions(TriangulationAlgorithm, SmoothMesh, MinimumAngle, maximumAngle, SegmentConstraintSpacing);
 
         public MesherOptions WithSegmentConstraintSpacing(double? spacing) => new MesherOptions(TriangulationAlgorithm, SmoothMesh, MinimumAngle, MaximumAngle, spacing);
+
+        /// <summary>
+        /// Null when the options can be used, else why not: every triangle has an angle of at most
+        /// 60 degrees and one of at least 60, so the minimum angle must lie between 0 and 60
+        /// degrees, the maximum angle between 60 and 180 degrees, and the spacing be positive.
+        /// </summary>
+        public string IsValid()
+        {
+            double sixty = Math.PI / 3;
+            if (!(MinimumAngle > 0) || MinimumAngle >= sixty)
+                return "The minimum element angle must be more than 0 and less than 60 degrees.";
+            if (MaximumAngle.HasValue && (!(MaximumAngle.Value > sixty) || MaximumAngle.Value > Math.PI))
+                return "The maximum element angle must be more than 60 and at most 180 degrees.";
+            if (SegmentConstraintSpacing.HasValue && !(SegmentConstraintSpacing.Value > 0))
+                return "The segment constraint spacing must be positive.";
+            return null;
+        }
     }
 }

@@ -75,6 +75,29 @@ namespace IXRARIX.Core.Units
         private static int mDisplayDecimalPlaces = 3;
 
         /// <summary>
+        /// The start-up loader of the unit system (the name is the one the start-up list uses).
+        /// The unit tables are built when the class is first used; this makes sure they are,
+        /// starts in the US Customary style, and reports each kind of unit that has no unit to
+        /// show it in and each metric unit name its kind does not know.
+        /// </summary>
+        public static IReadOnlyList<BaseDataError> InitializeUnitsStystem()
+        {
+            var errors = new List<BaseDataError>();
+            foreach (ETUnit unit in Enum.GetValues(typeof(ETUnit)))
+            {
+                if (!mOptions.TryGetValue(unit, out var options) || options.Length == 0)
+                    errors.Add(new BaseDataError($"The unit system has no unit for {unit}."));
+            }
+            foreach (var metric in mMetricNames)
+            {
+                if (mOptions.ContainsKey(metric.Key) && Find(metric.Key, metric.Value) == null)
+                    errors.Add(new BaseDataError($"The metric unit \"{metric.Value}\" is not a unit of {metric.Key}."));
+            }
+            mUnitStyle = mUSCustomary;
+            return errors;
+        }
+
+        /// <summary>
         /// The names a unit style can be set to.
         /// </summary>
         public static IEnumerable<string> UnitStyleNames => new[] { mUSCustomary, mMetric };

@@ -7,5 +7,20 @@ namespace IXRARIX.Core.Utility
     public static class DoubleExtensions
     {
         public static bool IsZero(this double value) => DoubleUtility.IsZero(value);
+
+        /// <summary>
+        /// Whether the value is outside DoubleUtility's zero tolerance.
+        /// </summary>
+        public static bool NotZero(this double value) => !DoubleUtility.IsZero(value);
+
+        /// <summary>
+        /// Whether the two values differ by more than DoubleUtility's relative tolerance.
+        /// </summary>
+        public static bool NotEquals(this double value, double other) => !DoubleUtility.Equals(value, other);
+
+        /// <summary>
+        /// The angle in degrees converted to radians.
+        /// </summary>
+        public static double ToRadians(this double degrees) => degrees * System.Math.PI / 180.0;
     }
 }

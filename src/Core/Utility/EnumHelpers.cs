@@ -42,5 +42,23 @@ namespace IXRARIX.Core.Utility
             }
             return text.ToString();
         }
+
+        /// <summary>
+        /// The enum value the text names, by its name or by its nice name (<see cref="GetNiceName"/>),
+        /// ignoring case and surrounding spaces; null when the text names none.
+        /// </summary>
+        public static T? Parse<T>(this string text) where T : struct, Enum
+        {
+            string trimmed = text?.Trim();
+            if (string.IsNullOrEmpty(trimmed))
+                return null;
+            foreach (T value in EnumerateEnum<T>())
+            {
+                if (string.Equals(value.ToString(), trimmed, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(value.GetNiceName(), trimmed, StringComparison.OrdinalIgnoreCase))
+                    return value;
+            }
+            return null;
+        }
     }
 }

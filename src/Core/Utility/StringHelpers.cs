@@ -20,6 +20,11 @@ namespace IXRARIX.Core.Utility
         }
 
         /// <summary>
+        /// "Yes" for true and "No" for false, as the property grids show a flag.
+        /// </summary>
+        public static string YesNoText(bool value) => value ? "Yes" : "No";
+
+        /// <summary>
         /// The MD5 hash of the text's UTF-8 bytes, as lower-case hexadecimal.
         /// </summary>
         public static string MD5Hash(this string text)

@@ -5,5 +5,14 @@ namespace IXRARIX.Data.Management
     /// </summary>
     public interface IChange
     {
+        /// <summary>
+        /// Why the command that made this change failed; null when it succeeded.
+        /// </summary>
+        string ErrorMsg { get; }
+
+        /// <summary>
+        /// Something the user should know about a command that still succeeded; null if none.
+        /// </summary>
+        string Warning { get; }
     }
 }

@@ -1,15 +1,61 @@
 namespace IXRARIX.Data.Materials
 {
     /// <summary>
-    /// A structural material, known by its short name (such as "A992").
+    /// A structural material, known by its short name (such as "A992") and found in the library by
+    /// its path ("Steel\A992"), with the properties the analysis uses, in the program's internal
+    /// units (kip, in).
     /// </summary>
     public class Material
     {
         public Material(string shortName)
+            : this(shortName, shortName, 0, 0, 0, 0)
         {
+        }
+
+        public Material(string path, string shortName, double e, double nu, double gamma, double alpha)
+        {
+            Path = path;
             ShortName = shortName;
+            E = e;
+            Nu = nu;
+            Gamma = gamma;
+            Alpha = alpha;
         }
 
         public string ShortName { get; }
+
+        /// <summary>
+        /// The material's place in the library: its family, a backslash, then its short name.
+        /// </summary>
+        public string Path { get; }
+
+        /// <summary>
+        /// Young's modulus (ksi).
+        /// </summary>
+        public double E { get; }
+
+        /// <summary>
+        /// Poisson's ratio.
+        /// </summary>
+        public double Nu { get; }
+
+        /// <summary>
+        /// The shear modulus, from E and Poisson's ratio.
+        /// </summary>
+        public double G => E / (2 * (1 + Nu));
+
+        /// <summary>
+        /// The weight of a unit volume (kip/in³).
+        /// </summary>
+        public double Gamma { get; }
+
+        /// <summary>
+        /// The coefficient of thermal expansion (per degree).
+        /// </summary>
+        public double Alpha { get; }
+
+        public bool IsConcrete() => Path.StartsWith("Concrete");
+
+        public override string ToString() => ShortName;
     }
 }

@@ -6,7 +6,12 @@ namespace IXRARIX.Data.Materials
     public class Steel : Material
     {
         public Steel(string shortName)
-            : base(shortName)
+            : this(shortName, 29000, 0.3, 0.490 / 1728, 6.5e-6)
+        {
+        }
+
+        public Steel(string shortName, double e, double nu, double gamma, double alpha)
+            : base("Steel\\" + shortName, shortName, e, nu, gamma, alpha)
         {
         }
 

@@ -13,12 +13,11 @@ namespace IXRARIX.VisualAnalysis.Management
     using IXRARIX.Core.Interfaces;
     using IXRARIX.Core.Units;
     using IXRARIX.Core.Utility;
-    using IXRARIX.Core.Workspace;
     using IXRARIX.Data;
-    using IXRARIX.Data.Design;
     using IXRARIX.Data.Load;
     using IXRARIX.Data.Load.ASCE7;
     using IXRARIX.Data.Management;
+    using IXRARIX.Data.Manufacturers;
     using IXRARIX.Data.Materials;
     using IXRARIX.Data.Report;
     using IXRARIX.Data.Shapes;
@@ -33,11 +32,10 @@ namespace IXRARIX.VisualAnalysis.Management
     using IXRARIX.VisualAnalysis.Data.Reporting;
     using IXRARIX.VisualAnalysis.Data.Results;
     using IXRARIX.VisualAnalysis.Data.Structure;
-    using IXRARIX.VisualAnalysis.UI;
-    using Utility;
+    using IXRARIX.VisualAnalysis.Converting;
     #endregion
 
-    public class VA : Controller<VAProject, Change>
+    public partial class VA : Controller<VAProject, Change>
     {
         private VAPreferences mUserPreferences;
         private VASettings mSettings;
@@ -145,7 +143,7 @@ namespace IXRARIX.VisualAnalysis.Management
                 BuildingCodes.LoadDatabase,
                 Trucks.LoadTrucks,
                 Spectrums.LoadSpectra,
-                UserLoadDatabase.LoadDatabase, 
+                IXRARIX.Data.Load.ASCE7.UserLoadDatabase.LoadDatabase, 
                 SteelDecking.LoadDecking, 
                 InitReports )) 
             {

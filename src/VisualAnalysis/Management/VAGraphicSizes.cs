@@ -1,20 +1,5 @@
-using Ab3d.Visuals;
-using IXRARIX.Armatures.Geometry;
-using IXRARIX.Boards;
 using IXRARIX.Data.Grids;
-using IXRARIX.Drawings;
-using IXRARIX.Loads;
-using IXRARIX.Members.Design;
-using IXRARIX.NumericObjects;
-using IXRARIX.PlateSurfaces;
-using IXRARIX.TextVisuals;
-using IXRARIX.Tooltip;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Graphic.Components;
-using IXRARIX.VisualAnalysis.Model.Components;
-using IXRARIX.VisualAnalysis.Model.Elements;
-using IXRARIX.VisualAnalysis.Model.Elements.Controls;
-using IXRARIX.VisualAnalysis.Model.Elements.Reads;
 using System.Windows;
 using System.Windows.Media.Media3D;
 

@@ -1,4 +1,6 @@
+using System.IO;
 using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
 using IXRARIX.Design.Members.Concrete;
 
 namespace IXRARIX.Design.Plates.Concrete
@@ -124,5 +126,103 @@ namespace IXRARIX.Design.Plates.Concrete
         public EnviroParameters EnviroParameters { get { return mEnviroParameters; } set { mEnviroParameters = value; } }
 
         public SlabOptimizationSettings OptimizationSettings { get { return mOptimizationSettings; } set { mOptimizationSettings = value; } }
+
+        private const int VERSION = 20241120;
+
+        /// <summary>
+        /// Writes the parameters framed by their version; <see cref="Read"/> reads them back.
+        /// </summary>
+        public void Write(BinaryWriter stream)
+        {
+            stream.Write(VERSION);
+            stream.Write((int)mCodeType);
+            stream.Write(mHighSeismic);
+            stream.Write(mUseSeismicOverstrength);
+            stream.Write(mEnabled);
+            stream.Write((int)mMinimumSteelOption);
+            stream.Write(mCheckFlexuralAsMin);
+            stream.Write((int)mSpacingCheckOption);
+            stream.Write((int)mMinimumSteelPlacement);
+            stream.Write(mIsXVerticalDirection);
+            stream.Write(mXdirectionRhoMin);
+            stream.Write(mYdirectionRhoMin);
+            stream.Write(mUseMetricBars);
+            if (mReinforcement is SingleMatReinforcement single)
+            {
+                stream.Write(true);
+                single.Mat.Write(stream);
+                stream.Write(single.Fy);
+                stream.Write(single.BottomCover);
+            }
+            else
+            {
+                stream.Write(false);
+                ((TwoMatReinforcement)mReinforcement).Write(stream);
+            }
+            stream.Write(mRebarXVector.X);
+            stream.Write(mRebarXVector.Y);
+            stream.Write(mRebarXVector.Z);
+            stream.Write(mEnviroParameters.SevereExposure);
+            var o = mOptimizationSettings;
+            stream.Write(o.UseMetricBars);
+            stream.Write(o.OptimizeTopX);
+            stream.Write(o.OptimizeTopY);
+            stream.Write(o.OptimizeBottomX);
+            stream.Write(o.OptimizeBottomY);
+            stream.Write(o.OptimizeSingleX);
+            stream.Write(o.OptimizeSingleY);
+            stream.Write((int)o.MinBarSize);
+            stream.Write((int)o.MaxBarSize);
+            stream.Write(o.MinBarSpacing);
+            stream.Write(o.MaxBarSpacing);
+            stream.Write(o.SpacingIncrement);
+            stream.Write(VERSION);
+        }
+
+        public static ConcreteSlabParameterBuilder Read(BinaryReader stream)
+        {
+            var version = ReadFile.CheckVersion(stream, nameof(ConcreteSlabParameterBuilder), VERSION);
+            var b = new ConcreteSlabParameterBuilder(false)
+            {
+                mCodeType = (ConcreteCodes.Specification)stream.ReadInt32(),
+                mHighSeismic = stream.ReadBoolean(),
+                mUseSeismicOverstrength = stream.ReadBoolean(),
+                mEnabled = stream.ReadBoolean(),
+                mMinimumSteelOption = (MinimumSteelOption)stream.ReadInt32(),
+                mCheckFlexuralAsMin = stream.ReadBoolean(),
+                mSpacingCheckOption = (SpacingCheckOption)stream.ReadInt32(),
+                mMinimumSteelPlacement = (MinimumSteelPlacement)stream.ReadInt32(),
+                mIsXVerticalDirection = stream.ReadBoolean(),
+                mXdirectionRhoMin = stream.ReadDouble(),
+                mYdirectionRhoMin = stream.ReadDouble(),
+                mUseMetricBars = stream.ReadBoolean(),
+            };
+            if (stream.ReadBoolean())
+            {
+                var mat = new ReinforcingMat(stream);
+                var fy = stream.ReadDouble();
+                b.mReinforcement = SingleMatReinforcement.Default.WithMat(mat).WithBottomCover(stream.ReadDouble()).WithFy(fy);
+            }
+            else
+            {
+                b.mReinforcement = new TwoMatReinforcement(stream);
+            }
+            b.mRebarXVector = new ImmutableVector(stream.ReadDouble(), stream.ReadDouble(), stream.ReadDouble());
+            b.mEnviroParameters = new EnviroParameters(stream.ReadBoolean());
+            b.mOptimizationSettings = new SlabOptimizationSettings(stream.ReadBoolean())
+                .WithOptimizeTopX(stream.ReadBoolean())
+                .WithOptimizeTopY(stream.ReadBoolean())
+                .WithOptimizeBottomX(stream.ReadBoolean())
+                .WithOptimizeBottomY(stream.ReadBoolean())
+                .WithOptimizeSingleX(stream.ReadBoolean())
+                .WithOptimizeSingleY(stream.ReadBoolean())
+                .WithMinBarSize((RebarSize)stream.ReadInt32())
+                .WithMaxBarSize((RebarSize)stream.ReadInt32())
+                .WithMinBarSpacing(stream.ReadDouble())
+                .WithMaxBarSpacing(stream.ReadDouble())
+                .WithSpacingIncrement(stream.ReadDouble());
+            ReadFile.DoubleCheckVersion(stream, version);
+            return b;
+        }
     }
 }

@@ -5,9 +5,7 @@ using System.Xml.Linq;
 using System.Linq;
 using IXRARIX.Data;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Project;
 using System.IO;
-using IXRARIX.VisualAnalysis.Data.UnitHandling;
 
 namespace IXRARIX.VisualAnalysis.Data.Loads
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using IXRARIX.Core.Collections;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Data.Report;

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using IXRARIX.Data;
-using IXRARIX.VisualAnalysis.UI.ProjectCommands;
 using IXRARIX.Core.Geometry;
 
 namespace IXRARIX.VisualAnalysis.Data.Structure

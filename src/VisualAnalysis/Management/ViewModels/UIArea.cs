@@ -10,7 +10,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using VA;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {
@@ -472,7 +471,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
       // per-property rule below is checked.
       if (string.Equals(categoryName, "Span Data") || string.Equals(categoryName, "Options"))
       {
-        if (Controller.Project.Criteria.IsPlaneStructure)
+        if (VA.Controller.Project.Criteria.IsPlaneStructure)
         {
           return false;
         }

@@ -3,7 +3,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.Views;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

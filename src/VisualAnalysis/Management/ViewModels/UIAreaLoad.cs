@@ -1,7 +1,6 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
-using IXRARIX.FEA.LoadGeneration;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
@@ -11,7 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualAnalysis.Code;
+using Reflection = IXRARIX.Core.Utility.Reflection;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

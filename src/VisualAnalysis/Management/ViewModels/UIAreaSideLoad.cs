@@ -1,11 +1,9 @@
-using IXRARIX.Core.Drawing;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System.Collections.Generic;
 using System.ComponentModel;
-using VA = global::VisualAnalysis;
 
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels

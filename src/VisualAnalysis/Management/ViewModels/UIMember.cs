@@ -12,10 +12,8 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
     using IXRARIX.Core.Utility;
     using IXRARIX.Core.Utility.Reflection;
     using IXRARIX.Data;
-    using IXRARIX.Data.Expressions;
     using IXRARIX.Data.Materials;
     using IXRARIX.Data.Shapes;
-    using IXRARIX.VisualAnalysis.Data.Shapes.Physical;
     using IXRARIX.VisualAnalysis.Data.Structure;
     using Node = Data.Structure.Node;
 

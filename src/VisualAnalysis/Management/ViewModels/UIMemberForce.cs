@@ -7,8 +7,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using reflection = IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Engineering.Results;
-using Convert = IXRARIX.Core.Utility.Convert;
-using ENGConv = IXRARIX.Core.Engineering.Convert;
 using IXRARIX.VisualAnalysis.Data;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels

@@ -9,6 +9,7 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using Utility = IXRARIX.Core.Utility;
+using UserLoad = IXRARIX.Data.Load.ASCE7.UserLoad;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

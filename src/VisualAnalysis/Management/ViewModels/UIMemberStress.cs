@@ -2,17 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
-using WPFUtil;
 using IXRARIX.Core.Utility;
 using reflection = IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Engineering.Results;
-using Convert = IXRARIX.Core.Utility.Convert;
-using ENGConv = IXRARIX.Core.Engineering.Convert;
 using IXRARIX.VisualAnalysis.Data;
-using EDV = IXRARIX.Core.Serialization.EnumDescriptionValue;
-using UI = IXRARIX.Core.Utility.UI;
-using ISU = IXRARIX.Core.UI.Shared;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

@@ -5,7 +5,6 @@ using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System.Collections.Generic;
 using System.ComponentModel;
-using VA = global::VisualAnalysis;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

@@ -3,7 +3,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
-using IXRARIX.VisualAnalysis.Data.Analysis;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System;

@@ -5,12 +5,7 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.Data.Structure;
-using IXRARIX.Data.Utility;
-using IXRARIX.VisualAnalysis.Core;
-using IXRARIX.VisualAnalysis.Core.ViewModels.Management;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.ExternalStructural;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

@@ -5,14 +5,12 @@ using System.ComponentModel;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Load.ASCE7;
-using IXRARIX.Data.Utility;
-using IXRARIX.VisualAnalysis.Controller;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.ExternalStructural;
 
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
+using UserLoad = IXRARIX.Data.Load.ASCE7.UserLoad;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

@@ -13,7 +13,6 @@ using IXRARIX.FEA;
 // fwd.
 using node = IXRARIX.VisualAnalysis.Data.Results.NodeResult;
 using Engr = IXRARIX.Core.Engineering;
-using Vec = IXRARIX.Core.Geometry.Vector;
 #pragma warning disable CS1591 // Missing XMLdocumentation
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels

@@ -12,6 +12,7 @@ using IXRARIX.Data.Load;
 using IXRARIX.Data.UI;
 using IXRARIX.FEA;
 using IXRARIX.VisualAnalysis.Data;
+using RiskCategory = IXRARIX.Data.Load.RiskCategory;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

@@ -8,7 +8,6 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Engineering.Results;
 
 using IXRARIX.Data;
-using IXRARIX.VisualAnalysis.CriteriaReviewer;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Data.Structure;
 

@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using IXRARIX.Core.Engineering;
-using IXRARIX.Core.MVVM;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.FEA.Model;
 using IXRARIX.VisualAnalysis.Data.Structure;
+using Member = IXRARIX.VisualAnalysis.Data.Structure.Member;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels
 {

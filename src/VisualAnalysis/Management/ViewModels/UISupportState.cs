@@ -1,6 +1,5 @@
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.VisualAnalysis.CriteriaReviewer;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System;
 using System.Collections.Generic;

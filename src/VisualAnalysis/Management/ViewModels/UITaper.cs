@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Utility.Formatting;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;
 
 using IXRARIX.Data;
-using IXRARIX.VisualAnalysis.CriteriaReviewer;
 using IXRARIX.VisualAnalysis.Data.Structure;
 
 namespace IXRARIX.VisualAnalysis.Management.ViewModels

@@ -1,5 +1,6 @@
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Shapes;
+using IXRARIX.Data.Shapes.Parametric;
 using System.Linq;
 using IXRARIX.Core.Engineering;
 

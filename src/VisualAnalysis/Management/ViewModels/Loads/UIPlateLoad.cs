@@ -6,9 +6,6 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.Data.Extensions;
-using IXRARIX.FEA.Data;
-using IXRARIX.FEA.Extensions;
 using IXRARIX.FEA.Load;
 using IXRARIX.VisualAnalysis.Data.Loads;
 

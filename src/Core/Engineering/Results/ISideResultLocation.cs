@@ -1,0 +1,12 @@
+using IXRARIX.Core.Interfaces;
+
+namespace IXRARIX.Core.Engineering.Results
+{
+    /// <summary>
+    /// The results per unit length at one point along an area side.
+    /// </summary>
+    public interface ISideResultLocation : IPoint3D
+    {
+        double this[SideUnitResult result] { get; }
+    }
+}

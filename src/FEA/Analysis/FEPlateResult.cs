@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using IXRARIX.FEA.Model;
+
+namespace IXRARIX.FEA.Analysis
+{
+    /// <summary>
+    /// A plate's forces per unit length in its local axes in one load case, at each node (in the
+    /// plate's node order) and at the centre. Each entry holds Nx, Ny, Nxy, Mx, My, Mxy, Qx, Qy
+    /// (indices 0..7). Moments follow M = D κ with κ = -(w,xx, w,yy, 2 w,xy); Q = ∂M/∂x.
+    /// </summary>
+    public class FEPlateResult
+    {
+        public const int Nx = 0, Ny = 1, Nxy = 2, Mx = 3, My = 4, Mxy = 5, Qx = 6, Qy = 7;
+
+        internal FEPlateResult(FEPlate plate, double[][] nodeForces, double[] centreForces)
+        {
+            Plate = plate;
+            NodeForces = nodeForces;
+            CentreForces = centreForces;
+        }
+
+        public FEPlate Plate { get; }
+
+        public IReadOnlyList<double[]> NodeForces { get; }
+
+        public double[] CentreForces { get; }
+    }
+}
