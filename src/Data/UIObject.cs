@@ -23,10 +23,11 @@ namespace IXRARIX.Data
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// Set when the rows or categories shown may have changed, so the grid rebuilds them.
+        /// Called when the rows or categories shown may have changed; an inspector hooks its
+        /// OnCategoriesInvalid here so that the grid rebuilds them.
         /// </summary>
         [Browsable(false)]
-        public bool CategoriesInvalid { get; set; }
+        public Action CategoriesInvalid { get; set; }
 
         /// <summary>
         /// A display-name map for an enum property's drop-down, built on first use. The map keeps
@@ -45,7 +46,7 @@ namespace IXRARIX.Data
         /// </summary>
         public void InvalidateCategories()
         {
-            CategoriesInvalid = true;
+            CategoriesInvalid?.Invoke();
             OnPropertyChanged(nameof(CategoriesInvalid));
         }
 
@@ -219,12 +220,84 @@ namespace IXRARIX.Data
 
             public bool IsPropertyReadOnly => mOwner.IsPropertyReadOnly(ID);
 
+            public bool IsDialogControl => mProperty.GetCustomAttribute<DialogControlAttribute>() != null;
+
+            public bool IsStringComboBox => mProperty.GetCustomAttribute<StringComboBoxAttribute>() != null;
+
+            public bool HasUnits => mOwner.UnitsAttribute(ID) != null;
+
+            public string UnitLabel => mOwner.UnitsAttribute(ID) is UnitsAttribute units ? Unit.showUnit(units.Unit) : null;
+
+            public IntValueRange IntRange => mProperty.GetCustomAttribute<IntValueRange>() ?? IntValueRange.Default;
+
+            /// <summary>
+            /// The object's own map, else the nice names of the enum's values; null for a
+            /// property that is not an enum.
+            /// </summary>
+            public IReadOnlyDictionary<string, Enum> DropDownOptions
+            {
+                get
+                {
+                    var type = Nullable.GetUnderlyingType(PropertyType) ?? PropertyType;
+                    if (!typeof(Enum).IsAssignableFrom(type))
+                        return null;
+                    var map = mOwner.EnumConverter(ID);
+                    if (map == null && type.IsEnum)
+                        map = Enum.GetValues(type).Cast<Enum>().GroupBy(v => v.GetNiceName()).ToDictionary(g => g.Key, g => g.First());
+                    return map;
+                }
+            }
+
+            public IReadOnlyList<string> StringDropDownOptions => mOwner.StringDropDownOptions(ID);
+
+            /// <summary>
+            /// Reads the text in the property's current unit and checks it against the range of
+            /// its Units attribute; a property without one is read as a plain number.
+            /// </summary>
+            public double Parse(string text, out string error)
+            {
+                var units = mOwner.UnitsAttribute(ID);
+                var unitError = ETUnitError.NO_UNIT_ERROR;
+                double value = Unit.parse(units?.Unit ?? ETUnit.UNITLESS_UNIT, text, ref unitError, units?.Range ?? ETUnitRange.ANY_VALUE,
+                    units?.MinValue ?? 0, units?.MaxValue ?? 0);
+                error = unitError == ETUnitError.NO_UNIT_ERROR ? null : ErrorText(unitError, units);
+                return value;
+            }
+
+            public bool IsSameProperty(IXRARIXPropertyInfo otherProp) => otherProp != null && otherProp.ID == ID && otherProp.PropertyType == PropertyType;
+
+            public void ShowDialog() => mOwner.ShowDialog(ID);
+
+            public string DisplayBoolean() => mOwner.DisplayValue(ID, false);
+
+            public object GetValue() => mOwner.DisplayValue(ID, false);
+
             public object GetRawValue() => mProperty.GetValue(mOwner);
 
             public void SetValue(object value)
             {
                 mProperty.SetValue(mOwner, value);
                 mOwner.OnPropertyChanged(ID);
+            }
+
+            private string ErrorText(ETUnitError error, UnitsAttribute units)
+            {
+                switch (error)
+                {
+                    case ETUnitError.NOT_A_NUMBER_ERROR:
+                        return "Not a number";
+                    case ETUnitError.UNKNOWN_UNIT_ERROR:
+                        return "Unknown unit";
+                    case ETUnitError.NEGATIVE_VALUE_ERROR:
+                        return "The value must not be negative";
+                    case ETUnitError.ZERO_VALUE_ERROR:
+                        return "The value must not be zero";
+                    case ETUnitError.NOT_POSITIVE_VALUE_ERROR:
+                        return "The value must be greater than zero";
+                    default:
+                        return string.Format("The value must be between {0} and {1}",
+                            Unit.show(units.Unit, units.MinValue), Unit.show(units.Unit, units.MaxValue));
+                }
             }
         }
     }

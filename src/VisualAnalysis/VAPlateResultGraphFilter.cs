@@ -1,5 +1,6 @@
 using IXRARIX.Core.Interfaces;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.Data;
 using System.Collections.Generic;
 using System.ComponentModel;

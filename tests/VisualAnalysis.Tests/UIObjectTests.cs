@@ -52,6 +52,8 @@ namespace VisualAnalysis.Tests
             var sample = new Sample();
             var changed = new List<string>();
             sample.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            bool invalid = false;
+            sample.CategoriesInvalid = () => invalid = true;
 
             sample.BrowsableProperties().Single(p => p.ID == "Span").SetValue(240.0);
             sample.SetDynamicValue("Heights", "Level 1", 168.0);
@@ -59,7 +61,7 @@ namespace VisualAnalysis.Tests
 
             Assert.Equal(240, sample.Span);
             Assert.Equal(168, sample.Heights["Level 1"]);
-            Assert.True(sample.CategoriesInvalid);
+            Assert.True(invalid);
             Assert.Equal(new[] { "Span", "Heights", nameof(UIObject.CategoriesInvalid) }, changed);
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace IXRARIX.Core.Utility
@@ -28,6 +29,16 @@ namespace IXRARIX.Core.Utility
         public static bool IsNanOrInfinity(double value) => double.IsNaN(value) || double.IsInfinity(value);
 
         public static double Min(params double[] values) => values.Min();
+
+        /// <summary>
+        /// The number the text holds (invariant culture, so "1.5" and "1e-3"), or null when it
+        /// holds none.
+        /// </summary>
+        public static double? TryParse(string text)
+        {
+            return double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value)
+                ? value : (double?)null;
+        }
 
         /// <summary>
         /// Clamps the value into [minimum, maximum].

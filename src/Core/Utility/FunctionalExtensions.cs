@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace IXRARIX.Core.Utility
 {
@@ -13,5 +14,28 @@ namespace IXRARIX.Core.Utility
         /// Applies the function only when the condition holds; otherwise returns the value as is.
         /// </summary>
         public static T MapIf<T>(this T value, bool condition, Func<T, T> function) => condition ? function(value) : value;
+
+        /// <summary>
+        /// True when exactly one item meets the condition, which is then given out; otherwise
+        /// false with the default value (none, or more than one, met it).
+        /// </summary>
+        public static bool SingleOrFalse<T>(this IEnumerable<T> source, Func<T, bool> predicate, out T single)
+        {
+            single = default(T);
+            bool found = false;
+            foreach (var item in source)
+            {
+                if (!predicate(item))
+                    continue;
+                if (found)
+                {
+                    single = default(T);
+                    return false;
+                }
+                single = item;
+                found = true;
+            }
+            return found;
+        }
     }
 }

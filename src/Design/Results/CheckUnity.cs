@@ -104,6 +104,19 @@ namespace IXRARIX.Design.Results
 
         public ImmutableList<(string Key, double Value, ETUnit Unit)> Details => mDetails;
 
+        /// <summary>
+        /// The value of the detail with this key (ignoring case), or null when there is none.
+        /// </summary>
+        public double? TryGetDetailValue(string key)
+        {
+            foreach (var detail in mDetails)
+            {
+                if (string.Equals(detail.Key, key, StringComparison.InvariantCultureIgnoreCase))
+                    return detail.Value;
+            }
+            return null;
+        }
+
         public CheckUnity WithDetail(string key, double value, ETUnit unit)
             => new CheckUnity(mDemand, mCapacity, mRatio, mUnit, mGroup, mError, mWarning, mDetails.Add((key, value, unit)));
 

@@ -18,7 +18,11 @@ namespace IXRARIX.FEA.Analysis
     /// </summary>
     internal sealed class MemberElement
     {
-        /// <summary>A load on the member in local axes: Kind 0 point force, 1 point moment, 2 linear distributed force, 3 axial strain.</summary>
+        /// <summary>
+        /// A load on the member in local axes: Kind 0 point force, 1 point moment, 2 linear
+        /// distributed force, 3 axial strain, 4 thermal curvature (Axis 1: the +y face expands,
+        /// bending about z; Axis 2: the +z face expands, bending about y), 5 linear distributed moment.
+        /// </summary>
         internal struct Piece
         {
             public int Kind;
@@ -217,6 +221,12 @@ namespace IXRARIX.FEA.Analysis
                     double wa = p.W(a), wb = p.W(b), f = (wa + wb) / 2 * (b - a);
                     AddForce(r, p.Axis, f, (b - a) * (b - a) * (wa + 2 * wb) / 6 + (a - about) * f);
                 }
+                else if (p.Kind == 5)
+                {
+                    double a = Math.Max(p.A, from), b = Math.Min(p.B, to);
+                    if (b > a)
+                        r[3 + p.Axis] += (p.W(a) + p.W(b)) / 2 * (b - a);
+                }
             }
             return r;
         }
@@ -250,7 +260,7 @@ namespace IXRARIX.FEA.Analysis
                 {
                     if (p.A > mR1 && p.A < x)
                         cuts.Add(p.A);
-                    if (p.Kind == 2 && p.B > mR1 && p.B < x)
+                    if ((p.Kind == 2 || p.Kind == 5) && p.B > mR1 && p.B < x)
                         cuts.Add(p.B);
                 }
             cuts.Sort();
@@ -274,19 +284,39 @@ namespace IXRARIX.FEA.Analysis
                     jMz += w * (x - xi) * s[5];
                 }
             }
+            // Thermal curvatures: an expanding +y face bends the member towards -y (v'' = -k), an
+            // expanding +z face towards -z (w'' = -k, so ry' = +k).
+            double kzRot = 0, kzDisp = 0, kyRot = 0, kyDisp = 0;
             if (pieces != null)
                 foreach (Piece p in pieces)
+                {
+                    double s = Math.Max(p.A, mR1), e = Math.Min(p.B, x);
                     if (p.Kind == 3)
-                        strain += p.WA * Math.Max(0, Math.Min(p.B, x) - Math.Max(p.A, mR1));
+                        strain += p.WA * Math.Max(0, e - s);
+                    else if (p.Kind == 4 && e > s)
+                    {
+                        double turn = p.WA * (e - s), move = p.WA * ((x - s) * (x - s) - (x - e) * (x - e)) / 2;
+                        if (p.Axis == 1)
+                        {
+                            kzRot -= turn;
+                            kzDisp -= move;
+                        }
+                        else
+                        {
+                            kyRot += turn;
+                            kyDisp -= move;
+                        }
+                    }
+                }
             double sl = x - mR1;
             return new[]
             {
                 u1[0] + mFA * iN + strain,
-                u1[1] + u1[5] * sl + mFZ * jMz + mFVy * iVy,
-                u1[2] - u1[4] * sl - mFY * jMy + mFVz * iVz,
+                u1[1] + u1[5] * sl + mFZ * jMz + mFVy * iVy + kzDisp,
+                u1[2] - u1[4] * sl - mFY * jMy + mFVz * iVz + kyDisp,
                 u1[3] + mFT * iT,
-                u1[4] + mFY * iMy,
-                u1[5] + mFZ * iMz
+                u1[4] + mFY * iMy + kyRot,
+                u1[5] + mFZ * iMz + kzRot
             };
         }
 
@@ -409,8 +439,15 @@ namespace IXRARIX.FEA.Analysis
                         pieces.Add(new Piece { Kind = 3, Axis = 0, A = 0, B = mL, WA = l.Magnitude1, WB = l.Magnitude1 });
                         continue;
                     }
-                    int kind = l.Type == FEMemberLoadType.PointForce ? 0 : l.Type == FEMemberLoadType.PointMoment ? 1 : 2;
-                    double a = Math.Max(0, Math.Min(mL, l.Start)), b = kind == 2 ? Math.Max(a, Math.Min(mL, l.End)) : a;
+                    if (l.Type == FEMemberLoadType.ThermalGradient)
+                    {
+                        if (l.Direction == FEMemberDirection.LocalY || l.Direction == FEMemberDirection.LocalZ)
+                            pieces.Add(new Piece { Kind = 4, Axis = (int)l.Direction, A = 0, B = mL, WA = l.Magnitude1, WB = l.Magnitude1 });
+                        continue;
+                    }
+                    int kind = l.Type == FEMemberLoadType.PointForce ? 0 : l.Type == FEMemberLoadType.PointMoment ? 1
+                        : l.Type == FEMemberLoadType.DistributedMoment ? 5 : 2;
+                    double a = Math.Max(0, Math.Min(mL, l.Start)), b = kind >= 2 ? Math.Max(a, Math.Min(mL, l.End)) : a;
                     if (l.Direction <= FEMemberDirection.LocalZ)
                         pieces.Add(new Piece { Kind = kind, Axis = (int)l.Direction, A = a, B = b, WA = l.Magnitude1, WB = l.Magnitude2 });
                     else

@@ -197,12 +197,25 @@ namespace IXRARIX.FEA.Analysis
             return b;
         }
 
-        /// <summary>Global nodal loads (6 per plate node) of the pressures (one per node, along local +z) and the self weight.</summary>
-        public double[] NodalLoads(IReadOnlyList<double> pressures, double[] gravity)
+        /// <summary>
+        /// Global nodal loads (6 per plate node) of the pressures (one per node, along local +z),
+        /// the self weight and a free thermal strain and curvature (the loads that strain the
+        /// plate as the temperature would if it were free).
+        /// </summary>
+        public double[] NodalLoads(IReadOnlyList<double> pressures, double[] gravity, double strain = 0, double curvature = 0)
         {
             var p = new double[mPlate.Nodes.Count * 6];
             double selfWeight = gravity != null ? mPlate.Density * mPlate.Thickness : 0;
             foreach (Tri tri in mTris)
+            {
+                if (strain != 0 || curvature != 0)
+                {
+                    double[] local = ThermalLoads(tri, strain, curvature);
+                    double[] global = DenseMatrix.TransposeMultiply(tri.T, local);
+                    for (int a = 0; a < 3; a++)
+                        for (int i = 0; i < 6; i++)
+                            p[tri.Corners[a] * 6 + i] += tri.Weight * global[a * 6 + i];
+                }
                 for (int a = 0; a < 3; a++)
                 {
                     int n = tri.Corners[a];
@@ -216,15 +229,42 @@ namespace IXRARIX.FEA.Analysis
                             p[n * 6 + i] += tri.Weight * selfWeight * tri.Area / 3 * gravity[i];
                     }
                 }
+            }
             return p;
+        }
+
+        /// <summary>Local loads (18) of a free strain and curvature on a triangle: ∫Bᵀ D ε0 dA.</summary>
+        private double[] ThermalLoads(Tri tri, double strain, double curvature)
+        {
+            var f = new double[18];
+            double[] e0 = { strain, strain, 0 };
+            double[] fm = DenseMatrix.TransposeMultiply(MembraneB(tri), DenseMatrix.Multiply(mDm, e0));
+            for (int a = 0; a < 3; a++)
+                for (int i = 0; i < 2; i++)
+                    f[a * 6 + i] = tri.Area * fm[a * 2 + i];
+            if (mPlate.MembraneOnly || curvature == 0)
+                return f;
+            double[] m0 = DenseMatrix.Multiply(mDb, new[] { curvature, curvature, 0 });
+            double[][] points = { new[] { 0.5, 0.0 }, new[] { 0.5, 0.5 }, new[] { 0.0, 0.5 } };
+            foreach (double[] q in points)
+            {
+                double[] fb = DenseMatrix.TransposeMultiply(BendingB(tri, q[0], q[1]), m0);
+                for (int a = 0; a < 3; a++)
+                    for (int i = 0; i < 3; i++)
+                        f[a * 6 + 2 + i] += tri.Area / 3 * fb[a * 3 + i];
+            }
+            return f;
         }
 
         /// <summary>
         /// Forces per unit length (Nx, Ny, Nxy, Mx, My, Mxy, Qx, Qy) in the plate's local axes at each
-        /// node and at the centre, from the global displacements of the plate nodes.
+        /// node and at the centre, from the global displacements of the plate nodes (less the free
+        /// thermal strain and curvature).
         /// </summary>
-        public void Recover(double[] u, out double[][] nodeForces, out double[] centre)
+        public void Recover(double[] u, out double[][] nodeForces, out double[] centre, double strain = 0, double curvature = 0)
         {
+            double[] n0 = DenseMatrix.Multiply(mDm, new[] { strain, strain, 0 });
+            double[] m0 = mPlate.MembraneOnly ? new double[3] : DenseMatrix.Multiply(mDb, new[] { curvature, curvature, 0 });
             int n = mPlate.Nodes.Count;
             nodeForces = new double[n][];
             var weight = new double[n];
@@ -242,10 +282,16 @@ namespace IXRARIX.FEA.Analysis
                 double[] ul = DenseMatrix.Multiply(tri.T, ug);
                 double[] um = { ul[0], ul[1], ul[6], ul[7], ul[12], ul[13] };
                 double[] nm = DenseMatrix.Multiply(mDm, DenseMatrix.Multiply(MembraneB(tri), um));
+                for (int i = 0; i < 3; i++)
+                    nm[i] -= n0[i];
                 double[] ub = { ul[2], ul[3], ul[4], ul[8], ul[9], ul[10], ul[14], ul[15], ul[16] };
                 var m = new double[3][];
                 for (int k = 0; k < 3; k++)
+                {
                     m[k] = mPlate.MembraneOnly ? new double[3] : DenseMatrix.Multiply(mDb, DenseMatrix.Multiply(BendingB(tri, at[k][0], at[k][1]), ub));
+                    for (int i = 0; i < 3; i++)
+                        m[k][i] -= m0[i];
+                }
                 // Moments are linear over the DKT triangle, so the shears are constant.
                 double d = 2 * tri.Area;
                 double x31 = tri.X[2] - tri.X[0], x12 = tri.X[0] - tri.X[1], y31 = tri.Y[2] - tri.Y[0], y12 = tri.Y[0] - tri.Y[1];

@@ -70,18 +70,25 @@ namespace IXRARIX.FEA.Analysis
                     Scatter(f, mMembers[m].EquivalentNodalLoads(pieces[m]), MemberNodes(m));
             }
             var plateLoads = new Dictionary<FEPlate, double[]>();
+            var plateThermal = new Dictionary<FEPlate, (double Strain, double Curvature)>();
             foreach (FEPlateLoad l in loadCase.PlateLoads)
             {
                 if (!plateLoads.TryGetValue(l.Plate, out double[] p))
                     plateLoads[l.Plate] = p = new double[l.Plate.Nodes.Count];
                 for (int i = 0; i < p.Length && i < l.Pressures.Count; i++)
                     p[i] += l.Pressures[i];
+                if (l.Strain != 0 || l.Curvature != 0)
+                {
+                    plateThermal.TryGetValue(l.Plate, out var t);
+                    plateThermal[l.Plate] = (t.Strain + l.Strain, t.Curvature + l.Curvature);
+                }
             }
             foreach (PlateElement plate in mPlates)
             {
                 plateLoads.TryGetValue(plate.Plate, out double[] p);
+                plateThermal.TryGetValue(plate.Plate, out var t);
                 if (p != null || (gravity != null && plate.Plate.Density != 0))
-                    Scatter(f, plate.NodalLoads(p, gravity), plate.Plate.Nodes.Select(n => n.Index).ToArray());
+                    Scatter(f, plate.NodalLoads(p, gravity, t.Strain, t.Curvature), plate.Plate.Nodes.Select(n => n.Index).ToArray());
             }
 
             // Right-hand side: loads on the free DOFs less the effect of support displacements.
@@ -115,12 +122,13 @@ namespace IXRARIX.FEA.Analysis
                 double[] up = Gather(u, pn);
                 double[] g = DenseMatrix.Multiply(mPlates[p].GlobalStiffness, up);
                 plateLoads.TryGetValue(mPlates[p].Plate, out double[] pl);
-                double[] eq = mPlates[p].NodalLoads(pl, gravity);
+                plateThermal.TryGetValue(mPlates[p].Plate, out var t);
+                double[] eq = mPlates[p].NodalLoads(pl, gravity, t.Strain, t.Curvature);
                 for (int i = 0; i < g.Length; i++)
                     g[i] -= eq[i];
                 Scatter(internalForces, g, pn);
-                mPlates[p].Recover(up, out double[][] nodeForces, out double[] centre);
-                plates[p] = new FEPlateResult(mPlates[p].Plate, nodeForces, centre);
+                mPlates[p].Recover(up, out double[][] nodeForces, out double[] centre, t.Strain, t.Curvature);
+                plates[p] = new FEPlateResult(mPlates[p].Plate, nodeForces, centre, g);
             }
             var springs = new FESpringResult[mModel.Springs.Count];
             var springReactions = new List<(IPoint3D, double[])>();
@@ -201,9 +209,9 @@ namespace IXRARIX.FEA.Analysis
         {
             if (pieces.Any(p => p.Kind <= 1))
                 return ETMemberType.POINT_MEMBERTYPE;
-            if (pieces.Any(p => p.Kind == 2 && (p.A > 1e-9 * length || p.B < length * (1 - 1e-9))))
+            if (pieces.Any(p => (p.Kind == 2 || p.Kind == 5) && (p.A > 1e-9 * length || p.B < length * (1 - 1e-9))))
                 return ETMemberType.PARTIAL_MEMBERTYPE;
-            return pieces.Any(p => p.Kind == 2) ? ETMemberType.UNIFORM_MEMBERTYPE : ETMemberType.NOLOAD_MEMBERTYPE;
+            return pieces.Any(p => p.Kind == 2 || p.Kind == 5) ? ETMemberType.UNIFORM_MEMBERTYPE : ETMemberType.NOLOAD_MEMBERTYPE;
         }
 
         /// <summary>K·u over all node DOFs (element by element).</summary>

@@ -4,8 +4,9 @@ namespace IXRARIX.FEA.Model
     /// A load on a member. Positions are distances from member end 1 (the member end after the
     /// offset) along the member, 0 to Length. A point load uses Start and Magnitude1; a
     /// distributed load runs from Start to End, varying linearly from Magnitude1 to Magnitude2
-    /// (force per length of member); a thermal load is the axial strain Magnitude1 over the whole
-    /// member. Build them with the static methods.
+    /// (force per length of member), a distributed moment likewise (moment per length); a thermal
+    /// load is the axial strain Magnitude1, a thermal gradient the curvature Magnitude1 across the
+    /// Direction (local y or z), over the whole member. Build them with the static methods.
     /// </summary>
     public class FEMemberLoad
     {
@@ -35,7 +36,7 @@ namespace IXRARIX.FEA.Model
         public double Magnitude2 { get; set; }
 
         /// <summary>True for a distributed load that covers the whole member.</summary>
-        public bool IsFullSpan => Type == FEMemberLoadType.Distributed && Start <= 1e-9 * Member.Length && End >= Member.Length * (1 - 1e-9);
+        public bool IsFullSpan => (Type == FEMemberLoadType.Distributed || Type == FEMemberLoadType.DistributedMoment) && Start <= 1e-9 * Member.Length && End >= Member.Length * (1 - 1e-9);
 
         public static FEMemberLoad PointForce(Member member, FEMemberDirection direction, double at, double force)
             => new FEMemberLoad(member, FEMemberLoadType.PointForce, direction, at, at, force, force);
@@ -48,6 +49,21 @@ namespace IXRARIX.FEA.Model
 
         public static FEMemberLoad Linear(Member member, FEMemberDirection direction, double start, double end, double startPerLength, double endPerLength)
             => new FEMemberLoad(member, FEMemberLoadType.Distributed, direction, start, end, startPerLength, endPerLength);
+
+        /// <summary>
+        /// A linearly varying distributed moment (per unit length) about the direction's axis from
+        /// start to end.
+        /// </summary>
+        public static FEMemberLoad LinearMoment(Member member, FEMemberDirection direction, double start, double end, double startPerLength, double endPerLength)
+            => new FEMemberLoad(member, FEMemberLoadType.DistributedMoment, direction, start, end, startPerLength, endPerLength);
+
+        /// <summary>
+        /// A free thermal curvature over the whole member: the thermal coefficient times the
+        /// temperature gradient across the section along local y (LocalY) or local z (LocalZ),
+        /// positive when the + face expands.
+        /// </summary>
+        public static FEMemberLoad ThermalGradient(Member member, FEMemberDirection across, double strainPerLength)
+            => new FEMemberLoad(member, FEMemberLoadType.ThermalGradient, across, 0, member.Length, strainPerLength, strainPerLength);
 
         /// <summary>A free axial strain (thermal coefficient times temperature change), positive lengthening.</summary>
         public static FEMemberLoad Thermal(Member member, double strain)

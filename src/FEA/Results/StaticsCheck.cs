@@ -44,12 +44,16 @@ namespace IXRARIX.FEA.Results
         public double Balance(GlobalDOF dof) => Applied(dof) + Reaction(dof);
 
         /// <summary>
-        /// The balance as a percentage of the larger of the applied and reaction totals; zero
-        /// when both are zero.
+        /// The balance as a percentage of the larger of the applied and reaction totals, or of the
+        /// largest applied total of the same kind (force or moment) where that is larger, so that
+        /// rounding in an unloaded direction is not counted as an error; zero when all are zero.
         /// </summary>
         public double PercentError(GlobalDOF dof)
         {
+            int first = (int)dof < 3 ? 0 : 3;
             double scale = Math.Max(Math.Abs(Applied(dof)), Math.Abs(Reaction(dof)));
+            for (int i = first; i < first + 3; ++i)
+                scale = Math.Max(scale, Math.Abs(mApplied[i]));
             if (scale <= double.Epsilon)
                 return 0;
             return 100.0 * Math.Abs(Balance(dof)) / scale;

@@ -63,12 +63,31 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
+        /// The result cases the strength checks of the parameters are made with: the strength
+        /// (and user) combinations for LRFD, the allowable ones for ASD; when the design cases
+        /// hold none of them, every design case, which the warning says.
+        /// </summary>
+        private static IReadOnlyList<ResultCase> StrengthCases(ParametersBuilder parameters, IReadOnlyList<ResultCase> cases, List<string> warnings)
+        {
+            bool asd = MemberDesigner.IsASD(parameters);
+            var strength = cases.Where(rc => rc.Parent is FactoredCombination fc && (asd
+                    ? fc.CombinationType == CombinationType.Allowable || fc.CombinationType == CombinationType.AllowableAndDeflections
+                    : fc.CombinationType == CombinationType.Strength || fc.CombinationType == CombinationType.User))
+                .ToList();
+            if (strength.Count > 0)
+                return strength;
+            if (parameters.DesignType != MemberDesignType.Generic)
+                warnings.Add($"There are no {(asd ? "allowable" : "strength")} combinations; the strength checks were made with every design case.");
+            return cases;
+        }
+
+        /// <summary>
         /// The unity checks of a design member given <paramref name="section"/> and the group's
-        /// parameters. The analysis was made with the member's own section, so when another
-        /// section is tried its deflections are those of the analysis scaled by the ratio of the
-        /// moments of inertia. The deflection limits are the checks every design type shares; the
-        /// strength checks of the material codes are not part of this program's design library
-        /// yet, which the check says as a warning.
+        /// parameters: the strength checks of its code (MemberDesigner) in the strength cases,
+        /// and the deflection limits every design type shares. The analysis was made with the
+        /// member's own section, so when another section is tried the forces are those of the
+        /// analysis and its deflections are those of the analysis scaled by the ratio of the
+        /// moments of inertia.
         /// </summary>
         private static MemberCheck CheckMember(DesignMember member, ISection section, ParametersBuilder parameters, IReadOnlyList<ResultCase> cases)
         {
@@ -102,8 +121,15 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             if (!any)
                 errors.Add($"The analysis has no results for {member.Name}.");
-            if (parameters.DesignType != MemberDesignType.Generic)
-                warnings.Add($"The {parameters.DesignType.Name()} strength checks are not available in this design library; only the deflection limits were checked.");
+            else
+            {
+                foreach (var rc in StrengthCases(parameters, cases, warnings))
+                {
+                    var result = rc.MemberResults.FirstOrDefault(r => r.ModelObject == member.Member);
+                    if (result != null && result.Locations > 0)
+                        MemberDesigner.AddStrengthChecks(checks, warnings, errors, member, section, parameters, result);
+                }
+            }
 
             return new MemberCheck(checks, warnings, errors);
         }
@@ -167,13 +193,54 @@ namespace IXRARIX.VisualAnalysis.Data
             }
         }
 
+        /// <summary>
+        /// Gives each plate of the meshes whose checks are enabled its flexure checks
+        /// (PlateDesigner) from the strength combinations, or every design case when there are
+        /// none; without analysis results the checks are left empty.
+        /// </summary>
+        private void RecheckMeshes(IEnumerable<DesignMesh> meshes)
+        {
+            var cases = DesignResultCases();
+            if (cases.Count == 0)
+                return;
+            var strength = cases.Where(rc => rc.Parent is FactoredCombination fc
+                    && (fc.CombinationType == CombinationType.Strength || fc.CombinationType == CombinationType.User))
+                .ToList();
+            foreach (var mesh in meshes)
+            {
+                foreach (var plate in mesh.Plates)
+                {
+                    if (!mesh.Parameters.Enabled)
+                    {
+                        plate.Check = null;
+                        continue;
+                    }
+                    var check = PlateDesigner.Check(plate, mesh.Parameters, strength.Count > 0 ? strength : cases);
+                    plate.Check = strength.Count > 0 ? check
+                        : new ConcretePlateCheck(check.Checks, check.Warnings.Append("There are no strength combinations; the slab was designed with every design case."),
+                            check.Errors, AllLayers(mesh.Parameters.Reinforcement ?? SingleMatReinforcement.Default)
+                                .Select(l => new KeyValuePair<Tuple<bool?, bool>, double?>(Tuple.Create(l.Positive, l.X), check.AsReqd(l.Positive, l.X))));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The design checks of the whole project against the analysis results: every design
+        /// group's members and every design mesh's plates. The pipeline's design stage runs it.
+        /// </summary>
+        private void RunProjectDesignChecks()
+        {
+            RecheckGroups(mDesign.DesignGroups);
+            RecheckMeshes(mDesign.DesignMeshes);
+        }
+
         #endregion
 
         #region Member optimization
 
         /// <summary>
         /// Tries the sizes the search offers, lightest first, on every member of the group and
-        /// returns those that pass (at most <paramref name="toReturn"/>; all when null), each with
+        /// returns those that pass strength and deflection (at most <paramref name="toReturn"/>; all when null), each with
         /// its worst unity and governing check. A cancelled search returns what it found so far.
         /// </summary>
         public Task<OptimizationResultSet> OptimizeAsync(DesignGroup group, ISectionSearchParameters parameters, EventTaskProgress progress, CancellationToken cancel, int? toReturn)

@@ -111,6 +111,7 @@ namespace IXRARIX.VisualAnalysis.Data
             ReadFile.DoubleCheckVersion(stream, version);
 
             int lostNotes = mNotes.Count(n => n.ConnectedTo == null && (n.Type == StickeyNote.NoteType.Relative2D || n.Type == StickeyNote.NoteType.Relative3D));
+            StartAfterRead();
             return lostNotes > 0 ? $"{lostNotes} note(s) lost the object they pointed to." : null;
         }
 
@@ -171,6 +172,7 @@ namespace IXRARIX.VisualAnalysis.Data
             {
                 warnings = $"{skipped} object(s) of the legacy project could not be converted.";
             }
+            StartAfterRead();
         }
 
         private static bool TryDouble(XElement element, string name, out double value)

@@ -174,14 +174,18 @@ namespace IXRARIX.VisualAnalysis.Data
         public void BlastAllWork()
         {
             mWorkStopped = true;
+            CancelPipeline();
         }
 
         /// <summary>
-        /// Resumes the background work stopped by BlastAllWork.
+        /// Resumes the background work stopped by BlastAllWork and runs the whole pipeline again
+        /// from the model as it is (also when automatic analysis is off: this is how an analysis
+        /// is asked for).
         /// </summary>
         public void RestartAllWork()
         {
             mWorkStopped = false;
+            StartPipeline();
         }
 
         /// <summary>
@@ -202,6 +206,10 @@ namespace IXRARIX.VisualAnalysis.Data
             var change = new Change(ChangeType.Data);
             change.InvalidateAll();
             DropDerivedData(change);
+            foreach (var serviceCase in mLoadManager.ServiceCases)
+            {
+                serviceCase.SetGeneratedLoads(Enumerable.Empty<AreaMemberLoad>(), Enumerable.Empty<AreaPlateLoad>());
+            }
             return change;
         }
 
@@ -257,7 +265,13 @@ namespace IXRARIX.VisualAnalysis.Data
             {
                 change.InvalidateAll();
             }
+            if (!change.HasError && (change.DeleteMesh || change.DeleteAreaLoads || change.DeleteAnalysisResults || change.DeleteResultChecks || change.DeleteUnityChecks))
+            {
+                // The running pipeline works on the old model: stop it before its data go.
+                CancelPipeline();
+            }
             DropDerivedData(change);
+            RestartAfterChange(change);
             return change;
         }
 

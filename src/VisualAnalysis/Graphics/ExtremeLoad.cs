@@ -6,7 +6,8 @@ using System.Linq;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {

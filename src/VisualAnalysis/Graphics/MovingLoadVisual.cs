@@ -14,7 +14,8 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Management;
 
 using Point3D = System.Windows.Media.Media3D.Point3D;

@@ -6,7 +6,8 @@ using IXRARIX.FEA.Load;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Prism;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Resources;
 
 

@@ -6,7 +6,8 @@ using Ab3d.DirectX;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 
 namespace IXRARIX.VisualAnalysis.Graphics

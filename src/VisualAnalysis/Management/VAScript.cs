@@ -8,7 +8,6 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Units;
-using IXRARIX.Core.Units.Support;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
@@ -26,13 +25,12 @@ using static Microsoft.CodeAnalysis.CSharp.Scripting.CSharpScript;
 using static Microsoft.CodeAnalysis.Scripting.ScriptOptions;
 using DesignGroup = IXRARIX.VisualAnalysis.Data.Design.DesignGroup;
 using DesignMesh = IXRARIX.VisualAnalysis.Data.Design.DesignMesh;
-using Licensing = IXRARIX.Core.Licensing;
 using NodeResult = IXRARIX.VisualAnalysis.Data.Results.NodeResult;
-using PlateLoadType = IXRARIX.FEA.Load.PlateLoadType;
 using ResultCase = IXRARIX.VisualAnalysis.Data.Results.ResultCase;
 
 namespace IXRARIX.VisualAnalysis.Management
 {
+	using Licensing = IXRARIX.Core.Licensing;
 
 	public partial class VAScript : IScript
 	{

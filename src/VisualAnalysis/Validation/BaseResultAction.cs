@@ -9,9 +9,8 @@ using IXRARIX.Design.Plates.Results;
 using IXRARIX.FEA;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Management.VA;
-using IXRARIX.VisualAnalysis.Management.VA.Commands;
-using IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using ResultRange = IXRARIX.Core.Engineering.Results.ResultRange;
 using System.Collections.Immutable;
 
@@ -257,11 +256,13 @@ namespace IXRARIX.VisualAnalysis.Validation
         }
 
         /// <summary>
-        /// Keys are compared ignoring case under the invariant culture.
+        /// Keys are compared ignoring case under the invariant culture. For an enum the map holds
+        /// each value under its name.
         /// </summary>
         protected static ImmutableDictionary<string, T> GetMap<T>()
         {
-            return ImmutableDictionary.Create<string, T>(StringComparer.InvariantCultureIgnoreCase);
+            var map = ImmutableDictionary.Create<string, T>(StringComparer.InvariantCultureIgnoreCase);
+            return typeof(T).IsEnum ? map.AddRange(Enum.GetValues(typeof(T)).Cast<T>().Select(v => new KeyValuePair<string, T>(v.ToString(), v))) : map;
         }
 
         protected double GetExtremeResult(ResultRange results, bool wantMax)

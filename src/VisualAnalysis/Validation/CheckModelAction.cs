@@ -4,7 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Validation
 {

@@ -4,8 +4,8 @@ using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Utility;
 using IXRARIX.FEA.Results;
 using IXRARIX.UI.Validation;
-using IXRARIX.VisualAnalysis.Management.VA;
-using IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Validation
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
-using IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.UI.Validation;
 using IXRARIX.Data;
 

@@ -17,6 +17,16 @@ namespace IXRARIX.VisualAnalysis.Validation
     {
         private ImmutableDictionary<string, SideUnitResult> SideUnitMap;
 
+        /// <summary>
+        /// False gives "ValSide", which compares the result with the expected value; true gives
+        /// "GetSide", which stores it in a variable.
+        /// </summary>
+        public ValidateAreaSideAction(bool get)
+            : base(get ? "GetSide" : "ValSide")
+        {
+            SideUnitMap = GetMap<SideUnitResult>();
+        }
+
         protected override string Validate(IReadOnlyList<string> tokens)
         {
             string sError =  CheckNumberOfTokens(tokens, 5);

@@ -13,6 +13,15 @@ namespace IXRARIX.VisualAnalysis.Validation
     /// </summary>
     public class ValidateCableAction : BaseResultAction
     {
+        /// <summary>
+        /// False gives "ValCable", which compares the force with the expected one; true gives
+        /// "GetCable", which stores it in a variable.
+        /// </summary>
+        public ValidateCableAction(bool get)
+            : base(get ? "GetCable" : "ValCable")
+        {
+        }
+
         protected override string Validate(IReadOnlyList<string> tokens)
         {
             string sError =  CheckNumberOfTokens(tokens, 5);

@@ -5,7 +5,8 @@ using System.Collections.Immutable;
 using System.Linq;
 using IXRARIX.FEA;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Validation
 {
@@ -16,6 +17,16 @@ namespace IXRARIX.VisualAnalysis.Validation
     public class ValidateDynamicsAction : BaseResultAction
     {
         private ImmutableDictionary<string, Cartesian> ModalMassMap;
+
+        /// <summary>
+        /// False gives "ValDynamics", which compares the modal mass with the expected one; true
+        /// gives "GetDynamics", which stores it in a variable.
+        /// </summary>
+        public ValidateDynamicsAction(bool get)
+            : base(get ? "GetDynamics" : "ValDynamics")
+        {
+            ModalMassMap = GetMap<Cartesian>();
+        }
 
         protected override string Validate(IReadOnlyList<string> tokens)
         {

@@ -11,7 +11,8 @@ using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using Member = IXRARIX.VisualAnalysis.Data.Structure.Member;
 
 namespace IXRARIX.VisualAnalysis.Validation
@@ -26,6 +27,19 @@ namespace IXRARIX.VisualAnalysis.Validation
         private ImmutableDictionary<string, MemberForce> ForceTypeMap;
         private ImmutableDictionary<string, MemberStress> StressTypeMap;
         private ImmutableDictionary<string, OffsetLocation> OffsetMap;
+
+        /// <summary>
+        /// False gives "ValMember", which compares the value with the expected one; true gives
+        /// "GetMember", which stores it in a variable.
+        /// </summary>
+        public ValidateMemberAction(bool get)
+            : base(get ? "GetMember" : "ValMember")
+        {
+            DisplacementTypeMap = GetMap<MemberDisplacement>();
+            ForceTypeMap = GetMap<MemberForce>();
+            StressTypeMap = GetMap<MemberStress>();
+            OffsetMap = GetMap<OffsetLocation>();
+        }
 
         protected override string Validate(IReadOnlyList<string> tokens)
         {

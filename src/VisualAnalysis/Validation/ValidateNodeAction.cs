@@ -23,6 +23,15 @@ namespace IXRARIX.VisualAnalysis.Validation
       );
 
     /// <summary>
+    /// False gives "ValNode", which compares the result with the expected value; true gives
+    /// "GetNode", which stores it in a variable.
+    /// </summary>
+    public ValidateNodeAction(bool get)
+      : base(get ? "GetNode" : "ValNode")
+    {
+    }
+
+    /// <summary>
     /// Expects exactly five tokens: command, node name, result case, result name, expected or
     /// stored value.
     /// </summary>

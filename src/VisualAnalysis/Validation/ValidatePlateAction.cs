@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using IXRARIX.Core.Engineering.Plate;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
@@ -11,7 +10,8 @@ using IXRARIX.Design.Results;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using static IXRARIX.Core.Utility.FunctionalExtensions;
 
 namespace IXRARIX.VisualAnalysis.Validation
@@ -49,6 +49,15 @@ namespace IXRARIX.VisualAnalysis.Validation
       .Add("mid", PlatePlane.MidPlane)
       .Add("top", PlatePlane.TopPlane)
       .Add("bot", PlatePlane.BottomPlane);
+
+    /// <summary>
+    /// False gives "ValPlate", which compares the value with the expected one; true gives
+    /// "GetPlate", which stores it in a variable.
+    /// </summary>
+    public ValidatePlateAction(bool get)
+      : base(get ? "GetPlate" : "ValPlate")
+    {
+    }
 
     /// <summary>
     /// The token count alone picks the form: seven is an analysis result, five is a design detail

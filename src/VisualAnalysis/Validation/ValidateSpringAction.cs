@@ -3,13 +3,23 @@ using IXRARIX.Core.Engineering.Results;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using static IXRARIX.Core.Utility.FunctionalExtensions;
 
 namespace IXRARIX.VisualAnalysis.Validation
 {
   public class ValidateSpringAction : BaseResultAction
   {
+    /// <summary>
+    /// False gives "ValSpring", which compares the result with the expected value; true gives
+    /// "GetSpring", which stores it in a variable.
+    /// </summary>
+    public ValidateSpringAction(bool get)
+      : base(get ? "GetSpring" : "ValSpring")
+    {
+    }
+
     /// <summary>
     /// Same five-token layout as the node command, but the result name only chooses displacement or
     /// force.

@@ -29,6 +29,11 @@ namespace IXRARIX.Core.Utility.Reflection
             Maximum = numDecimals;
         }
 
+        /// <summary>
+        /// No limits: every int is accepted.
+        /// </summary>
+        public static IntValueRange Default { get; } = new IntValueRange(int.MaxValue, int.MinValue);
+
         public int Minimum { get; }
 
         public int Maximum { get; }

@@ -83,6 +83,43 @@ namespace IXRARIX.VisualAnalysis.Data.Reporting
             {
                 Text("Spring"), Text("Result Case"), Text("Force"), Text("Displacement")
             }),
+            new TableType("Member Results", TableGroup.Results, typeof(MemberResultsTable), new[]
+            {
+                Text("Member"), Text("Result Case"), Number("Offset", Coordinate),
+                Number("Fx", ETUnit.FORCE_UNIT), Number("Vy", ETUnit.FORCE_UNIT), Number("Vz", ETUnit.FORCE_UNIT),
+                Number("Mx", ETUnit.MOMENT_UNIT), Number("My", ETUnit.MOMENT_UNIT), Number("Mz", ETUnit.MOMENT_UNIT),
+                Number("Dx", Displacement), Number("Dy", Displacement), Number("Dz", Displacement)
+            }, true, new[] { 5, 6, 7, 11 }),
+            new TableType("Cable Results", TableGroup.Results, typeof(CableResultsTable), new[]
+            {
+                Text("Cable"), Text("Result Case"), Number("Offset", Coordinate),
+                Number("Force", ETUnit.FORCE_UNIT), Number("Stress", ETUnit.STRESS_UNIT),
+                Number("DX", Displacement), Number("DY", Displacement), Number("DZ", Displacement)
+            }, true, new[] { 7 }),
+            new TableType("Plate Results", TableGroup.Results, typeof(PlateResultsTable), new[]
+            {
+                Text("Plate"), Text("Result Case"), Text("Location"),
+                Number("Mx", ETUnit.LINEAR_MOMENT_UNIT), Number("My", ETUnit.LINEAR_MOMENT_UNIT), Number("Mxy", ETUnit.LINEAR_MOMENT_UNIT),
+                Number("Vx", ETUnit.LINEAR_FORCE_UNIT), Number("Vy", ETUnit.LINEAR_FORCE_UNIT)
+            }),
+            new TableType("Area Side Results", TableGroup.Results, typeof(AreaSideResultsTable), new[]
+            {
+                Text("Side"), Text("Area"), Text("Result Case"), Number("Length", Coordinate),
+                Number("Axial", ETUnit.FORCE_UNIT), Number("In-plane\nShear", ETUnit.FORCE_UNIT),
+                Number("Flexural\nShear", ETUnit.FORCE_UNIT), Number("Flexural\nMoment", ETUnit.MOMENT_UNIT),
+                Number("Overturning\nMoment", ETUnit.MOMENT_UNIT)
+            }),
+            new TableType("Statics Check", TableGroup.Results, typeof(StaticsCheckTable), new[]
+            {
+                Text("Result Case"),
+                Number("FX\nApplied", ETUnit.FORCE_UNIT), Number("FX\nReaction", ETUnit.FORCE_UNIT),
+                Number("FY\nApplied", ETUnit.FORCE_UNIT), Number("FY\nReaction", ETUnit.FORCE_UNIT),
+                Number("FZ\nApplied", ETUnit.FORCE_UNIT), Number("FZ\nReaction", ETUnit.FORCE_UNIT),
+                Number("MX\nApplied", ETUnit.MOMENT_UNIT), Number("MX\nReaction", ETUnit.MOMENT_UNIT),
+                Number("MY\nApplied", ETUnit.MOMENT_UNIT), Number("MY\nReaction", ETUnit.MOMENT_UNIT),
+                Number("MZ\nApplied", ETUnit.MOMENT_UNIT), Number("MZ\nReaction", ETUnit.MOMENT_UNIT),
+                Number("Error\n%", ETUnit.UNITLESS_UNIT)
+            }, true, new[] { 5, 6, 7, 8, 9, 10 }),
             new TableType("Member Local Displacements", TableGroup.Results, typeof(MemberLocalDisplacementsTable), new[]
             {
                 Text("Member"), Text("Result Case"), Number("Offset", Coordinate),
@@ -101,6 +138,11 @@ namespace IXRARIX.VisualAnalysis.Data.Reporting
             {
                 Text("Design Group"), Text("Design Type"), Text("Count"), Text("Members")
             }),
+            new TableType("Member Design Checks", TableGroup.Design, typeof(MemberPlanCheckTable), new[]
+            {
+                Text("Member"), Text("Section"), Text("Material"), Number("Length", Coordinate),
+                Number("Unity", ETUnit.UNITLESS_UNIT), Text("Governing\nCheck"), Text("Outcome")
+            }),
         };
 
         /// <summary>
@@ -111,6 +153,8 @@ namespace IXRARIX.VisualAnalysis.Data.Reporting
             yield return Style("Model Summary", "Nodes", "Members", "Plates", "Springs", "Cables", "Areas");
             yield return Style("Loads Summary", "Service Cases", "Nodal Loads");
             yield return Style("Results Summary", "Node Results", "Member End Forces", "Spring Results", "Member Concise Local Displacements");
+            yield return Style("Detailed Results", "Statics Check", "Node Results", "Member Results", "Plate Results", "Cable Results", "Spring Results", "Area Side Results");
+            yield return Style("Design Summary", "Design Groups", "Member Design Checks");
         }
 
         private static VATextReport Style(string name, params string[] tableTitles)

@@ -232,6 +232,13 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public bool RemoveEmbed(AreaEmbed embed) => mEmbeds.Remove(embed);
 
+        /// <summary>
+        /// A mesh for drawing the area: its boundary inset by shrinkLength less its holes (grown
+        /// by it); null when the boundary has no area.
+        /// </summary>
+        public BasicMesh DrawingMesh(double shrinkLength)
+            => AreaMesher.DrawingMesh(Vertices, mEmbeds.Where(e => e.IsHole).Select(e => e.Vertices), shrinkLength);
+
         public int HoleCount => mEmbeds.Count(e => e.IsHole);
 
         public double HoleArea => mEmbeds.Where(e => e.IsHole).Sum(e => e.Area);

@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using IXRARIX.Core.Engineering;
+using IXRARIX.FEA.Interop;
+using IXRARIX.FEA.Model;
+
+namespace IXRARIX.FEA.Analysis
+{
+    /// <summary>
+    /// The equations of motion of an FEModel for the dynamic analyses: the stiffness K (the same
+    /// elements, supports and locked DOFs as StaticAnalysis, skyline storage in reverse Cuthill-McKee node order) and a
+    /// lumped, diagonal mass M over the free DOFs. Factor(cK, cM) makes the LDLᵀ factor of
+    /// cK·K + cM·M, which may be indefinite (a shifted eigenproblem); its negative pivots count the
+    /// eigenvalues below the shift.
+    /// </summary>
+    internal sealed class DynamicSystem
+    {
+        private readonly FEModel mModel;
+        private readonly MemberElement[] mMembers;
+        private readonly PlateElement[] mPlates;
+        private readonly int[] mFirst;
+        private readonly long[] mStart;
+        private readonly double[] mK;
+
+        /// <param name="nodeMasses">Mass per global node DOF (nodes × 6); null for none.</param>
+        public DynamicSystem(FEModel model, IReadOnlyList<double> nodeMasses, CancellationToken cancel)
+        {
+            mModel = model;
+            int nodes = model.Nodes.Count;
+            for (int n = 0; n < nodes; n++)
+                if (model.Nodes[n].Index != n)
+                    throw new FEAStopException("The model's nodes are not numbered in order.", ETTaskError.BAD_MODEL, model.Nodes[n]);
+            mMembers = model.Members.Select(m => new MemberElement(m)).ToArray();
+            mPlates = model.Plates.Select(p => new PlateElement(p)).ToArray();
+            var elements = Elements().ToList();
+            if (cancel.IsCancellationRequested)
+                throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
+
+            // Supports, structure-type DOFs and DOFs without stiffness are not equations.
+            var diagonal = new double[nodes * 6];
+            foreach (var (k, en) in elements)
+                for (int a = 0; a < en.Length; a++)
+                    for (int i = 0; i < 6; i++)
+                        diagonal[en[a] * 6 + i] += k[a * 6 + i, a * 6 + i];
+            double maxT = 0, maxR = 0;
+            for (int d = 0; d < diagonal.Length; d++)
+                if (d % 6 < 3)
+                    maxT = Math.Max(maxT, diagonal[d]);
+                else
+                    maxR = Math.Max(maxR, diagonal[d]);
+            Equation = new int[nodes * 6];
+            Fixed = new bool[nodes * 6];
+            int count = 0;
+            foreach (int node in NodeOrder(elements, nodes))
+                for (int i = 0; i < 6; i++)
+                {
+                    int d = node * 6 + i;
+                    bool structural = (model.StructureType == FEStructureType.PlaneFrame && (i == 2 || i == 3 || i == 4))
+                                      || (model.StructureType == FEStructureType.SpaceTruss && i >= 3);
+                    Fixed[d] = structural || model.Nodes[node].IsFixed((GlobalDOF)i);
+                    bool locked = !Fixed[d] && diagonal[d] <= 1e-13 * (i < 3 ? maxT : maxR);
+                    Equation[d] = Fixed[d] || locked ? -1 : count++;
+                }
+            Size = count;
+
+            mFirst = new int[count];
+            for (int i = 0; i < count; i++)
+                mFirst[i] = i;
+            foreach (var (_, en) in elements)
+            {
+                int low = int.MaxValue;
+                foreach (int e in EquationsOf(en))
+                    low = Math.Min(low, e);
+                foreach (int e in EquationsOf(en))
+                    mFirst[e] = Math.Min(mFirst[e], low);
+            }
+            mStart = new long[count + 1];
+            for (int i = 0; i < count; i++)
+                mStart[i + 1] = mStart[i] + (i - mFirst[i] + 1);
+            mK = new double[mStart[count]];
+            foreach (var (k, en) in elements)
+                for (int a = 0; a < en.Length * 6; a++)
+                {
+                    int ea = Equation[en[a / 6] * 6 + a % 6];
+                    if (ea < 0)
+                        continue;
+                    for (int b = 0; b < en.Length * 6; b++)
+                    {
+                        int eb = Equation[en[b / 6] * 6 + b % 6];
+                        if (eb >= 0 && eb <= ea && k[a, b] != 0)
+                            mK[mStart[ea] + eb - mFirst[ea]] += k[a, b];
+                    }
+                }
+
+            Mass = new double[count];
+            if (nodeMasses != null)
+                for (int d = 0; d < nodes * 6 && d < nodeMasses.Count; d++)
+                    if (Equation[d] >= 0 && nodeMasses[d] > 0)
+                        Mass[Equation[d]] = nodeMasses[d];
+        }
+
+        /// <summary>Reverse Cuthill-McKee order of the nodes over the element connectivity (a narrow profile).</summary>
+        private static List<int> NodeOrder(List<(double[,] K, int[] Nodes)> elements, int nodes)
+        {
+            var adjacent = new HashSet<int>[nodes];
+            for (int n = 0; n < nodes; n++)
+                adjacent[n] = new HashSet<int>();
+            foreach (var (_, en) in elements)
+                foreach (int a in en)
+                    foreach (int b in en)
+                        if (a != b)
+                            adjacent[a].Add(b);
+            var order = new List<int>(nodes);
+            var seen = new bool[nodes];
+            foreach (int start in Enumerable.Range(0, nodes).OrderBy(n => adjacent[n].Count))
+            {
+                if (seen[start])
+                    continue;
+                var queue = new Queue<int>();
+                queue.Enqueue(start);
+                seen[start] = true;
+                while (queue.Count > 0)
+                {
+                    int n = queue.Dequeue();
+                    order.Add(n);
+                    foreach (int next in adjacent[n].Where(x => !seen[x]).OrderBy(x => adjacent[x].Count))
+                    {
+                        seen[next] = true;
+                        queue.Enqueue(next);
+                    }
+                }
+            }
+            order.Reverse();
+            return order;
+        }
+
+        /// <summary>The equation of each global node DOF (node × 6 + dof), -1 for none.</summary>
+        public int[] Equation { get; }
+
+        /// <summary>Whether each global node DOF is supported (or removed by the structure type).</summary>
+        public bool[] Fixed { get; }
+
+        /// <summary>The number of equations.</summary>
+        public int Size { get; }
+
+        /// <summary>The lumped mass of each equation.</summary>
+        public double[] Mass { get; }
+
+        public FEModel Model => mModel;
+
+        private IEnumerable<int> EquationsOf(int[] nodes)
+        {
+            foreach (int n in nodes)
+                for (int i = 0; i < 6; i++)
+                    if (Equation[n * 6 + i] >= 0)
+                        yield return Equation[n * 6 + i];
+        }
+
+        private IEnumerable<(double[,] K, int[] Nodes)> Elements()
+        {
+            foreach (MemberElement m in mMembers)
+                yield return (m.GlobalStiffness, new[] { m.Member.Node1.Index, m.Member.Node2.Index });
+            foreach (PlateElement p in mPlates)
+                yield return (p.GlobalStiffness, p.Plate.Nodes.Select(n => n.Index).ToArray());
+            foreach (FESpring s in mModel.Springs)
+            {
+                double[] d = s.UnitDirection();
+                var k = new double[6, 6];
+                int o = s.IsRotational ? 3 : 0;
+                for (int i = 0; i < 3; i++)
+                    for (int j = 0; j < 3; j++)
+                        k[o + i, o + j] = s.Stiffness * d[i] * d[j];
+                yield return (k, new[] { s.Node.Index });
+            }
+        }
+
+        /// <summary>K·x over the equations.</summary>
+        public double[] MultiplyK(double[] x)
+        {
+            var r = new double[Size];
+            for (int i = 0; i < Size; i++)
+            {
+                long s = mStart[i] - mFirst[i];
+                double sum = 0;
+                for (int j = mFirst[i]; j < i; j++)
+                {
+                    double k = mK[s + j];
+                    sum += k * x[j];
+                    r[j] += k * x[i];
+                }
+                r[i] += sum + mK[s + i] * x[i];
+            }
+            return r;
+        }
+
+        /// <summary>The diagonal of K over the equations.</summary>
+        public double[] KDiagonal()
+        {
+            var r = new double[Size];
+            for (int i = 0; i < Size; i++)
+                r[i] = mK[mStart[i] + i - mFirst[i]];
+            return r;
+        }
+
+        /// <summary>K·u over all node DOFs (element by element, supports included).</summary>
+        public double[] MultiplyFullK(double[] u)
+        {
+            var r = new double[u.Length];
+            foreach (var (k, nodes) in Elements())
+            {
+                var v = new double[nodes.Length * 6];
+                for (int a = 0; a < nodes.Length; a++)
+                    Array.Copy(u, nodes[a] * 6, v, a * 6, 6);
+                double[] f = DenseMatrix.Multiply(k, v);
+                for (int a = 0; a < nodes.Length; a++)
+                    for (int i = 0; i < 6; i++)
+                        r[nodes[a] * 6 + i] += f[a * 6 + i];
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// The global nodal loads (nodes × 6) of a load case: nodal loads plus the loads equivalent
+        /// to the member, plate and self-weight loads (as StaticAnalysis applies them).
+        /// </summary>
+        public double[] LoadVector(FELoadCase loadCase) => LoadVector(mModel, mMembers, mPlates, loadCase);
+
+        internal static double[] LoadVector(FEModel model, MemberElement[] members, PlateElement[] plates, FELoadCase loadCase)
+        {
+            var f = new double[model.Nodes.Count * 6];
+            double[] gravity = loadCase.Gravity == null ? null : new[] { loadCase.Gravity.X, loadCase.Gravity.Y, loadCase.Gravity.Z };
+            foreach (var (node, dof, value) in loadCase.NodalLoads)
+                f[node.Index * 6 + (int)dof] += value;
+            var memberLoads = loadCase.MemberLoads.ToLookup(l => l.Member);
+            foreach (MemberElement m in members)
+            {
+                var pieces = m.Pieces(memberLoads[m.Member], gravity);
+                if (pieces.Count == 0)
+                    continue;
+                double[] p = m.EquivalentNodalLoads(pieces);
+                for (int i = 0; i < 6; i++)
+                {
+                    f[m.Member.Node1.Index * 6 + i] += p[i];
+                    f[m.Member.Node2.Index * 6 + i] += p[6 + i];
+                }
+            }
+            var plateLoads = new Dictionary<FEPlate, double[]>();
+            var plateThermal = new Dictionary<FEPlate, (double Strain, double Curvature)>();
+            foreach (FEPlateLoad l in loadCase.PlateLoads)
+            {
+                if (!plateLoads.TryGetValue(l.Plate, out double[] p))
+                    plateLoads[l.Plate] = p = new double[l.Plate.Nodes.Count];
+                for (int i = 0; i < p.Length && i < l.Pressures.Count; i++)
+                    p[i] += l.Pressures[i];
+                if (l.Strain != 0 || l.Curvature != 0)
+                {
+                    plateThermal.TryGetValue(l.Plate, out var t);
+                    plateThermal[l.Plate] = (t.Strain + l.Strain, t.Curvature + l.Curvature);
+                }
+            }
+            foreach (PlateElement plate in plates)
+            {
+                plateLoads.TryGetValue(plate.Plate, out double[] p);
+                plateThermal.TryGetValue(plate.Plate, out var t);
+                if (p == null && (gravity == null || plate.Plate.Density == 0))
+                    continue;
+                double[] q = plate.NodalLoads(p, gravity, t.Strain, t.Curvature);
+                for (int a = 0; a < plate.Plate.Nodes.Count; a++)
+                    for (int i = 0; i < 6; i++)
+                        f[plate.Plate.Nodes[a].Index * 6 + i] += q[a * 6 + i];
+            }
+            return f;
+        }
+
+        /// <summary>The equation values of a node-DOF vector.</summary>
+        public double[] Reduce(double[] full)
+        {
+            var r = new double[Size];
+            for (int d = 0; d < full.Length; d++)
+                if (Equation[d] >= 0)
+                    r[Equation[d]] = full[d];
+            return r;
+        }
+
+        /// <summary>A node-DOF vector (nodes × 6) of equation values; other DOFs zero.</summary>
+        public double[] Expand(double[] x)
+        {
+            var full = new double[Equation.Length];
+            for (int d = 0; d < full.Length; d++)
+                if (Equation[d] >= 0)
+                    full[d] = x[Equation[d]];
+            return full;
+        }
+
+        /// <summary>
+        /// The LDLᵀ factor of cK·K + cM·M. Throws FEAStopException(NONPOSITIVE_DEFINITE_STIFFNESS)
+        /// naming the node when a pivot vanishes.
+        /// </summary>
+        public Factorization Factor(double cK, double cM)
+        {
+            var a = new double[mK.Length];
+            for (long i = 0; i < a.Length; i++)
+                a[i] = cK * mK[i];
+            var diagonal = new double[Size];
+            for (int i = 0; i < Size; i++)
+            {
+                long ii = mStart[i] + i - mFirst[i];
+                a[ii] += cM * Mass[i];
+                diagonal[i] = a[ii];
+            }
+            var d = new double[Size];
+            int negative = 0;
+            for (int i = 0; i < Size; i++)
+            {
+                int fi = mFirst[i];
+                long si = mStart[i] - fi;
+                for (int j = fi; j < i; j++)
+                {
+                    int fj = mFirst[j];
+                    long sj = mStart[j] - fj;
+                    double s = a[si + j];
+                    for (int k = Math.Max(fi, fj); k < j; k++)
+                        s -= a[si + k] * a[sj + k];
+                    a[si + j] = s;
+                }
+                double dii = a[si + i];
+                for (int k = fi; k < i; k++)
+                {
+                    double l = a[si + k] / d[k];
+                    dii -= l * a[si + k];
+                    a[si + k] = l;
+                }
+                if (Math.Abs(dii) <= 1e-12 * Math.Abs(diagonal[i]) || diagonal[i] == 0)
+                {
+                    int dof = Array.IndexOf(Equation, i);
+                    FENode node = mModel.Nodes[dof / 6];
+                    throw new FEAStopException("The structure is unstable (a mechanism) at node " + node.Name + ", " + (GlobalDOF)(dof % 6) + ".",
+                                               ETTaskError.NONPOSITIVE_DEFINITE_STIFFNESS, node);
+                }
+                if (dii < 0)
+                    negative++;
+                d[i] = dii;
+                a[si + i] = dii;
+            }
+            return new Factorization(this, a, d, negative);
+        }
+
+        /// <summary>An LDLᵀ factor; Solve replaces b by the solution.</summary>
+        internal sealed class Factorization
+        {
+            private readonly DynamicSystem mSystem;
+            private readonly double[] mL;
+            private readonly double[] mD;
+
+            public Factorization(DynamicSystem system, double[] l, double[] d, int negative)
+            {
+                mSystem = system;
+                mL = l;
+                mD = d;
+                NegativePivots = negative;
+            }
+
+            /// <summary>The number of negative pivots (eigenvalues below the shift).</summary>
+            public int NegativePivots { get; }
+
+            public void Solve(double[] b)
+            {
+                int n = mD.Length;
+                int[] first = mSystem.mFirst;
+                long[] start = mSystem.mStart;
+                for (int i = 0; i < n; i++)
+                {
+                    long si = start[i] - first[i];
+                    double s = b[i];
+                    for (int k = first[i]; k < i; k++)
+                        s -= mL[si + k] * b[k];
+                    b[i] = s;
+                }
+                for (int i = 0; i < n; i++)
+                    b[i] /= mD[i];
+                for (int i = n - 1; i >= 0; i--)
+                {
+                    long si = start[i] - first[i];
+                    double x = b[i];
+                    for (int k = first[i]; k < i; k++)
+                        b[k] -= mL[si + k] * x;
+                }
+            }
+        }
+    }
+}

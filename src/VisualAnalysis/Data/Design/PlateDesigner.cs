@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Units;
+using IXRARIX.Design.Plates.Concrete;
+using IXRARIX.Design.Results;
+using IXRARIX.VisualAnalysis.Data.Results;
+using PlateCheckResult = IXRARIX.Design.Plates.Results.CheckResult;
+
+namespace IXRARIX.VisualAnalysis.Data.Design
+{
+    /// <summary>
+    /// The flexure checks of a concrete design plate: at each result location of each case the
+    /// plate's moments per unit width give the design moments of the bars (Wood-Armer: Mx ±
+    /// |Mxy| and My ± |Mxy|, positive putting the top face in tension), each layer of bars gets
+    /// the steel the worst of them requires (ACI 318, ConcreteSlabUtility), at least the minimum
+    /// steel of the mesh's parameters, and the check is the steel required over the steel
+    /// provided. The bars run along the plate's local axes.
+    /// </summary>
+    public static class PlateDesigner
+    {
+        /// <summary>
+        /// One bar layer: the mat (true: top, for positive moment; false: bottom; null: the single
+        /// mat) and the bar direction (true: x), under the title the slab optimization reads.
+        /// </summary>
+        private sealed class Layer
+        {
+            public Layer(bool? positive, bool x, string title)
+            {
+                Positive = positive;
+                X = x;
+                Title = title;
+            }
+
+            public bool? Positive { get; }
+
+            public bool X { get; }
+
+            public string Title { get; }
+        }
+
+        private static IEnumerable<Layer> Layers(ISlabReinforcement reinforcement)
+        {
+            return reinforcement is SingleMatReinforcement
+                ? new[] { new Layer(null, true, "Flexure x-bars"), new Layer(null, false, "Flexure y-bars") }
+                : new[] { new Layer(true, true, "Flexure top x-bars"), new Layer(true, false, "Flexure top y-bars"),
+                          new Layer(false, true, "Flexure bottom x-bars"), new Layer(false, false, "Flexure bottom y-bars") };
+        }
+
+        /// <summary>
+        /// The checks of a plate of a mesh with the parameters given in the result cases given.
+        /// </summary>
+        public static ConcretePlateCheck Check(DesignPlate plate, ConcreteSlabParameterBuilder parameters, IReadOnlyList<ResultCase> cases)
+        {
+            var warnings = new List<string>();
+            var errors = new List<string>();
+            var results = new List<PlateCheckResult>();
+            var required = new List<KeyValuePair<Tuple<bool?, bool>, double?>>();
+            var reinforcement = parameters.Reinforcement;
+
+            double thickness = plate.Thickness ?? 0;
+            if (!(plate.Material is IXRARIX.Data.Materials.Concrete concrete))
+                errors.Add($"Plate {plate.Name} is not concrete, so its slab bars cannot be designed.");
+            else if (thickness <= 0)
+                errors.Add($"Plate {plate.Name} has no thickness.");
+            else if (reinforcement == null)
+                errors.Add($"The design mesh of plate {plate.Name} has no reinforcement.");
+            else
+            {
+                // The largest moments of each sign in each bar direction.
+                double topX = 0, bottomX = 0, topY = 0, bottomY = 0;
+                bool any = false;
+                foreach (var rc in cases)
+                {
+                    var result = rc.PlateResults.FirstOrDefault(r => r.ModelObject == plate.Plate);
+                    if (result == null)
+                        continue;
+                    any = true;
+                    foreach (var location in result.AllLocations)
+                    {
+                        double mx = location[PlateLocalForce.MomentX], my = location[PlateLocalForce.MomentY];
+                        double mxy = Math.Abs(location[PlateLocalForce.MomentXY]);
+                        topX = Math.Max(topX, mx + mxy);
+                        bottomX = Math.Min(bottomX, mx - mxy);
+                        topY = Math.Max(topY, my + mxy);
+                        bottomY = Math.Min(bottomY, my - mxy);
+                    }
+                }
+                if (!any)
+                    errors.Add($"The analysis has no results for plate {plate.Name}.");
+                else
+                {
+                    bool twoMats = !(reinforcement is SingleMatReinforcement);
+                    foreach (var layer in Layers(reinforcement))
+                    {
+                        var moments = layer.Positive == true ? new[] { layer.X ? topX : topY }
+                                    : layer.Positive == false ? new[] { layer.X ? bottomX : bottomY }
+                                    : new[] { layer.X ? topX : topY, layer.X ? bottomX : bottomY };
+                        double? need = 0;
+                        double provided = 0;
+                        foreach (double mu in moments)
+                        {
+                            var flexure = ConcreteSlabUtility.Flexure(mu, layer.X, thickness, concrete.Fc, reinforcement);
+                            provided = flexure.AsProvided;
+                            if (flexure.AsFlexRequired == null)
+                            {
+                                errors.Add($"Plate {plate.Name}: the moment {Unit.ShowWithUnit(mu, ETUnit.LINEAR_MOMENT_UNIT)} on the {layer.Title.Substring("Flexure ".Length)} is more than the slab can carry with tension steel that yields.");
+                                need = null;
+                                break;
+                            }
+                            need = Math.Max(need.Value, flexure.AsFlexRequired.Value);
+                        }
+                        if (need != null)
+                            need = Math.Max(need.Value, ConcreteSlabUtility.MinimumSteel(parameters, layer.X, thickness, reinforcement.Fy, twoMats));
+                        required.Add(new KeyValuePair<Tuple<bool?, bool>, double?>(Tuple.Create(layer.Positive, layer.X), need));
+                        if (need == null)
+                            results.Add(new PlateCheckResult(layer.Title, new CheckUnity(0, ETUnit.AREA_SMALL_UNIT, "The steel required could not be found.", "As required / As provided")));
+                        else
+                            results.Add(new PlateCheckResult(layer.Title, provided > 0
+                                ? new CheckUnity(need.Value / provided, "As required / As provided")
+                                : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided")));
+                    }
+                }
+            }
+            return new ConcretePlateCheck(results, warnings, errors, required);
+        }
+    }
+}

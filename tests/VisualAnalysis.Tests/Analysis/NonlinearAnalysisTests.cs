@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Data;
+using IXRARIX.Data.Load;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Shapes.Database;
+using IXRARIX.FEA;
+using IXRARIX.VisualAnalysis.Data;
+using IXRARIX.VisualAnalysis.Data.Loads;
+using IXRARIX.VisualAnalysis.Data.Results;
+using IXRARIX.VisualAnalysis.Data.Structure;
+using IXRARIX.VisualAnalysis.Management;
+using VisualAnalysis.Tests.Project;
+using Xunit;
+
+namespace VisualAnalysis.Tests.Analysis
+{
+    /// <summary>
+    /// Second-order analysis, one-way members and catenary cables, built and analysed through the
+    /// controller's commands and checked against closed-form values.
+    /// </summary>
+    [Collection("VA controller")]
+    public class NonlinearAnalysisTests : IDisposable
+    {
+        private readonly TestUI mUI = new TestUI();
+
+        public NonlinearAnalysisTests()
+        {
+            VA.Controller.SetUI(mUI);
+            VAStart.Once(mUI);
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            Assert.True(VA.Controller.NewProject());
+        }
+
+        public void Dispose()
+        {
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+        }
+
+        private static VA C => VA.Controller;
+
+        private static VAProject Project => (VAProject)C.Project;
+
+        private static VAModel Model => C.Project.Model;
+
+        private static void Analyze()
+        {
+            C.RunAnalysis();
+            Assert.True(Project.PipelineTask.Wait(TimeSpan.FromSeconds(120)), "The analysis did not finish in time.");
+        }
+
+        private static ResultCase Case(string name)
+        {
+            var rc = C.Project.Results.FirstOrDefault(r => r.FullName == name);
+            Assert.True(rc != null, $"No result case {name}: {Project.AnalysisInfo?.Error?.Heading}");
+            return rc;
+        }
+
+        private static ServiceCase AddCase(string name, LoadSource source = LoadSource.Live_Loads)
+        {
+            Assert.True(C.AddServiceCase(new ServiceCase(name, source, false, true, false)));
+            return C.Project.LoadManager.ServiceCases.Single(s => s.Name == name);
+        }
+
+        private static Node NodeAt(double x, double y, double z) => Model.Nodes.Single(n => n.IsClose(new Point3D(x, y, z), 1e-6));
+
+        private static void Support(Node node, SupportDOFs dofs)
+            => Assert.True(C.ModifyNodes(ModificationSet.Create(node, new Node(node) { Support = new SupportCondition(dofs) })));
+
+        private static void Criteria(Action<VACriteria> change)
+        {
+            var criteria = new VACriteria(C.Project.Criteria);
+            change(criteria);
+            Assert.True(C.ModifyCriteria(criteria));
+        }
+
+        private static void NodeForce(Node node, ServiceCase sc, NodeLoadType type, double magnitude)
+            => Assert.True(C.AddLoad(new NodeLoad(node, sc) { Type = type, Magnitude = magnitude }, sc));
+
+        private static NodeResult ResultOf(ResultCase rc, Node node) => rc.NodeResults.Single(r => r.DataObject == node);
+
+        [Fact]
+        public void PDeltaCantileverBaseMomentIsAmplified()
+        {
+            const double L = 144;
+            Criteria(c => { c.StructureType = StructureType.PlaneFrame; c.StaticAnalysisMethod = StaticAnalysisMethod.PDelta; });
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, L, 0), false));
+            var member = Model.Members.Single();
+            Support(NodeAt(0, 0, 0), SupportDOFs.Fixed);
+            double ei = member.Material.E * ((DB_Base)member.Section.Shape).Ix;
+            double pe = Math.PI * Math.PI * ei / (4 * L * L);
+            double p = 0.4 * pe, h = 0.01 * p;
+            var load = AddCase("Sway");
+            NodeForce(NodeAt(0, L, 0), load, NodeLoadType.ForceY, -p);
+            NodeForce(NodeAt(0, L, 0), load, NodeLoadType.ForceX, h);
+
+            Analyze();
+            double linear = Math.Abs(ResultOf(Case("Sway"), NodeAt(0, 0, 0))[NodeResults.MZ]);
+            var second = Case("Sway Second Order");
+            Assert.True(second is NonLinearStaticResultCase && second.IncludesGeometricK && second.Scale == 1);
+            double amplified = Math.Abs(ResultOf(second, NodeAt(0, 0, 0))[NodeResults.MZ]);
+
+            // Exact elastic amplification of a cantilever's base moment: tan(kL)/(kL), k² = P/EI;
+            // the member's own base moment carries it too.
+            double kl = Math.Sqrt(p / ei) * L;
+            Assert.Equal(h * L, linear, 1e-6 * h * L);
+            Assert.Equal(h * L * Math.Tan(kl) / kl, amplified, 0.02 * h * L);
+            Assert.True(amplified > 1.5 * linear);
+            var mz = second.MemberResults.Single(r => r.DataObject == member).Values(MemberForce.Mz);
+            Assert.Equal(amplified, Math.Abs(mz.First()), 0.02 * amplified);
+        }
+
+        [Fact]
+        public void TensionOnlyBraceGoesSlackUnderReversedLoad()
+        {
+            const double L = 120, H = 120, F = 10;
+            Criteria(c => c.StructureType = StructureType.PlaneFrame);
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, H, 0), false));
+            Assert.True(C.AddMember(new Point3D(0, H, 0), new Point3D(L, H, 0), false));
+            Assert.True(C.AddMember(new Point3D(L, H, 0), new Point3D(L, 0, 0), false));
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, H, 0), false));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Fixed);
+            Support(NodeAt(L, 0, 0), SupportDOFs.Fixed);
+            var brace = Model.Members.Single(m => m.Node1.IsClose(new Point3D(0, 0, 0), 1e-6) && m.Node2.IsClose(new Point3D(L, H, 0), 1e-6));
+            Assert.True(C.ModifyMembers(ModificationSet.Create(brace, new Member(brace) { Action = OneWayAction.TensionOnly })));
+            NodeForce(NodeAt(0, H, 0), AddCase("Push"), NodeLoadType.ForceX, F);
+            NodeForce(NodeAt(0, H, 0), AddCase("Pull"), NodeLoadType.ForceX, -F);
+
+            Analyze();
+            var push = Case("Push");
+            var pull = Case("Pull");
+            Assert.True(push is NonLinearStaticResultCase && pull is NonLinearStaticResultCase);
+            double Axial(ResultCase rc) => rc.MemberResults.Single(r => r.DataObject == brace).Values(MemberForce.Fx).Average();
+
+            // Pushed toward its far end the brace stretches and carries most of the shear; pulled
+            // back it would shorten, so it goes slack and the frame alone takes the load.
+            Assert.True(Axial(push) > 0.5 * F);
+            Assert.Equal(0, Axial(pull), 1e-4 * F);
+            Assert.True(Math.Abs(ResultOf(pull, NodeAt(0, H, 0))[NodeResults.DX]) > 2 * Math.Abs(ResultOf(push, NodeAt(0, H, 0))[NodeResults.DX]));
+            Assert.True(pull.StaticsCheck.PercentError(GlobalDOF.DX) <= VAProject.StaticsCheckLimit);
+        }
+
+        [Fact]
+        public void CableHangsAsTheCatenary()
+        {
+            const double S = 600;
+            Assert.True(C.AddCable(new Point3D(0, 0, 0), new Point3D(S, 0, 0)));
+            var cable = Model.Cables.Single();
+            Assert.True(C.ModifyCables(ModificationSet.Create(cable, new Cable(cable) { CatenaryLength = 1.02 * S })));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Fixed);
+            Support(NodeAt(S, 0, 0), SupportDOFs.Fixed);
+            AddCase("Weight", LoadSource.Dead_Loads);
+
+            Analyze();
+            var result = Case("Weight").CableResults.Single();
+
+            // The inextensible catenary of length 1.02 S: 2a sinh(S/2a) = 1.02 S; H = w a at the low
+            // point, and the tension rises by w times the height above it, so the ends carry
+            // w a cosh(S/2a) and (T_end - T_mid)/w is the sag a (cosh(S/2a) - 1).
+            double lo = S / 100, hi = 100 * S;
+            for (int i = 0; i < 200; i++)
+            {
+                double a = Math.Sqrt(lo * hi);
+                if (2 * a * Math.Sinh(S / (2 * a)) > 1.02 * S) lo = a; else hi = a;
+            }
+            double param = Math.Sqrt(lo * hi), w = cable.Material.Gamma * cable.Area;
+            double sag = param * (Math.Cosh(S / (2 * param)) - 1);
+            double mid = result.ValueAtRatio(CableResults.Force, 0.5), end = result.ValueAtRatio(CableResults.Force, 0);
+            Assert.Equal(w * param, mid, 0.005 * w * param);
+            Assert.Equal(sag, (end - mid) / w, 0.01 * sag);
+            Assert.Equal(sag, cable.SagLength(out _), 0.01 * sag);
+        }
+    }
+}

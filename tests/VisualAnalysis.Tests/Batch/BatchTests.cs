@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace VisualAnalysis.Tests.Batch
+{
+    /// <summary>
+    /// Batch mode (input.txt output.txt [style]) run as the program runs it, in a process of its
+    /// own (see StartupHook): it ends its process with 0, -1 or -2.
+    /// </summary>
+    public class BatchTests : IDisposable
+    {
+        private readonly string mFolder = Directory.CreateTempSubdirectory("bat").FullName;
+
+        public void Dispose() => Directory.Delete(mFolder, true);
+
+        private static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines) + Environment.NewLine;
+
+        /// <summary>
+        /// A W12X26 cantilever column 10 ft high (ft, kip): N1 fixed at the base, a 10 kip lateral
+        /// load at the top.
+        /// </summary>
+        private static readonly string Cantilever = Lines(
+            "Nodes", "Name\tX\tY\tZ\tSupport",
+            "N1\t0\t0\t0\tFixed", "N2\t0\t10\t0\tFree",
+            "",
+            "Members", "Name\tNode 1\tNode 2\tSection\tMaterial\tBeta\tAction",
+            "M1\tN1\tN2\tW12X26\tA992\t0\tNormal",
+            "",
+            "Service Cases", "Name\tSource", "L\tLive_Loads",
+            "",
+            "Node Loads", "Case\tNode\tType\tMagnitude", "L\tN2\tForceX\t10");
+
+        /// <summary>Runs batch mode with these arguments; returns its exit code.</summary>
+        private static int RunBatch(params string[] args)
+        {
+            var test = typeof(BatchTests).Assembly.Location;
+            var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") { UseShellExecute = false };
+            start.ArgumentList.Add("exec");
+            start.ArgumentList.Add(test);
+            foreach (var arg in args)
+            {
+                start.ArgumentList.Add(arg);
+            }
+            start.Environment["DOTNET_STARTUP_HOOKS"] = test;
+            start.Environment["VA_BATCH_TEST"] = "1";
+            using (var process = Process.Start(start))
+            {
+                Assert.True(process.WaitForExit(120000), "batch run did not end");
+                return process.ExitCode;
+            }
+        }
+
+        [Fact]
+        public void ABatchRunOfAFrameWritesTheNodeResultsTable()
+        {
+            var input = Path.Combine(mFolder, "input.txt");
+            var output = Path.Combine(mFolder, "output.txt");
+            File.WriteAllText(input, Cantilever);
+
+            Assert.Equal(0, RunBatch(input, output));
+
+            var text = File.ReadAllText(output);
+            Assert.StartsWith("Input File: " + input, text);
+            var lines = text.Split(Environment.NewLine);
+            var columns = lines.First(l => l.StartsWith("Node\t")).Split('\t').ToList();
+            Assert.Equal(new[] { "Node", "Result Case", "DX (in)" }, columns.Take(3));
+            var top = lines.Single(l => l.StartsWith("N2\t")).Split('\t');
+            var bottom = lines.Single(l => l.StartsWith("N1\t")).Split('\t');
+            // PL^3/3EI = 10 * 120^3 / (3 * 29000 * 204) in at the top; the base takes the 10 kip
+            // and its 100 k-ft moment.
+            Assert.Equal("L", top[1]);
+            Assert.Equal("0.9736", top[columns.IndexOf("DX (in)")]);
+            Assert.Equal("-10", bottom[columns.IndexOf("FX (kips)")]);
+            Assert.Equal("100", bottom[columns.IndexOf("MZ (k-ft)")]);
+        }
+
+        [Fact]
+        public void BadArgumentsEndWithMinusTwoAndAFailedStepWithMinusOne()
+        {
+            Assert.Equal(-2 & 0xFF, RunBatch("only-one.txt") & 0xFF);
+
+            var input = Path.Combine(mFolder, "input.txt");
+            var output = Path.Combine(mFolder, "output.txt");
+            File.WriteAllText(input, "not a table");
+            Assert.Equal(-1 & 0xFF, RunBatch(input, output) & 0xFF);
+            Assert.StartsWith("Batch Analysis Failed.", File.ReadAllText(output));
+
+            // A style that is neither the user's nor built in fails the report step.
+            File.WriteAllText(input, Cantilever);
+            Assert.Equal(-1 & 0xFF, RunBatch(input, output, "No Such Style") & 0xFF);
+            Assert.Contains("Unable to find report style 'No Such Style'", File.ReadAllText(output));
+        }
+    }
+}
