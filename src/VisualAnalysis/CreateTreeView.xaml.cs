@@ -8,8 +8,6 @@ using System;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using IXRARIX.VisualAnalysis;
-using IXRARIX.UI.Graphics2D.Scene;
-using IXRARIX.Scene.Graphics.Scene;
 using IXRARIX.Core.Interfaces;
 
 namespace IXRARIX.VisualAnalysis

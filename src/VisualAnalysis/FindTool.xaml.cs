@@ -9,7 +9,8 @@ using IXRARIX.Data.Report;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Reporting;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis
 {

@@ -6,25 +6,16 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Utilities;
-using IXRARIX.VisualAnalysis.Data.Stripes;
-using IXRARIX.VisualAnalysis.Data.Plate;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualAnalysis.Data.Fem;
-using IXRARIX.VisualAnalysis.Data.DesignReview;
 
 using Ab3d.DirectX.Controls;
 using System.Windows.Media.Media3D;
 using System.Windows;
 using WW.Cad.Drawing;
-using IXRARIX.VisualAnalysis.Resources;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
-using WW.CodePages;
 using WW.Math;
-using Ab3d.DXEngine.Utilities;
-using Ab3d.DXEngine;
 using Microsoft.CodeAnalysis.CSharp;
 
 namespace IXRARIX.VisualAnalysis

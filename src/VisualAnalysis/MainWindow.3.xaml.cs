@@ -2,27 +2,18 @@ using ActiproSoftware.Windows.Controls.Docking;
 using Gigasoft.ProEssentials.Enums;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.Design;
-using IXRARIX.Request;
-using IXRARIX.Service;
 using IXRARIX.UI;
 using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Views.AbdReport;
 using IXRARIX.UI.Utilities;
-using IXRARIX.VisualAnalysis.Calculations;
 using IXRARIX.VisualAnalysis.Controls;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.VisualAnalysis.Graphics;
-using IXRARIX.VisualAnalysis.UI;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.XML;
 using pMember = IXRARIX.VisualAnalysis.Data.Structure.Member;
-using Model = IXRARIX.VisualAnalysis.Data.VAModel;
-using IXRARIX.VisualAnalysis.Analysis.Design;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,10 +24,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using System.Windows.Threading;
-using IXRARIX.UI.Analysis.Results;
-using VAModelFilter = IXRARIX.VisualAnalysis.Data.Filter<IXRARIX.VisualAnalysis.Data.VAModel.VAModelObject>;
-using VAResultFilter = IXRARIX.VisualAnalysis.Data.Filter<IXRARIX.VisualAnalysis.Data.Results.VAResult>;
-using Newtonsoft.Json;
 #pragma warning disable CS0228
 namespace IXRARIX.VisualAnalysis
 {

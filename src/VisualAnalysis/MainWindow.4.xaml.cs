@@ -11,9 +11,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Utility.Messenger;
 using IXRARIX.Data.Management;
-using IXRARIX.Data.Management.Licensing;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Graphics;
@@ -21,8 +19,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Data.Structure.Transient;
-using IXRARIX.VisualAnalysis.Data.Integration.SDNF;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.VisualAnalysis.Dialogs.Results;
@@ -32,20 +28,12 @@ using Microsoft.Win32;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.VisualAnalysis.Data.Pipeline;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Logging;
-using IXRARIX.VisualAnalysis.Reporting;
-using IXRARIX.VisualAnalysis.Reporting.DataSets;
-using IXRARIX.VisualAnalysis.Reporting.QuickReports;
-using IXRARIX.VisualAnalysis.Reporting.Reports;
-using IXRARIX.VisualAnalysis.Utilities;
-using IXRARIX.VisualAnalysis.Graphics.Mouse;
 
 using WW.Cad.IO;
 
 using ActiproSoftware.Windows.Controls.Docking;
 
 using Ab3d;
-using Ab3d.DXEngine.Wpf;
 using Ab3d.Visuals;
 
 using ResultCaseType = IXRARIX.FEA.ResultCaseType;
@@ -460,11 +448,6 @@ namespace IXRARIX.VisualAnalysis
         #endregion
 
         #endregion
-
-        private Task LetUIClose()
-        {
-            return Task.Delay(150);
-        }
 
         /// <summary>
         /// Walks up the visual tree recursively until it finds a Window. It returns null when the

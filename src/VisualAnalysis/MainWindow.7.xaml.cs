@@ -1,32 +1,10 @@
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Database;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
-using IXRARIX.VisualAnalysis.Data.Input.Members;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Components.Rendering;
-using IXRARIX.VisualAnalysis.Components.Dialogs.Rendering;
-using IXRARIX.VisualAnalysis.Components.Dialogs.Base;
-using IXRARIX.VisualAnalysis.Components.Dialogs.Input;
-using IXRARIX.VisualAnalysis.Data.Eigenvalue;
-using IXRARIX.VisualAnalysis.Components.Dialogs.Membership;
-using IXRARIX.VisualAnalysis.UI;
-using IXRARIX.VisualAnalysis.UI.Document;
-using IXRARIX.VisualAnalysis.UI.Document.Rendering;
-using IXRARIX.VisualAnalysis.UI.Grid;
-using IXRARIX.VisualAnalysis.UI.Grid.Rendering;
-using IXRARIX.VisualAnalysis.UI.Grid.Tables;
-using IXRARIX.VisualAnalysis.UI.Results;
-using IXRARIX.VisualAnalysis.UI.Results.Rendering;
-using IXRARIX.VisualAnalysis.UI.Validation;
-using IXRARIX.VisualAnalysis.UI.Validation.Rendering;
-using IXRARIX.VisualAnalysis.Undo;
-using IXRARIX.VisualAnalysis.utility;
-using IXRARIX.VisualAnalysis.Utility;
 using Microsoft.Win32;
-using Org.MathEval;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -38,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
-using WW.Cad.Drawing.Wpf;
 using WW.Math;
 using Button = System.Windows.Controls.Button;
 using CheckBox = System.Windows.Controls.CheckBox;
@@ -81,7 +58,8 @@ namespace IXRARIX.VisualAnalysis
 			window.Height = 50;
 			window.Show();
 			bool forward = false;
-			while (true)
+			DateTime until = DateTime.Now.AddMilliseconds(150); // the slip mended: the old loop never ended (MainWindow.4 waited 150 ms)
+			while (DateTime.Now < until)
 			{
 				await Task.Delay(2);
 				if(forward)
@@ -95,6 +73,7 @@ namespace IXRARIX.VisualAnalysis
 
 
 			}
+			window.Close();
 		}
 		private async void ExportQuickFooting(object sender, RoutedEventArgs e)
 		{

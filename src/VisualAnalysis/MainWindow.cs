@@ -1,6 +1,4 @@
-using Ab3d.PowerToys.Camera;
 using ActiproSoftware.Windows.Controls.Docking;
-using ActiproSoftware.Windows.Data;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
@@ -21,11 +19,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.VisualAnalysis.Graphics;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Printing;
 using Microsoft.Win32;
-using Stimulsoft.Report;
-using Stimulsoft.Report.Export;
-using Stimulsoft.Report.Wpf;
 using System;
 using System.ComponentModel;
 using System.Drawing;

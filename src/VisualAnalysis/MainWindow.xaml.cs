@@ -18,31 +18,20 @@ using IXRARIX.Core;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Licensing;
 using IXRARIX.UI.Utilities;
-using IXRARIX.Office;
-using IXRARIX.Graphics;
 using IXRARIX.Data;
-using IXRARIX.Data.Utility;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.FEA.Data;
-using IXRARIX.VisualAnalysis.Data.Connection;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Data.Sections;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Graphics;
 using IXRARIX.VisualAnalysis.Management;
-using Stimulsoft.Report;
-using IXRARIX.VisualAnalysis.Documentation;
-using IXRARIX.Core.Utility.Status;
 using IXRARIX.FEA;
 using Ab3d.DirectX;
-using Stimulsoft.Report.Design;
 using IXRARIX.VisualAnalysis;
 using Ab3d.Visuals;
 using CombinationType = IXRARIX.VisualAnalysis.Data.Loads.CombinationType;
 using Assembly = System.Reflection.Assembly;
-using Ab3d.PowerToys.Annotations;
 
 namespace IXRARIX.VisualAnalysis
 {

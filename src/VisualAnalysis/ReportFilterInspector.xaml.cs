@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using IXRARIX.Core.System;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis;
 using IXRARIX.VisualAnalysis.Data;

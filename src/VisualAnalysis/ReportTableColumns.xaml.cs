@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
-using IXRARIX.ReportTemplates;
 using IXRARIX.VisualAnalysis;
 using IXRARIX.VisualAnalysis.Controls;
 using IXRARIX.VisualAnalysis.Data;

@@ -1,5 +1,4 @@
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Analysis;
 using IXRARIX.VisualAnalysis.Graphics;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,9 @@
 using IXRARIX.Core.Utility;
-using IXRARIX.UI.Commands;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Data.VirtualCamera;
 using IXRARIX.VisualAnalysis.Management;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,7 @@
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using System.Windows;
 using System.Windows.Controls;
 

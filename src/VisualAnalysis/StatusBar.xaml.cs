@@ -1,5 +1,3 @@
-using IXRARIX.Alg;
-using IXRARIX.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;

@@ -1,4 +1,3 @@
-using EngineSupportLink;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Preferences;
@@ -20,22 +19,10 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using IXRARIX.VisualAnalysis;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Reporting;
-using Stimulsoft.Base.Drawing;
-using IXRARIX.VisualAnalysis.Reporting.ReportItems;
-using Stimulsoft.Report;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using Ab3d.Controls;
-using IXRARIX.UI.Dialog;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Graphics.ModelDrawing;
-using IXRARIX.UI.DXEngine.Asserts;
-using IXRARIX.UI.DXEngine.Visuals;
-using IXRARIX.UI.Managers;
 using IXRARIX.UI.Utilities;
-using VisualAnalysis.My;
-using IXRARIX.Kernel;
-using IXRARIX.Data.Utility;
 using Ab3d.Utilities;
 
 namespace IXRARIX.VisualAnalysis

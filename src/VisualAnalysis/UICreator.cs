@@ -6,25 +6,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Windows.Media;
-using IXRARIX.Core.Documents;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.DataTypes;
-using IXRARIX.Core.Structure;
 using IXRARIX.Data.UI;
-using IXRARIX.UI.Settings;
 using IXRARIX.VisualAnalysis.Dialogs;
-using IXRARIX.VisualAnalysis.Dialogs.ModelEditingForms;
-using IXRARIX.VisualAnalysis.Docks;
-using IXRARIX.VisualAnalysis.Documents;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.MenuSystem;
-using IXRARIX.VisualAnalysis.Settings;
-using IXRARIX.VisualAnalysis.Views;
-using IXRARIX.VisualAnalysis.Views.RelationshipLists;
-using IXRARIX.VisualAnalysis.Views.RelationshipLists.ColumnTypes;
-using IXRARIX.VisualAnalysis.Views.RelationshipLists.Columns;
-using IXRARIX.VisualAnalysis.Views.ResultTables;
 using VA = IXRARIX.VisualAnalysis.Management.VA;
 
 

@@ -6,7 +6,8 @@ using System.Linq;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
-using IXRARIX.FEA.LoadGeneration;
+using Reflection = IXRARIX.Core.Utility.Reflection;
+using MemberAction = IXRARIX.Core.Engineering.OneWayAction;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
@@ -14,7 +15,6 @@ using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Data;
-using IXRARIX.Data.AnalysisResults;
 using IXRARIX.Data.Load;
 using IXRARIX.FEA.Load;
 using IXRARIX.UI.Graphics;
@@ -2313,7 +2313,7 @@ namespace IXRARIX.VisualAnalysis
                     }
                 case "ShowMeshedPlates":
                     {
-                        return VA.Controller.Project.Model.Mesh != null && VA.Controller.Project.Model.Mesh.DataPlates.Count() > 0;
+                        return VA.Controller.Project.Mesh != null && VA.Controller.Project.Mesh.DataPlates.Count() > 0;
                     }
 
                 //------ Loads

@@ -7,6 +7,8 @@ namespace IXRARIX.VisualAnalysis
 {
     public class VAProgressVM : LightProgressVM
     {
+        public VAProgressVM() : base(GetTitle) { }
+
         /// <summary>
         /// Stages are checked in the order analysis, design, checker, so the first open one names
         /// the title. Any other progress shows "Working".

@@ -24,7 +24,6 @@ using Double = System.Double;
 using Int16 = System.Int16;
 using Int32 = System.Int32;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.Data;
 #pragma warning disable 618
 

@@ -34,6 +34,46 @@ namespace IXRARIX.Core.Interfaces
             => MoreLinq.DistinctBy(points, p => p, (a, b) => a.IsClose(b, tolerance));
 
         /// <summary>
+        /// The coordinate along the global axis.
+        /// </summary>
+        public static double XYZ(this IPoint3D point, Cartesian axis)
+        {
+            switch (axis)
+            {
+                case Cartesian.X: return point.X;
+                case Cartesian.Y: return point.Y;
+                default: return point.Z;
+            }
+        }
+
+        /// <summary>
+        /// A comparer that takes two points as equal when they lie within the tolerance distance of
+        /// each other (e.g. the project's nodal tolerance). Such an equality is not transitive, so
+        /// every point has the same hash code: use it for comparisons (SequenceEqual, Contains),
+        /// not to build hash sets.
+        /// </summary>
+        public static IEqualityComparer<T> GetComparer<T>(this double tolerance) where T : IPoint3D => new ToleranceComparer<T>(tolerance);
+
+        private sealed class ToleranceComparer<T> : IEqualityComparer<T> where T : IPoint3D
+        {
+            private readonly double mTolerance;
+
+            public ToleranceComparer(double tolerance)
+            {
+                mTolerance = tolerance;
+            }
+
+            public bool Equals(T a, T b)
+            {
+                if (a == null || b == null)
+                    return a == null && b == null;
+                return a.IsClose(b, mTolerance);
+            }
+
+            public int GetHashCode(T point) => 0;
+        }
+
+        /// <summary>
         /// The coordinates as "(x, y, z)", each to at most three decimals.
         /// </summary>
         public static string Print(this IPoint3D point) => string.Format(CultureInfo.CurrentCulture, "({0:0.###}, {1:0.###}, {2:0.###})", point.X, point.Y, point.Z);

@@ -148,6 +148,18 @@ namespace IXRARIX.Core.Units
         }
 
         /// <summary>
+        /// An internal value in the current style's unit, e.g. 30 (in) as a large length is 2.5
+        /// (ft) in US Customary.
+        /// </summary>
+        public static double ConvertToCurrent(double value, ETUnit unit) => value * unitFactor(unit);
+
+        /// <summary>
+        /// A value in the current style's unit turned into internal units, e.g. 2.5 (ft) as a
+        /// large length is 30 (in) in US Customary.
+        /// </summary>
+        public static double ToInternal(ETUnit unit, double value) => value / unitFactor(unit);
+
+        /// <summary>
         /// Every unit name this kind can be shown or typed in.
         /// </summary>
         public static IEnumerable<string> unitOptionNames(ETUnit unit) => mOptions[unit].Select(o => o.Name);

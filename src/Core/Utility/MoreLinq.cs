@@ -36,6 +36,15 @@ namespace IXRARIX.Core.Utility
         /// </summary>
         public static IEnumerable<T> TeeSequence<T>(this IEnumerable<T> source, Action<T> action) => source.Select(item => { action(item); return item; });
 
+        /// <summary>
+        /// The one item that matches; default when none or more than one match.
+        /// </summary>
+        public static T MatchOneOrDefault<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            var matches = source.Where(predicate).Take(2).ToList();
+            return matches.Count == 1 ? matches[0] : default;
+        }
+
         public static ImmutableList<T> ToImmutableOrEmpty<T>(this IEnumerable<T> source) => source?.ToImmutableList() ?? ImmutableList<T>.Empty;
 
         /// <summary>

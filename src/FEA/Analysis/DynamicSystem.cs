@@ -29,53 +29,18 @@ namespace IXRARIX.FEA.Analysis
         {
             mModel = model;
             int nodes = model.Nodes.Count;
-            for (int n = 0; n < nodes; n++)
-                if (model.Nodes[n].Index != n)
-                    throw new FEAStopException("The model's nodes are not numbered in order.", ETTaskError.BAD_MODEL, model.Nodes[n]);
+            StaticAnalysis.CheckNodeNumbers(model);
             mMembers = model.Members.Select(m => new MemberElement(m)).ToArray();
             mPlates = model.Plates.Select(p => new PlateElement(p)).ToArray();
-            var elements = Elements().ToList();
-            if (cancel.IsCancellationRequested)
-                throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
+            var elements = StaticAnalysis.Elements(model, mMembers, mPlates).ToList();
+            StaticAnalysis.CheckCancel(cancel);
 
             // Supports, structure-type DOFs and DOFs without stiffness are not equations.
-            var diagonal = new double[nodes * 6];
-            foreach (var (k, en) in elements)
-                for (int a = 0; a < en.Length; a++)
-                    for (int i = 0; i < 6; i++)
-                        diagonal[en[a] * 6 + i] += k[a * 6 + i, a * 6 + i];
-            double maxT = 0, maxR = 0;
-            for (int d = 0; d < diagonal.Length; d++)
-                if (d % 6 < 3)
-                    maxT = Math.Max(maxT, diagonal[d]);
-                else
-                    maxR = Math.Max(maxR, diagonal[d]);
-            Equation = new int[nodes * 6];
-            Fixed = new bool[nodes * 6];
-            int count = 0;
-            foreach (int node in NodeOrder(elements, nodes))
-                for (int i = 0; i < 6; i++)
-                {
-                    int d = node * 6 + i;
-                    bool structural = (model.StructureType == FEStructureType.PlaneFrame && (i == 2 || i == 3 || i == 4))
-                                      || (model.StructureType == FEStructureType.SpaceTruss && i >= 3);
-                    Fixed[d] = structural || model.Nodes[node].IsFixed((GlobalDOF)i);
-                    bool locked = !Fixed[d] && diagonal[d] <= 1e-13 * (i < 3 ? maxT : maxR);
-                    Equation[d] = Fixed[d] || locked ? -1 : count++;
-                }
+            Fixed = StaticAnalysis.FixedDofs(model);
+            Equation = StaticAnalysis.NumberEquations(elements, Fixed, StaticAnalysis.LockedDofs(elements, Fixed), out int count);
             Size = count;
 
-            mFirst = new int[count];
-            for (int i = 0; i < count; i++)
-                mFirst[i] = i;
-            foreach (var (_, en) in elements)
-            {
-                int low = int.MaxValue;
-                foreach (int e in EquationsOf(en))
-                    low = Math.Min(low, e);
-                foreach (int e in EquationsOf(en))
-                    mFirst[e] = Math.Min(mFirst[e], low);
-            }
+            mFirst = StaticAnalysis.Profile(elements, Equation, count);
             mStart = new long[count + 1];
             for (int i = 0; i < count; i++)
                 mStart[i + 1] = mStart[i] + (i - mFirst[i] + 1);
@@ -101,41 +66,6 @@ namespace IXRARIX.FEA.Analysis
                         Mass[Equation[d]] = nodeMasses[d];
         }
 
-        /// <summary>Reverse Cuthill-McKee order of the nodes over the element connectivity (a narrow profile).</summary>
-        private static List<int> NodeOrder(List<(double[,] K, int[] Nodes)> elements, int nodes)
-        {
-            var adjacent = new HashSet<int>[nodes];
-            for (int n = 0; n < nodes; n++)
-                adjacent[n] = new HashSet<int>();
-            foreach (var (_, en) in elements)
-                foreach (int a in en)
-                    foreach (int b in en)
-                        if (a != b)
-                            adjacent[a].Add(b);
-            var order = new List<int>(nodes);
-            var seen = new bool[nodes];
-            foreach (int start in Enumerable.Range(0, nodes).OrderBy(n => adjacent[n].Count))
-            {
-                if (seen[start])
-                    continue;
-                var queue = new Queue<int>();
-                queue.Enqueue(start);
-                seen[start] = true;
-                while (queue.Count > 0)
-                {
-                    int n = queue.Dequeue();
-                    order.Add(n);
-                    foreach (int next in adjacent[n].Where(x => !seen[x]).OrderBy(x => adjacent[x].Count))
-                    {
-                        seen[next] = true;
-                        queue.Enqueue(next);
-                    }
-                }
-            }
-            order.Reverse();
-            return order;
-        }
-
         /// <summary>The equation of each global node DOF (node × 6 + dof), -1 for none.</summary>
         public int[] Equation { get; }
 
@@ -149,32 +79,6 @@ namespace IXRARIX.FEA.Analysis
         public double[] Mass { get; }
 
         public FEModel Model => mModel;
-
-        private IEnumerable<int> EquationsOf(int[] nodes)
-        {
-            foreach (int n in nodes)
-                for (int i = 0; i < 6; i++)
-                    if (Equation[n * 6 + i] >= 0)
-                        yield return Equation[n * 6 + i];
-        }
-
-        private IEnumerable<(double[,] K, int[] Nodes)> Elements()
-        {
-            foreach (MemberElement m in mMembers)
-                yield return (m.GlobalStiffness, new[] { m.Member.Node1.Index, m.Member.Node2.Index });
-            foreach (PlateElement p in mPlates)
-                yield return (p.GlobalStiffness, p.Plate.Nodes.Select(n => n.Index).ToArray());
-            foreach (FESpring s in mModel.Springs)
-            {
-                double[] d = s.UnitDirection();
-                var k = new double[6, 6];
-                int o = s.IsRotational ? 3 : 0;
-                for (int i = 0; i < 3; i++)
-                    for (int j = 0; j < 3; j++)
-                        k[o + i, o + j] = s.Stiffness * d[i] * d[j];
-                yield return (k, new[] { s.Node.Index });
-            }
-        }
 
         /// <summary>K·x over the equations.</summary>
         public double[] MultiplyK(double[] x)
@@ -205,74 +109,13 @@ namespace IXRARIX.FEA.Analysis
         }
 
         /// <summary>K·u over all node DOFs (element by element, supports included).</summary>
-        public double[] MultiplyFullK(double[] u)
-        {
-            var r = new double[u.Length];
-            foreach (var (k, nodes) in Elements())
-            {
-                var v = new double[nodes.Length * 6];
-                for (int a = 0; a < nodes.Length; a++)
-                    Array.Copy(u, nodes[a] * 6, v, a * 6, 6);
-                double[] f = DenseMatrix.Multiply(k, v);
-                for (int a = 0; a < nodes.Length; a++)
-                    for (int i = 0; i < 6; i++)
-                        r[nodes[a] * 6 + i] += f[a * 6 + i];
-            }
-            return r;
-        }
+        public double[] MultiplyFullK(double[] u) => StaticAnalysis.MultiplyElements(StaticAnalysis.Elements(mModel, mMembers, mPlates), u);
 
         /// <summary>
         /// The global nodal loads (nodes × 6) of a load case: nodal loads plus the loads equivalent
         /// to the member, plate and self-weight loads (as StaticAnalysis applies them).
         /// </summary>
-        public double[] LoadVector(FELoadCase loadCase) => LoadVector(mModel, mMembers, mPlates, loadCase);
-
-        internal static double[] LoadVector(FEModel model, MemberElement[] members, PlateElement[] plates, FELoadCase loadCase)
-        {
-            var f = new double[model.Nodes.Count * 6];
-            double[] gravity = loadCase.Gravity == null ? null : new[] { loadCase.Gravity.X, loadCase.Gravity.Y, loadCase.Gravity.Z };
-            foreach (var (node, dof, value) in loadCase.NodalLoads)
-                f[node.Index * 6 + (int)dof] += value;
-            var memberLoads = loadCase.MemberLoads.ToLookup(l => l.Member);
-            foreach (MemberElement m in members)
-            {
-                var pieces = m.Pieces(memberLoads[m.Member], gravity);
-                if (pieces.Count == 0)
-                    continue;
-                double[] p = m.EquivalentNodalLoads(pieces);
-                for (int i = 0; i < 6; i++)
-                {
-                    f[m.Member.Node1.Index * 6 + i] += p[i];
-                    f[m.Member.Node2.Index * 6 + i] += p[6 + i];
-                }
-            }
-            var plateLoads = new Dictionary<FEPlate, double[]>();
-            var plateThermal = new Dictionary<FEPlate, (double Strain, double Curvature)>();
-            foreach (FEPlateLoad l in loadCase.PlateLoads)
-            {
-                if (!plateLoads.TryGetValue(l.Plate, out double[] p))
-                    plateLoads[l.Plate] = p = new double[l.Plate.Nodes.Count];
-                for (int i = 0; i < p.Length && i < l.Pressures.Count; i++)
-                    p[i] += l.Pressures[i];
-                if (l.Strain != 0 || l.Curvature != 0)
-                {
-                    plateThermal.TryGetValue(l.Plate, out var t);
-                    plateThermal[l.Plate] = (t.Strain + l.Strain, t.Curvature + l.Curvature);
-                }
-            }
-            foreach (PlateElement plate in plates)
-            {
-                plateLoads.TryGetValue(plate.Plate, out double[] p);
-                plateThermal.TryGetValue(plate.Plate, out var t);
-                if (p == null && (gravity == null || plate.Plate.Density == 0))
-                    continue;
-                double[] q = plate.NodalLoads(p, gravity, t.Strain, t.Curvature);
-                for (int a = 0; a < plate.Plate.Nodes.Count; a++)
-                    for (int i = 0; i < 6; i++)
-                        f[plate.Plate.Nodes[a].Index * 6 + i] += q[a * 6 + i];
-            }
-            return f;
-        }
+        public double[] LoadVector(FELoadCase loadCase) => StaticAnalysis.LoadVector(mModel, mMembers, mPlates, loadCase);
 
         /// <summary>The equation values of a node-DOF vector.</summary>
         public double[] Reduce(double[] full)

@@ -32,7 +32,7 @@ namespace IXRARIX.FEA.Analysis
             var f = new double[masses.Length];
             foreach (var (loads, factor) in list)
             {
-                double[] g = DynamicSystem.LoadVector(model, members, plates, loads);
+                double[] g = StaticAnalysis.LoadVector(model, members, plates, loads);
                 for (int d = 0; d < f.Length; d++)
                     f[d] += factor * g[d];
             }

@@ -91,8 +91,7 @@ namespace IXRARIX.FEA.Analysis
             double[] mu = null;
             for (int iteration = 0; iteration < kMaxIterations; iteration++)
             {
-                if (cancel.IsCancellationRequested)
-                    throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
+                StaticAnalysis.CheckCancel(cancel);
                 var y = new double[q][];
                 var xb = new double[q][];
                 for (int j = 0; j < q; j++)

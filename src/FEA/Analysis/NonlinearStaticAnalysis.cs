@@ -139,8 +139,7 @@ namespace IXRARIX.FEA.Analysis
             bool rebuild = true;
             for (int iteration = 1; iteration <= Math.Max(1, mSettings.IterationLimit); iteration++)
             {
-                if (cancel.IsCancellationRequested)
-                    throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
+                StaticAnalysis.CheckCancel(cancel);
                 if (rebuild)
                 {
                     var model = new FEModel { StructureType = mModel.StructureType };

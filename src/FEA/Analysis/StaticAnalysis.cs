@@ -50,46 +50,16 @@ namespace IXRARIX.FEA.Analysis
                 Prepare(cancel);
             CheckCancel(cancel);
             int nodes = mModel.Nodes.Count;
-            double[] gravity = loadCase.Gravity == null ? null : new[] { loadCase.Gravity.X, loadCase.Gravity.Y, loadCase.Gravity.Z };
+            double[] gravity = GravityOf(loadCase);
 
             // Loads and prescribed displacements in global node DOFs.
-            var f = new double[nodes * 6];
+            double[] nodal = NodalLoads(mModel, loadCase);
+            double[] f = LoadVector(mModel, mMembers, mPlates, loadCase, out List<MemberElement.Piece>[] pieces,
+                                    out Dictionary<FEPlate, double[]> plateLoads, out Dictionary<FEPlate, (double Strain, double Curvature)> plateThermal);
             var u = new double[nodes * 6];
-            foreach (var (node, dof, value) in loadCase.NodalLoads)
-                f[node.Index * 6 + (int)dof] += value;
-            var nodal = (double[])f.Clone();
             foreach (var (node, dof, value) in loadCase.SupportDisplacements)
                 if (mFixed[node.Index * 6 + (int)dof])
                     u[node.Index * 6 + (int)dof] += value;
-            var memberLoads = loadCase.MemberLoads.ToLookup(l => l.Member);
-            var pieces = new List<MemberElement.Piece>[mMembers.Length];
-            for (int m = 0; m < mMembers.Length; m++)
-            {
-                pieces[m] = mMembers[m].Pieces(memberLoads[mMembers[m].Member], gravity);
-                if (pieces[m].Count > 0)
-                    Scatter(f, mMembers[m].EquivalentNodalLoads(pieces[m]), MemberNodes(m));
-            }
-            var plateLoads = new Dictionary<FEPlate, double[]>();
-            var plateThermal = new Dictionary<FEPlate, (double Strain, double Curvature)>();
-            foreach (FEPlateLoad l in loadCase.PlateLoads)
-            {
-                if (!plateLoads.TryGetValue(l.Plate, out double[] p))
-                    plateLoads[l.Plate] = p = new double[l.Plate.Nodes.Count];
-                for (int i = 0; i < p.Length && i < l.Pressures.Count; i++)
-                    p[i] += l.Pressures[i];
-                if (l.Strain != 0 || l.Curvature != 0)
-                {
-                    plateThermal.TryGetValue(l.Plate, out var t);
-                    plateThermal[l.Plate] = (t.Strain + l.Strain, t.Curvature + l.Curvature);
-                }
-            }
-            foreach (PlateElement plate in mPlates)
-            {
-                plateLoads.TryGetValue(plate.Plate, out double[] p);
-                plateThermal.TryGetValue(plate.Plate, out var t);
-                if (p != null || (gravity != null && plate.Plate.Density != 0))
-                    Scatter(f, plate.NodalLoads(p, gravity, t.Strain, t.Curvature), plate.Plate.Nodes.Select(n => n.Index).ToArray());
-            }
 
             // Right-hand side: loads on the free DOFs less the effect of support displacements.
             double[] ku = u.Any(v => v != 0) ? MultiplyK(u) : new double[u.Length];
@@ -109,7 +79,7 @@ namespace IXRARIX.FEA.Analysis
             var members = new FEMemberResult[mMembers.Length];
             for (int m = 0; m < mMembers.Length; m++)
             {
-                int[] mn = MemberNodes(m);
+                int[] mn = MemberNodes(mMembers[m]);
                 MemberRecovery r = mMembers[m].Recover(pieces[m], Gather(u, mn), out double[] g);
                 Scatter(internalForces, g, mn);
                 ETMemberType type = LoadType(pieces[m], mMembers[m].Length);
@@ -167,13 +137,14 @@ namespace IXRARIX.FEA.Analysis
             return new FECaseResult(loadCase, nodeResults, members, plates, springs, StaticsCheck.FromPointForces(applied, reactions));
         }
 
-        private static void CheckCancel(CancellationToken cancel)
+        /// <summary>Throws FEAStopException(Cancel) once the analysis is cancelled.</summary>
+        internal static void CheckCancel(CancellationToken cancel)
         {
             if (cancel.IsCancellationRequested)
                 throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
         }
 
-        private int[] MemberNodes(int m) => new[] { mMembers[m].Member.Node1.Index, mMembers[m].Member.Node2.Index };
+        private static int[] MemberNodes(MemberElement m) => new[] { m.Member.Node1.Index, m.Member.Node2.Index };
 
         private static void Scatter(double[] target, double[] values, int[] nodes)
         {
@@ -217,22 +188,30 @@ namespace IXRARIX.FEA.Analysis
         /// <summary>K·u over all node DOFs (element by element).</summary>
         private double[] MultiplyK(double[] u)
         {
-            var r = new double[u.Length];
-            foreach (var (k, nodes) in Elements())
-                Scatter(r, DenseMatrix.Multiply(k, Gather(u, nodes)), nodes);
+            double[] r = MultiplyElements(Elements(mModel, mMembers, mPlates), u);
             for (int n = 0; n < mModel.Nodes.Count; n++)
                 for (int i = 0; i < 6; i++)
                     r[n * 6 + i] += SpringForce(n, i, u);
             return r;
         }
 
-        private IEnumerable<(double[,] K, int[] Nodes)> Elements()
+        /// <summary>Σ k·u over the elements, in all node DOFs (nodes × 6).</summary>
+        internal static double[] MultiplyElements(IEnumerable<(double[,] K, int[] Nodes)> elements, double[] u)
         {
-            for (int m = 0; m < mMembers.Length; m++)
-                yield return (mMembers[m].GlobalStiffness, MemberNodes(m));
-            foreach (PlateElement p in mPlates)
+            var r = new double[u.Length];
+            foreach (var (k, nodes) in elements)
+                Scatter(r, DenseMatrix.Multiply(k, Gather(u, nodes)), nodes);
+            return r;
+        }
+
+        /// <summary>The global stiffness and nodes of each member, plate and spring of the model.</summary>
+        internal static IEnumerable<(double[,] K, int[] Nodes)> Elements(FEModel model, MemberElement[] members, PlateElement[] plates)
+        {
+            foreach (MemberElement m in members)
+                yield return (m.GlobalStiffness, MemberNodes(m));
+            foreach (PlateElement p in plates)
                 yield return (p.GlobalStiffness, p.Plate.Nodes.Select(n => n.Index).ToArray());
-            foreach (FESpring s in mModel.Springs)
+            foreach (FESpring s in model.Springs)
             {
                 double[] d = s.UnitDirection();
                 var k = new double[6, 6];
@@ -244,72 +223,83 @@ namespace IXRARIX.FEA.Analysis
             }
         }
 
+        /// <summary>The gravity acceleration of a load case as {X, Y, Z}; null for none.</summary>
+        internal static double[] GravityOf(FELoadCase loadCase)
+            => loadCase.Gravity == null ? null : new[] { loadCase.Gravity.X, loadCase.Gravity.Y, loadCase.Gravity.Z };
+
+        /// <summary>The nodal loads of a load case in global node DOFs (nodes × 6).</summary>
+        internal static double[] NodalLoads(FEModel model, FELoadCase loadCase)
+        {
+            var f = new double[model.Nodes.Count * 6];
+            foreach (var (node, dof, value) in loadCase.NodalLoads)
+                f[node.Index * 6 + (int)dof] += value;
+            return f;
+        }
+
+        /// <summary>
+        /// The global nodal loads (nodes × 6) of a load case: nodal loads plus the loads equivalent
+        /// to the member, plate and self-weight loads.
+        /// </summary>
+        internal static double[] LoadVector(FEModel model, MemberElement[] members, PlateElement[] plates, FELoadCase loadCase)
+            => LoadVector(model, members, plates, loadCase, out _, out _, out _);
+
+        /// <summary>
+        /// The global nodal loads (nodes × 6) of a load case, with the load pieces of each member and
+        /// the pressures and thermal strain/curvature of each loaded plate that make them.
+        /// </summary>
+        internal static double[] LoadVector(FEModel model, MemberElement[] members, PlateElement[] plates, FELoadCase loadCase,
+                                            out List<MemberElement.Piece>[] pieces, out Dictionary<FEPlate, double[]> plateLoads,
+                                            out Dictionary<FEPlate, (double Strain, double Curvature)> plateThermal)
+        {
+            double[] f = NodalLoads(model, loadCase);
+            double[] gravity = GravityOf(loadCase);
+            var memberLoads = loadCase.MemberLoads.ToLookup(l => l.Member);
+            pieces = new List<MemberElement.Piece>[members.Length];
+            for (int m = 0; m < members.Length; m++)
+            {
+                pieces[m] = members[m].Pieces(memberLoads[members[m].Member], gravity);
+                if (pieces[m].Count > 0)
+                    Scatter(f, members[m].EquivalentNodalLoads(pieces[m]), MemberNodes(members[m]));
+            }
+            plateLoads = new Dictionary<FEPlate, double[]>();
+            plateThermal = new Dictionary<FEPlate, (double Strain, double Curvature)>();
+            foreach (FEPlateLoad l in loadCase.PlateLoads)
+            {
+                if (!plateLoads.TryGetValue(l.Plate, out double[] p))
+                    plateLoads[l.Plate] = p = new double[l.Plate.Nodes.Count];
+                for (int i = 0; i < p.Length && i < l.Pressures.Count; i++)
+                    p[i] += l.Pressures[i];
+                if (l.Strain != 0 || l.Curvature != 0)
+                {
+                    plateThermal.TryGetValue(l.Plate, out var t);
+                    plateThermal[l.Plate] = (t.Strain + l.Strain, t.Curvature + l.Curvature);
+                }
+            }
+            foreach (PlateElement plate in plates)
+            {
+                plateLoads.TryGetValue(plate.Plate, out double[] p);
+                plateThermal.TryGetValue(plate.Plate, out var t);
+                if (p != null || (gravity != null && plate.Plate.Density != 0))
+                    Scatter(f, plate.NodalLoads(p, gravity, t.Strain, t.Curvature), plate.Plate.Nodes.Select(n => n.Index).ToArray());
+            }
+            return f;
+        }
+
         /// <summary>Builds the elements, numbers the equations, assembles and factors K.</summary>
         private void Prepare(CancellationToken cancel)
         {
             int nodes = mModel.Nodes.Count;
-            for (int n = 0; n < nodes; n++)
-                if (mModel.Nodes[n].Index != n)
-                    throw new FEAStopException("The model's nodes are not numbered in order.", ETTaskError.BAD_MODEL, mModel.Nodes[n]);
+            CheckNodeNumbers(mModel);
             mMembers = mModel.Members.Select(m => new MemberElement(m)).ToArray();
             mPlates = mModel.Plates.Select(p => new PlateElement(p)).ToArray();
-            var elements = Elements().ToList();
+            var elements = Elements(mModel, mMembers, mPlates).ToList();
             CheckCancel(cancel);
 
-            mFixed = new bool[nodes * 6];
-            for (int n = 0; n < nodes; n++)
-                for (int i = 0; i < 6; i++)
-                {
-                    bool structural = (mModel.StructureType == FEStructureType.PlaneFrame && (i == 2 || i == 3 || i == 4))
-                                      || (mModel.StructureType == FEStructureType.SpaceTruss && i >= 3);
-                    mFixed[n * 6 + i] = structural || mModel.Nodes[n].IsFixed((GlobalDOF)i);
-                }
-
-            // Lock DOFs with no stiffness at all.
-            var diagonal = new double[nodes * 6];
-            foreach (var (k, en) in elements)
-                for (int a = 0; a < en.Length; a++)
-                    for (int i = 0; i < 6; i++)
-                        diagonal[en[a] * 6 + i] += k[a * 6 + i, a * 6 + i];
-            double maxT = 0, maxR = 0;
-            for (int d = 0; d < diagonal.Length; d++)
-                if (d % 6 < 3)
-                    maxT = Math.Max(maxT, diagonal[d]);
-                else
-                    maxR = Math.Max(maxR, diagonal[d]);
-            var locked = new bool[nodes * 6];
-            int lockedCount = 0;
-            for (int d = 0; d < diagonal.Length; d++)
-                if (!mFixed[d] && diagonal[d] <= 1e-13 * (d % 6 < 3 ? maxT : maxR))
-                {
-                    locked[d] = true;
-                    lockedCount++;
-                }
-
-            // Equation numbers in reverse Cuthill-McKee node order.
-            mEquation = new int[nodes * 6];
-            int count = 0;
-            foreach (int n in NodeOrder(elements, nodes))
-                for (int i = 0; i < 6; i++)
-                {
-                    int d = n * 6 + i;
-                    mEquation[d] = mFixed[d] || locked[d] ? -1 : count++;
-                }
-            var first = new int[count];
-            for (int i = 0; i < count; i++)
-                first[i] = i;
-            foreach (var (_, en) in elements)
-            {
-                int low = int.MaxValue;
-                foreach (int n in en)
-                    for (int i = 0; i < 6; i++)
-                        if (mEquation[n * 6 + i] >= 0)
-                            low = Math.Min(low, mEquation[n * 6 + i]);
-                foreach (int n in en)
-                    for (int i = 0; i < 6; i++)
-                        if (mEquation[n * 6 + i] >= 0)
-                            first[mEquation[n * 6 + i]] = Math.Min(first[mEquation[n * 6 + i]], low);
-            }
+            mFixed = FixedDofs(mModel);
+            bool[] locked = LockedDofs(elements, mFixed);
+            int lockedCount = locked.Count(l => l);
+            mEquation = NumberEquations(elements, mFixed, locked, out int count);
+            int[] first = Profile(elements, mEquation, count);
             mMatrix = new SkylineMatrix(first);
             foreach (var (k, en) in elements)
                 for (int a = 0; a < en.Length * 6; a++)
@@ -362,8 +352,85 @@ namespace IXRARIX.FEA.Analysis
             };
         }
 
+        /// <summary>Throws FEAStopException(BAD_MODEL) unless node n of the model has Index n.</summary>
+        internal static void CheckNodeNumbers(FEModel model)
+        {
+            for (int n = 0; n < model.Nodes.Count; n++)
+                if (model.Nodes[n].Index != n)
+                    throw new FEAStopException("The model's nodes are not numbered in order.", ETTaskError.BAD_MODEL, model.Nodes[n]);
+        }
+
+        /// <summary>Whether each global node DOF (node × 6 + dof) is supported or removed by the structure type.</summary>
+        internal static bool[] FixedDofs(FEModel model)
+        {
+            var fixedDofs = new bool[model.Nodes.Count * 6];
+            for (int n = 0; n < model.Nodes.Count; n++)
+                for (int i = 0; i < 6; i++)
+                {
+                    bool structural = (model.StructureType == FEStructureType.PlaneFrame && (i == 2 || i == 3 || i == 4))
+                                      || (model.StructureType == FEStructureType.SpaceTruss && i >= 3);
+                    fixedDofs[n * 6 + i] = structural || model.Nodes[n].IsFixed((GlobalDOF)i);
+                }
+            return fixedDofs;
+        }
+
+        /// <summary>The free DOFs with no stiffness at all (diagonal at most 1e-13 of the largest translational or rotational one): they are locked.</summary>
+        internal static bool[] LockedDofs(List<(double[,] K, int[] Nodes)> elements, bool[] fixedDofs)
+        {
+            var diagonal = new double[fixedDofs.Length];
+            foreach (var (k, en) in elements)
+                for (int a = 0; a < en.Length; a++)
+                    for (int i = 0; i < 6; i++)
+                        diagonal[en[a] * 6 + i] += k[a * 6 + i, a * 6 + i];
+            double maxT = 0, maxR = 0;
+            for (int d = 0; d < diagonal.Length; d++)
+                if (d % 6 < 3)
+                    maxT = Math.Max(maxT, diagonal[d]);
+                else
+                    maxR = Math.Max(maxR, diagonal[d]);
+            var locked = new bool[fixedDofs.Length];
+            for (int d = 0; d < diagonal.Length; d++)
+                locked[d] = !fixedDofs[d] && diagonal[d] <= 1e-13 * (d % 6 < 3 ? maxT : maxR);
+            return locked;
+        }
+
+        /// <summary>The equation of each global node DOF in reverse Cuthill-McKee node order; -1 for fixed and locked DOFs.</summary>
+        internal static int[] NumberEquations(List<(double[,] K, int[] Nodes)> elements, bool[] fixedDofs, bool[] locked, out int count)
+        {
+            var equation = new int[fixedDofs.Length];
+            count = 0;
+            foreach (int n in NodeOrder(elements, fixedDofs.Length / 6))
+                for (int i = 0; i < 6; i++)
+                {
+                    int d = n * 6 + i;
+                    equation[d] = fixedDofs[d] || locked[d] ? -1 : count++;
+                }
+            return equation;
+        }
+
+        /// <summary>The skyline profile: the first equation that shares an element with each equation.</summary>
+        internal static int[] Profile(List<(double[,] K, int[] Nodes)> elements, int[] equation, int count)
+        {
+            var first = new int[count];
+            for (int i = 0; i < count; i++)
+                first[i] = i;
+            foreach (var (_, en) in elements)
+            {
+                int low = int.MaxValue;
+                foreach (int n in en)
+                    for (int i = 0; i < 6; i++)
+                        if (equation[n * 6 + i] >= 0)
+                            low = Math.Min(low, equation[n * 6 + i]);
+                foreach (int n in en)
+                    for (int i = 0; i < 6; i++)
+                        if (equation[n * 6 + i] >= 0)
+                            first[equation[n * 6 + i]] = Math.Min(first[equation[n * 6 + i]], low);
+            }
+            return first;
+        }
+
         /// <summary>Reverse Cuthill-McKee order of the nodes over the element connectivity.</summary>
-        private static List<int> NodeOrder(List<(double[,] K, int[] Nodes)> elements, int nodes)
+        internal static List<int> NodeOrder(List<(double[,] K, int[] Nodes)> elements, int nodes)
         {
             var adjacent = new HashSet<int>[nodes];
             for (int n = 0; n < nodes; n++)

@@ -141,8 +141,7 @@ namespace IXRARIX.FEA.Analysis
             var result = new List<FETimeStep> { Step(sys, loading, axisLoads, unitSupport, factors, 0, dt, u, f0, acc, Damping(v0)) };
             for (int step = 1; step < steps; step++)
             {
-                if (cancel.IsCancellationRequested)
-                    throw new FEAStopException("The analysis was cancelled.", ETTaskError.Cancel);
+                StaticAnalysis.CheckCancel(cancel);
                 double[] f = Force(step);
                 var mPart = new double[n];
                 var cPart = new double[n];

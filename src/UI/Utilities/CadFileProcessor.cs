@@ -65,8 +65,10 @@ namespace IXRARIX.UI.Utilities
                 {
                 DrawModel(options.ArcDivisions);
                 var polygons = ProcessPolylines(layers, options);
-                return new CadFileObjects(polygons, Array.Empty<NamedObject<Line3D>>(),
-                    Array.Empty<NamedObject<Point3D>>());
+                return new CadFileObjects(polygons, ProcessDrawn<DxfLine, Line3D>(layers, options, "Line",
+                        (p, shift) => new Line3D(DxfToInternal(ConvertDxfPoint3D(p[0]), options.CadMultiplier, shift), DxfToInternal(ConvertDxfPoint3D(p[1]), options.CadMultiplier, shift))),
+                    ProcessDrawn<DxfPoint, Point3D>(layers, options, "Point",
+                        (p, shift) => DxfToInternal(ConvertDxfPoint3D(p[0]), options.CadMultiplier, shift)));
                 }
             catch (Exception e)
                 {
@@ -94,6 +96,22 @@ namespace IXRARIX.UI.Utilities
                 .GroupBy(i => i.Name)
                 .SelectMany(layer => layer.Select((i, j) =>
                     new NamedObject<Polygon3D>($"{layer.Key}-Polygon{j + 1}", i.Item)));
+            }
+
+        /// <summary>
+        /// The LINE (or POINT) entities on the chosen layers, from the points the collector took
+        /// while the model was drawn, named after their layer and counted within it like the
+        /// polygons ("Frame-Line1").
+        /// </summary>
+        private IEnumerable<NamedObject<T>> ProcessDrawn<TEntity, T>(IEnumerable<string> layers, CadImportOptions options,
+            string kind, Func<WW.Math.Geometry.Polyline4D, IPoint3D, T> make) where TEntity : DxfEntity
+            {
+            var shift = GetShiftPoint(options);
+            return mDrawContext.Model.Entities.OfType<TEntity>()
+                .Where(ent => layers.Contains(ent.Layer.Name) && mCoordinatesCollector.Lines.ContainsKey(ent))
+                .GroupBy(ent => ent.Layer.Name)
+                .SelectMany(layer => layer.Select((ent, j) =>
+                    new NamedObject<T>($"{layer.Key}-{kind}{j + 1}", make(mCoordinatesCollector.Lines[ent], shift))));
             }
 
         private IEnumerable<NamedObject<Polygon3D>> ProcessPolylines(DxfEntity ent, CadImportOptions options, IPoint3D

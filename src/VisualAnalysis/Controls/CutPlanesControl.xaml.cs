@@ -12,7 +12,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.UI;
 
-using IXRARIX.Core.Utility.StringHelpers;
+using static IXRARIX.Core.Utility.StringHelpers;
 
 namespace IXRARIX.VisualAnalysis.Controls
 {

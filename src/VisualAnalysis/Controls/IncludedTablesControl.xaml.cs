@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using ActiproSoftware.Windows.Controls.Docking;
 using IXRARIX.UI.Reporting;
 using IXRARIX.VisualAnalysis.Data.Reporting;
 using IXRARIX.VisualAnalysis.Management;
@@ -11,14 +10,12 @@ using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using System.Windows.Input;
 using System.Windows.Controls;
-using IXRARIX.UI.Contexts.Menus;
 using System.Windows.Media;
 
 
 using IXRARIX.VisualAnalysis.Data;
 
 
-using IXRARIX.VisualAnalysis.Data.UI;
 using IXRARIX.Data.UI;
 
 

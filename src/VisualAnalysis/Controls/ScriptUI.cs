@@ -1,10 +1,6 @@
 using System.Windows;
-using ActiproSoftware.Windows.Controls.Docking;
-using IXRARIX.Data.Alpha;
 using IXRARIX.UI.Controls;
-using IXRARIX.VisualAnalysis.Data.Styles;
 using IXRARIX.VisualAnalysis.Management;
-using VAModelFilter;
 
 namespace IXRARIX.VisualAnalysis.Controls
 {

@@ -555,7 +555,7 @@ namespace IXRARIX.VisualAnalysis.Data
                 lock (mPipelineLock)
                 {
                     cancel.ThrowIfCancellationRequested();
-                    RecheckGroups(mDesign.DesignGroups);
+                    RunProjectDesignChecks();
                 }
                 info = new TaskInfo(mResults.Any() ? null : new[] { "There are no results to design with." });
             }

@@ -899,7 +899,20 @@ namespace IXRARIX.VisualAnalysis.Data
         private ResultCase MapResults(EngineModel build, StaticAnalysis analysis, ServiceCase sc, FELoadCase lc, FECaseResult fe)
         {
             var rc = new ResultCase(sc, sc.Name, ResultCaseType.Static);
+            FillResults(build, analysis, rc, fe, true);
+            rc.HasLoads = sc.LoadCount > 0 || lc.Gravity != null || sc.GeneratedMemberLoads.Any() || sc.GeneratedPlateLoads.Any();
+            if (lc.Gravity != null)
+                rc.SetSelfWeight(new[] { SelfWeightOf(build, lc.Gravity) });
+            return rc;
+        }
 
+        /// <summary>
+        /// Fills a result case from the engine's results: nodes (the reactions with the forces of
+        /// infinitely stiff springs), members, cables, plates, the area sides of meshed areas when
+        /// <paramref name="areaSides"/>, springs and the statics check.
+        /// </summary>
+        private void FillResults(EngineModel build, StaticAnalysis analysis, ResultCase rc, FECaseResult fe, bool areaSides)
+        {
             // Nodes: displacements and reactions (with the forces of infinitely stiff springs).
             var stiffSpringReactions = new Dictionary<FENode, double[]>();
             foreach (var pair in build.Springs.Where(p => p.Key.InfinitelyStiff))
@@ -927,7 +940,7 @@ namespace IXRARIX.VisualAnalysis.Data
 
             // Members: the pieces' results stitched together at stations along the whole member.
             foreach (var pair in build.Members)
-                rc.Add(MemberResultOf(build, analysis, pair.Key, pair.Value, fe, sc.Name));
+                rc.Add(MemberResultOf(build, analysis, pair.Key, pair.Value, fe, rc.FullName));
 
             // Cables.
             foreach (var pair in build.Cables)
@@ -939,9 +952,10 @@ namespace IXRARIX.VisualAnalysis.Data
                 rc.Add(PlateResultOf(pair.Key, pair.Value, fe, bearing));
 
             // Area sides of meshed areas.
-            foreach (var side in mModel.AreaSides)
-                foreach (var area in side.Areas)
-                    rc.Add(AreaSideResultOf(build, side, area, mModel.AreaSides.Where(s => s.IsOn(area)).ToList(), fe));
+            if (areaSides)
+                foreach (var side in mModel.AreaSides)
+                    foreach (var area in side.Areas)
+                        rc.Add(AreaSideResultOf(build, side, area, mModel.AreaSides.Where(s => s.IsOn(area)).ToList(), fe));
 
             // Springs.
             foreach (var pair in build.Springs)
@@ -953,10 +967,6 @@ namespace IXRARIX.VisualAnalysis.Data
             }
 
             rc.StaticsCheck = fe.Statics;
-            rc.HasLoads = sc.LoadCount > 0 || lc.Gravity != null || sc.GeneratedMemberLoads.Any() || sc.GeneratedPlateLoads.Any();
-            if (lc.Gravity != null)
-                rc.SetSelfWeight(new[] { SelfWeightOf(build, lc.Gravity) });
-            return rc;
         }
 
         /// <summary>
@@ -1047,13 +1057,20 @@ namespace IXRARIX.VisualAnalysis.Data
                 var dof = (GlobalDOF)g;
                 values[(int)CableResults.GlobalDX + g] = ratios.Select(t => n1.Displacement(dof) + t * (n2.Displacement(dof) - n1.Displacement(dof))).ToArray();
             }
+            return new CableResult(cable, ratios, values, CableAxes(cable));
+        }
+
+        /// <summary>
+        /// A cable's local axes {x, y, z} as rows: x along the chord, y the cable's local y, z = x × y.
+        /// </summary>
+        private static double[][] CableAxes(Cable cable)
+        {
             var x = new Vector3D(cable.Node2, cable.Node1, true);
             var y = new Vector3D(cable.LocalY);
             y.Normalize();
             var z = x.Cross(y);
             z.Normalize();
-            var axes = new[] { new[] { x.X, x.Y, x.Z }, new[] { y.X, y.Y, y.Z }, new[] { z.X, z.Y, z.Z } };
-            return new CableResult(cable, ratios, values, axes);
+            return new[] { new[] { x.X, x.Y, x.Z }, new[] { y.X, y.Y, y.Z }, new[] { z.X, z.Y, z.Z } };
         }
 
         /// <summary>

@@ -215,11 +215,9 @@ namespace IXRARIX.VisualAnalysis.Data
                         plate.Check = null;
                         continue;
                     }
-                    var check = PlateDesigner.Check(plate, mesh.Parameters, strength.Count > 0 ? strength : cases);
-                    plate.Check = strength.Count > 0 ? check
-                        : new ConcretePlateCheck(check.Checks, check.Warnings.Append("There are no strength combinations; the slab was designed with every design case."),
-                            check.Errors, AllLayers(mesh.Parameters.Reinforcement ?? SingleMatReinforcement.Default)
-                                .Select(l => new KeyValuePair<Tuple<bool?, bool>, double?>(Tuple.Create(l.Positive, l.X), check.AsReqd(l.Positive, l.X))));
+                    plate.Check = strength.Count > 0
+                        ? PlateDesigner.Check(plate, mesh.Parameters, strength, null)
+                        : PlateDesigner.Check(plate, mesh.Parameters, cases, "There are no strength combinations; the slab was designed with every design case.");
                 }
             }
         }

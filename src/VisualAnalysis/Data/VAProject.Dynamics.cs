@@ -285,13 +285,7 @@ namespace IXRARIX.VisualAnalysis.Data
                     var values = Enum.GetValues(typeof(CableResults)).Cast<CableResults>().Select(k => Values(p => ((CableResult)p).Values(k))).ToArray();
                     int count = values[0].Length;
                     var ratios = Enumerable.Range(0, count).Select(i => count > 1 ? i / (double)(count - 1) : 0).ToArray();
-                    var x = new Vector3D(cable.ModelObject.Node2, cable.ModelObject.Node1, true);
-                    var y = new Vector3D(cable.ModelObject.LocalY);
-                    y.Normalize();
-                    var z = x.Cross(y);
-                    z.Normalize();
-                    var axes = new[] { new[] { x.X, x.Y, x.Z }, new[] { y.X, y.Y, y.Z }, new[] { z.X, z.Y, z.Z } };
-                    return new CableResult(cable.ModelObject, ratios, values, axes);
+                    return new CableResult(cable.ModelObject, ratios, values, CableAxes(cable.ModelObject));
                 }
                 case PlateResult plate:
                 {
@@ -567,45 +561,7 @@ namespace IXRARIX.VisualAnalysis.Data
         /// cases' results are mapped): nodes, members, cables, plates, springs and the statics check.
         /// </summary>
         private void FillResults(EngineModel build, StaticAnalysis analysis, ResultCase rc, FECaseResult fe)
-        {
-            var stiffSpringReactions = new Dictionary<FENode, double[]>();
-            foreach (var pair in build.Springs.Where(p => p.Key.InfinitelyStiff))
-            {
-                var s = fe.Springs[pair.Value.Index];
-                var d = new Vector3D(pair.Key.Direction);
-                d.Normalize();
-                if (!stiffSpringReactions.TryGetValue(pair.Value.Node, out var r))
-                    stiffSpringReactions[pair.Value.Node] = r = new double[6];
-                int o = pair.Value.IsRotational ? 3 : 0;
-                r[o] -= s.Force * d.X;
-                r[o + 1] -= s.Force * d.Y;
-                r[o + 2] -= s.Force * d.Z;
-            }
-            foreach (var pair in build.Nodes)
-            {
-                var nr = fe.Nodes[pair.Value.Index];
-                var reac = DegreesOfFreedom.DOFs.Select(nr.Reaction).ToArray();
-                if (stiffSpringReactions.TryGetValue(pair.Value, out var extra))
-                    for (int i = 0; i < 6; i++)
-                        reac[i] += extra[i];
-                rc.Add(new NodeResult(pair.Key, DegreesOfFreedom.DOFs.Select(nr.Displacement).ToArray(), reac));
-            }
-            foreach (var pair in build.Members)
-                rc.Add(MemberResultOf(build, analysis, pair.Key, pair.Value, fe, rc.FullName));
-            foreach (var pair in build.Cables)
-                rc.Add(CableResultOf(pair.Key, pair.Value, fe));
-            var bearing = BearingPressures(build, fe);
-            foreach (var pair in build.Plates)
-                rc.Add(PlateResultOf(pair.Key, pair.Value, fe, bearing));
-            foreach (var pair in build.Springs)
-            {
-                var s = fe.Springs[pair.Value.Index];
-                var nr = fe.Nodes[pair.Value.Node.Index];
-                rc.Add(new SpringResult(pair.Key, pair.Key.Node, pair.Value.IsRotational, s.Force, s.Displacement,
-                    DegreesOfFreedom.DOFs.Select(nr.Displacement).ToArray()));
-            }
-            rc.StaticsCheck = fe.Statics;
-        }
+            => FillResults(build, analysis, rc, fe, false);
 
         #endregion
     }

@@ -219,13 +219,7 @@ namespace IXRARIX.VisualAnalysis.Data
             values[(int)CableResults.GlobalDX] = moved.Select((p, i) => p.X - still[i].X).ToArray();
             values[(int)CableResults.GlobalDY] = moved.Select((p, i) => p.Y - still[i].Y).ToArray();
             values[(int)CableResults.GlobalDZ] = moved.Select((p, i) => p.Z - still[i].Z).ToArray();
-            var x = new Vector3D(cable.Node2, cable.Node1, true);
-            var y = new Vector3D(cable.LocalY);
-            y.Normalize();
-            var z = x.Cross(y);
-            z.Normalize();
-            var axes = new[] { new[] { x.X, x.Y, x.Z }, new[] { y.X, y.Y, y.Z }, new[] { z.X, z.Y, z.Z } };
-            return new CableResult(cable, ratios, values, axes);
+            return new CableResult(cable, ratios, values, CableAxes(cable));
         }
     }
 }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Analytical;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 

@@ -7,17 +7,14 @@ using System.Windows.Documents;
 using System.Windows.Media;
 
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.UI;
 using IXRARIX.Core.Units;
 using IXRARIX.Data.Report;
 using IXRARIX.Design;
-using IXRARIX.Design.Loads;
 using IXRARIX.Design.Members;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Data.LoadCombinations;
 using IXRARIX.VisualAnalysis.Data.Reporting;
 using IXRARIX.VisualAnalysis.Management;
 

@@ -41,7 +41,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             // and mData stays null.
             if (selected.Count() != 2)
             {
-                MessageBox.Show("Please create and/or select exactly two nodes for hanging a cable.", Controller.ProductName, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                MessageBox.Show("Please create and/or select exactly two nodes for hanging a cable.", VA.ProductName, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 Close();
 
                 return;

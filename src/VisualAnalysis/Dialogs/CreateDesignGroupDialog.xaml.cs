@@ -6,14 +6,14 @@ using System.Windows;
 
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.WPFHelpers;
 using IXRARIX.Data;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Design.Members;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs
 {

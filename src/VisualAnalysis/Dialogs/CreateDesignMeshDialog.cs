@@ -6,17 +6,15 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using IXRARIX.Core;
-using IXRARIX.Core.Collections;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.UI.Common.Core;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
-using IXRARIX.VisualAnalysis.Data.Enums;
 using IXRARIX.VisualAnalysis.Data.Meshing;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs
 {

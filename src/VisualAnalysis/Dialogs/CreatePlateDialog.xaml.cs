@@ -1,8 +1,8 @@
 using IXRARIX.Data.Materials;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
-using static IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -15,6 +15,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     public partial class CreatePlateDialog : Window
     {
         private UINewPlateClass mData;
+
+        static IXRARIX.VisualAnalysis.Data.IReadOnlyVAProject Project => VA.Controller.Project;
 
         /// <summary>
         /// DataContext is set before InitializeComponent so bindings in the XAML resolve against

@@ -3,7 +3,8 @@ using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
 using System;
 using System.Collections.ObjectModel;
@@ -104,7 +105,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             // The row indexer currently always returns null, so this check never blocks.
             if (Cases.Any(c => c.Error != null))
             {
-                MessageBox.Show("The highlighted errors must be corrected.", Controller.ProductName, 
+                MessageBox.Show("The highlighted errors must be corrected.", VA.ProductName, 
                     MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             else{

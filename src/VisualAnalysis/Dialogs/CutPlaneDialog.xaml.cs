@@ -13,7 +13,6 @@ using IXRARIX.Data.Management;
 
 using IXRARIX.UI;
 using IXRARIX.UI.Inspector;
-using IXRARIX.UI.BaseForms;
 
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Graphics;
@@ -69,7 +68,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 		/// </summary>
 		private int FixZeroBox(Box3D boundingBox)
 		{
-			if (boundingBox.Sizes.IsUndefined() || boundingBox.Sizes.IsInfinity())
+			if (boundingBox.Sizes().IsUndefined() || boundingBox.Sizes().IsInfinity())
 				return 0;
 
 			int valid = 0;

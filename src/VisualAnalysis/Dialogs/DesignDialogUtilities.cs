@@ -1,5 +1,4 @@
 using IXRARIX.Design.Members.Steel;
-using IXRARIX.Design.Shapes;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Management;

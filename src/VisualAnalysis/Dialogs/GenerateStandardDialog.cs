@@ -11,12 +11,12 @@ using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility;
 
-using IXRARIX.UI.Utility;
 using IXRARIX.Data.Management;
 
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Dialogs;
 
 namespace IXRARIX.VisualAnalysis.Dialogs

@@ -4,8 +4,8 @@ using System.Windows.Controls;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Management.VA;
-using IXRARIX.VisualAnalysis.PostProcessing;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs
 {

@@ -4,8 +4,8 @@ using System.ComponentModel;
 using System.Windows;
 
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Data.Loads.Combinations;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;

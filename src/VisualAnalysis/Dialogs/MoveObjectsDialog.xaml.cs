@@ -1,8 +1,8 @@
 using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Data.VA;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
+using static IXRARIX.VisualAnalysis.Management.VA;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualAnalysis.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -500,7 +499,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
         private bool InAddOrEdit()
         {
-            var iecv = this.mGrid.Items;
+            var iecv = (System.ComponentModel.IEditableCollectionView)this.mGrid.Items;
             return iecv.IsAddingNew || iecv.IsEditingItem ;
         }
 

@@ -12,7 +12,6 @@ namespace IXRARIX.VisualAnalysis.Dialogs
   using Core.Units;
   using Core.Utility;
   using Data.Design;
-  using Design.Loads;
   using Design.Plates.Concrete;
   using Design.Results;
   using Data;

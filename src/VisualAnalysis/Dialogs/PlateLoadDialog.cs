@@ -22,7 +22,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     static PlateLoadDialog()
     {
       PlateLoadDialog.mLoadTemplate = new IXRARIX.VisualAnalysis.Data.Loads.PlateLoad();
-      PlateLoadDialog.mLoadTemplate.LoadType = IXRARIX.FEA.Load.PlateLoadType.Uniform;
+      PlateLoadDialog.mLoadTemplate.LoadType = IXRARIX.VisualAnalysis.Data.Loads.PlateLoadType.Uniform;
       // A uniform load with the same pressure on all four node indices, 0 through 3.
       PlateLoadDialog.mLoadTemplate.SetNodePressure(0, -0.0006944444444444445);
       PlateLoadDialog.mLoadTemplate.SetNodePressure(1, -0.0006944444444444445);
@@ -36,7 +36,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       this.Title = "Add Plate Load(s)";
       // One load per selected plate, each built from the template and attached to the currently
       // selected case.
-      this.mInspector.Inspector = (object) new PlateLoadInspector(PlateLoadDialog.SelectedPlates.Select<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>) (n => new UIPlateLoad(this.GetInitialLoad(n)))), true);
+      this.mInspector.Inspector = new PlateLoadInspector(PlateLoadDialog.SelectedPlates.Select<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>) (n => new UIPlateLoad(this.GetInitialLoad(n)))), true);
     }
 
     protected override bool AddLoads()
@@ -79,7 +79,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
           continue;
         uiPlateLoadList.Add(new UIPlateLoad(plateLoad2));
       }
-      this.mInspector.Inspector = (object) new PlateLoadInspector((IEnumerable<UIPlateLoad>) uiPlateLoadList, true);
+      this.mInspector.Inspector = new PlateLoadInspector((IEnumerable<UIPlateLoad>) uiPlateLoadList, true);
     }
 
     /// <summary>

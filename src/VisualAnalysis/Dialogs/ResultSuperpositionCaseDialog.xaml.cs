@@ -3,7 +3,7 @@ using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -10,11 +10,8 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data.Management;
 using IXRARIX.UI.Inspector;
-using IXRARIX.Utility;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Dialogs.Converters;
-using IXRARIX.VisualAnalysis.Dialogs.Utilities;
 using IXRARIX.VisualAnalysis.Management;
 
 namespace IXRARIX.VisualAnalysis.Dialogs

@@ -1,7 +1,7 @@
 #pragma warning disable CS0105, CS0108, CS1572, CS1573, CS1574, CS1587, CS1591
 
 using IXRARIX.UI.Inspector;
-using IXRARIX.VisualAnalysis.Data.Integration.SDNF;
+using static IXRARIX.VisualAnalysis.Data.Integration.SDNF;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
@@ -32,7 +32,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       this.InitializeComponent();
       // The inspector edits mOptions directly. This must come after InitializeComponent, which
       // creates mInspector.
-      this.mInspector.Inspector = (object) new SingleInspector((object) this.mOptions);
+      this.mInspector.Inspector = new SingleInspector(this.mOptions);
     }
 
     private void OKClick(object sender, RoutedEventArgs e)

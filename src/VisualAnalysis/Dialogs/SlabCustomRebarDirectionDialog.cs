@@ -9,17 +9,14 @@ using System.Windows.Media.Media3D;
 
 using IXRARIX.Data;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Identification;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.UI;
-using IXRARIX.Design.Interfaces.Model;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.Core.Units;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Commands;
 using IXRARIX.VisualAnalysis.Data.Design;
 
 namespace IXRARIX.VisualAnalysis.Dialogs

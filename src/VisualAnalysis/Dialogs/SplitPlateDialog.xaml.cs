@@ -6,9 +6,8 @@ using System.Windows.Controls;
 using IXRARIX.Data.Management;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualAnalysis.UI;
 using IXRARIX.UI.Inspector;
 
 namespace IXRARIX.VisualAnalysis.Dialogs

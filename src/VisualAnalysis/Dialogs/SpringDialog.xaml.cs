@@ -6,12 +6,11 @@ using System.Windows.Controls;
 using IXRARIX.Data.Management;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using IXRARIX.UI.Inspector;
-using IXRARIX.VisualAnalysis.UI;
 using IXRARIX.VisualAnalysis.Inspectors;
 
 namespace IXRARIX.VisualAnalysis.Dialogs

@@ -4,10 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.UI.Inspector;
-using IXRARIX.VisualAnalysis.UI;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.Data.Management;
 

@@ -17,8 +17,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
   using IXRARIX.VisualAnalysis.Data.Structure;
   using IXRARIX.Core.Utility.Reflection;
   using IXRARIX.Data.Shapes;
-  using IXRARIX.VisualAnalysis.Management.VA;
-  using IXRARIX.UI.Dialogs.Projects.DXF;
+  using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
   using IXRARIX.VisualAnalysis.Management.ViewModels;
   using IXRARIX.Data.Shapes.Parametric;
 
@@ -91,6 +90,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     /// </summary>
     private class Inspect : SingleInspector<UIMemberTemplate>
     {
+      public Inspect(Member member, Boolean nameByOrientation, Boolean alignLocalX) : base(new UIMemberTemplate(member, nameByOrientation, alignLocalX)) { }
+
       public override void OnObjectsModified()
       {
         // A blob section is accepted only under a name no existing model section already uses.
@@ -193,6 +194,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         // runs.
         mTemplate = WithSection(s);
       }
+
+      public void SetSection(BaseParametricShape s) => mTemplate = new Member(mOriginal) { Section = new MemberSection(s) };
 
       private Member WithSection(ISection s)
       {

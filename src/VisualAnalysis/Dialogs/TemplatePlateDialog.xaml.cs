@@ -11,7 +11,6 @@ namespace IXRARIX.VisualAnalysis.Dialogs
   using IXRARIX.VisualAnalysis.Data.Structure;
   using IXRARIX.VisualAnalysis.Management.ViewModels;
   using IXRARIX.UI.Dialogs.Shapes;
-  using IXRARIX.UI.Dialogs.Projects.DXF;
 
   /// <summary>
   /// Interaction logic for TemplatePlateDialog.xaml

@@ -5,7 +5,7 @@ using IXRARIX.UI.Controls;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs
 {

@@ -1,7 +1,7 @@
 using IXRARIX.FEA.Load;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 using System;
 using System.Linq;
 using System.Windows;

@@ -2,18 +2,16 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Main;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Data.VAModel;
-using IXRARIX.VisualAnalysis.Management.VA;
-using static IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs
 {
     public class UICylinderPlateClass : UIGeneratePlatesClass
     { 
+        static IXRARIX.VisualAnalysis.Data.IReadOnlyVAProject Project => VA.Controller.Project;
         public enum ETAxis
         {
             [StringValue("X")]
@@ -399,7 +397,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         [DisplayName("Interior Angle")]
         [Category("Mesh Information")]
         [Description("The interior angle of rotation for the mesh generated.")]
-        [Units(ETUnit.ANGLE_UNIT, ETUnitRange.SPECIFIED_RANGE, 0.01, 2 * System.Math.PI)]
+        [Units(ETUnit.ANGLE_UNIT, ETUnitRange.SPECIFIED_RANGE, 0.01, 2 * global::System.Math.PI)]
         public double InteriorAngle
         {
             get { return mAngle; }

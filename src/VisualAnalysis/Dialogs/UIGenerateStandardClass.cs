@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using IXRARIX.VisualAnalysis.Data;
 using Util = IXRARIX.VisualAnalysis.Data.SelectionExtensions;
-using IXRARIX.PartsLib.Analysis;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;

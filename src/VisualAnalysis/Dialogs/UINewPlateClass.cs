@@ -9,8 +9,7 @@ using IXRARIX.Data.Materials;
 using IXRARIX.UI.Dialogs.Materials;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Management.VA;
-using static IXRARIX.VisualAnalysis.Management.VA.Controller;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 
 
 namespace IXRARIX.VisualAnalysis.Dialogs
@@ -20,6 +19,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     /// </summary>
     public class UINewPlateClass : UIObject
     {
+        static IXRARIX.VisualAnalysis.Data.IReadOnlyVAProject Project => VA.Controller.Project;
         private string mName;
         private double mThickness;
         private bool mIsMembrane;

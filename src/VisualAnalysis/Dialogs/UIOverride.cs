@@ -8,7 +8,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 
 namespace IXRARIX.VisualAnalysis.Dialogs;
 

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Media.Media3D;
 using IXRARIX.UI.Graphics;
-using IXRARIX.Graphics;
 using Ab3d.Visuals;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
-using IXRARIX.Core.Extensions;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;

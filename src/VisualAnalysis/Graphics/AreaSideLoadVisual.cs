@@ -6,14 +6,12 @@ using System.Linq;
 using System.Windows.Media.Media3D;
 using System.Windows.Media;
 
-using IXRARIX.VisualAnalysis.Infrastructure.Messages;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.UI.Utilities;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Drawing;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Interfaces;

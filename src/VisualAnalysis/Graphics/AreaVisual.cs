@@ -5,8 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using System.Windows.Markup;
 using System.Windows;
-using IXRARIX.Controls;
-using IXRARIX.Controls.Graphics;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Units;
@@ -16,7 +14,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.UI.Properties;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {

@@ -1,28 +1,20 @@
 using Ab3d.Cameras;
 using Ab3d.Common.Cameras;
-using Ab3d.DXEngine;
-using Ab3d.DXEngine.Wpf;
 using Ab3d.Visuals;
-using IXRARIX.Camera;
-using IXRARIX.Camera.Base;
 using IXRARIX.Core.Engineering;
-using IXRARIX.Core.Engineering.Plate;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.UI.Graphics;
 using BaseVisual3D = IXRARIX.UI.Graphics.BaseVisual3D;
-using IXRARIX.UI.Graphics.Grids.GraphicGrids;
+using IXRARIX.UI.Graphics.Grids;
 using IXRARIX.UI.Graphics.Objects;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Construction;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Management.Settings.View;
-using IXRARIX.VisualAnalysis.Views.Graphics;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -35,7 +27,6 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 using System.Windows.Media.Imaging;
-using IXRARIX.UI.Graphics.Settings.GridSettings;
 using IXRARIX.VisualAnalysis.Data.Structure;
 
 namespace IXRARIX.VisualAnalysis.Graphics

@@ -1,6 +1,5 @@
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Helpers;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Data.Structure;

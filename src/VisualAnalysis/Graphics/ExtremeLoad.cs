@@ -180,8 +180,8 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			{
 				// Thermal plate loads are left out because they carry no pressure, so they would
 				// distort the pressure scale.
-				return mCase.PlateLoads.Where(pl => pl.LoadType != FEA.Load.PlateLoadType.ThermalGradient &&
-							   pl.LoadType != FEA.Load.PlateLoadType.TemperatureChange)
+				return mCase.PlateLoads.Where(pl => pl.LoadType != PlateLoadType.ThermalGradient &&
+							   pl.LoadType != PlateLoadType.TemperatureChange)
 						  .SelectMany(pl => Enumerable.Range(0, pl.Plate.NodeCount).Select(nodeIndex => pl.GetNodePressure(nodeIndex)))
 						  .ExtremeOrZero();
 			}

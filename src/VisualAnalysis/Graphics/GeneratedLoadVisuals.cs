@@ -17,7 +17,6 @@ using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.FEA;
-using IXRARIX.FEA.LoadGeneration;
 using IXRARIX.FEA.Load;
 
 using Point3D = System.Windows.Media.Media3D.Point3D;

@@ -34,7 +34,6 @@ using Ab3d.DirectX;
 using Ab3d.DirectX.Controls;
 using Ab3d.DirectX.Materials;
 using Ab3d.Common.Cameras;
-using Ab3d.Common.EventManager3D;
 
 using System.IO;
 using System.Windows.Interop;
@@ -43,7 +42,6 @@ using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System.Windows.Threading;
 using GraphicMode = IXRARIX.UI.Graphics.GraphicMode;
-using IXRARIX.Data.Analysis;
 using IXRARIX.VisualAnalysis.Data.Results;
 
 namespace IXRARIX.VisualAnalysis.Graphics

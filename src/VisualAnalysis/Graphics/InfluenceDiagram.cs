@@ -7,7 +7,6 @@ using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Graphics.Plotting;
 using System.Drawing.Printing;
 using System.Windows.Controls;
-using IXRARIX.UI.Filters;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Licensing;
 using IXRARIX.VisualAnalysis;
@@ -15,10 +14,8 @@ using IXRARIX.VisualAnalysis;
 namespace IXRARIX.VisualAnalysis.Graphics
 {
     using Management;
-    using InformationCenter;
     using Data;
     using Data.Loads;
-    using Data.Analysis;
     using global::IXRARIX.VisualAnalysis.Data.Structure;
     using global::IXRARIX.VisualAnalysis.Data.Results;
 

@@ -14,7 +14,6 @@ using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Management;
-using PLUStatics.Model;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {

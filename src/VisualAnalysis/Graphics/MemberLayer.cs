@@ -1,11 +1,8 @@
 using Ab3d.Cameras;
-using IXRARIX.Engine.Interface;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using System.ComponentModel;
-using IXRARIX.VItypes;
-using IXRARIX.Framework.Controls.Controls.PGrid;
 using IXRARIX.VisualAnalysis.Management;
 using System.Windows.Media.Media3D;
 using System.Windows;

@@ -9,7 +9,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Engineering.Results;
-using IXRARIX.Core.Engineering.MemberMesh;
 using IXRARIX.UI.Utilities;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualAnalysis.Data;

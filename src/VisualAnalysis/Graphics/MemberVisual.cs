@@ -18,7 +18,6 @@ using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Data.Structure;
 
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Controls.Assembly;
 using IXRARIX.UI.Utilities;
 
 using IXRARIX.Core.Units;

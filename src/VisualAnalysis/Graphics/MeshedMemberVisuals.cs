@@ -1,6 +1,5 @@
 using Ab3d.Common.Cameras;
 using Ab3d.Meshes;
-using IXRARIX.Core.Engineering.MemberMesh;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
@@ -9,7 +8,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Scripting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

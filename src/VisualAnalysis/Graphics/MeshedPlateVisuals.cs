@@ -12,7 +12,6 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Engineering;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Graphics;
-using IXRARIX.VisualAnalysis.Calculation;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
 

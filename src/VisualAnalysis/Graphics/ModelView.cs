@@ -17,14 +17,8 @@ using IXRARIX.Core.Utility;
 using VA = IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Data.Loading;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.UI.Windows.Dialogs;
-using IXRARIX.VisualAnalysis.DataUIBindings;
-using IXRARIX.VisualAnalysis.Management.VA.Operations;
-using RubberBanding = IXRARIX.VisualAnalysis.Data.RubberBanding;
 using Synchronization = IXRARIX.VisualAnalysis.Management.Synchronization;
-using IXRARIX.UI.Exceptions;
 
 using Ab3d;
 using Ab3d.Visuals;
@@ -34,8 +28,6 @@ using Point3D = System.Windows.Media.Media3D.Point3D;
 using Size = System.Windows.Size;
 using Cursor = System.Windows.Input.Cursor;
 using ToolTip = System.Windows.Controls.ToolTip;
-using IXRARIX.VisualAnalysis.Data.Steel;
-using IXRARIX.VisualAnalysis.Data.Steel.Connections;
 using IXRARIX.Data;
 
 namespace IXRARIX.VisualAnalysis.Graphics

@@ -9,7 +9,6 @@ namespace IXRARIX.VisualAnalysis.Graphics
     using IXRARIX.Core.Interfaces;
     using IXRARIX.Core.Engineering.Results;
     using IXRARIX.Core.Utility;
-    using IXRARIX.Core.Geometry.Utility.Geometry;
     using IXRARIX.UI.Graphics;
     using IXRARIX.UI.Utilities;
     using IXRARIX.VisualAnalysis.Data;

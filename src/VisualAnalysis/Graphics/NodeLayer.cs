@@ -5,7 +5,6 @@ using Ab3d.Cameras;
 using Ab3d.DirectX;
 
 using IXRARIX.UI.Graphics;
-using IXRARIX.VisualAnalysis.Commands;
 
 
 #pragma warning disable SA1402 // File may only contain a single type

@@ -7,8 +7,6 @@ using Ab3d.DirectX.Controls;
 using Ab3d.Meshes;
 using Ab3d.Visuals;
 using IXRARIX.Core.Engineering;
-using IXRARIX.Core.Engineering.Visualizers;
-using IXRARIX.Core.GraphicsLocation;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Graphics;

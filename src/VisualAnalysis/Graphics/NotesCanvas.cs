@@ -10,7 +10,6 @@ using System.Windows.Shapes;
 using System.Windows.Media.Media3D;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.UI.Views;
 using IXRARIX.UI.Utilities;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Data;

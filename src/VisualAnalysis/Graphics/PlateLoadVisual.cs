@@ -10,7 +10,6 @@ using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Selection;
 using IXRARIX.FEA.Load;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;

@@ -8,8 +8,6 @@ using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.ModelFilters;
-using IXRARIX.VisualAnalysis.Modifiers;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.Core.Geometry;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;

@@ -14,7 +14,6 @@ using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.Model;
 
 using Point3D = IXRARIX.Core.Geometry.Point3D;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;

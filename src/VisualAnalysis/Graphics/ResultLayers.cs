@@ -12,7 +12,6 @@ using IXRARIX.Core.Units;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualAnalysis.Data.Results;
-using IXRARIX.VisualAnalysis.Data.Structure.Geometry;
 using IXRARIX.VisualAnalysis.Management;
 
 namespace IXRARIX.VisualAnalysis.Graphics

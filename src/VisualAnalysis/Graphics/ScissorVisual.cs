@@ -4,8 +4,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
-using IXRARIX.VisualAnalysis.ModelFilters;
-using IXRARIX.VisualAnalysis.Modifiers;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualAnalysis.Management;
 using System;

@@ -4,11 +4,9 @@ using Ab3d.Common;
 
 using IXRARIX.FEA.Load;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Prism;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using VA = IXRARIX.VisualAnalysis.Management.VA;
 using static IXRARIX.VisualAnalysis.Management.VA;
-using IXRARIX.VisualAnalysis.Resources;
 
 
 #pragma warning disable SA1600 // Elements should be documented

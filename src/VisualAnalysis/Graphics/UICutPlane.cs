@@ -1,5 +1,6 @@
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility.Reflection;
+using Units = IXRARIX.Core.Units;
 using IXRARIX.Data;
 using System.ComponentModel;
 

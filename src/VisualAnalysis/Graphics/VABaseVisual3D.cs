@@ -8,18 +8,14 @@ using IXRARIX.Core.Licensing;
 using IXRARIX.Data;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Analysis;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
-using IXRARIX.UI.Filters;
-using IXRARIX.VisualAnalysis.InformationCenter;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.ViewControls.Views;
 
 
 namespace IXRARIX.VisualAnalysis.Graphics

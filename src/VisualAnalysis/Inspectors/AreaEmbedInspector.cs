@@ -1,10 +1,8 @@
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
 using IXRARIX.UI.Dialogs.Materials;
-using IXRARIX.VisualAnalysis.Data.MaterialTemplates;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Management.MemberWizards;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
 using System.Collections.Generic;
 using System.Linq;

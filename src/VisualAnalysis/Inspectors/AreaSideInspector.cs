@@ -3,7 +3,6 @@ using IXRARIX.Data;
 using IXRARIX.UI.Dialogs.Materials;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
-using IXRARIX.VisualAnalysis.Management.MemberWizards;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IXRARIX.VisualAnalysis.Inspectors.Design;
 
 namespace IXRARIX.VisualAnalysis.Inspectors
 {

@@ -3,27 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using IXRARIX.Core;
-using IXRARIX.Core.Data.ChangeEvents;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.Compatibility.WindCriteria;
-using IXRARIX.User.WindLoadGenerators;
 using IXRARIX.UI.Inspector;
-using IXRARIX.VisualAnalysis.Actions.LoadActions;
-using IXRARIX.VisualAnalysis.Actions.StructureActions;
-using IXRARIX.VisualAnalysis.Core;
 using IXRARIX.VisualAnalysis.Data;
-using IXRARIX.VisualAnalysis.Data.Graphics;
 using IXRARIX.VisualAnalysis.Data.Loads;
-using IXRARIX.VisualAnalysis.Data.LoadTables;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
-using IXRARIX.VisualAnalysis.Husk;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
-using IXRARIX.VisualAnalysis.UI.RibbonPages;
-using VAModelFilter;
 
 namespace IXRARIX.VisualAnalysis.Inspectors
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.Core.Factories;
 using IXRARIX.Core.Units;
-using IXRARIX.GUI;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;

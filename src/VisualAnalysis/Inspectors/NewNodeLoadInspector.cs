@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
-using IXRARIX.Utility;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Logging;
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
 using IXRARIX.VisualAnalysis.Data.Results;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.GUI.Graphics;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;

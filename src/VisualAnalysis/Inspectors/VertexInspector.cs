@@ -3,7 +3,6 @@ using System.Linq;
 using IXRARIX.UI.Inspector;
 using IXRARIX.Data;
 
-using IXRARIX.Core.Engineering.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.VisualAnalysis.Management;

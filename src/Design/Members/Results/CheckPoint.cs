@@ -6,12 +6,19 @@ namespace IXRARIX.Design.Members.Results
     public sealed class CheckPoint
     {
         private readonly double mOffset;
+        private readonly CheckLocation mLocation;
 
         public CheckPoint(double offset)
         {
             mOffset = offset;
+            mLocation = new CheckLocation(offset);
         }
 
         public double Offset => mOffset;
+
+        /// <summary>
+        /// Where along the member the check is made.
+        /// </summary>
+        public CheckLocation Location => mLocation;
     }
 }

@@ -5,7 +5,7 @@ namespace IXRARIX.Design.Members.Results
     /// <summary>
     /// The outcome of one member check: its kind, where it was made and its unity.
     /// </summary>
-    public class CheckResult
+    public class CheckResult : IUnityCheck
     {
         private readonly CheckType mType;
         private readonly CheckPoint mPoint;

@@ -5,7 +5,7 @@ namespace IXRARIX.Design.Plates.Results
     /// <summary>
     /// One unity check of a design plate: what was checked and its unity.
     /// </summary>
-    public class CheckResult
+    public class CheckResult : IUnityCheck
     {
         public CheckResult(string checkTitle, CheckUnity unity)
         {

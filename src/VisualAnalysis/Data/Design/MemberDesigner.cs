@@ -6,6 +6,7 @@ using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Design.Basic.Model;
+using IXRARIX.Design.Members.Aluminum;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.Design.Members.Results;
@@ -20,7 +21,8 @@ namespace IXRARIX.VisualAnalysis.Data.Design
     /// code checks, and the code's tension, compression, bending, shear, combined and torsion
     /// checks made at every result location of each strength case. The model has no bracing
     /// points along a member, so the unbraced and effective lengths are the member's length (K =
-    /// 1). Steel members are checked to AISC 360-10 (for every AISC edition) or CSA S16-14.
+    /// 1). Steel members are checked to AISC 360-10 (for every AISC edition) or CSA S16-14,
+    /// aluminum members to ADM 2015; the other design types have only their deflection limits.
     /// </summary>
     public static class MemberDesigner
     {
@@ -111,7 +113,92 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         /// True when the strength checks of the parameters use allowable-stress combinations.
         /// </summary>
         public static bool IsASD(ParametersBuilder parameters)
-            => parameters is SteelParameters.Builder steel && SpecOf(steel.CodeType) is AISC2010Spec aisc && aisc.IsASD;
+            => parameters is SteelParameters.Builder steel ? SpecOf(steel.CodeType) is AISC2010Spec aisc && aisc.IsASD
+             : parameters is AluminumParameters.Builder aluminum && aluminum.CodeType == AluminumCodes.Specification.ADM2015_ASD;
+
+        /// <summary>
+        /// The aluminum shape of a database section with the material's E and the alloy of the
+        /// parameters; null (with the reason) for a section the aluminum checks do not take here.
+        /// </summary>
+        public static AluminumShape AluminumShapeOf(ISection section, Material material, AluminumParameters.Builder parameters, out string error)
+        {
+            error = null;
+            if (!(section is DB_Base shape) || double.IsNaN(shape.Area) || double.IsNaN(shape.Ix))
+            {
+                error = $"{section?.SectionName ?? "The section"} is not a database shape with published properties, which the aluminum checks need.";
+                return null;
+            }
+            double J = double.IsNaN(shape.J) ? 0 : shape.J;
+            double? Cw = double.IsNaN(shape.Cw) ? (double?)null : shape.Cw;
+            bool welded = parameters.HeatAffectedZone.Type == HeatAffectedZone.ZoneType.FullLength;
+            var alloy = parameters.MaterialOverrides;
+            switch (shape)
+            {
+                case DB_WideFlange w:
+                    return new AluminumShape(AluminumShape.ShapeType.IShape, w.Depth, w.Width, w.FlangeThickness, w.WebThickness, w.FlangeThickness, shape.Properties, J, Cw, 0, 0, 0, material.E, alloy, welded);
+                case DB_RectangularTube r:
+                    return new AluminumShape(AluminumShape.ShapeType.RectangularTube, r.Depth, r.Width, r.WallThickness, r.WallThickness, r.WallThickness, shape.Properties, J, Cw, 0, 0, 0, material.E, alloy, welded);
+                case DB_RoundTube p:
+                    return new AluminumShape(AluminumShape.ShapeType.Pipe, p.Diameter, p.Diameter, p.WallThickness, p.WallThickness, p.WallThickness, shape.Properties, J, Cw, 0, 0, 0, material.E, alloy, welded);
+                default:
+                    error = $"{shape.Name} ({shape.DB_ShapeCategory}) is not a shape the aluminum checks take here (I-shapes, rectangular and round tubes).";
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The ADM 2015 checks of an aluminum member along one result: tension or compression,
+        /// bending about both axes, shear in both directions, torsion and the combined check, the
+        /// worst of each kind.
+        /// </summary>
+        private static void AddAluminumChecks(List<CheckResult> checks, List<string> errors, DesignMember member, ISection section,
+            AluminumParameters.Builder parameters, MemberResult result)
+        {
+            var shape = AluminumShapeOf(section, member.Material, parameters, out string error);
+            if (shape == null)
+            {
+                AddOnce(errors, error);
+                return;
+            }
+            var spec = parameters.CodeType == AluminumCodes.Specification.ADM2015_ASD ? ADM2015Spec.ASD : ADM2015Spec.LRFD;
+            var sp = parameters.ToImmutable();
+            double L = result.Length;
+            var lengths = new BracingLengths(L, L, L, L, L, L);
+            double Cb = parameters.Cb ?? ADM2015Spec.CalculateCb(shape, MaxAbs(result, MemberForce.Mz),
+                result.ValueAtRatio(MemberForce.Mz, 0.25), result.ValueAtRatio(MemberForce.Mz, 0.5), result.ValueAtRatio(MemberForce.Mz, 0.75));
+            var worst = new Dictionary<string, CheckResult>();
+            for (int i = 0; i < result.Locations; i++)
+            {
+                double offset = result.Offset(i);
+                double Fx = result.ValueAtOffset(MemberForce.Fx, offset);
+                double Mx = result.ValueAtOffset(MemberForce.Mx, offset);
+                double My = result.ValueAtOffset(MemberForce.My, offset);
+                double Mz = result.ValueAtOffset(MemberForce.Mz, offset);
+                var point = new CheckPoint(offset);
+                if (Fx >= 0)
+                    Keep(worst, "Tension", point, spec.CheckTension(shape, sp, Fx));
+                else
+                    Keep(worst, "Compression", point, spec.CheckCompression(shape, sp, Fx, L, L));
+                Keep(worst, "Strong Bending", point, spec.CheckStrongBending(shape, sp, Mz, L, Cb));
+                Keep(worst, "Weak Bending", point, spec.CheckWeakBending(shape, sp, My, L));
+                Keep(worst, "Strong Shear", point, spec.CheckShear(shape, sp, result.ValueAtOffset(MemberForce.Vy, offset), false, L));
+                Keep(worst, "Weak Shear", point, spec.CheckShear(shape, sp, result.ValueAtOffset(MemberForce.Vz, offset), true, L));
+                Keep(worst, "Combined", point, spec.CheckCombined(shape, sp, lengths, Cb, Fx, Mz, My));
+                if (Math.Abs(Mx) > 0)
+                    Keep(worst, "Torsion", point, spec.CheckTorsion(shape, sp, Mx, L));
+            }
+            Collect(checks, errors, member, section, worst);
+        }
+
+        private static void Collect(List<CheckResult> checks, List<string> errors, DesignMember member, ISection section, Dictionary<string, CheckResult> worst)
+        {
+            foreach (var check in worst.Values)
+            {
+                if (check.Unity.Error != null)
+                    AddOnce(errors, $"{member.Name} ({section.SectionName}), {check.CheckTitle}: {check.Unity.Error}");
+                checks.Add(check);
+            }
+        }
 
         /// <summary>
         /// Adds to <paramref name="checks"/> the strength checks of a member with the section
@@ -122,6 +209,11 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         public static void AddStrengthChecks(List<CheckResult> checks, List<string> warnings, List<string> errors,
             DesignMember member, ISection section, ParametersBuilder parameters, MemberResult result)
         {
+            if (parameters is AluminumParameters.Builder aluminum)
+            {
+                AddAluminumChecks(checks, errors, member, section, aluminum, result);
+                return;
+            }
             if (!(parameters is SteelParameters.Builder steel))
             {
                 string warning = $"The {parameters.DesignType.Name()} strength checks are not available in this design library; only the deflection limits were checked.";
@@ -172,12 +264,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 if (Math.Abs(Mx) > 0)
                     Keep(worst, "Torsion", point, spec.CheckTorsionShear(shape, Mx, null, null, L));
             }
-            foreach (var check in worst.Values)
-            {
-                if (check.Unity.Error != null)
-                    AddOnce(errors, $"{member.Name} ({section.SectionName}), {check.CheckTitle}: {check.Unity.Error}");
-                checks.Add(check);
-            }
+            Collect(checks, errors, member, section, worst);
         }
 
         private static void AddOnce(List<string> messages, string message)

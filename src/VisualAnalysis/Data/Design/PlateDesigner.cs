@@ -49,11 +49,14 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         }
 
         /// <summary>
-        /// The checks of a plate of a mesh with the parameters given in the result cases given.
+        /// The checks of a plate of a mesh with the parameters given in the result cases given;
+        /// <paramref name="warning"/>, when given, is the check's first warning.
         /// </summary>
-        public static ConcretePlateCheck Check(DesignPlate plate, ConcreteSlabParameterBuilder parameters, IReadOnlyList<ResultCase> cases)
+        public static ConcretePlateCheck Check(DesignPlate plate, ConcreteSlabParameterBuilder parameters, IReadOnlyList<ResultCase> cases, string warning)
         {
             var warnings = new List<string>();
+            if (warning != null)
+                warnings.Add(warning);
             var errors = new List<string>();
             var results = new List<PlateCheckResult>();
             var required = new List<KeyValuePair<Tuple<bool?, bool>, double?>>();

@@ -337,6 +337,25 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         }
 
         /// <summary>
+        /// The pressure of largest size anywhere on the area (sign kept): the larger of the field and corridor
+        /// pressures, of the two end pressures of a linear load, or the wind design pressure under the criteria.
+        /// </summary>
+        public double ExtremePressure(VACriteria criteria)
+        {
+            switch (mMagnitudeData)
+            {
+                case Uniform u:
+                    return Math.Abs(u.Corridor) > Math.Abs(u.Field) ? u.Corridor : u.Field;
+                case Linear l:
+                    return Math.Abs(l.EndPressure) > Math.Abs(l.StartPressure) ? l.EndPressure : l.StartPressure;
+                case Wind w:
+                    return w.Magnitude(this, criteria);
+                default:
+                    return 0.0;
+            }
+        }
+
+        /// <summary>
         /// Whether the load goes onto the plates of the area's mesh rather than its members.
         /// </summary>
         public bool LoadPlates
@@ -345,7 +364,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             set => mLoadPlates = value;
         }
 
-        public override object DataElement => mArea;
+        public override IXRARIX.Data.IBaseData DataElement => mArea;
 
         public override string ElementName => mArea?.Name;
 

@@ -47,7 +47,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         /// <summary>
         /// The model object the load is applied to.
         /// </summary>
-        public abstract object DataElement { get; }
+        public abstract IBaseData DataElement { get; }
 
         /// <summary>
         /// The model object the load is applied to, as project data.

@@ -232,7 +232,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             set => mWindPressureOverride = value;
         }
 
-        public override object DataElement => mMember;
+        public override IXRARIX.Data.IBaseData DataElement => mMember;
 
         public override string ElementName => mMember?.Name;
 

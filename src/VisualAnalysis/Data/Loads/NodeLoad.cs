@@ -1,6 +1,4 @@
-using System.IO;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Utility;
 using IXRARIX.VisualAnalysis.Data.Structure;
 
 namespace IXRARIX.VisualAnalysis.Data.Loads
@@ -9,11 +7,9 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
     /// A load at a node: a force or moment, or a settlement or rotation of the node's support,
     /// along a global axis.
     /// </summary>
-    public class NodeLoad : Load
+    public class NodeLoad : AxisLoad
     {
         private Node mNode;
-        private NodeLoadType mType = NodeLoadType.ForceY;
-        private double mMagnitude;
 
         public NodeLoad()
         {
@@ -32,8 +28,6 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             : base(other)
         {
             mNode = other.mNode;
-            mType = other.mType;
-            mMagnitude = other.mMagnitude;
         }
 
         /// <summary>
@@ -54,44 +48,20 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
 
         public string NodeName => mNode?.Name;
 
-        public NodeLoadType Type
-        {
-            get => mType;
-            set => mType = value;
-        }
-
-        public double Magnitude
-        {
-            get => mMagnitude;
-            set => mMagnitude = value;
-        }
-
         /// <summary>
         /// The global axis the load acts along.
         /// </summary>
-        public Cartesian Direction => (Cartesian)((int)mType % 3);
-
-        public bool IsForce => mType <= NodeLoadType.ForceZ;
-
-        public bool IsMoment => mType >= NodeLoadType.MomentX && mType <= NodeLoadType.MomentZ;
-
-        public bool IsSettlement => mType >= NodeLoadType.SettlementX && mType <= NodeLoadType.SettlementZ;
-
-        public bool IsRotation => mType >= NodeLoadType.RotationX;
+        public Cartesian Direction => (Cartesian)((int)Type % 3);
 
         /// <summary>
         /// A support settlement or rotation, which the analysis imposes as a displacement.
         /// </summary>
         public bool IsDisplacement => IsSettlement || IsRotation;
 
-        public override object DataElement => mNode;
+        public override IXRARIX.Data.IBaseData DataElement => mNode;
 
         public override string ElementName => mNode?.Name;
 
-        /// <summary>
-        /// Forces can come from the user-load library (pressure times width times height).
-        /// </summary>
-        public override bool CanBeUserLoad => IsForce;
 
         /// <summary>
         /// The text of a load type, e.g. "Force X" or "Settlement Z".
@@ -108,46 +78,15 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             }
         }
 
-        protected override void ApplyUserLoad(UserLoadHelper helper)
-        {
-            if (!IsForce)
-                mType = (NodeLoadType)((int)mType % 3);
-            mMagnitude = helper.SignedPressure * helper.Width * helper.Height;
-        }
+        /// <summary>
+        /// Pressure times width times height.
+        /// </summary>
+        protected override double UserLoadMagnitude(UserLoadHelper helper) => helper.SignedPressure * helper.Width * helper.Height;
 
         public override Load Clone() => new NodeLoad(this);
 
-        public override void Assign(Load template)
-        {
-            base.Assign(template);
-            var other = (NodeLoad)template;
-            mType = other.mType;
-            mMagnitude = other.mMagnitude;
-        }
-
-        public override void Scale(double factor, double increment)
-        {
-            base.Scale(factor, increment);
-            mMagnitude = mMagnitude * factor + increment;
-        }
-
-        public override bool IsSameLoad(Load other)
-        {
-            return base.IsSameLoad(other) && other is NodeLoad n && n.mType == mType && DoubleUtility.Equals(n.mMagnitude, mMagnitude);
-        }
+        public override void Assign(Load template) => base.Assign((NodeLoad)template);
 
         protected override void SetElement(LoadTargets targets, string name) => mNode = targets.Node(name);
-
-        protected override void WriteData(BinaryWriter stream)
-        {
-            stream.Write((int)mType);
-            stream.Write(mMagnitude);
-        }
-
-        protected override void ReadData(BinaryReader stream, int version)
-        {
-            mType = (NodeLoadType)stream.ReadInt32();
-            mMagnitude = stream.ReadDouble();
-        }
     }
 }

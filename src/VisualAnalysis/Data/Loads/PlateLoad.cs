@@ -148,7 +148,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             set => mThermalGradient = value;
         }
 
-        public override object DataElement => mPlate;
+        public override IXRARIX.Data.IBaseData DataElement => mPlate;
 
         public override string ElementName => mPlate?.Name;
 

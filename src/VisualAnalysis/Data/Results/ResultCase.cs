@@ -82,6 +82,12 @@ namespace IXRARIX.VisualAnalysis.Data.Results
         /// <summary>True when the case carries any loads.</summary>
         public bool HasLoads { get; set; }
 
+        /// <summary>
+        /// The load case (service case or combination) whose loads this result case comes from; null for cases made
+        /// otherwise (dynamic, superposition, envelopes).
+        /// </summary>
+        public LoadCase Loads => Parent as LoadCase;
+
         /// <summary>The (possibly factored) weight of the model in the case, per global direction.</summary>
         public Point3D SelfWeight { get; private set; } = new Point3D();
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -105,6 +106,20 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public double Y => V2.Y - V1.Y;
 
         public double Z => V2.Z - V1.Z;
+
+        /// <summary>
+        /// True when the point lies on the side between its vertices (the vertices included),
+        /// within the model's nodal tolerance.
+        /// </summary>
+        public bool IsOnSegment(IPoint3D point)
+        {
+            double tolerance = Model?.NodalTolerance ?? 0.01;
+            double lengthSquared = X * X + Y * Y + Z * Z;
+            double t = lengthSquared == 0 ? 0 : ((point.X - V1.X) * X + (point.Y - V1.Y) * Y + (point.Z - V1.Z) * Z) / lengthSquared;
+            t = Math.Max(0, Math.Min(1, t));
+            var nearest = new Point3D(V1.X + t * X, V1.Y + t * Y, V1.Z + t * Z);
+            return nearest.IsClose(point, tolerance);
+        }
 
         /// <summary>
         /// True when the boundary has the side's vertices next to each other (either order).

@@ -19,6 +19,9 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
     {
         private const int mVersion = 1;
 
+        // The default nodal tolerance of a project (VACriteria), used by IsPointContained.
+        private const double mContainmentTolerance = 0.01;
+
         private Node[] mNodes = new Node[4];
         private bool[,] mReleases = new bool[4, 6];
 
@@ -247,6 +250,40 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// The point of the plate's plane nearest to the given point.
         /// </summary>
         public Point3D NearestPoint(IPoint3D point) => Plane.ClosestPoint(point);
+
+        /// <summary>
+        /// True when the point lies in the plate's plane (within the nodal tolerance) and inside
+        /// the polygon of its corners. A point on the outline (within the tolerance) counts only
+        /// when includeEdges is true. The plate does not know its project, so the tolerance is the
+        /// default nodal tolerance of a project.
+        /// </summary>
+        public bool IsPointContained(IPoint3D point, bool includeEdges = true)
+        {
+            var polygon = NodeCount < 3 ? null : Polygon3D.TryConstructPolygon3D(Corners);
+            if (polygon == null || Math.Abs(Plane.DistanceTo(point)) > mContainmentTolerance)
+                return false;
+            bool onOutline = IsOnOutline(NearestPoint(point));
+            if (onOutline)
+                return includeEdges;
+            return polygon.IsPointContained(point);
+        }
+
+        private bool IsOnOutline(IPoint3D point)
+        {
+            var pts = Corners;
+            for (int i = 0; i < pts.Count; i++)
+            {
+                IPoint3D a = pts[i], b = pts[(i + 1) % pts.Count];
+                double dx = b.X - a.X, dy = b.Y - a.Y, dz = b.Z - a.Z;
+                double lengthSquared = dx * dx + dy * dy + dz * dz;
+                double t = lengthSquared == 0 ? 0 : ((point.X - a.X) * dx + (point.Y - a.Y) * dy + (point.Z - a.Z) * dz) / lengthSquared;
+                t = Math.Max(0, Math.Min(1, t));
+                var nearest = new Point3D(a.X + t * dx, a.Y + t * dy, a.Z + t * dz);
+                if (nearest.DistanceTo(point) <= mContainmentTolerance)
+                    return true;
+            }
+            return false;
+        }
 
         /// <summary>
         /// Area × thickness × the material's unit weight (zero when weightless).

@@ -11,12 +11,10 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Units;
-using IXRARIX.Core.Units.Support;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Inspector;
 using IXRARIX.UI.Utilities;
-using IXRARIX.UI.Utilities.Printers;
-using IXRARIX.VisualAnalysis.Management.VA;
+using VA = IXRARIX.VisualAnalysis.Management.VA; using static IXRARIX.VisualAnalysis.Management.VA;
 
 
 namespace IXRARIX.VisualAnalysis.Dialogs.Results

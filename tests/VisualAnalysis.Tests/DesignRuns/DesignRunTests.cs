@@ -1,0 +1,186 @@
+using System;
+using System.Linq;
+using System.Threading;
+using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Data;
+using IXRARIX.Data.Load;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Materials;
+using IXRARIX.Data.Shapes.Database;
+using IXRARIX.Design.Members;
+using IXRARIX.Design.Plates.Concrete;
+using IXRARIX.VisualAnalysis.Data;
+using IXRARIX.VisualAnalysis.Data.Design;
+using IXRARIX.VisualAnalysis.Data.Loads;
+using IXRARIX.VisualAnalysis.Data.Structure;
+using IXRARIX.VisualAnalysis.Management;
+using VisualAnalysis.Tests.Project;
+using Xunit;
+
+namespace VisualAnalysis.Tests.DesignRuns
+{
+    /// <summary>
+    /// Member and slab design after an analysis, run through the controller as the design menus
+    /// run it (the tests start with no licence and call the commands behind its gate).
+    /// </summary>
+    [Collection("VA controller")]
+    public class DesignRunTests : IDisposable
+    {
+        private const double L = 240, W = 0.06;
+
+        private readonly TestUI mUI = new TestUI();
+
+        public DesignRunTests()
+        {
+            VA.Controller.SetUI(mUI);
+            VAStart.Once(mUI);
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            Assert.True(VA.Controller.NewProject());
+        }
+
+        public void Dispose()
+        {
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+        }
+
+        private static VA C => VA.Controller;
+
+        private static VAProject P => (VAProject)C.Project;
+
+        private static void Analyze()
+        {
+            C.RunAnalysis();
+            Assert.True(P.PipelineTask.Wait(TimeSpan.FromSeconds(60)), "The analysis did not finish in time.");
+        }
+
+        private static Node NodeAt(double x, double y, double z) => P.Model.Nodes.Single(n => n.IsClose(new Point3D(x, y, z), 1e-6));
+
+        private static void Support(Node node, SupportDOFs dofs)
+            => Assert.True(C.ModifyNodes(ModificationSet.Create(node, new Node(node) { Support = new SupportCondition(dofs) })));
+
+        /// <summary>
+        /// A live case and its strength combination 1.6L.
+        /// </summary>
+        private static ServiceCase LiveWithCombination()
+        {
+            Assert.True(C.AddServiceCase(new ServiceCase("Live", LoadSource.Live_Loads, false, true, false)));
+            var live = P.LoadManager.ServiceCases.Single(s => s.Name == "Live");
+            var combination = new FactoredCombination("1.6L", "Test", CombinationType.Strength, false, true, false);
+            combination.AddServiceCase(live, 1.6);
+            Assert.True(C.AddCustomCombination(combination));
+            return live;
+        }
+
+        /// <summary>
+        /// A simply supported W16X26 (A992) of span L along x under a uniform live load W (kip/in)
+        /// down y, in a steel design group of its own, analysed.
+        /// </summary>
+        private static DesignGroup AnalyzedBeamGroup()
+        {
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
+            var member = P.Model.Members.Single();
+            Assert.True(C.ModifyMembers(new[] { member }, ShapeDatabase.DB.FindShape("W16X26", false, true)));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Pinned | SupportDOFs.RX);
+            Support(NodeAt(L, 0, 0), SupportDOFs.DY | SupportDOFs.DZ | SupportDOFs.RX);
+            var live = LiveWithCombination();
+            Assert.True(C.AddLoad(new MemberLoad(member) { LoadType = MemberLoadType.Uniform, Direction = MemberLoadDirection.ForceGlobalY, StartMagnitude = -W, EndMagnitude = -W }, live));
+            Assert.True(C.AddGroup("Beam", MemberDesignType.Steel, P.Design.DesignMembers.Where(m => m.Member == member)));
+            Analyze();
+            return P.Design.DesignGroups.Single(g => g.Name == "Beam");
+        }
+
+        [Fact]
+        public void SteelBeamGroupGetsTheFlexuralUnityOfAisc360()
+        {
+            var check = AnalyzedBeamGroup().Members.Single().Check;
+            Assert.NotNull(check);
+            Assert.False(check.HasError(), string.Join("; ", check.Errors));
+
+            // W16X26, Fy = 50, E = 29000: Sx = Ix/(d/2) = 301/7.85 = 38.344, rts = √(√(Iy·Cw)/Sx) = 1.38554,
+            // Jc/(Sx·h0) = 0.262/(38.344 x 15.355) = 4.4499e-4, Lr = 134.58 < Lb = L = 240, so F2-3 governs:
+            // Cb = 12.5/(2.5 + 3 x 0.75 + 4 + 3 x 0.75) = 1.13636, Fcr = Cb·π²E/(Lb/rts)²·√(1 + 0.078·Jc/(Sx·h0)·(Lb/rts)²)
+            // = 15.4881 ksi, Mn = Fcr·Sx = 593.874 (< Mp = 2210); Mu = 1.6·W·L²/8 = 691.2 k-in.
+            double unity = 691.2 / (0.9 * 593.874);
+            var bending = check.WorstCheck("Strong Bending");
+            Assert.Equal(unity, bending.Unity.Ratio, 3);
+            Assert.Equal("AISC 360-10 F2-3", bending.Unity.Group);
+            Assert.Same(bending, check.WorstCheck());
+        }
+
+        [Fact]
+        public void OptimizingTheGroupPicksTheLightestPassingWShape()
+        {
+            var group = AnalyzedBeamGroup();
+            var set = P.OptimizeAsync(group, group.InitializeOptimization(), null, CancellationToken.None, 1).Result;
+
+            // By F2 at Lb = 240 (Cb = 1.136) with Mu = 691.2: W14X22 (A = 6.49) φMn = 376.1, unity 1.84;
+            // W12X26 (A = 7.65) Lr = 178.6, F2-3 gives Mn = 841.1, unity 0.913, and its deflection under
+            // W is 0.66 of L/360. The member's own W16X26 (A = 7.68) fails at 1.293.
+            var best = set.Results.Single();
+            Assert.Equal("W12X26", best.Section.SectionName);
+            Assert.Equal(0.913, best.Unity, 3);
+
+            Assert.True(C.ApplyOptimization(new[] { new GroupOptimization(group.Name, best.Section, group.InitializeOptimization()) }));
+            Assert.Equal("W12X26", group.Members.Single().SectionName);
+            Assert.True(group.Members.Single().Check.WorstUnity <= 1);
+        }
+
+        [Fact]
+        public void ConcreteSlabMeshGetsTheSteelItsMomentsRequire()
+        {
+            // A 96 x 96 in slab of four plates, 8 in of 4 ksi concrete, pinned at its corners, under 1.6 x 2 ksf.
+            const double h = 8, fc = 4, S = 48;
+            for (int i = 0; i < 2; i++)
+                for (int j = 0; j < 2; j++)
+                    Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(i * S, 0, j * S), new Point3D((i + 1) * S, 0, j * S),
+                                                            new Point3D((i + 1) * S, 0, (j + 1) * S), new Point3D(i * S, 0, (j + 1) * S) }));
+            foreach (var (x, z) in new[] { (0.0, 0.0), (2 * S, 0.0), (2 * S, 2 * S), (0.0, 2 * S) })
+                Support(NodeAt(x, 0, z), SupportDOFs.Pinned);
+            var plates = P.Model.Plates.ToList();
+            Assert.True(C.ModifyPlates(new ModificationSet<Plate>(plates.Select(p => new ModificationPair<Plate>(p, new Plate(p) { Material = Concrete.Default, Thickness = h })))));
+            var live = LiveWithCombination();
+            foreach (var plate in plates)
+            {
+                var load = new PlateLoad(plate, live) { LoadType = PlateLoadType.Uniform };
+                load.SetNodePressure(0, -2.0 / 144);
+                Assert.True(C.AddLoad(load, live));
+            }
+            Assert.True(C.AddMesh("Slab", P.Design.DesignPlates, null));
+            Analyze();
+
+            // Each layer of each plate by hand (ACI 318): the Wood-Armer moment mu = Mx ± |Mxy| (or My) of the
+            // worst location, As = 0.85f'c·d/fy·(1 - √(1 - 2mu/(0.9·0.85f'c·d²))) per inch, at least half of
+            // 0.0018h (shrinkage and temperature steel split between the mats), against #4 at 12 (0.2/12 in²/in).
+            var mesh = P.Design.DesignMeshes.Single();
+            var reinforcement = mesh.Parameters.Reinforcement;
+            var combination = P.Results.Single(r => r.FullName == "1.6L");
+            bool flexureGoverns = false;
+            foreach (var designPlate in mesh.Plates)
+            {
+                var check = designPlate.Check as ConcretePlateCheck;
+                Assert.NotNull(check);
+                Assert.False(check.HasError(), string.Join("; ", check.Errors));
+                var result = combination.PlateResults.Single(r => r.ModelObject == designPlate.Plate);
+                foreach (var (title, top, x) in new[] { ("Flexure top x-bars", true, true), ("Flexure top y-bars", true, false),
+                                                        ("Flexure bottom x-bars", false, true), ("Flexure bottom y-bars", false, false) })
+                {
+                    double mu = Math.Max(0, result.AllLocations.Select(l =>
+                    {
+                        double m = l[x ? PlateLocalForce.MomentX : PlateLocalForce.MomentY], mxy = Math.Abs(l[PlateLocalForce.MomentXY]);
+                        return top ? m + mxy : mxy - m;
+                    }).Max());
+                    double d = reinforcement.GetD(top ? 1 : -1, x, h);
+                    double flexure = 0.85 * fc * d / 60 * (1 - Math.Sqrt(1 - 2 * mu / (0.9 * 0.85 * fc * d * d)));
+                    double required = Math.Max(flexure, 0.0018 * h / 2);
+                    flexureGoverns |= flexure > 0.0018 * h / 2;
+                    Assert.Equal(required, check.AsReqd(top, x).Value, 6);
+                    Assert.Equal(required / (0.2 / 12), check.WorstCheck(title).Unity.Ratio, 6);
+                }
+            }
+            Assert.True(flexureGoverns);
+        }
+    }
+}
