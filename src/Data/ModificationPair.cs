@@ -1,26 +1,13 @@
 namespace IXRARIX.Data
 {
     /// <summary>
-    /// One edit of a model object: the object as it is in the project (Original) and a copy that
-    /// holds the wanted values (Template). The project copies the template's values onto the
-    /// original, so the original keeps its identity.
+    /// Builds <see cref="ModificationPair{T}"/>s, inferring the type from the objects.
     /// </summary>
-    public class ModificationPair<T>
+    public static class ModificationPair
     {
-        public ModificationPair(T original, T template)
-        {
-            Original = original;
-            Template = template;
-        }
-
         /// <summary>
-        /// The object in the project that is changed.
+        /// The pair (original, template): the project object and the copy holding its new values.
         /// </summary>
-        public T Original { get; }
-
-        /// <summary>
-        /// The copy holding the new values.
-        /// </summary>
-        public T Template { get; }
+        public static ModificationPair<T> Create<T>(T original, T modified) => new ModificationPair<T>(original, modified);
     }
 }

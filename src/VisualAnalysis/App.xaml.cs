@@ -75,7 +75,7 @@ namespace IXRARIX.VisualAnalysis
                 // VAActions.Open.
                 VAActions.AddCommands();
 
-                Validator.Process.RunValidation(Controller.ProductName, VAActions.Open, ".vap");
+                Validator.Process.RunValidation(VA.ProductName, VAActions.Open, ".vap");
             }
             // Or use a different UI for command-line execution for batch post-design
             else if (Batch.Wanted(e.Args))

@@ -13,6 +13,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.VisualAnalysis.Graphics;
 using IXRARIX.VisualAnalysis.Management;
+using IXRARIX.Data.Management;
 using pMember = IXRARIX.VisualAnalysis.Data.Structure.Member;
 using System;
 using System.Collections.Generic;

@@ -787,7 +787,7 @@ namespace IXRARIX.VisualAnalysis
         {
             LogUIFeatureUsage(e.Command);
             var result = Printers.ShowPageSetupDialog();
-            if (result == System.Windows.Forms.DialogResult.OK)
+            if (result == true)
             {
                 Printers.UpdatePrinterSettings();
                 // A units change is sent after page setup so views that depend on paper settings

@@ -13,12 +13,13 @@ using System.Windows.Controls;
 using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using UI = IXRARIX.UI.Graphics;
 using IXRARIX.Core.Units;
 using System.Collections.Generic;
 
 namespace IXRARIX.VisualAnalysis
 {
+    using UI = IXRARIX.UI.Graphics;
+
     public partial class Ribbon : UserControl, INotifyPropertyChanged
     {
         /// <summary>

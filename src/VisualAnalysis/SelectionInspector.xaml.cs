@@ -2,6 +2,7 @@ using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Inspectors;
+using VA = IXRARIX.VisualAnalysis.Management.VA;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -458,6 +458,8 @@ namespace IXRARIX.VisualAnalysis
 
 	public class ModelCheckItem : CheckItem
 	{
+		public ModelCheckItem(SolidColorBrush errorBrush) : base("Model Check", p => p.ModelCheck == null ? null : new TaskInfo(Enumerable.Empty<string>()), errorBrush) { }
+
 		protected override Inline CheckStatus()
 		{
 			if (VA.Controller.IsProjectOpen && VA.Controller.Project.ModelCheck != null)
@@ -492,6 +494,8 @@ namespace IXRARIX.VisualAnalysis
 
 	public class ResultCheckItem : CheckItem
 	{
+		public ResultCheckItem(SolidColorBrush errorBrush) : base("Result Check", p => p.CheckResultsInfo, errorBrush) { }
+
 		protected override Inline CheckStatus()
 		{
 			if (VA.Controller.IsProjectOpen && VA.Controller.Project.ResultCheck != null)

@@ -7,7 +7,7 @@ namespace Gigasoft.ProEssentials.Enums {
 
     public enum DataPrecision { NoDecimals, OneDecimal }
 
-    public enum DataShadows { Shadows, ThreeDimensional }
+    public enum DataShadows { None, Shadows, ThreeDimensional }
 
     public enum ExportDestDef { Clipboard }
 
@@ -17,7 +17,7 @@ namespace Gigasoft.ProEssentials.Enums {
 
     public enum GridLineControl { Both }
 
-    public enum GridStyle { Dot }
+    public enum GridStyle { Thin, Thick, Dot, Dash }
 
     public enum LegendStyle { OneLine }
 
@@ -33,7 +33,7 @@ namespace Gigasoft.ProEssentials.Enums {
 
     public enum RenderEngine { GdiPlus }
 
-    public enum SGraphPlottingMethod { SplineArea }
+    public enum SGraphPlottingMethod { Line, PointsPlusLine, SplineArea }
 
     public enum SplineBevelStyle { MediumSmooth }
 

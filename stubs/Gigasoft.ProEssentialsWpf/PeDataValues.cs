@@ -10,5 +10,12 @@ namespace Gigasoft.ProEssentials {
             get { return mValues.TryGetValue((subset, point), out float value) ? value : 0f; }
             set { mValues[(subset, point)] = value; }
         }
+
+        /// <summary>
+        /// Forgets every value, so that each reads as its default again.
+        /// </summary>
+        public void Clear() {
+            mValues.Clear();
+        }
     }
 }

@@ -15,5 +15,16 @@ namespace Gigasoft.ProEssentials {
         public void ReinitializeResetImage() {
             mOwner.InvalidateVisual();
         }
+
+        /// <summary>
+        /// Shows the customisation dialog for the chart; true when the user accepted changes, which are then in the
+        /// chart's settings.
+        /// </summary>
+        public bool ShowCustomizeDialog() {
+            bool accepted = new PeCustomizeDialog(mOwner).ShowDialog() == true;
+            if (accepted)
+                mOwner.InvalidateVisual();
+            return accepted;
+        }
     }
 }

@@ -10,5 +10,12 @@ namespace Gigasoft.ProEssentials {
             get { return mValues.TryGetValue(index, out T value) ? value : default; }
             set { mValues[index] = value; }
         }
+
+        /// <summary>
+        /// Forgets every value, so that each reads as its default again.
+        /// </summary>
+        public void Clear() {
+            mValues.Clear();
+        }
     }
 }

@@ -20,6 +20,7 @@ namespace Gigasoft.ProEssentials {
         public PeLegend PeLegend { get; } = new PeLegend();
         public PeFont PeFont { get; } = new PeFont();
         public PeSpecial PeSpecial { get; } = new PeSpecial();
+        public PeAnnotation PeAnnotation { get; } = new PeAnnotation();
 
         /// <summary>
         /// Asks for the control to be drawn again.

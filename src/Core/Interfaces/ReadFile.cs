@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -93,5 +94,33 @@ namespace IXRARIX.Core.Interfaces
         }
 
         public static double? ReadOptional(this BinaryReader stream) => stream.ReadBoolean() ? stream.ReadDouble() : default(double?);
+
+        /// <summary>
+        /// Writes the number of items, then the name of each, so that they can be found again by name.
+        /// </summary>
+        public static void WriteNames<T>(this BinaryWriter stream, IReadOnlyCollection<T> items, Func<T, string> name)
+        {
+            stream.Write(items.Count);
+            foreach (T item in items)
+                stream.Write(name(item));
+        }
+
+        /// <summary>
+        /// Reads what <see cref="WriteNames"/> wrote: the items that <paramref name="find"/> gives for the
+        /// names, leaving out the names it finds nothing for (null).
+        /// </summary>
+        public static List<T> ReadNamed<T>(this BinaryReader stream, Func<string, T> find)
+            where T : class
+        {
+            int count = stream.ReadInt32();
+            var items = new List<T>();
+            for (int i = 0; i < count; i++)
+            {
+                var item = find(stream.ReadString());
+                if (item != null)
+                    items.Add(item);
+            }
+            return items;
+        }
     }
 }

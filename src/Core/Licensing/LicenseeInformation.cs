@@ -1,6 +1,7 @@
 // Stand-in for the maker's licence client (IXRARIX.Core.Licensing): the licence in force and who holds it.
 // The maker's licence server is not rebuilt and the stand-in always refuses (see LicenseManager), so no licence
 // is ever installed: this reports no licence, no licensee and no licence ID, and every licence gate stays closed.
+using System.Collections.Generic;
 
 namespace IXRARIX.Core.Licensing
 {
@@ -54,6 +55,12 @@ namespace IXRARIX.Core.Licensing
         /// Whether the licence unlocks the advanced level.
         /// </summary>
         public static bool VAHasAdvanced => VALevel >= ProductLevel.Advanced;
+
+        /// <summary>
+        /// Null when this licence's level may use every feature in use, otherwise the message, for the
+        /// given place in the program, naming each used feature the level lacks.
+        /// </summary>
+        public static string ValidateFeatures(string context, IEnumerable<Feature> features) => Feature.Validate(context, features, VALevel);
 
         /// <summary>
         /// The name of a product level, as messages show it.

@@ -188,6 +188,63 @@ namespace IXRARIX.Core.Units
         /// </summary>
         public static double parse(ETUnit unit, string text, ref ETUnitError error, ETUnitRange range = ETUnitRange.ANY_VALUE, double minValue = 0, double maxValue = 0)
         {
+            double value = Parse(unit, text, out error, range, minValue, maxValue);
+            Record(unit, error, range, minValue, maxValue);
+            return value;
+        }
+
+        /// <summary>
+        /// Reads a value typed by the user, as the overload with the error argument does, and records
+        /// the outcome only in <see cref="LastParseError"/> and <see cref="LastParseMessage"/>; read them
+        /// right after this call, before any other parse overwrites them.
+        /// </summary>
+        public static double parse(ETUnit unit, string text, ETUnitRange range = ETUnitRange.ANY_VALUE, double minValue = 0, double maxValue = 0)
+        {
+            double value = Parse(unit, text, out ETUnitError error, range, minValue, maxValue);
+            Record(unit, error, range, minValue, maxValue);
+            return value;
+        }
+
+        /// <summary>
+        /// The outcome of the last <see cref="parse(ETUnit, string, ETUnitRange, double, double)"/> (of
+        /// either overload): <see cref="ETUnitParseError.NONE"/> when the text was read.
+        /// </summary>
+        public static ETUnitParseError LastParseError { get; private set; }
+
+        /// <summary>
+        /// Why the last parse failed, as a message for the user; null when it succeeded.
+        /// </summary>
+        public static string LastParseMessage { get; private set; }
+
+        private static void Record(ETUnit unit, ETUnitError error, ETUnitRange range, double minValue, double maxValue)
+        {
+            LastParseError = (ETUnitParseError)error;
+            LastParseMessage = ParseMessage(unit, error, range, minValue, maxValue);
+        }
+
+        private static string ParseMessage(ETUnit unit, ETUnitError error, ETUnitRange range, double minValue, double maxValue)
+        {
+            switch (error)
+            {
+                case ETUnitError.NO_UNIT_ERROR:
+                    return null;
+                case ETUnitError.NOT_A_NUMBER_ERROR:
+                    return "Not a number";
+                case ETUnitError.UNKNOWN_UNIT_ERROR:
+                    return "Unknown unit (use " + string.Join(", ", unitOptionNames(unit).Where(n => n.Length > 0)) + ")";
+                case ETUnitError.NEGATIVE_VALUE_ERROR:
+                    return "The value must not be negative";
+                case ETUnitError.ZERO_VALUE_ERROR:
+                    return "The value must not be zero";
+                case ETUnitError.NOT_POSITIVE_VALUE_ERROR:
+                    return "The value must be greater than zero";
+                default:
+                    return "The value must be between " + show(unit, minValue) + " and " + show(unit, maxValue);
+            }
+        }
+
+        private static double Parse(ETUnit unit, string text, out ETUnitError error, ETUnitRange range, double minValue, double maxValue)
+        {
             text = (text ?? string.Empty).Trim();
             double factor = unitFactor(unit);
             if (!TryNumber(text, out double number))

@@ -20,11 +20,24 @@ namespace IXRARIX.Core.Utility
 
         public static bool EqualsWithTolerance(double a, double b, double tolerance) => Math.Abs(a - b) <= tolerance;
 
+        /// <summary>
+        /// Equal to engineering precision: the values differ by no more than 1e-4 of the larger
+        /// of 1 and their sizes (so absolutely near zero, relatively otherwise).
+        /// </summary>
+        public static bool EngineeringEquals(double a, double b) => a == b || Math.Abs(a - b) <= EngineeringTolerance * Math.Max(1.0, Math.Max(Math.Abs(a), Math.Abs(b)));
+
+        /// <summary>
+        /// The relative precision of <see cref="EngineeringEquals"/>.
+        /// </summary>
+        public const double EngineeringTolerance = 1e-4;
+
         public static bool IsZero(double value) => Math.Abs(value) <= Tolerance;
 
         public static bool IsZeroWithTolerance(double value, double tolerance) => Math.Abs(value) <= tolerance;
 
         public static bool NotZeroWithTolerance(double value, double tolerance) => !IsZeroWithTolerance(value, tolerance);
+
+        public static bool NotZero(double value) => !IsZero(value);
 
         public static bool IsNanOrInfinity(double value) => double.IsNaN(value) || double.IsInfinity(value);
 
@@ -38,6 +51,16 @@ namespace IXRARIX.Core.Utility
         {
             return double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value)
                 ? value : (double?)null;
+        }
+
+        /// <summary>
+        /// Clamps the value into [minimum, maximum]; true when it had to be moved.
+        /// </summary>
+        public static bool CorrectForRange(ref double value, double minimum, double maximum)
+        {
+            double before = value;
+            CorrectForRangeAlways(ref value, minimum, maximum);
+            return value != before;
         }
 
         /// <summary>

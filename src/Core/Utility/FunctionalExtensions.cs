@@ -16,6 +16,15 @@ namespace IXRARIX.Core.Utility
         public static T MapIf<T>(this T value, bool condition, Func<T, T> function) => condition ? function(value) : value;
 
         /// <summary>
+        /// Runs the action on the value and returns the value, so that a setup step fits in an expression.
+        /// </summary>
+        public static T Tee<T>(this T value, Action<T> action)
+        {
+            action(value);
+            return value;
+        }
+
+        /// <summary>
         /// True when exactly one item meets the condition, which is then given out; otherwise
         /// false with the default value (none, or more than one, met it).
         /// </summary>

@@ -177,11 +177,8 @@ namespace IXRARIX.Data.Grids
         {
             int version = ReadFile.CheckVersion(stream, "GridManager", cVersion);
             mShow = stream.ReadBoolean();
-            mX.Clear();
             stream.ReadSeq(mX);
-            mY.Clear();
             stream.ReadSeq(mY);
-            mZ.Clear();
             stream.ReadSeq(mZ);
             ReadFile.DoubleCheckVersion(stream, version);
         }

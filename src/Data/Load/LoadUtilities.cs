@@ -17,6 +17,36 @@ namespace IXRARIX.Data.Load
         /// </summary>
         public static IReadOnlyList<PeriodCalculation> PeriodCalculationsTypes => mPeriodCalculations.Value;
 
+        private static readonly Lazy<IReadOnlyList<SiteClass>> mSiteClasses = EnumHelpers.BuildLazyCollection<SiteClass>();
+
+        /// <summary>
+        /// The site classes, A to F in order.
+        /// </summary>
+        public static IReadOnlyList<SiteClass> SiteClasses => mSiteClasses.Value;
+
+        /// <summary>
+        /// The name a site-class list shows: the class and its soil profile (ASCE 7 Table 20.3-1),
+        /// e.g. "D - Stiff Soil".
+        /// </summary>
+        public static string LongName(SiteClass siteClass)
+        {
+            switch (siteClass)
+            {
+                case SiteClass.A:
+                    return "A - Hard Rock";
+                case SiteClass.B:
+                    return "B - Rock";
+                case SiteClass.C:
+                    return "C - Very Dense Soil and Soft Rock";
+                case SiteClass.D:
+                    return "D - Stiff Soil";
+                case SiteClass.E:
+                    return "E - Soft Clay Soil";
+                default:
+                    return "F - Soils Requiring Site Response Analysis";
+            }
+        }
+
         /// <summary>
         /// The name a load source has in the load helper and in the user-load file, e.g. "Dead Loads".
         /// </summary>

@@ -5,7 +5,7 @@ namespace IXRARIX.Data.Materials
     /// its path ("Steel\A992"), with the properties the analysis uses, in the program's internal
     /// units (kip, in).
     /// </summary>
-    public class Material
+    public class Material : IMaterial
     {
         public Material(string shortName)
             : this(shortName, shortName, 0, 0, 0, 0)

@@ -24,6 +24,9 @@ namespace IXRARIX.Data.Report
         /// <summary>The object the row describes (a node, member, load, result, ...).</summary>
         public object DataObject { get; }
 
+        /// <summary>True when the object the row describes is selected in the project.</summary>
+        public bool IsSelected => DataObject is BaseData data && data.IsSelected;
+
         /// <summary>The cell of the column with this index; null when none was added.</summary>
         public TableCell this[int column] => column >= 0 && column < mCells.Length ? mCells[column] : null;
 

@@ -1,5 +1,6 @@
 using System.IO;
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Utility;
 using IXRARIX.Design.Members.Model;
 
 namespace IXRARIX.Design.Members
@@ -9,15 +10,22 @@ namespace IXRARIX.Design.Members
     /// This base holds what every code shares: the bracing, the size constraints of a design
     /// search and the strong (dy) and weak (dz) axis deflection limits (null for no limit). The
     /// shared values are immutable, so a copy made with the copy constructor may share them.
+    /// A group whose parameters are not Enabled is kept but not designed.
     /// </summary>
     public abstract class ParametersBuilder
     {
-        private const int Version = 20180515;
+        private const int Version = 20261215;
+
+        /// <summary>
+        /// The first version that holds Enabled; older files read as enabled.
+        /// </summary>
+        private const int EnabledVersion = 20261215;
 
         private Bracing mBracing = Bracing.Default;
         private SizeConstraint mSizeConstraints = SizeConstraint.None;
         private DeflectionLimit mStrongDeflectionLimit = DeflectionLimit.PreferedLimit(true);
         private DeflectionLimit mWeakDeflectionLimit;
+        private bool mEnabled = true;
 
         /// <summary>
         /// The defaults: no torsional restraint, no size limit, the preferred span ratios in the
@@ -36,9 +44,27 @@ namespace IXRARIX.Design.Members
             mSizeConstraints = other.mSizeConstraints;
             mStrongDeflectionLimit = other.mStrongDeflectionLimit;
             mWeakDeflectionLimit = other.mWeakDeflectionLimit;
+            mEnabled = other.mEnabled;
         }
 
         public abstract MemberDesignType DesignType { get; }
+
+        /// <summary>
+        /// The name of the code the group is checked by, e.g. "AISC 360-16 LRFD"; a design with no
+        /// code (generic) gives the design type's name.
+        /// </summary>
+        public virtual string SpecificationName => DesignType.GetNiceName();
+
+        /// <summary>
+        /// Whether the code checks by strength (LRFD) or allowable (ASD) combinations; codes with
+        /// no allowable form check by strength.
+        /// </summary>
+        public virtual SpecificationLevel SpecLevel => SpecificationLevel.Strength;
+
+        /// <summary>
+        /// Whether the group is designed at all (true by default).
+        /// </summary>
+        public bool Enabled { get { return mEnabled; } set { mEnabled = value; } }
 
         public Bracing Bracing { get { return mBracing; } set { mBracing = value; } }
 
@@ -59,6 +85,7 @@ namespace IXRARIX.Design.Members
             mSizeConstraints.Write(stream);
             DeflectionLimit.Write(stream, mStrongDeflectionLimit);
             DeflectionLimit.Write(stream, mWeakDeflectionLimit);
+            stream.Write(mEnabled);
             stream.Write(Version);
         }
 
@@ -72,6 +99,7 @@ namespace IXRARIX.Design.Members
             mSizeConstraints = SizeConstraint.Read(stream);
             mStrongDeflectionLimit = DeflectionLimit.Read(stream);
             mWeakDeflectionLimit = DeflectionLimit.Read(stream);
+            mEnabled = version < EnabledVersion || stream.ReadBoolean();
             ReadFile.DoubleCheckVersion(stream, version);
         }
     }

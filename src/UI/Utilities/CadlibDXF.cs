@@ -831,12 +831,11 @@ namespace IXRARIX.UI.Utilities {
                 mLines = new Dictionary<DxfEntity, Polyline4D>();
             }
             public override void CreateDot(DxfEntity entity, DrawContext.Wireframe drawContext, ArgbColor color, bool forText, Vector4D position) {
-                WW.Math.Point3D pt = (WW.Math.Point3D)position;
-                Console.WriteLine("Dot: {0}", pt.ToString());
+                WritePolylines(new[] { new Polyline4D { position } }, entity);
             }
 
             public override void CreateLine(DxfEntity entity, DrawContext.Wireframe drawContext, ArgbColor color, bool forText, Vector4D start, Vector4D end) {
-                Console.WriteLine("Line, start: {0}, end: {1}", start.ToString(), end.ToString());
+                WritePolylines(new[] { new Polyline4D { start, end } }, entity);
             }
 
             public override void CreatePath(DxfEntity entity, DrawContext.Wireframe drawContext, ArgbColor color, bool forText, IList<Polyline4D> polylines, bool fill, bool correctBackground) {

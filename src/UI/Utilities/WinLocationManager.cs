@@ -25,7 +25,7 @@ namespace IXRARIX.UI.Utilities
         /// null, 80% of the work area, centred) is used when nothing is stored, when the stored
         /// place is off the screens, or when <paramref name="reset"/> is true (Shift held at start).
         /// </summary>
-        public WinLocationManager(string productName, int majorVersion, Rect? defaultBounds, bool reset)
+        public WinLocationManager(string productName, string majorVersion, Rect? defaultBounds, bool reset)
         {
             mRegistry = new SimpleRegistry($@"Software\IXRARIX\{productName}\{majorVersion}\Window", SimpleRegistry.Base.HKCU);
             Rect work = SystemParameters.WorkArea;

@@ -184,7 +184,7 @@ namespace IXRARIX.VisualAnalysis.Controls
                         // Only added or removed data, or a modified Node or Vertex, forces the
                         // auto planes to be regenerated. Other modifications leave the tree
                         // unchanged.
-                        if (change.Added.Any() || change.Removed.Any() || change.Modified.Any(x => x is Node || x is Structure.Vertex))
+                        if (change.Added.Any() || change.Removed.Any() || change.Modified.Any(x => x is Node || x is Data.Structure.Vertex))
                         {
                             ResetTree(true);
                         }

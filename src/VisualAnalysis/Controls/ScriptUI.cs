@@ -1,6 +1,7 @@
 using System.Windows;
 using IXRARIX.UI.Controls;
 using IXRARIX.VisualAnalysis.Management;
+using static IXRARIX.VisualAnalysis.VAModelFilter;
 
 namespace IXRARIX.VisualAnalysis.Controls
 {

@@ -258,14 +258,24 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// Tells the controller that a stage is done (only while the run is current).
+        /// Tells the controller that a stage is done (only while the run is current), on the thread
+        /// that made the project when it has a synchronization context (the UI thread, whose windows
+        /// the change updates).
         /// </summary>
         private void Report(CancellationToken cancel, Change change)
         {
-            if (!cancel.IsCancellationRequested)
+            if (cancel.IsCancellationRequested || mThreadDone == null)
+                return;
+            if (mThreadContext == null || mThreadContext == SynchronizationContext.Current)
             {
-                mThreadDone?.Invoke(change);
+                mThreadDone(change);
+                return;
             }
+            mThreadContext.Post(_ =>
+            {
+                if (!cancel.IsCancellationRequested)
+                    mThreadDone(change);
+            }, null);
         }
 
         private static void SetLevel(TriplePipelineProgress triple, double level, string status)

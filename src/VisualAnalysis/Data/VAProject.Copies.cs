@@ -323,7 +323,8 @@ namespace IXRARIX.VisualAnalysis.Data
         /// Merges another project (an import) into this one like <see cref="AddProject(IReadOnlyVAProject, CancelTaskProgress)"/>,
         /// except that an imported node, member, cable, plate or spring named like an existing object
         /// of its kind is that object: it takes the imported values, and imported loads on it land
-        /// on it.
+        /// on it. An imported custom combination is added, or, named like an existing custom
+        /// combination, gives it its factors.
         /// </summary>
         public Change MergeProject(IReadOnlyVAProject importProject, CancelTaskProgress progress)
         {
@@ -352,9 +353,45 @@ namespace IXRARIX.VisualAnalysis.Data
                         change.Add(newCase);
                     }
                 }
+                if (byName)
+                {
+                    MergeCombinations(loads.FactoredCombinations, change);
+                }
                 CopyLoads(loads.Loads, map, l => mLoadManager.FindCase(l.LoadCase?.Name), change);
             }
             return change.IsEmpty ? Refuse("Everything in the project to add is already in this one.") : Done(change);
+        }
+
+        /// <summary>
+        /// Takes the imported custom combinations, their factors naming this project's service cases
+        /// of the same names: one named like a custom combination here replaces its factors, the
+        /// others are added. A name taken by a case of another kind (or a code combination) is left.
+        /// </summary>
+        private void MergeCombinations(IEnumerable<FactoredCombination> imported, Change change)
+        {
+            foreach (var combination in imported.Where(c => c.IsCustom))
+            {
+                var template = new FactoredCombination(combination);
+                template.CasesAndFactors.Clear();
+                foreach (var pair in combination.CasesAndFactors)
+                {
+                    if (mLoadManager.FindCase(pair.Key.Name) is ServiceCase serviceCase)
+                        template.AddServiceCase(serviceCase, pair.Value);
+                }
+                var existing = mLoadManager.FindCase(combination.Name);
+                if (existing == null)
+                {
+                    template.ID = 0;
+                    mLoadManager.AddCustomCombination(template);
+                    change.Add(template);
+                }
+                else if (existing is FactoredCombination old && old.IsCustom && !old.SameFactors(template))
+                {
+                    template.ID = old.ID;
+                    mLoadManager.ModifyCombination(old, template);
+                    change.Modify(old);
+                }
+            }
         }
     }
 }

@@ -368,28 +368,6 @@ namespace IXRARIX.VisualAnalysis.Data
 
         #region Slab optimization
 
-        /// <summary>
-        /// One bar layer of a slab: the mat (true: top, for positive moment; false: bottom; null:
-        /// the single mat) and the bar direction (true: x).
-        /// </summary>
-        private struct SlabLayer
-        {
-            public SlabLayer(bool? positive, bool x, string title)
-            {
-                Positive = positive;
-                X = x;
-                Title = title;
-            }
-
-            public bool? Positive { get; }
-
-            public bool X { get; }
-
-            public string Title { get; }
-
-            public double MomentSign => Positive == false ? -1 : 1;
-        }
-
         private static IEnumerable<SlabLayer> OptimizedLayers(ISlabReinforcement reinforcement, SlabOptimizationSettings settings)
         {
             if (reinforcement is SingleMatReinforcement)
@@ -404,14 +382,6 @@ namespace IXRARIX.VisualAnalysis.Data
                 if (settings.OptimizeBottomX) yield return new SlabLayer(false, true, "Flexure bottom x-bars");
                 if (settings.OptimizeBottomY) yield return new SlabLayer(false, false, "Flexure bottom y-bars");
             }
-        }
-
-        private static IEnumerable<SlabLayer> AllLayers(ISlabReinforcement reinforcement)
-        {
-            return reinforcement is SingleMatReinforcement
-                ? new[] { new SlabLayer(null, true, "Flexure x-bars"), new SlabLayer(null, false, "Flexure y-bars") }
-                : new[] { new SlabLayer(true, true, "Flexure top x-bars"), new SlabLayer(true, false, "Flexure top y-bars"),
-                          new SlabLayer(false, true, "Flexure bottom x-bars"), new SlabLayer(false, false, "Flexure bottom y-bars") };
         }
 
         /// <summary>
@@ -454,7 +424,7 @@ namespace IXRARIX.VisualAnalysis.Data
         private static List<ConcretePlateCheck> RecheckPlates(IReadOnlyList<(DesignPlate Plate, ConcretePlateCheck Check)> plates,
             ISlabReinforcement checkedWith, ISlabReinforcement with)
         {
-            var layers = AllLayers(with).ToList();
+            var layers = SlabLayer.All(with).ToList();
             var checks = new List<ConcretePlateCheck>();
             foreach (var (plate, check) in plates)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
@@ -27,9 +28,16 @@ namespace IXRARIX.VisualAnalysis.Data
         #region Fields
 
         /// <summary>
-        /// Called (from a worker thread) when a piece of background work is done.
+        /// Called when a piece of background work is done, on the thread of <see cref="mThreadContext"/>.
         /// </summary>
         private readonly Action<Change> mThreadDone;
+
+        /// <summary>
+        /// The synchronization context of the thread that made the project (the UI thread), which
+        /// receives the background work's <see cref="mThreadDone"/> calls; null when the project was
+        /// made on a thread without one, and the calls then come from the worker threads.
+        /// </summary>
+        private readonly SynchronizationContext mThreadContext;
 
         /// <summary>
         /// Asks the user whether selecting an object should select its whole design group.
@@ -67,6 +75,7 @@ namespace IXRARIX.VisualAnalysis.Data
         public VAProject(Action<Change> threadDone, Func<bool> selectGroup)
         {
             mThreadDone = threadDone;
+            mThreadContext = SynchronizationContext.Current;
             mSelectGroup = selectGroup;
             mCriteria = new VACriteria();
             mModel = new VAModel(mCriteria);

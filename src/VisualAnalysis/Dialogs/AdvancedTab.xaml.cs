@@ -190,7 +190,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                 if (ok.HasValue && ok.Value)
                 {
                     UpdateCaseList();
-                    if (BaseGraphics.ActiveViewType == ViewType.Model)
+                    if (BaseGraphics.ActiveViewType == GraphicMode.Model)
                         VAModelFilter.Filter.VisibleServiceCase = caseDialog.CreatedCase;
                 }
             }

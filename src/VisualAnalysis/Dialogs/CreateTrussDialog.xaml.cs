@@ -325,7 +325,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                 // Unit.LastParseError. It must be read right after this parse, before any other
                 // parse overwrites it.
                 double value = Core.Units.Unit.parse(Core.Units.ETUnit.LENGTH_LARGE_UNIT, sValue);
-                return Core.Units.Unit.LastParseError == Core.Units.ETUnitError.NO_UNIT_ERROR ? (double?)value : null;
+                return Core.Units.Unit.LastParseError == Core.Units.ETUnitParseError.NONE ? (double?)value : null;
             }
             else
             {

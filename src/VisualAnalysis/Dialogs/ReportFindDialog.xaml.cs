@@ -63,6 +63,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
 		private void OnFind(object sender, RoutedEventArgs e)
 		{
+			if (!mView.FindNext(SearchText, CaseSensitive, MatchWholeWord))
+				MessageBox.Show(this, "'" + SearchText + "' was not found in the report.", Title);
 		} //OnFind
 
 		private void OnClose(object sender, RoutedEventArgs e)

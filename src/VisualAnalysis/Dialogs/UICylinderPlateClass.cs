@@ -38,7 +38,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         /// <summary>
         /// A full turn, 2π radians, which is the upper limit allowed for InteriorAngle.
         /// </summary>
-        private double mAngleSave = 2 * System.Math.PI;
+        private double mAngleSave = 2 * global::System.Math.PI;
         private int mSave = 10;
         private int nSave = 10;
 

@@ -194,7 +194,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
           return;
         // The coordinate along the cylinder axis is kept, so only the radius changes; in spherical
         // mode Theta and Phi are kept.
-        IPoint3D point3D = this.System == DefaultCoordinateSystem.Spherical ? IPoint3DExtensions.SetSpherical(value, this.Theta, this.Phi) : IPoint3DExtensions.SetCylindrical(this.CylindricalAxis, value, this.Theta, this.CylindricalAxis == Cartesian.X ? this.X : (this.CylindricalAxis == Cartesian.Y ? this.Y : this.Z));
+        IPoint3D point3D = this.System == DefaultCoordinateSystem.Spherical ? CoordinateExtensions.SetSpherical(value, this.Theta, this.Phi) : CoordinateExtensions.SetCylindrical(this.CylindricalAxis, value, this.Theta, this.CylindricalAxis == Cartesian.X ? this.X : (this.CylindricalAxis == Cartesian.Y ? this.Y : this.Z));
         origin.X = point3D.X;
         origin.Y = point3D.Y;
         origin.Z = point3D.Z;
@@ -216,7 +216,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
           return;
         // Recomputes the point from the current R and the new angle, keeping the coordinate along
         // the axis.
-        IPoint3D point3D = this.System == DefaultCoordinateSystem.Spherical ? IPoint3DExtensions.SetSpherical(this.R, value, this.Phi) : IPoint3DExtensions.SetCylindrical(this.CylindricalAxis, this.R, value, this.CylindricalAxis == Cartesian.X ? this.X : (this.CylindricalAxis == Cartesian.Y ? this.Y : this.Z));
+        IPoint3D point3D = this.System == DefaultCoordinateSystem.Spherical ? CoordinateExtensions.SetSpherical(this.R, value, this.Phi) : CoordinateExtensions.SetCylindrical(this.CylindricalAxis, this.R, value, this.CylindricalAxis == Cartesian.X ? this.X : (this.CylindricalAxis == Cartesian.Y ? this.Y : this.Z));
         origin.X = point3D.X;
         origin.Y = point3D.Y;
         origin.Z = point3D.Z;
@@ -234,7 +234,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       {
         if (DoubleUtility.Equals(value, this.Phi) || this.System != DefaultCoordinateSystem.Spherical)
           return;
-        IPoint3D point3D = IPoint3DExtensions.SetSpherical(this.R, this.Theta, value);
+        IPoint3D point3D = CoordinateExtensions.SetSpherical(this.R, this.Theta, value);
         origin.X = point3D.X;
         origin.Y = point3D.Y;
         origin.Z = point3D.Z;

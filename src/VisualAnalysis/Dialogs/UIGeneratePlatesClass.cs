@@ -306,7 +306,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                     // consistent.
                     if (System == DefaultCoordinateSystem.Spherical)
                     {
-                        point = IPoint3DExtensions.SetSpherical(value, Theta, Phi);
+                        point = CoordinateExtensions.SetSpherical(value, Theta, Phi);
                     }
                     else
                     {
@@ -315,15 +315,15 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                         // setting R to 10 gives about (6, 8, 5).
                         if (CylindricalAxis == Cartesian.X)
                         {
-                        point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, value, Theta, X);
+                        point = CoordinateExtensions.SetCylindrical(CylindricalAxis, value, Theta, X);
                         }
                         else if (CylindricalAxis == Cartesian.Y)
                         {
-                            point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, value, Theta, Y);
+                            point = CoordinateExtensions.SetCylindrical(CylindricalAxis, value, Theta, Y);
                         }
                         else
                         {
-                            point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, value, Theta, Z);
+                            point = CoordinateExtensions.SetCylindrical(CylindricalAxis, value, Theta, Z);
                         }
                     }
 
@@ -361,7 +361,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
                     if (System == DefaultCoordinateSystem.Spherical)
                     {
-                        point = IPoint3DExtensions.SetSpherical(R, value, Phi);
+                        point = CoordinateExtensions.SetSpherical(R, value, Phi);
                     }
                     else
                     {
@@ -369,15 +369,15 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                         // only the angle changes.
                         if (CylindricalAxis == Cartesian.X)
                         {
-                            point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, R, value, X);
+                            point = CoordinateExtensions.SetCylindrical(CylindricalAxis, R, value, X);
                         }
                         else if (CylindricalAxis == Cartesian.Y)
                         {
-                            point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, R, value, Y);
+                            point = CoordinateExtensions.SetCylindrical(CylindricalAxis, R, value, Y);
                         }
                         else
                         {
-                            point = IPoint3DExtensions.SetCylindrical(CylindricalAxis, R, value, Z);
+                            point = CoordinateExtensions.SetCylindrical(CylindricalAxis, R, value, Z);
                         }
                     }
 
@@ -415,7 +415,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
                     if (System == DefaultCoordinateSystem.Spherical)
                     {
-                        point = IPoint3DExtensions.SetSpherical(R, Theta, value);
+                        point = CoordinateExtensions.SetSpherical(R, Theta, value);
                         origin.X = point.X;
                         origin.Y = point.Y;
                         origin.Z = point.Z;

@@ -17,7 +17,7 @@ using IXRARIX.VisualAnalysis.Management;
 using static System.Math;
 using Color = System.Windows.Media.Color;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
-using static IXRARIX.UI.GraphicsUtility.ModelObjectVisualLayers;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 
 namespace IXRARIX.VisualAnalysis.Graphics

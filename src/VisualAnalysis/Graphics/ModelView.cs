@@ -18,7 +18,6 @@ using VA = IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Data.Results;
-using Synchronization = IXRARIX.VisualAnalysis.Management.Synchronization;
 
 using Ab3d;
 using Ab3d.Visuals;

@@ -19,6 +19,7 @@ using static IXRARIX.VisualAnalysis.Management.VA;
 using IXRARIX.VisualAnalysis.Management;
 
 using Point3D = System.Windows.Media.Media3D.Point3D;
+using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 
 namespace IXRARIX.VisualAnalysis.Graphics

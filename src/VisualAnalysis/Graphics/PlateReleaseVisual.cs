@@ -11,6 +11,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.Core.Geometry;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {

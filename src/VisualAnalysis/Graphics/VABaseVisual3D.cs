@@ -16,6 +16,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Results;
 using IXRARIX.VisualAnalysis.Management;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 
 namespace IXRARIX.VisualAnalysis.Graphics

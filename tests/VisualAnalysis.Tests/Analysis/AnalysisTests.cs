@@ -26,67 +26,9 @@ namespace VisualAnalysis.Tests.Analysis
     /// with local y up has +Mz).
     /// </summary>
     [Collection("VA controller")]
-    public class AnalysisTests : IDisposable
+    public class AnalysisTests : ControllerTest
     {
-        private readonly TestUI mUI = new TestUI();
-
-        public AnalysisTests()
-        {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
-        }
-
-        public void Dispose()
-        {
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-        }
-
-        private static VA C => VA.Controller;
-
-        private static VAProject Project => (VAProject)C.Project;
-
-        private static VAModel Model => C.Project.Model;
-
-        /// <summary>Runs the analysis as the program's command does and waits for the pipeline.</summary>
-        private static void Analyze()
-        {
-            C.RunAnalysis();
-            Assert.True(Project.PipelineTask.Wait(TimeSpan.FromSeconds(120)), "The analysis did not finish in time.");
-        }
-
-        private static ResultCase Case(string name)
-        {
-            var rc = C.Project.Results.FirstOrDefault(r => r.FullName == name);
-            Assert.True(rc != null, $"No result case {name}: {Project.AnalysisInfo?.Error?.Heading} {string.Join(" ", Project.ModelCheck?.ErrorMessages ?? new List<string>())}");
-            return rc;
-        }
-
-        private static ServiceCase AddCase(string name)
-        {
-            Assert.True(C.AddServiceCase(new ServiceCase(name, LoadSource.Live_Loads, false, true, false)));
-            return C.Project.LoadManager.ServiceCases.Single(s => s.Name == name);
-        }
-
-        private static Node NodeAt(double x, double y, double z) => Model.Nodes.Single(n => n.IsClose(new Point3D(x, y, z), 1e-6));
-
-        private static void Support(Node node, SupportDOFs dofs)
-        {
-            var template = new Node(node) { Support = new SupportCondition(dofs) };
-            Assert.True(C.ModifyNodes(ModificationSet.Create(node, template)));
-        }
-
-        private static void SetStructure(StructureType type)
-        {
-            var criteria = new VACriteria(C.Project.Criteria) { StructureType = type };
-            Assert.True(C.ModifyCriteria(criteria));
-        }
-
-        private static void NodeForce(Node node, ServiceCase sc, NodeLoadType type, double magnitude)
-            => Assert.True(C.AddLoad(new NodeLoad(node, sc) { Type = type, Magnitude = magnitude }, sc));
-
-        private static NodeResult ResultOf(ResultCase rc, Node node) => rc.NodeResults.Single(r => r.DataObject == node);
+        private static void SetStructure(StructureType type) => Criteria(c => c.StructureType = type);
 
         private static MemberResult ResultOf(ResultCase rc, Member member) => rc.MemberResults.Single(r => r.DataObject == member);
 

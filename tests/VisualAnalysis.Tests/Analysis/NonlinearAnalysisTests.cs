@@ -24,65 +24,8 @@ namespace VisualAnalysis.Tests.Analysis
     /// controller's commands and checked against closed-form values.
     /// </summary>
     [Collection("VA controller")]
-    public class NonlinearAnalysisTests : IDisposable
+    public class NonlinearAnalysisTests : ControllerTest
     {
-        private readonly TestUI mUI = new TestUI();
-
-        public NonlinearAnalysisTests()
-        {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
-        }
-
-        public void Dispose()
-        {
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-        }
-
-        private static VA C => VA.Controller;
-
-        private static VAProject Project => (VAProject)C.Project;
-
-        private static VAModel Model => C.Project.Model;
-
-        private static void Analyze()
-        {
-            C.RunAnalysis();
-            Assert.True(Project.PipelineTask.Wait(TimeSpan.FromSeconds(120)), "The analysis did not finish in time.");
-        }
-
-        private static ResultCase Case(string name)
-        {
-            var rc = C.Project.Results.FirstOrDefault(r => r.FullName == name);
-            Assert.True(rc != null, $"No result case {name}: {Project.AnalysisInfo?.Error?.Heading}");
-            return rc;
-        }
-
-        private static ServiceCase AddCase(string name, LoadSource source = LoadSource.Live_Loads)
-        {
-            Assert.True(C.AddServiceCase(new ServiceCase(name, source, false, true, false)));
-            return C.Project.LoadManager.ServiceCases.Single(s => s.Name == name);
-        }
-
-        private static Node NodeAt(double x, double y, double z) => Model.Nodes.Single(n => n.IsClose(new Point3D(x, y, z), 1e-6));
-
-        private static void Support(Node node, SupportDOFs dofs)
-            => Assert.True(C.ModifyNodes(ModificationSet.Create(node, new Node(node) { Support = new SupportCondition(dofs) })));
-
-        private static void Criteria(Action<VACriteria> change)
-        {
-            var criteria = new VACriteria(C.Project.Criteria);
-            change(criteria);
-            Assert.True(C.ModifyCriteria(criteria));
-        }
-
-        private static void NodeForce(Node node, ServiceCase sc, NodeLoadType type, double magnitude)
-            => Assert.True(C.AddLoad(new NodeLoad(node, sc) { Type = type, Magnitude = magnitude }, sc));
-
-        private static NodeResult ResultOf(ResultCase rc, Node node) => rc.NodeResults.Single(r => r.DataObject == node);
-
         [Fact]
         public void PDeltaCantileverBaseMomentIsAmplified()
         {

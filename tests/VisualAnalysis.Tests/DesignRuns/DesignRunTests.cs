@@ -27,47 +27,16 @@ namespace VisualAnalysis.Tests.DesignRuns
     /// run it (the tests start with no licence and call the commands behind its gate).
     /// </summary>
     [Collection("VA controller")]
-    public class DesignRunTests : IDisposable
+    public class DesignRunTests : ControllerTest
     {
         private const double L = 240, W = 0.06;
-
-        private readonly TestUI mUI = new TestUI();
-
-        public DesignRunTests()
-        {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
-        }
-
-        public void Dispose()
-        {
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-        }
-
-        private static VA C => VA.Controller;
-
-        private static VAProject P => (VAProject)C.Project;
-
-        private static void Analyze()
-        {
-            C.RunAnalysis();
-            Assert.True(P.PipelineTask.Wait(TimeSpan.FromSeconds(60)), "The analysis did not finish in time.");
-        }
-
-        private static Node NodeAt(double x, double y, double z) => P.Model.Nodes.Single(n => n.IsClose(new Point3D(x, y, z), 1e-6));
-
-        private static void Support(Node node, SupportDOFs dofs)
-            => Assert.True(C.ModifyNodes(ModificationSet.Create(node, new Node(node) { Support = new SupportCondition(dofs) })));
 
         /// <summary>
         /// A live case and its strength combination 1.6L.
         /// </summary>
         private static ServiceCase LiveWithCombination()
         {
-            Assert.True(C.AddServiceCase(new ServiceCase("Live", LoadSource.Live_Loads, false, true, false)));
-            var live = P.LoadManager.ServiceCases.Single(s => s.Name == "Live");
+            var live = AddCase("Live");
             var combination = new FactoredCombination("1.6L", "Test", CombinationType.Strength, false, true, false);
             combination.AddServiceCase(live, 1.6);
             Assert.True(C.AddCustomCombination(combination));
@@ -81,15 +50,15 @@ namespace VisualAnalysis.Tests.DesignRuns
         private static DesignGroup AnalyzedBeamGroup()
         {
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
-            var member = P.Model.Members.Single();
+            var member = Project.Model.Members.Single();
             Assert.True(C.ModifyMembers(new[] { member }, ShapeDatabase.DB.FindShape("W16X26", false, true)));
             Support(NodeAt(0, 0, 0), SupportDOFs.Pinned | SupportDOFs.RX);
             Support(NodeAt(L, 0, 0), SupportDOFs.DY | SupportDOFs.DZ | SupportDOFs.RX);
             var live = LiveWithCombination();
             Assert.True(C.AddLoad(new MemberLoad(member) { LoadType = MemberLoadType.Uniform, Direction = MemberLoadDirection.ForceGlobalY, StartMagnitude = -W, EndMagnitude = -W }, live));
-            Assert.True(C.AddGroup("Beam", MemberDesignType.Steel, P.Design.DesignMembers.Where(m => m.Member == member)));
-            Analyze();
-            return P.Design.DesignGroups.Single(g => g.Name == "Beam");
+            Assert.True(C.AddGroup("Beam", MemberDesignType.Steel, Project.Design.DesignMembers.Where(m => m.Member == member)));
+            Analyze(60);
+            return Project.Design.DesignGroups.Single(g => g.Name == "Beam");
         }
 
         [Fact]
@@ -114,7 +83,7 @@ namespace VisualAnalysis.Tests.DesignRuns
         public void OptimizingTheGroupPicksTheLightestPassingWShape()
         {
             var group = AnalyzedBeamGroup();
-            var set = P.OptimizeAsync(group, group.InitializeOptimization(), null, CancellationToken.None, 1).Result;
+            var set = Project.OptimizeAsync(group, group.InitializeOptimization(), null, CancellationToken.None, 1).Result;
 
             // By F2 at Lb = 240 (Cb = 1.136) with Mu = 691.2: W14X22 (A = 6.49) φMn = 376.1, unity 1.84;
             // W12X26 (A = 7.65) Lr = 178.6, F2-3 gives Mn = 841.1, unity 0.913, and its deflection under
@@ -139,7 +108,7 @@ namespace VisualAnalysis.Tests.DesignRuns
                                                             new Point3D((i + 1) * S, 0, (j + 1) * S), new Point3D(i * S, 0, (j + 1) * S) }));
             foreach (var (x, z) in new[] { (0.0, 0.0), (2 * S, 0.0), (2 * S, 2 * S), (0.0, 2 * S) })
                 Support(NodeAt(x, 0, z), SupportDOFs.Pinned);
-            var plates = P.Model.Plates.ToList();
+            var plates = Project.Model.Plates.ToList();
             Assert.True(C.ModifyPlates(new ModificationSet<Plate>(plates.Select(p => new ModificationPair<Plate>(p, new Plate(p) { Material = Concrete.Default, Thickness = h })))));
             var live = LiveWithCombination();
             foreach (var plate in plates)
@@ -148,15 +117,15 @@ namespace VisualAnalysis.Tests.DesignRuns
                 load.SetNodePressure(0, -2.0 / 144);
                 Assert.True(C.AddLoad(load, live));
             }
-            Assert.True(C.AddMesh("Slab", P.Design.DesignPlates, null));
-            Analyze();
+            Assert.True(C.AddMesh("Slab", Project.Design.DesignPlates, null));
+            Analyze(60);
 
             // Each layer of each plate by hand (ACI 318): the Wood-Armer moment mu = Mx ± |Mxy| (or My) of the
             // worst location, As = 0.85f'c·d/fy·(1 - √(1 - 2mu/(0.9·0.85f'c·d²))) per inch, at least half of
             // 0.0018h (shrinkage and temperature steel split between the mats), against #4 at 12 (0.2/12 in²/in).
-            var mesh = P.Design.DesignMeshes.Single();
+            var mesh = Project.Design.DesignMeshes.Single();
             var reinforcement = mesh.Parameters.Reinforcement;
-            var combination = P.Results.Single(r => r.FullName == "1.6L");
+            var combination = Project.Results.Single(r => r.FullName == "1.6L");
             bool flexureGoverns = false;
             foreach (var designPlate in mesh.Plates)
             {

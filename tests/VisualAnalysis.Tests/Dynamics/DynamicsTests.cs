@@ -23,40 +23,20 @@ namespace VisualAnalysis.Tests.Dynamics
     /// and the analysis pipeline against closed-form answers.
     /// </summary>
     [Collection("VA controller")]
-    public class DynamicsTests : IDisposable
+    public class DynamicsTests : ControllerTest
     {
         private const double g = VAProject.GravityAcceleration;
 
         // A solid 6 x 6 in square (custom section: area and depth): I = 108 in⁴ about either axis.
         private const double Area = 36, Inertia = 108;
 
-        private readonly TestUI mUI = new TestUI();
-
-        public DynamicsTests()
-        {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
-        }
-
-        public void Dispose() => VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-
-        private static VA C => VA.Controller;
-
-        private static VAModel Model => C.Project.Model;
-
         private static IReadOnlyList<ResultCase> Results()
         {
-            ((VAProject)C.Project).PipelineTask.Wait();
+            Project.PipelineTask.Wait();
             return C.Project.Results.ToList();
         }
 
-        private static void PlaneFrame()
-        {
-            var criteria = new VACriteria(C.Project.Criteria) { StructureType = StructureType.PlaneFrame };
-            Assert.True(C.ModifyCriteria(criteria));
-        }
+        private static void PlaneFrame() => Criteria(c => c.StructureType = StructureType.PlaneFrame);
 
         /// <summary>Members along a line in equal parts, all with the square section.</summary>
         private static void Members(IPoint3D from, IPoint3D to, int parts)
@@ -72,8 +52,6 @@ namespace VisualAnalysis.Tests.Dynamics
         }
 
         private static Node NodeAt(double x, double y) => Model.Nodes.Single(n => Math.Abs(n.X - x) < 1e-6 && Math.Abs(n.Y - y) < 1e-6);
-
-        private static void Support(Node node, SupportDOFs dofs) => Assert.True(C.ModifyNode(node, new Node(node) { Support = new SupportCondition(dofs) }));
 
         /// <summary>A plane cantilever column 120 in tall, fixed at its base, with a mass at its top.</summary>
         private static double Column(double topMass)
@@ -93,7 +71,7 @@ namespace VisualAnalysis.Tests.Dynamics
             PlaneFrame();
             Members(new Point3D(0, 0, 0), new Point3D(0, 120, 0), 12);
             Support(NodeAt(0, 0), SupportDOFs.Fixed);
-            Assert.True(C.AddServiceCase(new ServiceCase("Dead", LoadSource.Dead_Loads, false, true, false)));
+            AddCase("Dead", LoadSource.Dead_Loads);
             Assert.True(C.AddModeShapeCase(new ModeShapeCase("Modes", 2, "Dead", Cartesian.Y, 0)));
 
             var modes = Results().OfType<ModeShapeResultCase>().OrderBy(m => m.Mode).ToList();

@@ -19,28 +19,15 @@ namespace VisualAnalysis.Tests.Project
     /// the licence check, which the tests do not pass: they start with no licence).
     /// </summary>
     [Collection("VA controller")]
-    public class ProjectCommandTests : IDisposable
+    public class ProjectCommandTests : ControllerTest
     {
-        private readonly TestUI mUI = new TestUI();
         private readonly string mPath = Path.Combine(Path.GetTempPath(), $"va-{Guid.NewGuid():N}.vap");
 
-        public ProjectCommandTests()
+        public override void Dispose()
         {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
-        }
-
-        public void Dispose()
-        {
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            base.Dispose();
             File.Delete(mPath);
         }
-
-        private static VA C => VA.Controller;
-
-        private static VAModel Model => C.Project.Model;
 
         /// <summary>
         /// A portal frame of three members on four nodes, and a plate on its top corners.

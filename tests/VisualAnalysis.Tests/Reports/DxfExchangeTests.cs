@@ -13,10 +13,9 @@ using Xunit;
 namespace VisualAnalysis.Tests.Reports
 {
     /// <summary>
-    /// A model exported to DXF through the controller and imported into a new project: the
-    /// program's CAD import reads closed shapes only (CadFileProcessor), so a plate comes back as
-    /// an area on its corners and the members' lines are passed over. The export and import
-    /// dialogs' choices come from the controls below.
+    /// A model exported to DXF through the controller and imported into a new project: a plate
+    /// comes back as an area on its corners, a member's line as a member between its ends and the
+    /// nodes' points as nodes. The export and import dialogs' choices come from the controls below.
     /// </summary>
     [Collection("VA controller")]
     public class DxfExchangeTests : IDisposable
@@ -38,13 +37,13 @@ namespace VisualAnalysis.Tests.Reports
             File.Delete(mPath);
         }
 
-        /// <summary>The export dialog's choices: all members and plates, in feet.</summary>
+        /// <summary>The export dialog's choices: all nodes, members and plates, in feet.</summary>
         private class Export : IDXFExportControl
         {
             public void SetInitialCounts(int nodes, int members, int plates, int selNodes, int selMembers, int selPlates) { }
             public bool CollectInput() => true;
             public bool UseSelectedItems => false;
-            public bool ExportNodes => false;
+            public bool ExportNodes => true;
             public bool ExportMembers => true;
             public bool ExportPlates => true;
             public string NodeLayer => "Nodes";
@@ -71,12 +70,13 @@ namespace VisualAnalysis.Tests.Reports
             => string.Join(";", points.Select(p => $"{Math.Round(p.X, 6)},{Math.Round(p.Y, 6)},{Math.Round(p.Z, 6)}").OrderBy(s => s));
 
         [Fact]
-        public void AnExportedPlateImportsBackAsAnAreaOnItsCorners()
+        public void AnExportedModelImportsBackWithItsAreaMembersAndNodesInPlace()
         {
             var c = VA.Controller;
             Assert.True(c.AddMember(new Point3D(0, 0, 0), new Point3D(0, 120, 0), false));
             var corners = new IXRARIX.Core.Interfaces.IPoint3D[] { new Point3D(0, 120, 0), new Point3D(240, 120, 0), new Point3D(240, 120, 96), new Point3D(0, 120, 96) };
             Assert.True(c.AddPlate(corners));
+            string nodes = Corners(c.Project.Model.Nodes);
 
             Assert.True(c.ExportDxf(mPath, new Export()));
             Assert.Contains("Frame", File.ReadAllText(mPath));
@@ -86,7 +86,9 @@ namespace VisualAnalysis.Tests.Reports
 
             var area = c.Project.Model.Areas.Single();
             Assert.Equal(Corners(corners), Corners(area.Vertices));
-            Assert.Empty(c.Project.Model.Members);
+            var member = c.Project.Model.Members.Single();
+            Assert.Equal(Corners(new[] { new Point3D(0, 0, 0), new Point3D(0, 120, 0) }), Corners(new[] { member.Node1, member.Node2 }));
+            Assert.Equal(nodes, Corners(c.Project.Model.Nodes));
         }
     }
 }

@@ -14,24 +14,14 @@ namespace VisualAnalysis.Tests.Reports
     /// Reports of the open project and report styles, through the controller's report commands.
     /// </summary>
     [Collection("VA controller")]
-    public class ProjectReportTests : IDisposable
+    public class ProjectReportTests : ControllerTest
     {
-        private readonly TestUI mUI = new TestUI();
-
+        // Other tests give the program-wide table factory tables of their own; set the
+        // program's back as start-up does.
         public ProjectReportTests()
+            : base(() => TableFactory.InitializeTableFactory(VAReportTypeDefinitions.TableTypes))
         {
-            VA.Controller.SetUI(mUI);
-            VAStart.Once(mUI);
-            // Other tests give the program-wide table factory tables of their own; set the
-            // program's back as start-up does.
-            TableFactory.InitializeTableFactory(VAReportTypeDefinitions.TableTypes);
-            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-            Assert.True(VA.Controller.NewProject());
         }
-
-        public void Dispose() => VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
-
-        private static VA C => VA.Controller;
 
         [Fact]
         public void AModelSummaryReportListsTheMembers()

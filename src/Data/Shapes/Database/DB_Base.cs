@@ -64,6 +64,12 @@ namespace IXRARIX.Data.Shapes.Database
         public string CategoryPath => mSource + @"\" + DB_ShapeCategory;
 
         /// <summary>
+        /// The shape's full name in the database, its category path and name ("AISC\Wide Flange\W16X31"),
+        /// as ShapeDatabase.FindShape takes it.
+        /// </summary>
+        public string Path => CategoryPath + @"\" + mName;
+
+        /// <summary>
         /// The published values by their column names.
         /// </summary>
         public IReadOnlyDictionary<string, double> Values => mValues;

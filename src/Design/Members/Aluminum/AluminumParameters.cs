@@ -58,6 +58,10 @@ namespace IXRARIX.Design.Members.Aluminum
 
             public override MemberDesignType DesignType => MemberDesignType.Aluminum;
 
+            public override string SpecificationName => AluminumCodes.Name(mCodeType);
+
+            public override SpecificationLevel SpecLevel => mCodeType == AluminumCodes.Specification.ADM2015_ASD ? SpecificationLevel.Allowable : SpecificationLevel.Strength;
+
             public AluminumCodes.Specification CodeType { get { return mCodeType; } set { mCodeType = value; } }
 
             public bool IsBridgeTypeStructure { get { return mIsBridgeTypeStructure; } set { mIsBridgeTypeStructure = value; } }

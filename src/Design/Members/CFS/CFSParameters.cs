@@ -40,6 +40,10 @@ namespace IXRARIX.Design.Members.CFS
 
             public override MemberDesignType DesignType => MemberDesignType.ColdForm;
 
+            public override string SpecificationName => ColdFormCodes.Name(Specification);
+
+            public override SpecificationLevel SpecLevel => SpecificationName.EndsWith("ASD") ? SpecificationLevel.Allowable : SpecificationLevel.Strength;
+
             public ColdFormCodes.Specification Specification { get; set; }
 
             /// <summary>

@@ -38,6 +38,38 @@ namespace IXRARIX.Design.Members.Concrete
         public RebarSet BarSet(BeamBarLocation location) => new RebarSet(mBars[location].count, mBars[location].size, mFy);
 
         /// <summary>
+        /// A copy with the count and size of bars at the location changed.
+        /// </summary>
+        public BeamReinforcement With(BeamBarLocation location, int count, RebarSize size)
+            => new BeamReinforcement(mFy, mBars.SetItem(location, (count, size)));
+
+        /// <summary>
+        /// A copy with the bars' yield stress changed.
+        /// </summary>
+        public BeamReinforcement With(double fy) => new BeamReinforcement(fy, mBars);
+
+        /// <summary>
+        /// Why the layout cannot be used, or null when it can: a beam needs at least one continuous
+        /// bar on top and at the bottom, no count may be negative and Fy must be positive.
+        /// </summary>
+        public string Error
+        {
+            get
+            {
+                if (!(mFy > 0))
+                    return "The yield strength of the reinforcement must be greater than zero.";
+                if (mBars[BeamBarLocation.TopContinuous].count < 1)
+                    return "Concrete beams require at least one continuous top bar.";
+                if (mBars[BeamBarLocation.BottomContinuous].count < 1)
+                    return "Concrete beams require at least one continuous bottom bar.";
+                var negative = mBars.Where(b => b.Value.count < 0).Select(b => b.Key).OrderBy(l => l).ToList();
+                if (negative.Count > 0)
+                    return "The number of bars cannot be negative (" + string.Join(", ", negative) + ").";
+                return null;
+            }
+        }
+
+        /// <summary>
         /// The top bars ("TL: 0-#5, TC: 2-#5, TR: 0-#5") or the bottom bars ("BC: 2-#6, B: 0-#6").
         /// </summary>
         public string Text(bool bottom)

@@ -72,6 +72,11 @@ namespace IXRARIX.Design.Members.Concrete
 
         public override MemberDesignType DesignType => mIsColumn ? MemberDesignType.ConcreteColumn : MemberDesignType.ConcreteBeam;
 
+        /// <summary>
+        /// The ACI edition; ACI checks by strength only.
+        /// </summary>
+        public override string SpecificationName => ConcreteCodes.Name(mCodeType);
+
         public ConcreteCodes.Specification CodeType { get { return mCodeType; } set { mCodeType = value; } }
 
         /// <summary>

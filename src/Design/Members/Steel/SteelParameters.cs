@@ -62,6 +62,10 @@ namespace IXRARIX.Design.Members.Steel
 
             public override MemberDesignType DesignType => MemberDesignType.Steel;
 
+            public override string SpecificationName => SteelCodes.Name(mCodeType);
+
+            public override SpecificationLevel SpecLevel => SpecificationName.EndsWith("ASD") ? SpecificationLevel.Allowable : SpecificationLevel.Strength;
+
             public SteelCodes.Specification CodeType { get { return mCodeType; } set { mCodeType = value; } }
 
             public CompositeBeamParameters CompositeBeamParameters { get { return mCompositeBeamParameters; } set { mCompositeBeamParameters = value; } }

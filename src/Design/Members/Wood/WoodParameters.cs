@@ -49,6 +49,10 @@ namespace IXRARIX.Design.Members.Wood
 
       public override MemberDesignType DesignType => MemberDesignType.Wood;
 
+      public override string SpecificationName => WoodCodes.Name(CodeType);
+
+      public override SpecificationLevel SpecLevel => SpecificationName.EndsWith("ASD") ? SpecificationLevel.Allowable : SpecificationLevel.Strength;
+
       public WoodCodes.Specification CodeType { get; set; }
 
       public ConfigurationParameters Configuration { get; set; } = ConfigurationParameters.Default;

@@ -60,6 +60,11 @@ namespace IXRARIX.Design.Plates.Concrete
 
         public ConcreteCodes.Specification CodeType { get { return mCodeType; } set { mCodeType = value; } }
 
+        /// <summary>
+        /// The name of the code the slab is checked by, e.g. "ACI 318-19".
+        /// </summary>
+        public string SpecificationName => ConcreteCodes.Name(mCodeType);
+
         public bool HighSeismic { get { return mHighSeismic; } set { mHighSeismic = value; } }
 
         public bool UseSeismicOverstrength { get { return mUseSeismicOverstrength; } set { mUseSeismicOverstrength = value; } }

@@ -45,14 +45,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             int version = ReadFile.CheckVersion(stream, "Design Group", Version);
             Name = stream.ReadString();
             mParameters = ParameterFactory.Read(stream, project);
-            int count = stream.ReadInt32();
-            mMembers = new List<DesignMember>();
-            for (int i = 0; i < count; i++)
-            {
-                var member = findMember(stream.ReadString());
-                if (member != null)
-                    mMembers.Add(member);
-            }
+            mMembers = stream.ReadNamed(findMember);
             ReadFile.DoubleCheckVersion(stream, version);
         }
 
@@ -61,9 +54,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             stream.Write(Version);
             stream.Write(Name);
             ParameterFactory.Write(stream, mParameters);
-            stream.Write(mMembers.Count);
-            foreach (var member in mMembers)
-                stream.Write(member.Name);
+            stream.WriteNames(mMembers, m => m.Name);
             stream.Write(Version);
         }
 

@@ -47,14 +47,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             Name = stream.ReadString();
             AreaID = stream.ReadBoolean() ? stream.ReadInt32() : default(int?);
             mParameters = ConcreteSlabParameterBuilder.Read(stream);
-            int count = stream.ReadInt32();
-            mPlates = new List<DesignPlate>();
-            for (int i = 0; i < count; i++)
-            {
-                var plate = findPlate(stream.ReadString());
-                if (plate != null)
-                    mPlates.Add(plate);
-            }
+            mPlates = stream.ReadNamed(findPlate);
             ReadFile.DoubleCheckVersion(stream, version);
         }
 
@@ -66,9 +59,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             if (AreaID.HasValue)
                 stream.Write(AreaID.Value);
             mParameters.Write(stream);
-            stream.Write(mPlates.Count);
-            foreach (var plate in mPlates)
-                stream.Write(plate.Name);
+            stream.WriteNames(mPlates, p => p.Name);
             stream.Write(Version);
         }
 

@@ -21,34 +21,6 @@ namespace IXRARIX.VisualAnalysis.Data.Design
     public static class PlateDesigner
     {
         /// <summary>
-        /// One bar layer: the mat (true: top, for positive moment; false: bottom; null: the single
-        /// mat) and the bar direction (true: x), under the title the slab optimization reads.
-        /// </summary>
-        private sealed class Layer
-        {
-            public Layer(bool? positive, bool x, string title)
-            {
-                Positive = positive;
-                X = x;
-                Title = title;
-            }
-
-            public bool? Positive { get; }
-
-            public bool X { get; }
-
-            public string Title { get; }
-        }
-
-        private static IEnumerable<Layer> Layers(ISlabReinforcement reinforcement)
-        {
-            return reinforcement is SingleMatReinforcement
-                ? new[] { new Layer(null, true, "Flexure x-bars"), new Layer(null, false, "Flexure y-bars") }
-                : new[] { new Layer(true, true, "Flexure top x-bars"), new Layer(true, false, "Flexure top y-bars"),
-                          new Layer(false, true, "Flexure bottom x-bars"), new Layer(false, false, "Flexure bottom y-bars") };
-        }
-
-        /// <summary>
         /// The checks of a plate of a mesh with the parameters given in the result cases given;
         /// <paramref name="warning"/>, when given, is the check's first warning.
         /// </summary>
@@ -95,7 +67,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 else
                 {
                     bool twoMats = !(reinforcement is SingleMatReinforcement);
-                    foreach (var layer in Layers(reinforcement))
+                    foreach (var layer in SlabLayer.All(reinforcement))
                     {
                         var moments = layer.Positive == true ? new[] { layer.X ? topX : topY }
                                     : layer.Positive == false ? new[] { layer.X ? bottomX : bottomY }

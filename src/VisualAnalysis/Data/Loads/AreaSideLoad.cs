@@ -6,7 +6,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
     /// A load spread along an area side, per unit length: a force or moment, or a settlement or
     /// rotation of the side's support, along a global axis (the node load types).
     /// </summary>
-    public class AreaSideLoad : AxisLoad
+    public class AreaSideLoad : BaseNodeLoad<AreaSide>
     {
         private AreaSide mSide;
 

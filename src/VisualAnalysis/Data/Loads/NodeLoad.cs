@@ -7,7 +7,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
     /// A load at a node: a force or moment, or a settlement or rotation of the node's support,
     /// along a global axis.
     /// </summary>
-    public class NodeLoad : AxisLoad
+    public class NodeLoad : BaseNodeLoad<Node>
     {
         private Node mNode;
 
@@ -62,21 +62,6 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
 
         public override string ElementName => mNode?.Name;
 
-
-        /// <summary>
-        /// The text of a load type, e.g. "Force X" or "Settlement Z".
-        /// </summary>
-        public static string NodeLoadTypeDisplay(NodeLoadType type)
-        {
-            string axis = ((Cartesian)((int)type % 3)).ToString();
-            switch ((int)type / 3)
-            {
-                case 0: return "Force " + axis;
-                case 1: return "Moment " + axis;
-                case 2: return "Settlement " + axis;
-                default: return "Rotation " + axis;
-            }
-        }
 
         /// <summary>
         /// Pressure times width times height.

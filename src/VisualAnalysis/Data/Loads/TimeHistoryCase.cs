@@ -40,7 +40,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         private Cartesian mMassDirection = Cartesian.Y;
         private double mNewmarkBeta = 0.25;
         private double mNewmarkGamma = 0.5;
-        private double mNewmarkDelta = 0.5;
+        private double mNewmarkDelta;
         private int mTimeSteps = 100;
         private double mTimeStepSize = 0.01;
 
@@ -90,6 +90,10 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         public Cartesian MassDirection { get => mMassDirection; set => mMassDirection = value; }
         public double NewmarkBeta { get => mNewmarkBeta; set => mNewmarkBeta = value; }
         public double NewmarkGamma { get => mNewmarkGamma; set => mNewmarkGamma = value; }
+        /// <summary>
+        /// The Newmark integration damping Delta value: the fraction of critical damping (Rayleigh
+        /// damping at the two lowest modes); none by default.
+        /// </summary>
         public double NewmarkDelta { get => mNewmarkDelta; set => mNewmarkDelta = value; }
         public int TimeSteps { get => mTimeSteps; set => mTimeSteps = value; }
         public double TimeStepSize { get => mTimeStepSize; set => mTimeStepSize = value; }

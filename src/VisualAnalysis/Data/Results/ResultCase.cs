@@ -123,6 +123,8 @@ namespace IXRARIX.VisualAnalysis.Data.Results
 
         public ResultCaseExtremes Extremes => mExtremes ?? (mExtremes = new ResultCaseExtremes(this));
 
+        public NodeExtremes NodeExtremes => Extremes.NodeExtremes;
+
         public MemberExtremes MemberExtremes => Extremes.MemberExtremes;
 
         public PlateExtremes PlateExtremes => Extremes.PlateExtremes;

@@ -53,7 +53,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         /// <summary>
         /// A section from any shape: a database or parametric shape, a member section (copied),
-        /// or any other section as a custom one.
+        /// or any other section as a custom one (with its depth when it is a project blob).
         /// </summary>
         public MemberSection(ISection section)
         {
@@ -71,12 +71,31 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                 Source = ShapeSource.CustomBlob;
                 mBlobName = section.SectionName;
                 mBlobArea = section.Area;
+                mBlobDepth = (section as ProjectBlob)?.Depth ?? 0;
             }
         }
 
         public MemberSection(MemberSection other)
         {
             CopyFrom(other);
+        }
+
+        /// <summary>
+        /// The original section redefined by the user as a custom section: a custom blob with the
+        /// blob's name, area and depth, whatever kind the original was.
+        /// </summary>
+        public MemberSection(MemberSection original, ProjectBlob blob)
+        {
+            if (original != null)
+            {
+                CopyFrom(original);
+            }
+            Source = ShapeSource.CustomBlob;
+            mDatabaseShape = null;
+            mParametricShape = null;
+            mBlobName = blob.Name;
+            mBlobArea = blob.Area;
+            mBlobDepth = blob.Depth;
         }
 
         private MemberSection()
@@ -191,7 +210,10 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public BaseParametricShape ParametricClone() => mParametricShape?.Clone();
 
-        public MemberSection BlobClone() => new MemberSection(this);
+        /// <summary>
+        /// The section as a project blob to edit: its name, area and depth.
+        /// </summary>
+        public ProjectBlob BlobClone() => new ProjectBlob(SectionName, Area, Depth);
 
         /// <summary>
         /// True when both describe the same section.

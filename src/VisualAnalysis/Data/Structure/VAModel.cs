@@ -395,9 +395,26 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         }
 
         /// <summary>
-        /// Renaming settings holding the current prefixes.
+        /// The kinds of object the model holds and so can rename, by their plural names ("Nodes",
+        /// "Members", "Plates", "Springs", "Cables", "Vertices", "Areas"); empty for an empty model.
         /// </summary>
-        public RenameData RenameOptions() => new RenameData(this);
+        public IEnumerable<string> RenameOptions()
+        {
+            if (mNodes.Count > 0)
+                yield return "Nodes";
+            if (mMembers.Count > 0)
+                yield return "Members";
+            if (mPlates.Count > 0)
+                yield return "Plates";
+            if (mSprings.Count > 0)
+                yield return "Springs";
+            if (mCables.Count > 0)
+                yield return "Cables";
+            if (mVertices.Count > 0)
+                yield return "Vertices";
+            if (mAreas.Count > 0)
+                yield return "Areas";
+        }
 
         #endregion
 

@@ -481,6 +481,55 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels {
                 HandleLoadHelperDialog( toModify );
         }
 
+        /// <summary>
+        /// Runs the load-helper tool once for the helpers that asked for it, whatever the kind of
+        /// their parent loads (node, member, plate, area or area-side loads), and gives each of
+        /// those loads the user load the tool made.
+        /// </summary>
+        public static void Handle( IEnumerable<UIUserLoadHelper> objects ) {
+            List<Load> toModify = objects.Where( l => l.NeedLoadHelper ).Select( l => l.mParentLoad ).ToList();
+            if (toModify.Count == 0)
+                return;
+
+            // As for one kind, the first load's case fixes the load source for all.
+            LoadSource loadSource = ( ( ServiceCase )toModify[0].Parent ).LoadSource;
+            var loadsBeforeTool = ASCE7.UserLoadDatabase.DB.LoadsBySource( loadSource ).ToList();
+            if (!VA.Controller.RunLoadHelper())
+                return;
+
+            var newUserLoad = ASCE7.UserLoadDatabase.DB.LoadsBySource( loadSource ).Except( loadsBeforeTool ).FirstOrDefault();
+            if (newUserLoad == null)
+                return;
+
+            AssignUserLoad( toModify.OfType<NodeLoad>(), newUserLoad );
+            AssignUserLoad( toModify.OfType<MemberLoad>(), newUserLoad );
+            AssignUserLoad( toModify.OfType<PlateLoad>(), newUserLoad );
+            AssignUserLoad( toModify.OfType<AreaLoad>(), newUserLoad );
+            AssignUserLoad( toModify.OfType<AreaSideLoad>(), newUserLoad );
+        }
+
+        /// <summary>
+        /// Gives the loads the user load: those in the project (positive ID) through one ModifyLoads
+        /// command, the others in place.
+        /// </summary>
+        private static void AssignUserLoad<T>( IEnumerable<T> loads, ASCE7.UserLoad userLoad ) where T : Load, new() {
+            ModificationSet<T> modifications = new ModificationSet<T>();
+            foreach (T toMod in loads) {
+                UserLoadHelper newHelper = toMod.UserLoadHelper.WithUserLoad( userLoad );
+                if (toMod.ID > 0) {
+                    T rightHandLoad = toMod.Clone() as T;
+                    rightHandLoad.AssignUserLoad( newHelper );
+                    modifications.Add( new ModificationPair<T>( toMod, rightHandLoad ) );
+                }
+                else {
+                    toMod.AssignUserLoad( newHelper );
+                }
+            }
+
+            if (modifications.Count() > 0)
+                VA.Controller.ModifyLoads( modifications );
+        }
+
         private static void HandleLoadHelperDialog<T>( List<T> toModify ) where T : Load, new() {
             // The first load's case fixes the load source for all, which assumes every selected
             // load sits in a ServiceCase with the same source.

@@ -38,14 +38,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design.Connections
             int version = ReadFile.CheckVersion(stream, "Connection Group", Version);
             Name = stream.ReadString();
             ConnectionType = (CxnType)stream.ReadInt32();
-            int count = stream.ReadInt32();
-            mElements = new List<Connection>();
-            for (int i = 0; i < count; i++)
-            {
-                var connection = findConnection(stream.ReadString());
-                if (connection != null)
-                    mElements.Add(connection);
-            }
+            mElements = stream.ReadNamed(findConnection);
             ReadFile.DoubleCheckVersion(stream, version);
         }
 
@@ -54,9 +47,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design.Connections
             stream.Write(Version);
             stream.Write(Name);
             stream.Write((int)ConnectionType);
-            stream.Write(mElements.Count);
-            foreach (var connection in mElements)
-                stream.Write(connection.Name);
+            stream.WriteNames(mElements, c => c.Name);
             stream.Write(Version);
         }
 

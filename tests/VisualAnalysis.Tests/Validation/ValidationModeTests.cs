@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Materials;
+using IXRARIX.Data.Shapes.Database;
+using IXRARIX.UI.Validation;
+using IXRARIX.VisualAnalysis.Data;
+using IXRARIX.VisualAnalysis.Data.Integration;
+using IXRARIX.VisualAnalysis.Management;
+using IXRARIX.VisualAnalysis.Validation;
+using VisualAnalysis.Tests.Project;
+using Xunit;
+
+namespace VisualAnalysis.Tests.Validation
+{
+    /// <summary>
+    /// Validation mode run as App.OnStartup runs it after the licence check (which the tests do
+    /// not pass): WantValidationMode, the validation UI, Startup, VAActions.AddCommands, then the
+    /// run of the validation file (RunValidation without its final Environment.Exit).
+    /// </summary>
+    [Collection("VA controller")]
+    public class ValidationModeTests : IDisposable
+    {
+        private readonly string mFolder = Directory.CreateTempSubdirectory("val").FullName;
+
+        public ValidationModeTests()
+        {
+            VA.Controller.SetUI(VAValidationUI.Instance);
+            VAStart.Once(new TestUI());
+        }
+
+        public void Dispose()
+        {
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            Directory.Delete(mFolder, true);
+        }
+
+        private static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines) + Environment.NewLine;
+
+        /// <summary>
+        /// A W12X26 cantilever column 10 ft high (ft, kip): N1 fixed at the base, a 10 kip lateral
+        /// load at the top, so the base reaction FX is -10 kip.
+        /// </summary>
+        private static readonly string Cantilever = Lines(
+            "Nodes", "Name\tX\tY\tZ\tSupport",
+            "N1\t0\t0\t0\tFixed", "N2\t0\t10\t0\tFree",
+            "",
+            "Members", "Name\tNode 1\tNode 2\tSection\tMaterial\tBeta\tAction",
+            "M1\tN1\tN2\tW12X26\tA992\t0\tNormal",
+            "",
+            "Service Cases", "Name\tSource", "L\tLive_Loads",
+            "",
+            "Node Loads", "Case\tNode\tType\tMagnitude", "L\tN2\tForceX\t10");
+
+        /// <summary>
+        /// Builds the cantilever through the text import and writes it as a .vap the way the
+        /// program saves it.
+        /// </summary>
+        private string WriteCantileverProject()
+        {
+            ShapeDatabase.LoadDatabase();
+            MaterialDatabase.LoadDatabase();
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            Assert.True(VA.Controller.NewProject());
+            var import = new TextImport(Cantilever, VA.Controller.Project, null);
+            Assert.Empty(import.Errors);
+            Assert.True(VA.Controller.MergeProject(import.Project));
+
+            string path = Path.Combine(mFolder, "cantilever.vap");
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                VAProject.WriteHeader(w);
+                ((VAProject)VA.Controller.Project).Write(w);
+                w.Write(false);
+            }
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            return path;
+        }
+
+        /// <summary>
+        /// Starts validation mode on the file and runs it; returns whether it passed and the
+        /// report's lines.
+        /// </summary>
+        private async Task<(bool Passed, string[] Report)> Validate(params string[] lines)
+        {
+            string file = Path.Combine(mFolder, "check.txt");
+            File.WriteAllText(file, Lines(lines));
+            string report = Path.Combine(mFolder, "check.log");
+
+            Assert.True(Validator.Process.WantValidationMode(new[] { "-validate", file, report }));
+            VAActions.AddCommands();
+            bool passed = await Validator.Process.RunValidationAsync(VA.ProductName, VAActions.Open, ".vap");
+            return (passed, File.ReadAllLines(report));
+        }
+
+        [Fact]
+        public async Task ValidationFileOpensAnalyzesAndReportsPassAndFail()
+        {
+            WriteCantileverProject();
+
+            var (passed, report) = await Validate(
+                "// a cantilever checked by its base reaction",
+                "cantilever.vap",
+                "Analyze",
+                "ValNode N1 L FX -10",
+                "ValNode N1 L FX -12",
+                "ValMember M1 L Mz Start 1200",
+                "ValMember M1 L Mz End 1200");
+
+            Assert.False(passed);
+            Assert.StartsWith("PASS  2: cantilever.vap", report.Single(l => l.Contains("cantilever.vap")));
+            Assert.StartsWith("PASS  3: Analyze", report.Single(l => l.Contains("Analyze")));
+            Assert.StartsWith("PASS  4:", report.Single(l => l.Contains("FX -10")));
+            Assert.StartsWith("FAIL  5:", report.Single(l => l.Contains("FX -12")));
+            // Member results are compared in internal units: 10 kip × 10 ft = 1200 kip-in at the base, none at the top.
+            Assert.StartsWith("PASS  6:", report.Single(l => l.Contains("Mz Start")));
+            Assert.StartsWith("FAIL  7:", report.Single(l => l.Contains("Mz End")));
+            Assert.Contains("4 passed, 2 failed.", report);
+        }
+
+        [Fact]
+        public async Task GetStoresAValueThatALaterLineComparesWith()
+        {
+            WriteCantileverProject();
+
+            var (passed, report) = await Validate(
+                "cantilever.vap",
+                "Analyze",
+                "GetNode N1 L MZ baseMoment",
+                "GetNode N2 L DX topDrift",
+                "ValNode N1 L MZ $baseMoment",
+                "ValMemberHasResults M1 L true",
+                "ValNode N1 L DX $unknown",
+                "Frobnicate N1");
+
+            var failures = report.Where(l => l.StartsWith("FAIL")).ToArray();
+            Assert.False(passed);
+            Assert.Equal(2, failures.Length);
+            Assert.Contains(report, l => l.StartsWith("PASS") && l.Contains("(baseMoment = "));
+            Assert.Contains(report, l => l.Contains("Unknown variable 'unknown'."));
+            Assert.Contains(report, l => l.Contains("Unknown command 'Frobnicate'."));
+        }
+    }
+}
