@@ -28,6 +28,8 @@ using IXRARIX.Data.Management;
 using IXRARIX.Data.Report;
 using IXRARIX.UI.Dialogs.LoadHelper;
 using IXRARIX.Core.Interfaces;
+using LoadOnMember = IXRARIX.VisualAnalysis.Data.Loads.MemberLoad;
+using LoadOnPlate = IXRARIX.VisualAnalysis.Data.Structure.Plate;
 
 namespace IXRARIX.VisualAnalysis
 {

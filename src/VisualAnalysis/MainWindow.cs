@@ -600,7 +600,7 @@ namespace IXRARIX.VisualAnalysis
                     TabbedWindowFrame.GraphicController.mBalloonText.Text,
                     new Core.Geometry.Point3D(),
                     relatedObj,
-                    relatedObj == null ? StickeyNote.NoteType.Annotation : StickeyNote.NoteType.Advanced,
+                    relatedObj == null ? StickeyNote.NoteType.Absolute2D : StickeyNote.NoteType.Relative2D,
                     GraphicsViewport.stickyDictionary[BaseGraphics.ActiveViewType]
                 );
 

@@ -32,6 +32,7 @@ using IXRARIX.VisualAnalysis;
 using Ab3d.Visuals;
 using CombinationType = IXRARIX.VisualAnalysis.Data.Loads.CombinationType;
 using Assembly = System.Reflection.Assembly;
+using UnloadedMember = IXRARIX.VisualAnalysis.Data.Structure.Member;
 
 namespace IXRARIX.VisualAnalysis
 {

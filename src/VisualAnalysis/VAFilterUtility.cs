@@ -216,7 +216,7 @@ namespace IXRARIX.VisualAnalysis
             }
         }
 
-        public static string DisplayName(VAResultFilter.CableResultType type)
+        public static string DisplayName(this VAResultFilter.CableResultType type)
         {
             switch (type)
             {

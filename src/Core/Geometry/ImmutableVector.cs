@@ -8,7 +8,7 @@ namespace IXRARIX.Core.Geometry
     /// <summary>
     /// A direction or offset in space that never changes once made.
     /// </summary>
-    public sealed class ImmutableVector
+    public sealed class ImmutableVector : IVector3D
     {
         private readonly double mX;
         private readonly double mY;

@@ -17,6 +17,8 @@ namespace IXRARIX.Core.Geometry
 
         public IPoint3D EndPoint { get; }
 
+        public Point3D MidPoint() => new Point3D((StartPoint.X + EndPoint.X) / 2, (StartPoint.Y + EndPoint.Y) / 2, (StartPoint.Z + EndPoint.Z) / 2);
+
         public static Line3D operator *(Line3D line, double factor) => new Line3D(line.StartPoint.WithMultiply(factor), line.EndPoint.WithMultiply(factor));
     }
 }

@@ -80,6 +80,25 @@ namespace IXRARIX.Core.Geometry
             Z += offset.Z;
         }
 
+        /// <summary>
+        /// Turns this point in place by the angle (radians, right-handed) about the axis through
+        /// the centre (Rodrigues' rotation); nothing happens when the axis has no length.
+        /// </summary>
+        public void RotateAbout(IPoint3D center, double angle, IVector3D axis)
+        {
+            double length = System.Math.Sqrt(axis.X * axis.X + axis.Y * axis.Y + axis.Z * axis.Z);
+            if (length == 0)
+                return;
+            double ux = axis.X / length, uy = axis.Y / length, uz = axis.Z / length;
+            double c = System.Math.Cos(angle), s = System.Math.Sin(angle);
+            double x = X - center.X, y = Y - center.Y, z = Z - center.Z;
+            double d = ux * x + uy * y + uz * z;
+            double cx = uy * z - uz * y, cy = uz * x - ux * z, cz = ux * y - uy * x;
+            X = center.X + x * c + cx * s + ux * d * (1 - c);
+            Y = center.Y + y * c + cy * s + uy * d * (1 - c);
+            Z = center.Z + z * c + cz * s + uz * d * (1 - c);
+        }
+
         public static Point3D operator *(Point3D point, double factor) => point.WithMultiply(factor);
 
         public override string ToString() => this.Print();

@@ -23,6 +23,29 @@ namespace IXRARIX.Core.Interfaces
         }
 
         /// <summary>
+        /// The point as the user enters it in the coordinate system, lengths in large length units
+        /// and angles in angle units: "(x, y, z)", "(r, theta, along)" about the polar axis, or
+        /// "(rho, theta, phi)".
+        /// </summary>
+        public static string Display(this IPoint3D p, DefaultCoordinateSystem system)
+        {
+            string Length(double value) => Units.Unit.show(Units.ETUnit.LENGTH_LARGE_UNIT, value);
+            string Angle(double value) => Units.Unit.show(Units.ETUnit.ANGLE_UNIT, value);
+            switch (system)
+            {
+                case DefaultCoordinateSystem.PolarX:
+                case DefaultCoordinateSystem.PolarY:
+                case DefaultCoordinateSystem.PolarZ:
+                    Cartesian axis = system == DefaultCoordinateSystem.PolarX ? Cartesian.X : system == DefaultCoordinateSystem.PolarY ? Cartesian.Y : Cartesian.Z;
+                    return "(" + Length(p.CylindricalRadius(axis)) + ", " + Angle(p.CylindricalTheta(axis)) + ", " + Length(p.XYZ(axis)) + ")";
+                case DefaultCoordinateSystem.Spherical:
+                    return "(" + Length(p.SphericalRho()) + ", " + Angle(p.SphericalTheta()) + ", " + Angle(p.SphericalPhi()) + ")";
+                default:
+                    return "(" + Length(p.X) + ", " + Length(p.Y) + ", " + Length(p.Z) + ")";
+            }
+        }
+
+        /// <summary>
         /// Distance of the point from the given global axis.
         /// </summary>
         public static double CylindricalRadius(this IPoint3D p, Cartesian axis)

@@ -16,6 +16,11 @@ namespace IXRARIX.Core.Interfaces
 
         public static Point3D WithSubtract(this IPoint3D point, IPoint3D other) => new Point3D(point.X - other.X, point.Y - other.Y, point.Z - other.Z);
 
+        /// <summary>
+        /// The point of the plane nearest the point (its foot on the plane).
+        /// </summary>
+        public static Point3D ClosestPointOnPlane(this IPoint3D point, Plane3D plane) => plane.ClosestPoint(point);
+
         public static double DistanceSquaredTo(this IPoint3D point, IPoint3D other)
         {
             double dx = point.X - other.X, dy = point.Y - other.Y, dz = point.Z - other.Z;

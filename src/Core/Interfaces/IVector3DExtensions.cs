@@ -14,6 +14,17 @@ namespace IXRARIX.Core.Interfaces
         public static double Dot(this IVector3D v, IVector3D other) => v.X * other.X + v.Y * other.Y + v.Z * other.Z;
 
         /// <summary>
+        /// True when the vector points along a global axis (either sense).
+        /// </summary>
+        public static bool IsGlobalDirection(this IVector3D v) => Direction(v) != VectorDirection.Skewed;
+
+        /// <summary>
+        /// The cross product v x other (right-handed).
+        /// </summary>
+        public static Geometry.Vector3D Cross(this IVector3D v, IVector3D other)
+            => new Geometry.Vector3D(v.Y * other.Z - v.Z * other.Y, v.Z * other.X - v.X * other.Z, v.X * other.Y - v.Y * other.X);
+
+        /// <summary>
         /// "(x, y, z)", each component rounded to the given number of decimals (3 by default or when negative).
         /// </summary>
         public static string PrintVector(this IVector3D v, int decimals = 3)

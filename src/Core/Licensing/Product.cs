@@ -17,11 +17,11 @@ namespace IXRARIX.Core.Licensing
 
         /// <summary>
         /// Describes the running product: product, name, major version, full version ("23.00.0003"), release date
-        /// and build code (the build code is not kept: nothing in the build reads it yet).
+        /// and build code (shown in <see cref="ProductInformation.ProductBuild"/>).
         /// </summary>
         public static void Construct(IXRARIXProduct product, string name, int major, string version, DateTime releaseDate, string build)
         {
-            Information = new ProductInformation(product, name, major, version, releaseDate);
+            Information = new ProductInformation(product, name, major, version, releaseDate, build);
         }
     }
 }

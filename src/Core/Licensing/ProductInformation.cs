@@ -10,12 +10,18 @@ namespace IXRARIX.Core.Licensing
     public class ProductInformation
     {
         public ProductInformation(IXRARIXProduct p, string name, int major, string version, DateTime releaseDate)
+            : this(p, name, major, version, releaseDate, null)
+        {
+        }
+
+        public ProductInformation(IXRARIXProduct p, string name, int major, string version, DateTime releaseDate, string build)
         {
             P = p;
             Name = name;
             Major = major;
             ReleaseDate = releaseDate;
             ProductNameAndVersion = name + " " + version;
+            ProductBuild = string.IsNullOrEmpty(build) ? ProductNameAndVersion : ProductNameAndVersion + " (" + build + ")";
         }
 
         public IXRARIXProduct P { get; }
@@ -36,5 +42,10 @@ namespace IXRARIX.Core.Licensing
         /// The name and full version, e.g. "VisualAnalysis 23.00.0003".
         /// </summary>
         public string ProductNameAndVersion { get; }
+
+        /// <summary>
+        /// The name, full version and build code, e.g. "VisualAnalysis 23.00.0003 (66B2)" (the title bar).
+        /// </summary>
+        public string ProductBuild { get; }
     }
 }

@@ -177,7 +177,17 @@ namespace IXRARIX.Core.Units
 
         public static string show(ETUnit unit, double value, ETUnitFormat format, ETShowUnit showUnit) => show(unit, value, format, -1, showUnit);
 
-        public static string ShowWithUnit(double value, ETUnit unit) => show(unit, value, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.SHOW_UNIT);
+        public static string ShowWithUnit(this double value, ETUnit unit) => show(unit, value, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.SHOW_UNIT);
+
+        /// <summary>
+        /// Shows an area per length (internal in^2/in, e.g. a slab's reinforcement per unit width)
+        /// as the small area per large length of the current style, e.g. 0.02 in^2/in as "0.24 in^2/ft".
+        /// </summary>
+        public static string showLinearArea(double areaPerLength)
+        {
+            double value = areaPerLength * unitFactor(ETUnit.AREA_SMALL_UNIT) / unitFactor(ETUnit.LENGTH_LARGE_UNIT);
+            return Nice(value, DisplayDecimalPlaces) + " " + showUnit(ETUnit.AREA_SMALL_UNIT) + "/" + showUnit(ETUnit.LENGTH_LARGE_UNIT);
+        }
 
         /// <summary>
         /// Reads a value typed by the user and returns it in internal units. The text is a number,

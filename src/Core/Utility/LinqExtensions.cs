@@ -11,6 +11,22 @@ namespace IXRARIX.Core.Utility
     public static class LinqExtensions
     {
         /// <summary>
+        /// The largest value the selector gives over the items, or 0 when there are none.
+        /// </summary>
+        public static double MaxOrZero<T>(this IEnumerable<T> source, Func<T, double> selector)
+        {
+            double max = 0;
+            bool any = false;
+            foreach (T item in source)
+            {
+                double value = selector(item);
+                max = any ? Math.Max(max, value) : value;
+                any = true;
+            }
+            return max;
+        }
+
+        /// <summary>
         /// The value of largest size (sign kept; the first when two tie), or 0 for an empty sequence.
         /// </summary>
         public static double ExtremeOrZero(this IEnumerable<double> values)

@@ -634,6 +634,7 @@ namespace IXRARIX.Data.Management
             var previous = mProjectFile;
             // The file is the project's before writing: writers of other formats write to it.
             mProjectFile = file;
+            mCurrentProject.PauseWork();
             try
             {
                 Directory.CreateDirectory(file.Folder);
@@ -648,6 +649,10 @@ namespace IXRARIX.Data.Management
                 BroadcastReady();
                 ToUI(ui => ui.BroadcastFailure(ExceptionError($"Saving \"{file.FullFileNameAndPath}\"", e)));
                 return false;
+            }
+            finally
+            {
+                mCurrentProject.ResumeWork();
             }
             file.IsModified = false;
             RecentFiles.Add(file.FullFileNameAndPath);
@@ -898,6 +903,20 @@ namespace IXRARIX.Data.Management
                 return false;
             }
 
+            // The background work stops while the command reads and changes the project.
+            mCurrentProject.PauseWork();
+            try
+            {
+                return RunCommand(level, name, func, expectLong, recordUndo, canCancel);
+            }
+            finally
+            {
+                mCurrentProject?.ResumeWork();
+            }
+        }
+
+        private bool RunCommand(UndoRedoLevel level, string name, Func<CancelTaskProgress, TChange> func, bool expectLong, bool recordUndo, bool canCancel)
+        {
             Log.Information("Start Command: " + name);
             mUserMetrics?.Record(name);
             var before = recordUndo || canCancel ? Snapshot() : null;
@@ -1071,7 +1090,19 @@ namespace IXRARIX.Data.Management
             }
 
             BroadcastBusy(true);
-            var current = Snapshot();
+            mCurrentProject.PauseWork();
+            try
+            {
+                Step(from, to, count, what, Snapshot());
+            }
+            finally
+            {
+                mCurrentProject?.ResumeWork();
+            }
+        }
+
+        private void Step(List<UndoStep> from, List<UndoStep> to, int count, string what, byte[] current)
+        {
             var moved = new List<UndoStep>();
             for (int i = 0; i < count && from.Count > 0; i++)
             {

@@ -31,5 +31,18 @@ namespace IXRARIX.Data.Management
         /// Stops the project's background work for good; the controller no longer uses it.
         /// </summary>
         void Close();
+
+        /// <summary>
+        /// Stops the project's background work and waits until it has ended, so that the
+        /// controller alone reads and changes the project (a command and its undo snapshot, undo,
+        /// redo, saving). Work that was stopped unfinished starts again at <see cref="ResumeWork"/>.
+        /// </summary>
+        void PauseWork();
+
+        /// <summary>
+        /// Ends a <see cref="PauseWork"/>: the background work that was stopped, or asked for
+        /// meanwhile, starts (from the project as it is now).
+        /// </summary>
+        void ResumeWork();
     }
 }

@@ -56,6 +56,25 @@ namespace IXRARIX.Data.Materials
 
         public bool IsConcrete() => Path.StartsWith("Concrete");
 
+        /// <summary>
+        /// The colour the views draw the material in, by its family (the first part of its path):
+        /// concrete light grey, wood tan, aluminum silver, steel and other materials steel blue-grey.
+        /// </summary>
+        public System.Drawing.Color Color
+        {
+            get
+            {
+                string family = (Path ?? string.Empty).Split('\\')[0];
+                switch (family)
+                {
+                    case "Concrete": return System.Drawing.Color.FromArgb(190, 190, 185);
+                    case "Wood": return System.Drawing.Color.FromArgb(205, 170, 125);
+                    case "Aluminum": return System.Drawing.Color.FromArgb(200, 205, 210);
+                    default: return System.Drawing.Color.FromArgb(120, 135, 155);
+                }
+            }
+        }
+
         public override string ToString() => ShortName;
     }
 }

@@ -62,6 +62,12 @@ namespace IXRARIX.Design.Members
         public virtual SpecificationLevel SpecLevel => SpecificationLevel.Strength;
 
         /// <summary>
+        /// The largest unity ratio (demand over capacity) a member check passes with: a design
+        /// succeeds while every ratio is at most 1.
+        /// </summary>
+        public double UnitySuccessLimit => 1.0;
+
+        /// <summary>
         /// Whether the group is designed at all (true by default).
         /// </summary>
         public bool Enabled { get { return mEnabled; } set { mEnabled = value; } }

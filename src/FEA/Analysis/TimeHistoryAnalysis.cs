@@ -138,7 +138,7 @@ namespace IXRARIX.FEA.Analysis
             for (int i = 0; i < n; i++)
                 acc[i] = mass[i] > 0 ? f0[i] / mass[i] : 0;
 
-            var result = new List<FETimeStep> { Step(sys, loading, axisLoads, unitSupport, factors, 0, dt, u, f0, acc, Damping(v0)) };
+            var result = new List<FETimeStep> { Step(sys, loading, axisLoads, unitSupport, factors, 0, dt, u, v0, f0, acc, Damping(v0)) };
             for (int step = 1; step < steps; step++)
             {
                 StaticAnalysis.CheckCancel(cancel);
@@ -162,17 +162,18 @@ namespace IXRARIX.FEA.Analysis
                     acc[i] = an;
                     u[i] = rhs[i];
                 }
-                result.Add(Step(sys, loading, axisLoads, unitSupport, factors, step, dt, u, f, acc, Damping(v0)));
+                result.Add(Step(sys, loading, axisLoads, unitSupport, factors, step, dt, u, v0, f, acc, Damping(v0)));
             }
             return result;
         }
 
         /// <summary>
-        /// A step's result: its displacements and the static loads holding them (the applied or
-        /// ground-motion loads less M·a and C·v; support motions as support displacements).
+        /// A step's result: its displacements, velocities and accelerations and the static loads
+        /// holding them (the applied or ground-motion loads less M·a and C·v; support motions as
+        /// support displacements).
         /// </summary>
         private FETimeStep Step(DynamicSystem sys, TimeHistoryLoading loading, IReadOnlyList<FELoadCase> axisLoads, double[][] unitSupport,
-                                IReadOnlyList<double>[] factors, int step, double dt, double[] u, double[] force, double[] acc, double[] damping)
+                                IReadOnlyList<double>[] factors, int step, double dt, double[] u, double[] velocity, double[] force, double[] acc, double[] damping)
         {
             double time = step * dt;
             var lc = new FELoadCase("t=" + time.ToString("G6"));
@@ -229,7 +230,7 @@ namespace IXRARIX.FEA.Analysis
                 if (e >= 0 && nodal[e] != 0)
                     lc.AddNodalLoad(mModel.Nodes[d / 6], (GlobalDOF)(d % 6), nodal[e]);
             }
-            return new FETimeStep(time, full, lc);
+            return new FETimeStep(time, full, sys.Expand(velocity), sys.Expand(acc), lc);
         }
     }
 }

@@ -125,10 +125,10 @@ namespace IXRARIX.UI.Graphics
 
         //----------------------------------------------------------------------------------------
         /// <summary>
-        /// The label of an arrow of pixelLength pixels ending at point along direction: prefix and the value in unit,
-        /// at the arrow's tail (or, with atHead, at the point).
+        /// The label of an arrow of pixelLength pixels ending at point along direction: prefix and the value in unit
+        /// (the prefix alone when there is no value), at the arrow's tail (or, with atHead, at the point).
         /// </summary>
-        protected GraphicText GetArrowText(IVector3D direction, Point3D point, double pixelLength, double magnitude, string prefix, ETUnit unit, bool atHead = false)
+        protected GraphicText GetArrowText(IVector3D direction, Point3D point, double pixelLength, double? magnitude, string prefix, ETUnit unit, bool atHead = false)
         {
             var d = new Vector3D(direction.X, direction.Y, direction.Z);
             if (d.LengthSquared > 0) { d.Normalize(); }
@@ -136,27 +136,42 @@ namespace IXRARIX.UI.Graphics
             return new GraphicText
             {
                 Location3D = at,
-                Paragraph = new[] { prefix + Unit.show(unit, magnitude) }
+                Paragraph = new[] { LabelText(prefix, magnitude, unit) }
             };
         }
 
         /// <summary>As GetArrowText, for a WPF direction.</summary>
-        protected GraphicText GetArrowText(Vector3D direction, Point3D point, double pixelLength, double magnitude, string prefix, ETUnit unit, bool atHead = false)
+        protected GraphicText GetArrowText(Vector3D direction, Point3D point, double pixelLength, double? magnitude, string prefix, ETUnit unit, bool atHead = false)
         {
             return GetArrowText(new Core.Geometry.Vector3D(direction.X, direction.Y, direction.Z), point, pixelLength, magnitude, prefix, unit, atHead);
         }
 
         //----------------------------------------------------------------------------------------
         /// <summary>The label of a moment arc about a degree of freedom's axis at point, pixelLength pixels out.</summary>
-        protected GraphicText GetArcText(GlobalDOF dof, Point3D point, double pixelLength, double magnitude, string prefix, ETUnit unit)
+        protected GraphicText GetArcText(GlobalDOF dof, Point3D point, double pixelLength, double? magnitude, string prefix, ETUnit unit)
         {
-            Core.Geometry.Vector3D axis = GetVector(dof, 1);
-            Point3D at = point + new Vector3D(axis.X, axis.Y, axis.Z) * pixelLength * BaseGraphics.PixelSize;
+            return GetArcText(GetVector(dof, 1), point, pixelLength, magnitude, prefix, unit);
+        }
+
+        /// <summary>
+        /// The label of a moment arc about the axis at point, pixelLength pixels out along it: prefix and the value in
+        /// unit (the prefix alone when there is no value).
+        /// </summary>
+        protected GraphicText GetArcText(IVector3D axis, Point3D point, double pixelLength, double? magnitude, string prefix, ETUnit unit)
+        {
+            var d = new Vector3D(axis.X, axis.Y, axis.Z);
+            if (d.LengthSquared > 0) { d.Normalize(); }
+            Point3D at = point + d * pixelLength * BaseGraphics.PixelSize;
             return new GraphicText
             {
                 Location3D = at,
-                Paragraph = new[] { prefix + Unit.show(unit, magnitude) }
+                Paragraph = new[] { LabelText(prefix, magnitude, unit) }
             };
+        }
+
+        private static string LabelText(string prefix, double? magnitude, ETUnit unit)
+        {
+            return magnitude.HasValue ? prefix + Unit.show(unit, magnitude.Value) : prefix ?? "";
         }
 
         //----------------------------------------------------------------------------------------

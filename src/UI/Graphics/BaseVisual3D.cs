@@ -82,8 +82,22 @@ namespace IXRARIX.UI.Graphics
                 MaterialOpacity = materialOpacity;
             }
 
+            /// <summary>
+            /// Preferences with their own brushes for selected and highlighted objects (opacity 1, no material brush).
+            /// </summary>
+            public PreferenceData(double pixelSize, SolidColorBrush normalBrush, SolidColorBrush lineBrush, SolidColorBrush selectionBrush, SolidColorBrush highlightBrush)
+                : this(pixelSize, normalBrush, lineBrush, 1.0, null, 1.0)
+            {
+                SelectionBrush = selectionBrush;
+                HighlightBrush = highlightBrush;
+            }
+
             public double PixelSize { get; set; }
             public SolidColorBrush NormalBrush { get; set; }
+            /// <summary>Brush of selected objects (null = the views' selection colour).</summary>
+            public SolidColorBrush SelectionBrush { get; set; }
+            /// <summary>Brush of highlighted objects (null = the views' highlight colour).</summary>
+            public SolidColorBrush HighlightBrush { get; set; }
             public SolidColorBrush LineBrush { get; set; }
             public SolidColorBrush MaterialBrush { get; set; }
             public double Opacity { get; set; }
@@ -213,7 +227,7 @@ namespace IXRARIX.UI.Graphics
         public bool IsTransparent { get; set; }
 
         /// <summary>The transform of the representation now shown.</summary>
-        protected VisualTransform CurrentTransform => IsPictureView ? (pictureViewTransform ?? lineViewTransform) : (lineViewTransform ?? pictureViewTransform);
+        public VisualTransform CurrentTransform => IsPictureView ? (pictureViewTransform ?? lineViewTransform) : (lineViewTransform ?? pictureViewTransform);
 
         private bool IsPictureView => Filter != null && Filter.PictureView;
 

@@ -15,8 +15,11 @@ namespace IXRARIX.UI.Graphics
         {
         }
 
-        /// <summary>The model point the text is placed at.</summary>
-        public Point3D Location3D { get; set; }
+        /// <summary>
+        /// The model point the text is placed at; a field, so that callers can move one coordinate
+        /// (text.Location3D.X += ...).
+        /// </summary>
+        public Point3D Location3D;
 
         /// <summary>The lines of the text.</summary>
         public string[] Paragraph { get; set; }

@@ -90,8 +90,11 @@ namespace IXRARIX.UI.Graphics
         /// <summary>The whole transform (a Transform3DGroup).</summary>
         public Transform3D Transform => mGroup;
 
-        /// <summary>True once a position, rotation or line has been given.</summary>
-        public bool HasBeenSet { get; private set; }
+        /// <summary>
+        /// True once a position, rotation or line has been given; visuals may also set it themselves to mark their
+        /// transform as placed (or not yet placed).
+        /// </summary>
+        public bool HasBeenSet { get; set; }
 
         /// <summary>The point selection scaling is centred on.</summary>
         public Vector3D Centroid { get; set; }
@@ -117,15 +120,16 @@ namespace IXRARIX.UI.Graphics
         //----------------------------------------------------------------------------------------
         /// <summary>
         /// Places a unit line geometry (along local Z from 0 to 1) from start to end with its local Y along localY.
-        /// The section (local X/Y) is in pixels when pixelSection, else in world units, and is scaled by sectionScale;
+        /// The section (local X/Y) is in pixels when rotated (a pixel-sized section, e.g. a load arrow), else in world
+        /// units, and is scaled by sectionScale;
         /// with shrink each end is pulled in by axialShrink of the length.
         /// </summary>
-        public void UpdateLineLocation(Point3D start, Point3D end, IVector3D localY, bool pixelSection, bool shrink, double sectionScale = 1.0)
+        public void UpdateLineLocation(Point3D start, Point3D end, IVector3D localY, bool rotated = false, bool shrink = false, double sectionScale = 1.0)
         {
             mLineStart = start;
             mLineEnd = end;
             mLineY = localY;
-            mLinePixelSection = pixelSection;
+            mLinePixelSection = rotated;
             mLineShrink = shrink;
             mLineSectionScale = sectionScale;
             mHaveLine = true;

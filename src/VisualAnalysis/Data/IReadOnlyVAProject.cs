@@ -99,7 +99,7 @@ namespace IXRARIX.VisualAnalysis.Data
         /// <summary>
         /// The result cases of the last analysis; empty until one has run.
         /// </summary>
-        IEnumerable<ResultCase> Results { get; }
+        IReadOnlyList<ResultCase> Results { get; }
 
         /// <summary>
         /// The result case a result belongs to, or null.

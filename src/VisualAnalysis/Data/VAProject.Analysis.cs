@@ -42,6 +42,23 @@ namespace IXRARIX.VisualAnalysis.Data
         private CancelTaskProgress mPipelineProgress;
         private Task mPipelineTask;
 
+        /// <summary>
+        /// PauseWork calls not yet ended by ResumeWork; while there are any, no run starts.
+        /// </summary>
+        private int mPauses;
+
+        /// <summary>
+        /// A run was stopped unfinished by PauseWork, or asked for during the pause: ResumeWork
+        /// starts it.
+        /// </summary>
+        private bool mStartWhenResumed;
+
+        /// <summary>
+        /// True on a thread while it runs the pipeline (and the reports it calls directly).
+        /// </summary>
+        [ThreadStatic]
+        private static bool sInPipeline;
+
         #endregion
 
         #region Pipeline control
@@ -76,6 +93,43 @@ namespace IXRARIX.VisualAnalysis.Data
                 mPipelineProgress?.RequestCancel();
                 mPipelineCancel = null;
                 mPipelineProgress = null;
+                mStartWhenResumed = false;
+            }
+        }
+
+        /// <summary>
+        /// Stops the running pipeline and waits for it to end (see IControllerProject.PauseWork).
+        /// The wait cannot block the run: it posts its reports to the UI thread, never sends them.
+        /// </summary>
+        public void PauseWork()
+        {
+            Task task;
+            lock (mPipelineLock)
+            {
+                var resume = mStartWhenResumed || (mPipelineCancel != null && !PipelineTask.IsCompleted);
+                CancelPipeline();
+                mStartWhenResumed = resume;
+                mPauses++;
+                task = mPipelineTask;
+            }
+            // A command run by a report on the pipeline's own thread cannot wait for that thread;
+            // the cancelled run commits nothing more once the report returns.
+            if (task != null && !sInPipeline)
+                task.Wait();
+        }
+
+        /// <summary>
+        /// Ends a PauseWork: the pipeline stopped by it, or asked for meanwhile, starts again.
+        /// </summary>
+        public void ResumeWork()
+        {
+            lock (mPipelineLock)
+            {
+                if (mPauses == 0 || --mPauses > 0 || !mStartWhenResumed)
+                    return;
+                mStartWhenResumed = false;
+                if (!mWorkStopped)
+                    StartPipeline();
             }
         }
 
@@ -87,6 +141,12 @@ namespace IXRARIX.VisualAnalysis.Data
             lock (mPipelineLock)
             {
                 CancelPipeline();
+                if (mPauses > 0)
+                {
+                    // A command is running: the run starts when it ends (ResumeWork).
+                    mStartWhenResumed = true;
+                    return;
+                }
                 var cancel = new CancellationTokenSource();
                 var progress = new CancelTaskProgress();
                 progress.StartNew("Analysis");
@@ -133,6 +193,7 @@ namespace IXRARIX.VisualAnalysis.Data
         private void RunPipeline(CancellationToken cancel, CancelTaskProgress progress)
         {
             var triple = Progress as TriplePipelineProgress;
+            sInPipeline = true;
             try
             {
                 if (cancel.IsCancellationRequested)
@@ -207,8 +268,8 @@ namespace IXRARIX.VisualAnalysis.Data
                 }
                 if (results == null || !Commit(cancel, () =>
                 {
-                    mResults.Clear();
-                    mResults.AddRange(results);
+                    // A new list, so that readers still going through the old one are not disturbed.
+                    mResults = results;
                     AnalysisInfo = analysisInfo;
                 }))
                     return;
@@ -234,6 +295,7 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             finally
             {
+                sInPipeline = false;
                 if (triple != null && !cancel.IsCancellationRequested)
                 {
                     triple.AnalysisTask.Reset();

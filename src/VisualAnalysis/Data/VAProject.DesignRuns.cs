@@ -52,13 +52,15 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The moments of inertia (strong, weak) of a database section, or null for a section whose
-        /// stiffness is not known here.
+        /// The moments of inertia (strong, weak) of a database or parametric section, or null for
+        /// a section whose stiffness is not known here.
         /// </summary>
         private static (double Strong, double Weak)? Stiffness(ISection section)
         {
             if (section is DB_Base shape && shape.Ix > 0 && shape.Iy > 0)
                 return (shape.Ix, shape.Iy);
+            if ((section as MemberSection)?.ParametricShape?.Properties is { } p && p.Ix > 0 && p.Iy > 0)
+                return (p.Ix, p.Iy);
             return null;
         }
 
@@ -288,16 +290,28 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// A section within the depth and width limits; sections whose size is not known pass.
+        /// A database or parametric section within the depth and width limits; sections whose
+        /// size is not known pass.
         /// </summary>
         private static bool Fits(ISection section, SizeConstraint size)
         {
-            if (!(section is DB_Base shape))
+            double depth, width;
+            if (section is DB_Base shape)
+            {
+                depth = shape.Depth;
+                width = shape.Width;
+            }
+            else if ((section as MemberSection)?.ParametricShape is { } parametric)
+            {
+                depth = parametric.Depth;
+                width = parametric.Width;
+            }
+            else
                 return true;
-            if (size.MinimumDepth.HasValue && shape.Depth < size.MinimumDepth.Value) return false;
-            if (size.MaximumDepth.HasValue && shape.Depth > size.MaximumDepth.Value) return false;
-            if (size.MinimumWidth.HasValue && shape.Width < size.MinimumWidth.Value) return false;
-            if (size.MaximumWidth.HasValue && shape.Width > size.MaximumWidth.Value) return false;
+            if (size.MinimumDepth.HasValue && depth < size.MinimumDepth.Value) return false;
+            if (size.MaximumDepth.HasValue && depth > size.MaximumDepth.Value) return false;
+            if (size.MinimumWidth.HasValue && width < size.MinimumWidth.Value) return false;
+            if (size.MaximumWidth.HasValue && width > size.MaximumWidth.Value) return false;
             return true;
         }
 

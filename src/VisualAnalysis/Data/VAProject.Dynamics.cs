@@ -346,6 +346,12 @@ namespace IXRARIX.VisualAnalysis.Data
                 cancel.ThrowIfCancellationRequested();
                 var rc = new TimeHistoryResultCase(th, step.Time);
                 FillResults(build, analysis, rc, analysis.Run(step.EquivalentLoads, cancel));
+                foreach (var nr in rc.NodeResults)
+                {
+                    if (build.Nodes.TryGetValue(nr.ModelObject, out var fe) && fe.Index >= 0)
+                        nr.SetMotion(Enumerable.Range(fe.Index * 6, 6).Select(d => step.Velocities[d]).ToArray(),
+                                     Enumerable.Range(fe.Index * 6, 6).Select(d => step.Accelerations[d]).ToArray());
+                }
                 rc.HasLoads = th.LoadCount > 0;
                 list.Add(rc);
             }

@@ -46,6 +46,7 @@ namespace IXRARIX.VisualAnalysis.Data
 
         private VACriteria mCriteria;
         private VAModel mModel;
+        private MeshData mMesh;
         private LoadManager mLoadManager;
         private DesignProject mDesign;
         private readonly List<StickeyNote> mNotes = new List<StickeyNote>();
@@ -53,7 +54,7 @@ namespace IXRARIX.VisualAnalysis.Data
         /// <summary>
         /// The results of the last analysis; empty until one has run.
         /// </summary>
-        private readonly List<ResultCase> mResults = new List<ResultCase>();
+        private List<ResultCase> mResults = new List<ResultCase>();
 
         /// <summary>
         /// False after DisableAutomaticAnalysis: the model is not analysed after each change.
@@ -125,7 +126,15 @@ namespace IXRARIX.VisualAnalysis.Data
 
         public ResultCheckInformation ResultCheck { get; private set; }
 
-        public MeshData Mesh { get; private set; }
+        public MeshData Mesh
+        {
+            get => mMesh;
+            private set
+            {
+                mMesh = value;
+                mModel.MeshedPlates = value?.DataPlates ?? new List<Plate>();
+            }
+        }
 
         public MemberMeshResult MemberMeshResults { get; private set; }
 
@@ -143,7 +152,7 @@ namespace IXRARIX.VisualAnalysis.Data
 
         #region IReadOnlyVAProject: results
 
-        public IEnumerable<ResultCase> Results => mResults;
+        public IReadOnlyList<ResultCase> Results => mResults;
 
         public ResultCase FindCase(Result result)
         {
@@ -242,7 +251,7 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             if (change.DeleteAnalysisResults)
             {
-                mResults.Clear();
+                mResults = new List<ResultCase>();
                 AnalysisInfo = null;
             }
             if (change.DeleteResultChecks)

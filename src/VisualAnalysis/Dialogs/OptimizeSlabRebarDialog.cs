@@ -234,7 +234,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       prog.ProgressEvent += (x, y) =>
       {
         // The StatusText setter does not notify, so the handler raises the change itself.
-        StatusText = y.Message;
+        StatusText = prog.ProgressMessage;
         OnPropertyChanged(nameof(StatusText));
       };
 

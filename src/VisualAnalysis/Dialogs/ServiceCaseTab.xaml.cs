@@ -129,7 +129,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             {
                 this.UpdateCaseList();
 
-                if (BaseGraphics.ActiveViewType is ModelViewType.ModelView)
+                if (BaseGraphics.ActiveViewType is GraphicMode.Model)
                 {
                     // The new case is shown in the model view only when that view is active. Other
                     // view types keep their current filter.

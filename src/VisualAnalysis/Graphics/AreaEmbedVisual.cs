@@ -232,7 +232,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			// The centroid is set before base.SetTransformation so that the transform it builds
 			// uses the current centroid. Only the transform for the active drawing quality is
 			// updated.
-			if ((DrawingQuality == ETDrawingQualityType.PICTURE_TYPE_QUALITY))
+			if ((DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY))
 			{
 				pictureViewTransform.Centroid = new Vector3D(mEmbed.Centroid.X, mEmbed.Centroid.Y, mEmbed.Centroid.Z);
 			}

@@ -225,7 +225,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             get
             {
                 var graphicTexts = new List<GraphicText>();
-                if (BaseGraphics.ActiveViewType != ETViewType.MODEL) return graphicTexts;
+                if (BaseGraphics.ActiveViewType != GraphicMode.Model) return graphicTexts;
                 if (VAModelFilter.Filter.ShowLoadValues)
                 {
                     var (start, end) = Extremes();
@@ -275,7 +275,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         {
             get
             {
-                if (BaseGraphics.ActiveViewType != ETViewType.MODEL) return "";
+                if (BaseGraphics.ActiveViewType != GraphicMode.Model) return "";
                 var flyoversText = $"Area Load, Service Case: {mLoad.Parent.Name}";
 
                 // start is the largest corner pressure and end the smallest.

@@ -171,7 +171,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     mTextures[i] = values[i];
                 }
             }
-            if (DrawingQuality == VADrawingQuality.DRAWING_QUALITY_BEST)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.HIGH_QUALITY)
             {
                 if (pictureViewVisuals.Children.Count < 1)
                     return;

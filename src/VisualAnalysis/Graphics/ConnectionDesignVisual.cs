@@ -288,7 +288,7 @@ namespace IXRARIX.VisualAnalysis.Graphics {
                     // Return a constant sized line spacing - in pixel depth 
                     // This works much better than scaling the white space in the graphic itself, since we
                     // need to do that anyway to position each line correctly 
-                    if((int)DrawingQuality == (int)BaseVisual3D.ETDrawingQuality.Picture){
+                    if((int)DrawingQuality == (int)GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY){
                         // In picture mode the line spacing scales with the member size; otherwise
                         // it is a fixed pixel spacing.
                         gt.LineSpacing = maxMemberDimension * 1.5;

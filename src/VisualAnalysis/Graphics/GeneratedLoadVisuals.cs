@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Quaternion = System.Windows.Media.Media3D.Quaternion;
 using System.Threading;
 using System.Threading.Tasks;
 

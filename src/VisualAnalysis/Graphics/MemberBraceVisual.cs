@@ -158,7 +158,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         protected override void RefreshGeometry()
         {
             // Clear existing brace markers
-            if (DrawingQuality == ETDrawingQuality.PICTURE)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 if (pictureViewVisuals == null)
                 {
@@ -187,7 +187,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             // places the marker just beyond the member's half-depth.
             double memberDepth = VAGraphicSizes.MemberThickness * BaseGraphics.PixelSize * 1.5;
             ICrossSectionProperties section = mDesignMember.Section as ICrossSectionProperties;
-            if(section != null && DrawingQuality == ETDrawingQuality.PICTURE)
+            if(section != null && DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                memberDepth = (section as ICrossSectionProperties).Depth * 0.55; 
             }
@@ -288,7 +288,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
             // The target group must match the one cleared in RefreshGeometry for the current
             // drawing quality. That method creates the group if it was null.
-            if (DrawingQuality == ETDrawingQuality.PICTURE)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 pictureViewVisuals.Children.Add(model);
             }

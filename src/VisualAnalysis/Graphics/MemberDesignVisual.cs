@@ -19,6 +19,7 @@ using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.Design.Members.Results;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {
@@ -463,7 +464,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			string unity;
 
-            if (filter.UnityDisplayType == VADesignFilter.ETUnityDisplayType.Max)
+            if (filter.UnityDisplayType == VADesignFilter.ETUnityDisplayType.ShowAll)
             {
 				MemberCheck check = ((DesignMember)DataObject).Check;
                 if (check != null)

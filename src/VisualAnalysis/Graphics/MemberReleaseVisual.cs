@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Media.Media3D;
+using Quaternion = System.Windows.Media.Media3D.Quaternion;
 using System.Windows.Media;
 
 using IXRARIX.Core.Geometry;

@@ -222,7 +222,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         {
             ofX = ofY = ofZ = 0;
 
-            if (DrawingQuality == ETDrawingQuality.HIGH)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.HIGH_QUALITY)
             {
                 var longSide = member.Section.DrawingGeometry.OutlinePolygon(0).LongestSide;
                 // Moment, axial and torsion directions add no section clearance.

@@ -300,7 +300,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     {
                         SupportDOFs supportDOF = mN.Support.DOFs;
 
-                        if (DrawingQuality == ETDrawingQuality.FINE && 
+                        if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.HIGH_QUALITY && 
                             (supportDOF == SupportDOFs.Pinned || supportDOF == SupportDOFs.Fixed))
                         {
                             gt.PixelOffset = new Point(24, 24);

@@ -238,7 +238,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			// rebuild.
 			if (lineViewPlane == null || !lineViewVisuals.Children.Contains(lineViewPlane))
 			{
-				if (DrawingQuality != ETDrawingQuality.REALISTIC_SOLID)
+				if (DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 				{
 					Point3D a = new Point3D(p0.X, p0.Y, p0.Z);
 					Point3D b = new Point3D(p1.X, p1.Y, p1.Z);
@@ -289,7 +289,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			if (pictureViewObject == null || !pictureViewVisuals.Children.Contains(pictureViewObject))
 			{
-				if (DrawingQuality == ETDrawingQuality.REALISTIC_SOLID)
+				if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 				{
 					// The local Z comes from the cross product of the first two edges from p0, so
 					// it follows the winding order of the corners. Half the thickness is then
@@ -578,9 +578,9 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			// A rebuild happens only for the view that matches the current drawing quality. The
 			// other view's geometry is left until the quality changes.
 			if ((lineViewPlane == null || !lineViewVisuals.Children.Contains(lineViewPlane))
-				 && DrawingQuality != ETDrawingQuality.REALISTIC_SOLID
+				 && DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY
 				 || (pictureViewObject == null || !pictureViewVisuals.Children.Contains(pictureViewObject))
-				 && DrawingQuality == ETDrawingQuality.REALISTIC_SOLID)
+				 && DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 			{
 				SetupVisuals();
 			}
@@ -599,7 +599,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			// Only the centroid of the active view's transform is updated. Both fields start out
 			// as the same VisualTransform instance, so setting either one moves both.
-			if (DrawingQuality == ETDrawingQuality.REALISTIC_SOLID)
+			if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 			{
 				pictureViewTransform.Centroid = new System.Windows.Media.Media3D.Vector3D(mDesignPlate.Plate.Centroid.X, mDesignPlate.Plate.Centroid.Y, mDesignPlate.Plate.Centroid.Z);
 			}
@@ -654,7 +654,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				addToBuffers(ref buf1, ref buf2, 256, ref index, prop);
 			}
 
-			if (filter.UnityDisplayType == VADesignFilter.ETUnityDisplayType.Overall)
+			if (filter.UnityDisplayType == VADesignFilter.ETUnityDisplayType.ShowAll)
 			{
 				PlateCheck check = mDesignPlate.Check;
 				if (check != null)

@@ -184,7 +184,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             transforming = true;
             Transform.Freeze();
 
-            if (this.DrawingQuality == PlateDrawingQuality.Picture)
+            if (this.DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 pictureViewTransform.Centroid = this.deformedCentroid;
             }
@@ -236,7 +236,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 }
             }
 
-            if (this.DrawingQuality == PlateDrawingQuality.Picture)
+            if (this.DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 // In picture mode there is nothing to colour until the visual has been built.
                 if (this.pictureViewVisuals.Children.Count < 1)

@@ -623,7 +623,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			string wName = VAFilterUtility.DisplayName(VAResultFilter.Filter.MemberResult);
 
 			// Update slider and colorBar bounds, update color brush
-			if (VAResultFilter.Filter.MemberResultDisplay == VAResultFilter.MemberResultDisplayType.None)
+			if (VAResultFilter.Filter.MemberResultDisplay == VAResultFilter.MemberResultDisplayType.Colors)
 			{
 				ResultRange wResultRange = GetMemberExtremes(false);
 				if (wResultRange == null)
@@ -1128,7 +1128,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				return 0;
 			}
 
-			if (VAResultFilter.Filter.DisplacementAmplificationType == VAResultFilter.DisplacementAmplificationType.ModelSizeBased)
+			if (VAResultFilter.Filter.DisplacementAmplificationType == VAResultFilter.DispAmplificationType.SizeAmplification)
 			{
 				// Unamplified visuals have to operate in the rendering scene environment, so any
 				// displacement amplification needs to be chosen so that the amplified deformation's
@@ -1243,7 +1243,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				return 0;
 			}
 			
-			if (VAResultFilter.Filter.DisplacementAmplificationType == VAResultFilter.DisplacementAmplificationType.ModelSizeBased)
+			if (VAResultFilter.Filter.DisplacementAmplificationType == VAResultFilter.DispAmplificationType.SizeAmplification)
 			{
 				// Unamplified visuals have to operate in the rendering scene environment, so any
 				// displacement amplification needs to be chosen so that the amplified deformation's
@@ -1456,7 +1456,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 		{
 			Brush newBrush = e.NewGradientBrush.Clone();
 			if (VAResultFilter.Filter.MemberResult != VAResultFilter.MemberResultType.None
-				&& VAResultFilter.Filter.MemberResultDisplay == VAResultFilter.MemberResultDisplayType.None)
+				&& VAResultFilter.Filter.MemberResultDisplay == VAResultFilter.MemberResultDisplayType.Colors)
 			{
 				// The first slider change after new bounds builds full textures; later changes
 				// only swap the brush, since the values are still valid.

@@ -252,7 +252,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			{
 				mpoint = new Core.Geometry.Point3D(mHitTestResult[0].PointHit.X, mHitTestResult[0].PointHit.Y, mHitTestResult[0].PointHit.Z);
 			}
-			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.WorldPlane)
+			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.InfinitePlane)
 			{
 				mpoint = new Core.Geometry.Point3D(mHitTestResult[0].SnappedPointHit.X, mHitTestResult[0].SnappedPointHit.Y, mHitTestResult[0].SnappedPointHit.Z);
 			}
@@ -337,7 +337,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					mStartDragPoint = new System.Windows.Media.Media3D.Point3D(p.X, p.Y, p.Z);
 				}
 			}
-			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.WorldPlane)
+			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.InfinitePlane)
 			{
 				var p = mHitTestResult[0].SnappedPointHit;
 				mStartDragPoint = p;
@@ -389,7 +389,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			{
 				var p = startPoint.Value;
 			}
-			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.WorldPlane)
+			else if (mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.InfinitePlane)
 			{
 				var p = mHitTestResult[0].SnappedPointHit;
 				if (mView.mGrids.HasVisibleGrids)

@@ -16,6 +16,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Media3D;
+using Quaternion = System.Windows.Media.Media3D.Quaternion;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 

@@ -103,7 +103,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
             // Comparing against the extracted property name keeps this branch tied to the
             // MeshMaterial property if it is renamed. The dialog opens on the first area's
             // material, but the result is applied to every selected area.
-            if (propertyName == ReflectionUtils.ExtractPropertyName(() => mObjects[0].MeshMaterial))
+            if (propertyName == ReflectionUtils.ExtractPropertyName(() => mObjects[0].MeshSettings.MeshMaterial))
             {
                 var currentMat = mObjects[0].WrappedArea.Mesh.Material;
                 

@@ -13,6 +13,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Management.ViewModels;
+using static IXRARIX.VisualAnalysis.VAModelFilter;
 
 namespace IXRARIX.VisualAnalysis.Inspectors
 {

@@ -10,6 +10,7 @@ using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Dialogs.Materials;
+using IXRARIX.UI.Dialogs.Shapes;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualAnalysis.Data;

@@ -82,6 +82,14 @@ namespace IXRARIX.VisualAnalysis.Inspectors
             mObjects = new List<T>() { uiObject };
         }
 
+        /// <summary>
+        /// An inspector of what <see cref="GetUIObjects"/> finds now (the current selection).
+        /// </summary>
+        protected VABaseInspector()
+        {
+            mObjects = GetUIObjects().ToList();
+        }
+
         protected override bool ResetObjects()
         {
             // Cleared first, so when the new selection is empty the inspector keeps no stale

@@ -566,6 +566,7 @@ of data, including:
         public bool ModifyMember(Member original, Member template) => this.Command($"Modify Member {original?.Name}", mCurrentProject.ModifyMember, original, template);
         public bool ModifyMembers(ModificationSet<Member> members) => this.Command($"Modify {members?.Count} Members", mCurrentProject.ModifyMembers, members);
         public bool ModifyMembers(IEnumerable<Member> members, ISection newSection) => this.Command($"Change Member Section", mCurrentProject.ModifyMembers, members, newSection);
+        public bool ModifyMembers(IEnumerable<Member> members, IXRARIX.Data.Shapes.Parametric.BaseParametricShape newShape) => ModifyMembers(members, new MemberSection(newShape));
 
         public bool ModifyMemberSection(MemberSection original, MemberSection template) => this.Command($"Modify Section {original?.SectionName}", mCurrentProject.ModifyMemberSection, original, template);
 

@@ -60,15 +60,16 @@ namespace VisualAnalysis.Tests.Batch
             var output = Path.Combine(mFolder, "output.txt");
             File.WriteAllText(input, Cantilever);
 
-            Assert.Equal(0, RunBatch(input, output));
-
-            var text = File.ReadAllText(output);
-            Assert.StartsWith("Input File: " + input, text);
+            var code = RunBatch(input, output);
+            var text = File.Exists(output) ? File.ReadAllText(output) : "(no output)";
+            Assert.True(code == 0, $"exit code {code}: {text}");
+            Assert.True(text.StartsWith("Input File: " + input), text);
             var lines = text.Split(Environment.NewLine);
-            var columns = lines.First(l => l.StartsWith("Node\t")).Split('\t').ToList();
+            var columns = lines.FirstOrDefault(l => l.StartsWith("Node\t"))?.Split('\t').ToList();
+            var top = lines.SingleOrDefault(l => l.StartsWith("N2\t"))?.Split('\t');
+            var bottom = lines.SingleOrDefault(l => l.StartsWith("N1\t"))?.Split('\t');
+            Assert.True(columns != null && top != null && bottom != null, text);
             Assert.Equal(new[] { "Node", "Result Case", "DX (in)" }, columns.Take(3));
-            var top = lines.Single(l => l.StartsWith("N2\t")).Split('\t');
-            var bottom = lines.Single(l => l.StartsWith("N1\t")).Split('\t');
             // PL^3/3EI = 10 * 120^3 / (3 * 29000 * 204) in at the top; the base takes the 10 kip
             // and its 100 k-ft moment.
             Assert.Equal("L", top[1]);
@@ -86,12 +87,15 @@ namespace VisualAnalysis.Tests.Batch
             var output = Path.Combine(mFolder, "output.txt");
             File.WriteAllText(input, "not a table");
             Assert.Equal(-1 & 0xFF, RunBatch(input, output) & 0xFF);
-            Assert.StartsWith("Batch Analysis Failed.", File.ReadAllText(output));
+            var text = File.ReadAllText(output);
+            Assert.True(text.StartsWith("Batch Analysis Failed."), text);
 
             // A style that is neither the user's nor built in fails the report step.
             File.WriteAllText(input, Cantilever);
-            Assert.Equal(-1 & 0xFF, RunBatch(input, output, "No Such Style") & 0xFF);
-            Assert.Contains("Unable to find report style 'No Such Style'", File.ReadAllText(output));
+            var code = RunBatch(input, output, "No Such Style");
+            text = File.ReadAllText(output);
+            Assert.True((code & 0xFF) == (-1 & 0xFF), $"exit code {code}: {text}");
+            Assert.True(text.Contains("Unable to find report style 'No Such Style'"), text);
         }
     }
 }

@@ -31,6 +31,36 @@ namespace IXRARIX.Design.Members.Concrete
 
         public double? Spacing(BeamRegion region) => mSpacing[(int)region];
 
+        public ShearReinforcement WithStirrup(Stirrup stirrup) => new ShearReinforcement(stirrup, mSpacing);
+
+        /// <summary>
+        /// The spacing of one third changed; null means no stirrups there.
+        /// </summary>
+        public ShearReinforcement WithSpacing(BeamRegion region, double? spacing)
+        {
+            var copy = (double?[])mSpacing.Clone();
+            copy[(int)region] = spacing;
+            return new ShearReinforcement(mStirrup, copy);
+        }
+
+        /// <summary>
+        /// Null when the reinforcement can be used, otherwise why not: at least two legs, a
+        /// positive yield stress and positive spacings.
+        /// </summary>
+        public string Error
+        {
+            get
+            {
+                if (mStirrup.Legs < 2)
+                    return "Stirrups need at least two legs.";
+                if (!(mStirrup.Fy > 0))
+                    return "The stirrup yield stress must be greater than zero.";
+                if (mSpacing.Any(s => s.HasValue && !(s.Value > 0)))
+                    return "Stirrup spacings must be greater than zero.";
+                return null;
+            }
+        }
+
         /// <summary>
         /// "#3, 2 legs, closed".
         /// </summary>

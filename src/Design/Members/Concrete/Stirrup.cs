@@ -29,6 +29,14 @@ namespace IXRARIX.Design.Members.Concrete
 
         public bool AreClosed => mAreClosed;
 
+        public Stirrup WithSize(RebarSize size) => new Stirrup(size, mLegs, mFy, mAreClosed);
+
+        public Stirrup WithLegs(int legs) => new Stirrup(mSize, legs, mFy, mAreClosed);
+
+        public Stirrup WithFy(double fy) => new Stirrup(mSize, mLegs, fy, mAreClosed);
+
+        public Stirrup WithClosed(bool areClosed) => new Stirrup(mSize, mLegs, mFy, areClosed);
+
         public void Write(BinaryWriter stream)
         {
             stream.Write((int)mSize);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using IXRARIX.Design.Plates.Results;
 
 namespace IXRARIX.Design.Plates.Concrete
@@ -30,5 +31,12 @@ namespace IXRARIX.Design.Plates.Concrete
         /// </summary>
         public double? AsReqd(bool? isPositiveM, bool isXDirection)
             => mAsRequired.TryGetValue(Tuple.Create(isPositiveM, isXDirection), out double? area) ? area : null;
+
+        /// <summary>
+        /// The largest unity ratio of the plate's shear checks (one-way and punching shear), or 0
+        /// when it has none. Changing the bars does not change it.
+        /// </summary>
+        public double MaxShearUnity => Checks.Where(c => c.CheckTitle != null && c.CheckTitle.IndexOf("Shear", StringComparison.OrdinalIgnoreCase) >= 0)
+                                             .Select(c => c.Unity?.Ratio ?? 0).DefaultIfEmpty(0).Max();
     }
 }

@@ -65,6 +65,12 @@ namespace IXRARIX.Design.Plates.Concrete
         /// </summary>
         public string SpecificationName => ConcreteCodes.Name(mCodeType);
 
+        /// <summary>
+        /// The largest unity ratio (demand over capacity) a slab check passes with: the design
+        /// succeeds while every ratio is at most 1.
+        /// </summary>
+        public double UnitySuccessLimit => 1.0;
+
         public bool HighSeismic { get { return mHighSeismic; } set { mHighSeismic = value; } }
 
         public bool UseSeismicOverstrength { get { return mUseSeismicOverstrength; } set { mUseSeismicOverstrength = value; } }

@@ -60,17 +60,17 @@ namespace IXRARIX.UI.Graphics.Grids
         public void UpdateStaticObjects(double pixelSize)
         {
             mPixelSize = pixelSize;
-            var group = new Model3DGroup();
+            GridPoints.Children.Clear();
             if (Visibility == Visibility.Visible)
             {
+                // One visual per point, so that a hit test tells which grid point was hit.
                 var material = new DiffuseMaterial(new SolidColorBrush(LineColor));
                 double size = 4 * pixelSize;
                 foreach (Point3D p in mPoints)
                 {
-                    group.Children.Add(new GeometryModel3D(new Ab3d.Meshes.BoxMesh3D(p, new Size3D(size, size, size), 1, 1, 1).Geometry, material));
+                    GridPoints.Children.Add(new GridPoint(p, size, material));
                 }
             }
-            GridPoints.Content = group;
         }
 
         //----------------------------------------------------------------------------------------

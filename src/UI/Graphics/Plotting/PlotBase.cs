@@ -204,20 +204,20 @@ namespace IXRARIX.UI.Graphics.Plotting
         }
 
         /// <summary>
-        /// Makes room for graphCount curves of pointCount points each and annotationCount marks
+        /// Makes room for graphCount curves of pointCount points each and plotPoints marks
         /// along the X axis. With hidden results each curve holds a second run of pointCount values
         /// (the other half of an envelope), drawn back along the X axis so that the curve closes.
         /// False when the counts cannot be graphed (no curve or point, or more than
         /// <see cref="MAX_SUBGRAPH_COUNT"/> curves).
         /// </summary>
-        protected bool SetupGraphCounts(int graphCount, int pointCount, int annotationCount, bool hasHiddenResults = false)
+        protected bool SetupGraphCounts(int graphCount, int pointCount, int plotPoints, bool hasHiddenResults = false)
         {
             if (graphCount < 1 || graphCount > MAX_SUBGRAPH_COUNT || pointCount < 1)
                 return false;
 
             mGraphCount = graphCount;
             mPointCount = pointCount;
-            mAnnotationCount = Math.Max(0, annotationCount);
+            mAnnotationCount = Math.Max(0, plotPoints);
             mHasHiddenResults = hasHiddenResults;
             mX = new double[pointCount];
             mY = new double[graphCount][];

@@ -7,6 +7,7 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Design.Members;
+using IXRARIX.VisualAnalysis.Data.Structure;
 
 namespace IXRARIX.VisualAnalysis.Data.Design
 {
@@ -92,22 +93,29 @@ namespace IXRARIX.VisualAnalysis.Data.Design
 
         /// <summary>
         /// Why the group cannot be optimized, or null when it can: it needs members, and its first
-        /// member's section must come from the shape database, whose sizes are searched.
+        /// member's section must come from the shape database or be a parametric shape, whose
+        /// sizes are searched.
         /// </summary>
         public string ValidateForOptimization()
         {
             if (mMembers.Count == 0)
                 return $"The design group \"{Name}\" has no members.";
-            if (!(mMembers[0].Section is DB_Base))
-                return $"The section of the design group \"{Name}\" is not a database shape, so there are no sizes to search.";
+            if (!(mMembers[0].Section is DB_Base) && (mMembers[0].Section as MemberSection)?.ParametricShape == null)
+                return $"The section of the design group \"{Name}\" is not a database or parametric shape, so there are no sizes to search.";
             return null;
         }
 
         /// <summary>
         /// The search an optimization starts with: the sizes of the first member's database
-        /// category. Call ValidateForOptimization first.
+        /// category, or the sizes around its parametric shape within the size constraints. Call
+        /// ValidateForOptimization first.
         /// </summary>
-        public ISectionSearchParameters InitializeOptimization() => new DatabaseSearchParameters((DB_Base)mMembers[0].Section);
+        public ISectionSearchParameters InitializeOptimization()
+        {
+            if (mMembers[0].Section is DB_Base shape)
+                return new DatabaseSearchParameters(shape);
+            return new ParametricSearchParameters(((MemberSection)mMembers[0].Section).ParametricShape, mParameters.SizeConstraints);
+        }
 
         public object Clone() => new DesignGroup(this, true);
 

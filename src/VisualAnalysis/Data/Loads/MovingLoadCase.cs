@@ -68,6 +68,17 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         public bool IsSelected { get; set; }
 
         /// <summary>
+        /// The vehicles of the case: its truck, or none when it has no truck.
+        /// </summary>
+        public IReadOnlyList<Truck> Vehicles => mTruck == null ? new List<Truck>() : new List<Truck> { mTruck };
+
+        /// <summary>
+        /// The vehicles that can drive along the case's member chain (none while the chain is
+        /// not valid), i.e. the vehicles an influence diagram can be drawn for.
+        /// </summary>
+        public IEnumerable<Truck> Multivehicles => IsAValidChain ? Vehicles : Enumerable.Empty<Truck>();
+
+        /// <summary>
         /// Whether each member of the chain starts where the one before it ends (or touches it
         /// end to end).
         /// </summary>

@@ -9,7 +9,8 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 namespace IXRARIX.VisualAnalysis.Data.Results
 {
     /// <summary>
-    /// The six global displacements and six global reactions of a node.
+    /// The six global displacements and six global reactions of a node, and in a time history
+    /// step its six global velocities and accelerations (zero elsewhere).
     /// </summary>
     public class NodeResult : Result, INodeResult
     {
@@ -36,15 +37,21 @@ namespace IXRARIX.VisualAnalysis.Data.Results
                 return null;
             var d = new double[6];
             var r = new double[6];
+            var v = new double[6];
+            var a = new double[6];
             foreach (var (result, factor) in list)
             {
                 for (int i = 0; i < 6; i++)
                 {
                     d[i] += factor * result.mDisplacements[i];
                     r[i] += factor * result.mReactions[i];
+                    v[i] += factor * result.mVelocities[i];
+                    a[i] += factor * result.mAccelerations[i];
                 }
             }
-            return new NodeResult(list[0].Result.ModelObject, d, r);
+            var combined = new NodeResult(list[0].Result.ModelObject, d, r);
+            combined.SetMotion(v, a);
+            return combined;
         }
 
         /// <summary>
@@ -58,7 +65,10 @@ namespace IXRARIX.VisualAnalysis.Data.Results
             double Pick(IEnumerable<double> v) => high ? v.Max() : v.Min();
             var d = Enumerable.Range(0, 6).Select(i => Pick(list.Select(r => r.mDisplacements[i]))).ToArray();
             var r2 = Enumerable.Range(0, 6).Select(i => Pick(list.Select(r => r.mReactions[i]))).ToArray();
-            return new NodeResult(list[0].ModelObject, d, r2);
+            var envelope = new NodeResult(list[0].ModelObject, d, r2);
+            envelope.SetMotion(Enumerable.Range(0, 6).Select(i => Pick(list.Select(r => r.mVelocities[i]))).ToArray(),
+                               Enumerable.Range(0, 6).Select(i => Pick(list.Select(r => r.mAccelerations[i]))).ToArray());
+            return envelope;
         }
 
         /// <summary>The node.</summary>
@@ -73,6 +83,22 @@ namespace IXRARIX.VisualAnalysis.Data.Results
         public double Displacement(GlobalDOF dof) => mDisplacements[(int)dof];
 
         public double Reaction(GlobalDOF dof) => mReactions[(int)dof];
+
+        /// <summary>The velocity along or about a global axis (time history steps; zero otherwise).</summary>
+        public double Velocity(GlobalDOF dof) => mVelocities[(int)dof];
+
+        /// <summary>The acceleration along or about a global axis (time history steps; zero otherwise).</summary>
+        public double Acceleration(GlobalDOF dof) => mAccelerations[(int)dof];
+
+        /// <summary>
+        /// Gives the node its velocities and accelerations (DX..RZ; missing values are zero), as a
+        /// time history step finds them.
+        /// </summary>
+        public void SetMotion(IReadOnlyList<double> velocities, IReadOnlyList<double> accelerations)
+        {
+            mVelocities = Six(velocities);
+            mAccelerations = Six(accelerations);
+        }
 
         public double DX() => mDisplacements[0];
 
@@ -97,5 +123,7 @@ namespace IXRARIX.VisualAnalysis.Data.Results
 
         private readonly double[] mDisplacements;
         private readonly double[] mReactions;
+        private double[] mVelocities = new double[6];
+        private double[] mAccelerations = new double[6];
     }
 }

@@ -55,6 +55,9 @@ namespace IXRARIX.VisualAnalysis.Data.Results
         /// <summary>The spring.</summary>
         public Spring Spring { get; }
 
+        /// <summary>The spring (as the other results name their object).</summary>
+        public Spring ModelObject => Spring;
+
         public string Name => Spring.Name;
 
         public bool IsRotational { get; }

@@ -224,6 +224,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public IReadOnlyList<AreaEmbed> Embeds => mEmbeds;
 
+        /// <summary>
+        /// The embedded regions (holes, load regions), each selectable on its own.
+        /// </summary>
+        public IEnumerable<AreaEmbed> Embedments => mEmbeds;
+
         public void AddEmbed(AreaEmbed embed)
         {
             embed.Parent = this;
@@ -266,6 +271,17 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// Whether the analysis meshes the area into plates.
         /// </summary>
         public bool AutoMeshPlates { get; set; }
+
+        /// <summary>
+        /// True when the analysis generates a mesh of plates for the area (<see cref="AutoMeshPlates"/>).
+        /// </summary>
+        public bool GenerateMesh => AutoMeshPlates;
+
+        /// <summary>
+        /// True when the area is picked through its outline: every boundary vertex is selected,
+        /// though the area itself may not be.
+        /// </summary>
+        public bool IsEffectivelySelected => Vertices.Count > 0 && Vertices.All(v => v.IsSelected);
 
         public MeshSettings Mesh { get; set; }
 

@@ -207,6 +207,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public bool IsARigidLink => Section != null && Section.IsRigidLink;
 
         /// <summary>
+        /// The kind of member: a rigid link or an ordinary beam element.
+        /// </summary>
+        public MemberType Type => IsARigidLink ? MemberType.RIGID_LINK : MemberType.BEAM;
+
+        /// <summary>
         /// True when the member's weight is left out of self-weight.
         /// </summary>
         public bool Weightless { get; set; }

@@ -15,7 +15,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
     /// </summary>
     public class MemberSection : ISection
     {
-        private const int mVersion = 1;
+        private const int mVersion = 2;
 
         /// <summary>
         /// The name shown for a rigid link.
@@ -232,11 +232,18 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                     break;
                 case ShapeSource.StandardParametric:
                 {
-                    // The shape is rebuilt from its type and main dimensions.
+                    // Version 1 kept the type and main dimensions only; version 2 the whole shape,
+                    // so that every dimension (as an optimization chose it) comes back.
                     string typeName = stream.ReadString();
+                    Type type = Type.GetType(typeName);
+                    if (version >= 2)
+                    {
+                        mParametricShape = (BaseParametricShape)Activator.CreateInstance(type);
+                        mParametricShape.Read(stream);
+                        break;
+                    }
                     double depth = stream.ReadDouble();
                     double width = stream.ReadDouble();
-                    Type type = Type.GetType(typeName);
                     mParametricShape = type == null ? null : Activator.CreateInstance(type) as BaseParametricShape;
                     if (mParametricShape != null)
                     {
@@ -265,8 +272,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                     break;
                 case ShapeSource.StandardParametric:
                     stream.Write(mParametricShape.GetType().AssemblyQualifiedName);
-                    stream.Write(mParametricShape.Depth);
-                    stream.Write(mParametricShape.Width);
+                    mParametricShape.Write(stream);
                     break;
                 case ShapeSource.CustomBlob:
                     stream.Write(mBlobName ?? string.Empty);

@@ -98,6 +98,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public bool IsSupportedIn(GlobalDOF dof) => Support.IsFixed(dof);
 
         /// <summary>
+        /// True when the support restrains every degree of freedom in the flags.
+        /// </summary>
+        public bool IsSupportedIn(SupportDOFs dofs) => Support.IsSupportedIn(dofs);
+
+        /// <summary>
         /// True when the point is within the tolerance distance of the node.
         /// </summary>
         public bool IsClose(IPoint3D point, double tolerance) => this.DistanceSquaredTo(point) <= tolerance * tolerance;

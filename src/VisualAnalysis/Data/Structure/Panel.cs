@@ -42,6 +42,8 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// </summary>
         public IEnumerable<IPoint3D> CornerPoints => mVertices;
 
+        public int CornerCount => mVertices.Count;
+
         public void SetBoundary(IEnumerable<Vertex> verts)
         {
             mVertices = verts.ToList();

@@ -155,6 +155,27 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// </summary>
         public int NodeCount => mNodes.Count(n => n != null);
 
+        /// <summary>
+        /// The corners (the plate's nodes), in order.
+        /// </summary>
+        public IReadOnlyList<IPoint3D> CornerPoints => ReferencedNodes.Cast<IPoint3D>().ToList();
+
+        public int CornerCount => NodeCount;
+
+        /// <summary>
+        /// The length of the plate's shortest side.
+        /// </summary>
+        public double ShortestSide
+        {
+            get
+            {
+                var corners = ReferencedNodes.ToList();
+                if (corners.Count < 2)
+                    return 0;
+                return Enumerable.Range(0, corners.Count).Min(i => corners[i].DistanceTo(corners[(i + 1) % corners.Count]));
+            }
+        }
+
         public bool IsATriangle => NodeCount == 3;
 
         /// <summary>

@@ -88,6 +88,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public Node Node { get; set; }
 
         /// <summary>
+        /// Where the spring is: at its node.
+        /// </summary>
+        public IPoint3D Location => Node;
+
+        /// <summary>
         /// The unit direction the spring acts along (or about).
         /// </summary>
         public IVector3D Direction => mDirection;

@@ -70,6 +70,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public bool IsFree => DOFs == SupportDOFs.Free;
 
+        /// <summary>
+        /// True when any degree of freedom is restrained.
+        /// </summary>
+        public bool IsSupported => !IsFree;
+
         public bool FixDX { get => Is(SupportDOFs.DX); set => Set(SupportDOFs.DX, value); }
 
         public bool FixDY { get => Is(SupportDOFs.DY); set => Set(SupportDOFs.DY, value); }
@@ -86,6 +91,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// True when the global degree of freedom is restrained.
         /// </summary>
         public bool IsFixed(GlobalDOF dof) => Is(ToFlag(dof));
+
+        /// <summary>
+        /// True when every degree of freedom in the flags is restrained.
+        /// </summary>
+        public bool IsSupportedIn(SupportDOFs dofs) => Is(dofs);
 
         public static SupportDOFs ToFlag(GlobalDOF dof) => (SupportDOFs)(1 << (int)dof);
 

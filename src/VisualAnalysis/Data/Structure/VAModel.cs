@@ -124,6 +124,12 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// </summary>
         public IReadOnlyList<MemberSection> MemberSections => mSections;
 
+        /// <summary>
+        /// The plates of the areas' automatic mesh (none until the areas are meshed); the project
+        /// sets them together with its mesh.
+        /// </summary>
+        public IReadOnlyList<Plate> MeshedPlates { get; internal set; } = new List<Plate>();
+
         public IEnumerable<Plate> AllPlates => mPlates;
 
         public IEnumerable<Node> AllNodes => mNodes;

@@ -131,7 +131,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs.Results
 		private IReadOnlyList<double> GetPlotData(ILine3D resultLine)
 		{
 			// This check must come before GetEnumType, which throws for NA.
-			if (VAPlateResultGraphFilter.Filter.PlotResultType == VAResultFilter.PlateResultType.NA)
+			if (VAPlateResultGraphFilter.Filter.PlotResultType == VAResultFilter.PlateResultType.None)
 			{
 				// Two zeros, not an empty array, so SetupPlot still has Count - 1 = 1 to divide by
 				// and draws a flat line from 0 to the line length.
