@@ -5,11 +5,13 @@ namespace Gigasoft.ProEssentials.Enums {
 
     public enum BevelStyle { MediumSmooth }
 
-    public enum DataPrecision { NoDecimals, OneDecimal }
+    public enum DataPrecision { NoDecimals, OneDecimal, ThreeDecimals }
 
     public enum DataShadows { None, Shadows, ThreeDimensional }
 
     public enum ExportDestDef { Clipboard }
+
+    public enum FontSize { Small, Medium, Large }
 
     public enum ExportSizeDef { NoSizeOrPixel }
 
@@ -29,15 +31,17 @@ namespace Gigasoft.ProEssentials.Enums {
 
     public enum PointType { DotSolid }
 
-    public enum QuickStyle { LightShadow }
+    public enum QuickStyle { LightShadow, LightInset }
 
-    public enum RenderEngine { GdiPlus }
+    public enum RenderEngine { GdiPlus, Direct2D }
 
-    public enum SGraphPlottingMethod { Line, PointsPlusLine, SplineArea }
+    public enum SGraphPlottingMethod { Line, PointsPlusLine, SplineArea, PointsPlusSpline }
 
     public enum SplineBevelStyle { MediumSmooth }
 
-    public enum TextShadows { Shadows }
+    public enum TextShadows { Shadows, BoldText }
+
+    public enum TABorder { NoBorder, SingleLine }
 
     public enum ZoomStyle { FramedRect }
 }

@@ -8,5 +8,11 @@ namespace Gigasoft.ProEssentials {
         public RenderEngine RenderEngine { get; set; }
         public bool AntiAliasGraphics { get; set; }
         public bool AntiAliasText { get; set; }
+        public TABorder BorderTypes { get; set; }
+        /// <summary>Margins around the chart image, in the control's units.</summary>
+        public int ImageAdjustTop { get; set; }
+        public int ImageAdjustBottom { get; set; }
+        public int ImageAdjustLeft { get; set; }
+        public int ImageAdjustRight { get; set; }
     }
 }

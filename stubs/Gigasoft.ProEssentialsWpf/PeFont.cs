@@ -2,6 +2,7 @@
 // and labels.
 namespace Gigasoft.ProEssentials {
     public class PeFont {
+        public Enums.FontSize FontSize { get; set; }
         public PeFontItem MainTitle { get; } = new PeFontItem();
         public PeFontItem SubTitle { get; } = new PeFontItem();
         public PeFontItem Label { get; } = new PeFontItem();

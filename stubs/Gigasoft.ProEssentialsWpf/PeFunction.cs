@@ -8,6 +8,13 @@ namespace Gigasoft.ProEssentials {
             mOwner = owner;
         }
 
+        /// <summary>
+        /// Puts every setting and data value of the chart back to its default.
+        /// </summary>
+        public void Reset() {
+            mOwner.ResetSettings();
+        }
+
         public void Reinitialize() {
             mOwner.InvalidateVisual();
         }

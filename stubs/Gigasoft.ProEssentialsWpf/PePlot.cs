@@ -6,5 +6,6 @@ namespace Gigasoft.ProEssentials {
         public PePlotOption Option { get; } = new PePlotOption();
         public DataShadows DataShadows { get; set; }
         public SGraphPlottingMethod Method { get; set; }
+        public bool Show3dShadows { get; set; }
     }
 }

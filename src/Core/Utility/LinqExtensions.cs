@@ -11,6 +11,15 @@ namespace IXRARIX.Core.Utility
     public static class LinqExtensions
     {
         /// <summary>
+        /// True when any item appears more than once (by its default equality).
+        /// </summary>
+        public static bool HasDuplicates<T>(this IEnumerable<T> source)
+        {
+            var seen = new HashSet<T>();
+            return source.Any(item => !seen.Add(item));
+        }
+
+        /// <summary>
         /// The largest value the selector gives over the items, or 0 when there are none.
         /// </summary>
         public static double MaxOrZero<T>(this IEnumerable<T> source, Func<T, double> selector)

@@ -49,6 +49,8 @@ namespace IXRARIX.VisualAnalysis.Data
         {
             Text = text;
             Location = location ?? new Point3D();
+            // Without a location the note waits for a view to place it.
+            LocationHasBeenInitialized = location != null;
             ConnectedTo = connectedTo;
             Type = type;
             ViewType = viewType;
@@ -60,11 +62,28 @@ namespace IXRARIX.VisualAnalysis.Data
         public StickeyNote(StickeyNote other)
             : this(other.Name, other.Text, new Point3D(other.Location.X, other.Location.Y, other.Location.Z), other.ConnectedTo, other.Type, other.ViewType)
         {
+            LocationHasBeenInitialized = other.LocationHasBeenInitialized;
         }
 
         public string Text { get; set; }
 
-        public Point3D Location { get; set; }
+        public Point3D Location
+        {
+            get => mLocation;
+            set
+            {
+                mLocation = value;
+                LocationHasBeenInitialized = true;
+            }
+        }
+
+        /// <summary>
+        /// False while the note's location is still a screen point a view has to place (a note
+        /// made without a location); setting <see cref="Location"/> makes it true.
+        /// </summary>
+        public bool LocationHasBeenInitialized { get; set; }
+
+        private Point3D mLocation;
 
         /// <summary>
         /// The object a relative note points to, or null.

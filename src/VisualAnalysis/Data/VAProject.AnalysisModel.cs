@@ -1171,7 +1171,9 @@ namespace IXRARIX.VisualAnalysis.Data
                 double parts = Math.Max(1, areaSides.Count(s => s.V1 != null && s.V2 != null && OnSegment(s.V1, s.V2, node, build.Tolerance)));
                 var f = onSide[node].Force.Select(v => v / parts).ToArray();
                 double Along(IVector3D d, int o0) => (f[o0] * d.X + f[o0 + 1] * d.Y + f[o0 + 2] * d.Z) / share;
-                points.Add(new SideResultLocation(nodes[i].X, nodes[i].Y, nodes[i].Z, Along(o, 0), Along(t, 0), Along(n, 0), Along(t, 3)));
+                var moved = fe.Nodes[node.Index];
+                points.Add(new SideResultLocation(nodes[i].X, nodes[i].Y, nodes[i].Z, Along(o, 0), Along(t, 0), Along(n, 0), Along(t, 3),
+                    new Vector3D(moved.Displacement(GlobalDOF.DX), moved.Displacement(GlobalDOF.DY), moved.Displacement(GlobalDOF.DZ))));
             }
             return points.Count < 2 ? null : new AreaSideResult(side, area, points);
         }

@@ -220,7 +220,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             lineViewVisuals.Children.Clear();
             if
             (
-                DrawingQuality == BaseGraphics.PipeQuality.HIGH
+                DrawingQuality == GraphicObjectLayer.DrawingQualityType.HIGH_QUALITY
             )
             {
                 Model3DGroup group = new Model3DGroup();

@@ -238,7 +238,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 		private void DeleteLoadVisuals()
 		{
 			// Remove the visual drawing surfaces
-			if (DrawingQuality == ETGraphicQuality.PICTUREVIEW)
+			if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 			{
 				pictureViewObject = new GeometryModel3D();
 				pictureViewObject.Material = Material;

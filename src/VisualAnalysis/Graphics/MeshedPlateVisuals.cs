@@ -342,7 +342,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			// Always delete visuals (don't check if they exist)
 			Children.Clear();
 
-			if (DrawingQuality == ETDrawQuality.PictureView)
+			if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 			{
 				pictureViewObject = new GeometryModel3D();
 				pictureViewObject.Material = Material;

@@ -8,5 +8,10 @@ namespace IXRARIX.Core.Engineering.Results
     public interface ISideResultLocation : IPoint3D
     {
         double this[SideUnitResult result] { get; }
+
+        /// <summary>
+        /// The global translation of the point (zero when the analysis gave none).
+        /// </summary>
+        IVector3D Displacement { get; }
     }
 }

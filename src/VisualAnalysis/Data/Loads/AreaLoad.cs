@@ -130,6 +130,43 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
             }
 
             /// <summary>
+            /// The part of the load's area outline between Start and End along the axis (the whole
+            /// outline when they span it), as one polygon; none when nothing is left.
+            /// </summary>
+            public IEnumerable<IPolygon3D> LoadBoundary(AreaLoad load)
+            {
+                var corners = load?.Area?.OutsideBoundary.CornerPoints.Select(c => (IPoint3D)new Point3D(c.X, c.Y, c.Z)).ToList() ?? new List<IPoint3D>();
+                double low = Math.Min(Start, End), high = Math.Max(Start, End);
+                corners = Clip(corners, p => Coordinate(p) - low);
+                corners = Clip(corners, p => high - Coordinate(p));
+                var polygon = Polygon3D.TryConstructPolygon3D(corners);
+                return polygon == null ? Enumerable.Empty<IPolygon3D>() : new IPolygon3D[] { polygon };
+            }
+
+            private double Coordinate(IPoint3D p) => LinearAxis == Cartesian.X ? p.X : LinearAxis == Cartesian.Y ? p.Y : p.Z;
+
+            /// <summary>
+            /// The polygon cut to where the side function is not negative (Sutherland-Hodgman).
+            /// </summary>
+            private static List<IPoint3D> Clip(List<IPoint3D> polygon, Func<IPoint3D, double> side)
+            {
+                var result = new List<IPoint3D>();
+                for (int i = 0; i < polygon.Count; i++)
+                {
+                    IPoint3D a = polygon[i], b = polygon[(i + 1) % polygon.Count];
+                    double sa = side(a), sb = side(b);
+                    if (sa >= 0)
+                        result.Add(a);
+                    if ((sa >= 0) != (sb >= 0))
+                    {
+                        double t = sa / (sa - sb);
+                        result.Add(new Point3D(a.X + t * (b.X - a.X), a.Y + t * (b.Y - a.Y), a.Z + t * (b.Z - a.Z)));
+                    }
+                }
+                return result;
+            }
+
+            /// <summary>
             /// The pressure at a coordinate along the axis, held at the end values beyond them.
             /// </summary>
             public double PressureAt(double coordinate)
@@ -352,6 +389,32 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
                     return w.Magnitude(this, criteria);
                 default:
                     return 0.0;
+            }
+        }
+
+        /// <summary>
+        /// The pressure at each corner of the loaded outline, one flat list for all its polygons in
+        /// order: the area's outline, or the part of it between the ends of a linear load limited
+        /// to them (<see cref="Linear.LoadBoundary"/>). A uniform load gives its field pressure and
+        /// a wind load its design pressure under the criteria at every corner.
+        /// </summary>
+        public IEnumerable<double> CornerPressures(VACriteria criteria)
+        {
+            IEnumerable<IPolygon3D> boundaries = mMagnitudeData is Linear limited && limited.BetweenEnds
+                ? limited.LoadBoundary(this)
+                : mArea != null ? new[] { mArea.OutsideBoundary } : Enumerable.Empty<IPolygon3D>();
+            foreach (var boundary in boundaries)
+            {
+                foreach (var corner in boundary.CornerPoints)
+                {
+                    switch (mMagnitudeData)
+                    {
+                        case Uniform u: yield return u.Field; break;
+                        case Linear l: yield return l.PressureAt(l.LinearAxis == Cartesian.X ? corner.X : l.LinearAxis == Cartesian.Y ? corner.Y : corner.Z); break;
+                        case Wind w: yield return w.Magnitude(this, criteria); break;
+                        default: yield return 0.0; break;
+                    }
+                }
             }
         }
 

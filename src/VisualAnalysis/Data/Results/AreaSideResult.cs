@@ -48,7 +48,8 @@ namespace IXRARIX.VisualAnalysis.Data.Results
                     var v = list.Where(r => i < r.UnitResults.Count).Select(r => r.UnitResults[i][kind]);
                     return high ? v.Max() : v.Min();
                 }
-                return (ISideResultLocation)new SideResultLocation(u.X, u.Y, u.Z, Pick(SideUnitResult.Axial), Pick(SideUnitResult.InplaneShear), Pick(SideUnitResult.FlexuralShear), Pick(SideUnitResult.FlexuralMoment));
+                // The envelope keeps the displacement of the first result's point.
+                return (ISideResultLocation)new SideResultLocation(u.X, u.Y, u.Z, Pick(SideUnitResult.Axial), Pick(SideUnitResult.InplaneShear), Pick(SideUnitResult.FlexuralShear), Pick(SideUnitResult.FlexuralMoment), u.Displacement);
             }).ToList();
             return new AreaSideResult(first.ModelObject, first.Area, points);
         }

@@ -411,6 +411,38 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         /// <summary>
         /// The point on the offset centerline at the fraction of the length from Node1.
         /// </summary>
+        /// <summary>
+        /// How far the drawn and analysed centerline lies from the line between the nodes, along
+        /// local y (<paramref name="deltaH"/>) and local z (<paramref name="deltaV"/>), as the
+        /// analysis places it: with the beam top at the nodes a beam drops by half its depth; the
+        /// member's own offsets count unless they are ignored. The local axes already follow the
+        /// project's vertical direction.
+        /// </summary>
+        public void GetCenterlineOffsets(bool beamTopAtNodes, bool ignoreOffsets, Cartesian verticalDirection, out double deltaH, out double deltaV)
+        {
+            double own = ignoreOffsets ? 0 : OffsetY;
+            deltaH = beamTopAtNodes && FramingType == Framing.Beam ? -(Section?.Depth ?? 0) / 2 + own : own;
+            deltaV = ignoreOffsets ? 0 : OffsetZ;
+        }
+
+        /// <summary>
+        /// The centerline's end at node 0 (start) or 1 (end), moved by <see cref="GetCenterlineOffsets"/>.
+        /// </summary>
+        public Point3D OffsetCenterLineLocation(int zeroBasedNode, bool beamTopAtNodes, bool ignoreOffsets, Cartesian verticalDirection)
+        {
+            GetCenterlineOffsets(beamTopAtNodes, ignoreOffsets, verticalDirection, out double dy, out double dz);
+            Node node = zeroBasedNode == 0 ? Node1 : Node2;
+            IVector3D y = LocalY, z = LocalZ;
+            return new Point3D(node.X + dy * y.X + dz * z.X, node.Y + dy * y.Y + dz * z.Y, node.Z + dy * y.Z + dz * z.Z);
+        }
+
+        /// <summary>
+        /// The centerline from start to end, moved by <see cref="GetCenterlineOffsets"/>.
+        /// </summary>
+        public Line3D OffsetCenterLine(bool beamTopAtNodes, bool ignoreOffsets, Cartesian verticalDirection)
+            => new Line3D(OffsetCenterLineLocation(0, beamTopAtNodes, ignoreOffsets, verticalDirection),
+                          OffsetCenterLineLocation(1, beamTopAtNodes, ignoreOffsets, verticalDirection));
+
         public Point3D OffsetPointAtRatio(double ratio)
         {
             Point3D p = PointAtRatio(ratio);

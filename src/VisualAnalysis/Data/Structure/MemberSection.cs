@@ -133,6 +133,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public ShapeSource Source { get; private set; }
 
+        /// <summary>
+        /// The section's outline as the 3-D views draw it.
+        /// </summary>
+        public SectionDrawingGeometry DrawingGeometry => new SectionDrawingGeometry(this);
+
         public string SectionName
         {
             get
