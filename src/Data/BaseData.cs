@@ -44,9 +44,10 @@ namespace IXRARIX.Data
 
         /// <summary>
         /// Whether the object is in the project's selection; the project's selection commands
-        /// change it (directly or through <see cref="PrivateProjectSelect"/>).
+        /// change it (directly or through <see cref="PrivateProjectSelect"/>). Objects that stand
+        /// for another object (results) share that object's selection.
         /// </summary>
-        public bool IsSelected { get; set; }
+        public virtual bool IsSelected { get; set; }
 
         /// <summary>
         /// Selects, unselects or toggles the object; returns true when its selection changed.

@@ -12,7 +12,12 @@ namespace IXRARIX.VisualAnalysis
     /// </summary>
     public static class VAFilterUtility
     {
-        public static IEnumerable<VAResultFilter.PlateResultType> PlateResultTypes => values<VAResultFilter.PlateResultType>();
+        /// <summary>
+        /// The plate results a user can pick to colour or plot; Total (all results at once, which the
+        /// plate's hover text can list) is not one of them.
+        /// </summary>
+        public static IEnumerable<VAResultFilter.PlateResultType> PlateResultTypes =>
+            values<VAResultFilter.PlateResultType>().Where(t => t != VAResultFilter.PlateResultType.Total);
 
         public static IEnumerable<VAResultFilter.PlateResultPlaneType> PlatePlaneLocations => values<VAResultFilter.PlateResultPlaneType>();
 

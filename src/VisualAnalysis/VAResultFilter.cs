@@ -61,7 +61,8 @@ namespace IXRARIX.VisualAnalysis
 			TauZX,
 			Bearing,
 			VonMises,
-			MXY
+			MXY,
+			Total
 		}
 
 		public enum MemberResultType

@@ -13,6 +13,17 @@ namespace IXRARIX.Core.Geometry
             EndPoint = endPoint;
         }
 
+        /// <summary>
+        /// The segment of the length that starts at the point and runs along the direction.
+        /// </summary>
+        public Line3D(IVector3D direction, IPoint3D through, double length)
+        {
+            double size = System.Math.Sqrt(direction.X * direction.X + direction.Y * direction.Y + direction.Z * direction.Z);
+            double f = size == 0 ? 0 : length / size;
+            StartPoint = new Point3D(through.X, through.Y, through.Z);
+            EndPoint = new Point3D(through.X + f * direction.X, through.Y + f * direction.Y, through.Z + f * direction.Z);
+        }
+
         public IPoint3D StartPoint { get; }
 
         public IPoint3D EndPoint { get; }

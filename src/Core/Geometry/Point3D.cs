@@ -101,6 +101,10 @@ namespace IXRARIX.Core.Geometry
 
         public static Point3D operator *(Point3D point, double factor) => point.WithMultiply(factor);
 
+        public static Point3D operator +(Point3D a, Point3D b) => a.WithAdd(b);
+
+        public static Point3D operator -(Point3D a, Point3D b) => a.WithSubtract(b);
+
         public override string ToString() => this.Print();
     }
 }

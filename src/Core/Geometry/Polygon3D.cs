@@ -16,6 +16,33 @@ namespace IXRARIX.Core.Geometry
     {
         private readonly List<Point3D> mCorners = new List<Point3D>();
 
+        public Polygon3D()
+        {
+        }
+
+        /// <summary>
+        /// A copy of the polygon's corners.
+        /// </summary>
+        public Polygon3D(IPolygon3D other)
+        {
+            foreach (var corner in other.CornerPoints)
+                mCorners.Add(new Point3D(corner.X, corner.Y, corner.Z));
+        }
+
+        /// <summary>
+        /// The regular polygon with the number of sides whose corners lie on the circle of the
+        /// radius about the centre, in a plane parallel to XY, the first corner on +X from the
+        /// centre, counterclockwise seen from +Z.
+        /// </summary>
+        public Polygon3D(double radius, int sides, IPoint3D center)
+        {
+            for (int i = 0; i < sides; i++)
+            {
+                double angle = 2 * System.Math.PI * i / sides;
+                mCorners.Add(new Point3D(center.X + radius * System.Math.Cos(angle), center.Y + radius * System.Math.Sin(angle), center.Z));
+            }
+        }
+
         public int CornerCount => mCorners.Count;
 
         public IReadOnlyList<IPoint3D> CornerPoints => mCorners;

@@ -68,6 +68,8 @@ namespace IXRARIX.Core.Geometry
 
         public double Dot(IVector3D other) => X * other.X + Y * other.Y + Z * other.Z;
 
+        public static Vector3D operator *(Vector3D v, double factor) => new Vector3D(v.X * factor, v.Y * factor, v.Z * factor);
+
         public Vector3D Cross(IVector3D other)
             => new Vector3D(Y * other.Z - Z * other.Y, Z * other.X - X * other.Z, X * other.Y - Y * other.X);
 

@@ -11,6 +11,9 @@ namespace IXRARIX.Core.Licensing
         SingleUser,
         NetworkUser,
         CCNFL,
-        Educational
+        Educational,
+
+        /// <summary>A free trial (the views mark their pictures with it). The stand-in never grants one.</summary>
+        FreeTrial
     }
 }

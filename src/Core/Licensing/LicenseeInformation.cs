@@ -95,6 +95,8 @@ namespace IXRARIX.Core.Licensing
                     return "CCNFL";
                 case LicenseType.Educational:
                     return "Educational";
+                case LicenseType.FreeTrial:
+                    return "Free Trial";
                 default:
                     return "None";
             }

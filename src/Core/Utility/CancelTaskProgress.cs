@@ -12,6 +12,17 @@ namespace IXRARIX.Core.Utility
         private double mProgressFraction;
         private volatile bool mIsCancelRequested;
 
+        /// <summary>
+        /// A new progress for a task with the title, showing the message.
+        /// </summary>
+        public static CancelTaskProgress Build(string taskTitle, string message)
+        {
+            var progress = new CancelTaskProgress();
+            progress.StartNew(taskTitle);
+            progress.ProgressMessage = message;
+            return progress;
+        }
+
         public string TaskTitle => mTaskTitle;
 
         public string ProgressMessage

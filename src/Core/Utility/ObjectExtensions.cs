@@ -14,5 +14,10 @@ namespace IXRARIX.Core.Utility
             Debugging.AssertObject(value, message);
             return value;
         }
+
+        /// <summary>
+        /// True when the object is a <typeparamref name="T"/>.
+        /// </summary>
+        public static bool IsType<T>(this object value) => value is T;
     }
 }

@@ -180,6 +180,12 @@ namespace IXRARIX.Data.Management
         }
 
         /// <summary>
+        /// The synchronization context of the user interface's thread; null when it has none (batch
+        /// and validation runs).
+        /// </summary>
+        protected System.Threading.SynchronizationContext UIContext => mUIContext;
+
+        /// <summary>
         /// Runs the call on the user interface's thread (at once if this is that thread, or if the
         /// user interface has no thread of its own, as in batch and validation runs).
         /// </summary>

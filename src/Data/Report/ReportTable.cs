@@ -54,6 +54,17 @@ namespace IXRARIX.Data.Report
             mIncluded = Enumerable.Range(0, mType.Columns.Count).Where(i => mType.Columns[i].IsIncluded).ToList();
         }
 
+        /// <summary>
+        /// A table of a kind the table factory does not offer (such as a picture pasted into a
+        /// report), with the default settings of that kind.
+        /// </summary>
+        protected ReportTable(TableType type)
+        {
+            mType = type ?? throw new ArgumentNullException(nameof(type));
+            mTitle = mType.Title;
+            mIncluded = Enumerable.Range(0, mType.Columns.Count).Where(i => mType.Columns[i].IsIncluded).ToList();
+        }
+
         #region Kind
 
         /// <summary>The definition of this kind of table.</summary>

@@ -17,7 +17,7 @@ namespace IXRARIX.UI.Graphics
         /// transform of the arrows.
         /// </summary>
         protected Transform3DGroup CreateUniformLineLoad(Point3D p1, Point3D p2, bool lastArrow, bool reversed, Vector3D direction, ref Model3DGroup group,
-            double scale, bool isMoment, Transform3DGroup transform = null, bool drawAway = false)
+            double scale, bool isMoment = false, Transform3DGroup transform = null, bool drawAway = false)
         {
             CreateLinearLineLoad(p1, p2, lastArrow, reversed ? -scale : scale, reversed ? -scale : scale, direction, ref group, 1.0, isMoment, drawAway);
             var result = transform ?? new Transform3DGroup();
@@ -84,6 +84,22 @@ namespace IXRARIX.UI.Graphics
             double s = BaseGraphics.PixelSize;
             group.Children.Add(new ScaleTransform3D(s, s, s * lengthScale));
             group.Children.Add(VisualTransform.SingleAxisRotation(new Core.Geometry.Vector3D(0, 0, 1), direction));
+            return group;
+        }
+
+        //----------------------------------------------------------------------------------------
+        /// <summary>
+        /// The pixel scaling of an arrow whose mesh already points along a global axis (no turn and
+        /// no move): the world size of a pixel, times lengthScale along that axis.
+        /// </summary>
+        protected Transform3DGroup CreateArrowTransformWOTranslate(double lengthScale, Core.Interfaces.Cartesian axis)
+        {
+            var group = new Transform3DGroup();
+            double s = BaseGraphics.PixelSize;
+            group.Children.Add(new ScaleTransform3D(
+                axis == Core.Interfaces.Cartesian.X ? s * lengthScale : s,
+                axis == Core.Interfaces.Cartesian.Y ? s * lengthScale : s,
+                axis == Core.Interfaces.Cartesian.Z ? s * lengthScale : s));
             return group;
         }
 

@@ -30,6 +30,14 @@ namespace IXRARIX.UI.Graphics
             DESIGN_OBJECT
         }
 
+        /// <summary>Which of its materials a visual now shows.</summary>
+        public enum CurrentMaterialState
+        {
+            NormalMaterial,
+            SelectedMaterial,
+            HighlightedMaterial
+        }
+
         /// <summary>What changed, so that SetTransformation redoes only what is needed.</summary>
         public enum ETGraphicChangeType
         {
@@ -155,6 +163,8 @@ namespace IXRARIX.UI.Graphics
         protected static Brush ungroupedBrush = Brushes.Gray;
         /// <summary>Unit load line along Z (0..1) and load arrows (in pixels, pointing to the origin), shared.</summary>
         protected static MeshGeometry3D LoadUnitLine, PosLoadArrow, NegLoadArrow, UpPosLoadArrow;
+        /// <summary>Unit line along Z (0..1), one unit thick, shared; its transform sizes it in pixels (result lines).</summary>
+        protected static MeshGeometry3D UnitLine;
 
         /// <summary>The visual now under the cursor (null when none).</summary>
         public static BaseVisual3D HighlightedVisual { get; set; }
@@ -191,8 +201,8 @@ namespace IXRARIX.UI.Graphics
         protected MeshGeometry3D cableMesh, endMesh1, endMesh2, ModelMesh;
         /// <summary>The material now given to the geometry.</summary>
         protected Material myMaterial;
-        /// <summary>0 normal, 1 selected, 2 highlighted.</summary>
-        protected int materialState;
+        /// <summary>Which material the geometry now has.</summary>
+        protected CurrentMaterialState materialState;
 
         private Brush mReplacedBrush;
         private readonly List<(GeometryModel3D model, double factor, bool yOnly, double offset)> mPixelModels = new List<(GeometryModel3D, double, bool, double)>();
@@ -367,17 +377,17 @@ namespace IXRARIX.UI.Graphics
             if (IsSelected)
             {
                 brush = new SolidColorBrush(selectedMaterialColor);
-                materialState = 1;
+                materialState = CurrentMaterialState.SelectedMaterial;
             }
             else if (highlighted)
             {
                 brush = new SolidColorBrush(highlightedColor);
-                materialState = 2;
+                materialState = CurrentMaterialState.HighlightedMaterial;
             }
             else
             {
                 brush = mReplacedBrush ?? DrawingBrush ?? Brushes.Gray;
-                materialState = 0;
+                materialState = CurrentMaterialState.NormalMaterial;
             }
             double opacity = IsTransparent ? 0.25 : (Preferences?.Opacity ?? 1.0);
             if (opacity < 1.0)
@@ -561,6 +571,7 @@ namespace IXRARIX.UI.Graphics
         public static void UpdateStaticObjects()
         {
             LoadUnitLine = Line(new Point3D(0, 0, 0), new Point3D(0, 0, 1), loadArrowPixelLineThickness, 4);
+            UnitLine = Line(new Point3D(0, 0, 0), new Point3D(0, 0, 1), 1, 4);
             PosLoadArrow = Arrow(new Vector3D(0, 0, -1), loadArrowPixelLength, loadArrowPixelLineThickness, false, 4);
             NegLoadArrow = Arrow(new Vector3D(0, 0, 1), loadArrowPixelLength, loadArrowPixelLineThickness, false, 4);
             UpPosLoadArrow = Arrow(new Vector3D(0, 0, 1), loadArrowPixelLength, loadArrowPixelLineThickness, true, 4);

@@ -28,9 +28,9 @@ namespace IXRARIX.VisualAnalysis.Data
         /// <summary>
         /// The split positions (ratios 0 to 1) of the member, in order; empty when it is not split.
         /// </summary>
-        public IEnumerable<double> Results(int memberID)
+        public IReadOnlyList<double> Results(int memberID)
         {
-            return mRatios.TryGetValue(memberID, out var list) ? list : Enumerable.Empty<double>();
+            return mRatios.TryGetValue(memberID, out var list) ? list : System.Array.Empty<double>();
         }
     }
 }

@@ -71,6 +71,7 @@ namespace IXRARIX.VisualAnalysis.Data
         #region Loads
 
         public static readonly ColorPreference NodalLoadColorPreference = new ColorPreference("Nodal Load", Color.Crimson);
+        public static readonly ColorPreference MemberLoadColorPreference = new ColorPreference("Member Load", Color.Crimson);
         public static readonly ColorPreference PlateLoadColorPreference = new ColorPreference("Plate Load", Color.Crimson);
         public static readonly ColorPreference AreaLoadColorPreference = new ColorPreference("Area Load", Color.Firebrick);
         public static readonly ColorPreference AreaSideLoadColorPreference = new ColorPreference("Area Side Load", Color.Firebrick);
@@ -153,6 +154,7 @@ namespace IXRARIX.VisualAnalysis.Data
                 model.AddPreference(FoundationColorPreference);
                 var loads = mColors.AddCategory("Loads");
                 loads.AddPreference(NodalLoadColorPreference);
+                loads.AddPreference(MemberLoadColorPreference);
                 loads.AddPreference(PlateLoadColorPreference);
                 loads.AddPreference(AreaLoadColorPreference);
                 loads.AddPreference(AreaSideLoadColorPreference);

@@ -34,8 +34,8 @@ namespace IXRARIX.VisualAnalysis.Data
 
         /// <summary>
         /// The synchronization context of the thread that made the project (the UI thread), which
-        /// receives the background work's <see cref="mThreadDone"/> calls; null when the project was
-        /// made on a thread without one, and the calls then come from the worker threads.
+        /// receives the background work's <see cref="mThreadDone"/> calls, else the UI's context the
+        /// controller gave; null when neither exists, and the calls then come from the worker threads.
         /// </summary>
         private readonly SynchronizationContext mThreadContext;
 
@@ -73,10 +73,12 @@ namespace IXRARIX.VisualAnalysis.Data
         /// </summary>
         /// <param name="threadDone">Receives the change when background work finishes.</param>
         /// <param name="selectGroup">Asks whether a selection should extend to design groups.</param>
-        public VAProject(Action<Change> threadDone, Func<bool> selectGroup)
+        /// <param name="uiContext">Receives the background work's reports when the thread making
+        /// the project has no synchronization context (a project opened on a worker thread).</param>
+        public VAProject(Action<Change> threadDone, Func<bool> selectGroup, SynchronizationContext uiContext = null)
         {
             mThreadDone = threadDone;
-            mThreadContext = SynchronizationContext.Current;
+            mThreadContext = SynchronizationContext.Current ?? uiContext;
             mSelectGroup = selectGroup;
             mCriteria = new VACriteria();
             mModel = new VAModel(mCriteria);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using IXRARIX.Data.Load;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;

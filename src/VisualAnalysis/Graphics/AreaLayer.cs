@@ -30,12 +30,12 @@ namespace IXRARIX.VisualAnalysis.Graphics
         /// <summary>
         /// On recieving a PropertyChanged event, updates the displayed snapping points to match the new filter options.
         /// </summary>
-        /// <param name="sender">Should be a <see cref="VAViewFilter"/></param>
+        /// <param name="sender">Should be a <see cref="VAModelFilter"/></param>
         /// <param name="e">Property changed event args</param>
         void Filter_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Changes might affect area visuals.
-            if (e.PropertyName == nameof(VAViewFilter.AreaSnapPoints))
+            if (e.PropertyName == nameof(VAModelFilter.AreaSnapPoints))
             {
                 // Snap-point changes only refresh the snap points, not the whole area visual.
                 foreach (Visual3D visual in this.Children)
@@ -46,7 +46,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     }
                 }
             }
-            else if (e.PropertyName == nameof(VAViewFilter.ShowAreaSpanAxes) || e.PropertyName == nameof(VAViewFilter.ShowAreaNormal))
+            else if (e.PropertyName == nameof(VAModelFilter.ShowAreaSpanAxes) || e.PropertyName == nameof(VAModelFilter.ShowAreaNormal))
             {
                 // Span axes and the normal are part of the area visual, so it is fully updated.
                 foreach (Visual3D visual in this.Children)
@@ -57,7 +57,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     }
                 }
             }
-            else if (e.PropertyName == nameof(VAViewFilter.ShowAreaSideDirection))
+            else if (e.PropertyName == nameof(VAModelFilter.ShowAreaSideDirection))
             {
                 // Side visuals live in AreaSideGroup rather than directly on the layer, so that
                 // group is the one searched.

@@ -13,6 +13,7 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Units;
+using IXRARIX.Core.Utility;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Interfaces;
 
@@ -278,7 +279,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             get
             {
                 // Hover text appears only in the embedded perspective view.
-                if ((BaseGraphics.ActiveViewType != EmbeddedGraphics.ETActiveViewType.EmbeddedPerspective))
+                if ((BaseGraphics.ActiveViewType != GraphicMode.Model))
                     return "";
 
                 string buffer = "Area Side Load, Service Case: " + mLoad.Parent.Name;

@@ -8,6 +8,7 @@ using IXRARIX.Core;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualAnalysis.Data.Results;
+using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
@@ -242,7 +243,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             {
                 // With no side result type chosen the lines go back to sideColor; otherwise the
                 // last stored colours are applied again.
-                if (VAResultFilter.Filter.SideResultType == VAResultFilter.SideResultType.None)
+                if (VAResultFilter.Filter.SideResultType == VAResultFilter.AreaSideResultType.None)
                     SetTexture(null);
                 else
                     SetTexture(mColorValues);

@@ -271,7 +271,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         {
             if (obj?.Visual != null)
             {
-                this.mView.ZoomToVisual((BaseVisual3D)obj.Visual);
+                this.mView.ZoomToVisual((BaseVisual3D)obj.Visual, false);
             }
             else if (obj != null)
                 this.mView.ZoomToVisual(obj);
@@ -537,7 +537,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
             // Rendering and note refresh happen once, after all highlight changes.
             if (needUpdate)
-                mView.UpdateRender();
+                mView.UpdateRender(false);
 
             if (needUnhighlightNote)
             {
@@ -1392,7 +1392,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 hitResult.Type = HitType.InfinitePlane;
                 mHitTestResult.Add(hitResult);
             }
-            else if (hit3DResult.VisualHit != null && hit3DResult.VisualHit is IXRARIXSphereVisual3D)
+            else if (hit3DResult.VisualHit != null && hit3DResult.VisualHit is SphereVisual3D)
             {
                 var hitResult = new HitResult();
                 hitResult.HitObject = hit3DResult.VisualHit;

@@ -11,6 +11,7 @@ using IXRARIX.Core;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Interfaces;
 
 using ETUnit = IXRARIX.Core.Units.ETUnit;
 
@@ -19,7 +20,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
     /// <summary>
     /// This class describes a 3D object of displaying cable result visuals
     /// </summary>
-    public class CableResultVisual : CableVisual
+    public partial class CableResultVisual : CableVisual
     {
 		Data.Results.CableResult mResult;
         double mLastDisplacementAmplification;

@@ -187,7 +187,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 mCable.SectionDiameter / 2.0, 14, IXRARIX.Core.Geometry.Point3D.Origin);
             List<System.Windows.Point> plist;
             plist = new List<System.Windows.Point>();
-            foreach (IXRARIX.Core.Geometry.Point3D pt in ((IPoly)poly).CornerPoints)
+            foreach (IXRARIX.Core.Geometry.Point3D pt in ((IPolygon3D)poly).CornerPoints)
             {
                 plist.Add(new System.Windows.Point(pt.X, pt.Y));
             }
@@ -483,9 +483,9 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     IXRARIX.UI.Graphics.GraphicText text;
                     text = new IXRARIX.UI.Graphics.GraphicText();
                     Point3D point1 =
-                        UI.Utilities.GeometryUtility.ToMediaPoint3D(mCable.Node1);
+                        UI.Utilities.MediaPointExtensions.ToMediaPoint3D(mCable.Node1);
                     Point3D point2 =
-                        UI.Utilities.GeometryUtility.ToMediaPoint3D(mCable.Node2);
+                        UI.Utilities.MediaPointExtensions.ToMediaPoint3D(mCable.Node2);
 
                     text.Vector = mLocalX;
 

@@ -8,7 +8,7 @@ namespace IXRARIX.VisualAnalysis.Graphics {
     /// <summary>
     /// Layer for 3-D design connection models
     /// </summary>
-    public class ConnectionDesignLayer : GraphicObjectLayer {
+    public partial class ConnectionDesignLayer : GraphicObjectLayer {
 
         /// <summary>
         /// Handler with no body; changes to the filter cause no update in this layer.

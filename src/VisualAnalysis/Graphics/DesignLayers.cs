@@ -15,7 +15,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
     /// Holds the design view's member, plate and connection visuals in three child layers and
     /// recolours them from the unity contour bar's gradient.
     /// </summary>
-    public class DesignLayers : GraphicObjectLayer
+    public partial class DesignLayers : GraphicObjectLayer
     {
         readonly GroupDesignLayer mGroupLayer;
         readonly MeshDesignLayer mMeshLayer;

@@ -26,7 +26,7 @@ using Vector3D = System.Windows.Media.Media3D.Vector3D;
 namespace IXRARIX.VisualAnalysis.Graphics
 {
 	/// <summary>Generated load visual</summary>
-	public class GeneratedLoadVisuals : VABaseVisual3D
+	public partial class GeneratedLoadVisuals : VABaseVisual3D
 	{
 		#region Static Data
 		static protected Color loadColor;
@@ -866,7 +866,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					{
 						Line3D memberLine = new Line3D(load.MemberLocation.PointAtRatio(load.StartOffset / load.MemberLocation.Length),
 							load.MemberLocation.PointAtRatio(load.EndOffset / load.MemberLocation.Length));
-						if (load.LoadType == MemberLoadType.MEMBER_UNIFORM)
+						if (load.LoadType == MemberLoadType.Uniform)
 						{
 							string startValue = Unit.show(ETUnit.LINEAR_FORCE_UNIT, load.StartMagnitude,
 								ETUnitFormat.NICE_UNIT, -1, ETShowUnit.SHOW_UNIT);

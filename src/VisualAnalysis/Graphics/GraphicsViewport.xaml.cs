@@ -630,11 +630,13 @@ namespace IXRARIX.VisualAnalysis.Graphics
             // are cleared first so old lines do not stack.
             if (change.Type == ChangeType.Grid)
             {
+                SetGridsFromManager();
                 mTransparentGrids.Children.Clear();
                 mGrids.DrawGrid(ref mTransparentGrids);
             }
-            else if (change.Type == ChangeType.NoAction)
+            else if (change.Type == ChangeType.NoAction || change.Type == ChangeType.Project)
             {
+                SetGridsFromManager();
                 mTransparentGrids.Children.Clear();
                 mGrids.DrawGrid(ref mTransparentGrids);
             }

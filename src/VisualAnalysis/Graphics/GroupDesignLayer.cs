@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Windows.Media.Media3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics {
-    public class GroupDesignLayer : GraphicObjectLayer {
+    public partial class GroupDesignLayer : GraphicObjectLayer {
 
         public readonly GraphicObjectLayer BraceGroup;
 

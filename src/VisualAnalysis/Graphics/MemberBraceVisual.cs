@@ -6,6 +6,7 @@ using System.Windows.Media.Media3D;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Shapes;
+using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.UI.Graphics;

@@ -410,7 +410,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             // and updated on every call.
             if (mReleases == null)
             {
-                if (mMember.Releases != ReleaseType.RELEASE_NONE)
+                if (mMember.Releases != EndReleases.None)
                 {
                     if (VAModelFilter.Filter.ShowMemberEndReleases)
                     {
@@ -657,7 +657,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 {
                     MemberText txt = new MemberText(MemberCenterLine(mMember));
 
-                    txt.Vector = mMember;
+                    txt.Vector = mMember.LocalX;
 
                     if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.FACET_VIEW_QUALITY)
                     {
@@ -965,7 +965,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 }
             }
             else if ((VAModelFilter.Filter.ShowMemberEndReleases == false) &&
-                        (mMember.IsSelected == true) && (mMember.Releases != ReleaseType.RELEASE_NONE) &&
+                        (mMember.IsSelected == true) && (mMember.Releases != EndReleases.None) &&
                             (VAModelFilter.Filter.HighlightMode == false) && CurrentlyVisible)
             {
                 mReleases = new MemberReleaseVisual(mMember, mLayer.ReleaseGroup);

@@ -3,7 +3,7 @@ namespace IXRARIX.VisualAnalysis.Graphics {
     /// <summary>
     /// Layer for 3-D design Mesh models
     /// </summary>
-    public class MeshDesignLayer : IXRARIX.UI.Graphics.GraphicObjectLayer {
+    public partial class MeshDesignLayer : IXRARIX.UI.Graphics.GraphicObjectLayer {
 
         /// <summary>
         /// Handler with no body; changes to the filter cause no update in this layer.

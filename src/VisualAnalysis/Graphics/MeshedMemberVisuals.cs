@@ -17,7 +17,7 @@ using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {
-    public class MeshedMemberVisuals : VABaseVisual3D
+    public partial class MeshedMemberVisuals : VABaseVisual3D
     {
         public static int intersectionSize;
         public static Color intersectionColor;

@@ -17,6 +17,7 @@ using IXRARIX.VisualAnalysis.Management;
 
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
+using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 
 using Vector3D = IXRARIX.Core.Geometry.Vector3D;
@@ -24,7 +25,7 @@ using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {
-	public class MeshedPlateVisuals : VABaseVisual3D
+	public partial class MeshedPlateVisuals : VABaseVisual3D
 	{
 		public static int supportSize;
 		public static int supportArrowPixelLineThickness;

@@ -176,7 +176,7 @@ public class ModelLayers : GraphicObjectLayer
 		GraphicObjectLayer graphicObjectLayer = mAllChildLayers.FirstOrDefault((GraphicObjectLayer l) => l is ServiceCaseLayer && ((ServiceCaseLayer)l).LoadCaseID == sc.ID);
 		// A layer that is already a child but shows no visuals is treated like a missing one, so
 		// its load visuals get rebuilt below.
-		if (graphicObjectLayer == null || graphicObjectLayer.VisibleVisualObjects().Count == 0)
+		if (graphicObjectLayer == null || graphicObjectLayer.VisibleVisualObjects().Count() == 0)
 		{
 			// Layers are cached in mServiceCaseLayers even after leaving mAllChildLayers, so a
 			// case shown again reuses its layer instead of creating a second one.

@@ -329,7 +329,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             {
                 List<GraphicText> text = new List<GraphicText>();
 
-                if (BaseGraphics.ActiveViewType != BaseGraphics.ETDeckViewType.DECK_3D)
+                if (BaseGraphics.ActiveViewType != GraphicMode.Model)
                     return text;
 
                 if (VAModelFilter.Filter.ShowLoadValues)
@@ -408,7 +408,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             get
             {
                 // Hover text and labels appear only in the 3D deck view.
-                if (BaseGraphics.ActiveViewType != BaseGraphics.ETDeckViewType.DECK_3D)
+                if (BaseGraphics.ActiveViewType != GraphicMode.Model)
                 {
                     return "";
                 }

@@ -286,7 +286,7 @@ namespace IXRARIX.VisualAnalysis.Graphics {
             get {
                 // Outside the 3D view this returns an empty string; when no label is produced it
                 // returns null. Callers need to handle both.
-                if (UI.Graphics.BaseGraphics.ActiveViewType != UI.Graphics.BaseGraphics.ViewType.ThreeD)//Import Wizard Mode
+                if (UI.Graphics.BaseGraphics.ActiveViewType != UI.Graphics.GraphicMode.Model)//Import Wizard Mode
                     return "";
 
                 List<GraphicText> loadingText = new List<GraphicText>();

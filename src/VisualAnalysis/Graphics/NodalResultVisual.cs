@@ -83,7 +83,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         /// </summary>
         static NodalResultVisual()
         {
-            GraphicFactory.PreferencesChangedEvent += (OnPreferencesChange);
+            BaseGraphics.PreferencesChangedEvent += (OnPreferencesChange);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
     // Node visual graphics
     // ----------------------------------------------------------------------------------------------------------------
 
-    internal class NodeVisual : VABaseVisual3D
+    internal partial class NodeVisual : VABaseVisual3D
     {
         // Static
         public static int nodePixelRadius;

@@ -677,7 +677,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
             get
             {
                 // Outside the model view the hover text is an empty string.
-                if (BaseGraphics.ActiveViewType != GraphicObjectLayer.ActiveViewTypes.MODEL_VIEW)
+                if (BaseGraphics.ActiveViewType != GraphicMode.Model)
                 {
                     return "";
                 }

@@ -30,7 +30,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
     /// Plate visual for results view. It draws the plate at its displaced node positions, colours
     /// it by per-node texture coordinates, and builds the hover text listing result ranges.
     /// </summary>
-    public class PlateResultVisual : PlateVisual
+    public partial class PlateResultVisual : PlateVisual
     {
         private PlateResult mResult;
 

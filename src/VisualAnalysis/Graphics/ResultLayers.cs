@@ -16,7 +16,7 @@ using IXRARIX.VisualAnalysis.Management;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {
-	public class ResultLayers : GraphicObjectLayer
+	public partial class ResultLayers : GraphicObjectLayer
 	{
 		public ColorContourBar mMemberColorBar;
 		public VerticalColorContourBar mPlateColorBar;

@@ -2,6 +2,7 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Dialogs.Results;
+using static IXRARIX.VisualAnalysis.VAResultFilter;
 using System.Linq;
 using System.Windows.Input;
 
@@ -132,7 +133,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			bool isShiftDown = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
 			//set a starting point
-			if (!mRubberBanding.DraggingLine && mMouseDownPointRecorded && VAResultFilter.Filter.PlateResult != PlateResultType.None && !isShiftDown)
+			if (!mRubberBanding.DraggingLine && mMouseDownPointRecorded && VAResultFilter.Filter.PlateResult != VAResultFilter.PlateResultType.None && !isShiftDown)
 			{
 				var point = e.GetPosition(this);
 

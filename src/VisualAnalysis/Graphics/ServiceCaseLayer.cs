@@ -17,7 +17,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
     /// Layer for all loads of one service case. It routes each load to a sub-layer by load kind and
     /// decides its own visibility from the active view mode.
     /// </summary>
-    public class ServiceCaseLayer : GraphicObjectLayer
+    public partial class ServiceCaseLayer : GraphicObjectLayer
     {
         public readonly int LoadCaseID;
 

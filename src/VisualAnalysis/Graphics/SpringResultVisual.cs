@@ -22,7 +22,7 @@ using IXRARIX.Core.Utility;
 
 namespace IXRARIX.VisualAnalysis.Graphics
 {
-    public class SpringResultVisual : SpringVisual
+    public partial class SpringResultVisual : SpringVisual
     {
         #region Private Fields
 

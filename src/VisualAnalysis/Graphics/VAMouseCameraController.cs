@@ -34,7 +34,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
         public VAMouseCameraController() : base()
         {
-            mModelCenter = Core.Geometry.ImmutablePoint3D.Origin;
+            mModelCenter = Core.Geometry.Point3D.Origin;
             mParent = null;
 
             EventsSourceElementRotationChange = 180;

@@ -42,7 +42,7 @@ namespace IXRARIX.VisualAnalysis.Management
 
         protected override VAProject MakeProject()
         {
-            return new VAProject(ThreadDone, SelectGroup);
+            return new VAProject(ThreadDone, SelectGroup, UIContext);
         }
 
         private void ThreadDone(Change change)

@@ -1,13 +1,22 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Data;
+using IXRARIX.Data.Load;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes.Database;
+using IXRARIX.FEA;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Integration;
+using IXRARIX.VisualAnalysis.Data.Loads;
+using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Validation;
 using VisualAnalysis.Tests.Project;
@@ -67,8 +76,13 @@ namespace VisualAnalysis.Tests.Validation
             var import = new TextImport(Cantilever, VA.Controller.Project, null);
             Assert.Empty(import.Errors);
             Assert.True(VA.Controller.MergeProject(import.Project));
+            return SaveAndClose("cantilever.vap");
+        }
 
-            string path = Path.Combine(mFolder, "cantilever.vap");
+        /// <summary>Writes the open project as a .vap the way the program saves it, and closes it.</summary>
+        private string SaveAndClose(string name)
+        {
+            string path = Path.Combine(mFolder, name);
             using (var w = new BinaryWriter(File.Create(path)))
             {
                 VAProject.WriteHeader(w);
@@ -141,6 +155,59 @@ namespace VisualAnalysis.Tests.Validation
             Assert.Contains(report, l => l.StartsWith("PASS") && l.Contains("(baseMoment = "));
             Assert.Contains(report, l => l.Contains("Unknown variable 'unknown'."));
             Assert.Contains(report, l => l.Contains("Unknown command 'Frobnicate'."));
+        }
+    
+        /// <summary>
+        /// A plane cantilever column 144 in tall (in, kip) under P-delta analysis, with a mass of
+        /// 0.1 kip-s²/in at its top and a mode shape case under the program's default name: its one
+        /// mode has f = √(3EI/L³/m)/2π, a top DX of one and a modal mass in X of m (ValDynamics
+        /// compares it as a weight, m × 386.4); P = 0.4 Pe down with H = 0.01 P across amplifies the
+        /// base moment H L by tan(kL)/kL in the second-order case, which "P-Delta" names.
+        /// </summary>
+        [Fact]
+        public async Task ModeShapeFrequencyAndSecondOrderResultsAreFoundByTheirValidationNames()
+        {
+            const double L = 144, mass = 0.1;
+            VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
+            Assert.True(VA.Controller.NewProject());
+            var criteria = new VACriteria(VA.Controller.Project.Criteria) { StructureType = StructureType.PlaneFrame, StaticAnalysisMethod = StaticAnalysisMethod.PDelta };
+            Assert.True(VA.Controller.ModifyCriteria(criteria));
+            Assert.True(VA.Controller.AddMember(new Point3D(0, 0, 0), new Point3D(0, L, 0), false));
+            var model = VA.Controller.Project.Model;
+            var member = model.Members.Single();
+            var bottom = model.Nodes.Single(n => n.Y < 1);
+            var top = model.Nodes.Single(n => n.Y > 1);
+            Assert.True(VA.Controller.ModifyNodes(ModificationSet.Create(bottom, new Node(bottom) { Support = new SupportCondition(SupportDOFs.Fixed) })));
+            Assert.True(VA.Controller.ModifyNodes(ModificationSet.Create(top, new Node(top) { TranslationalMass = mass })));
+            var loads = VA.Controller.Project.LoadManager;
+            Assert.True(VA.Controller.AddModeShapeCase(new ModeShapeCase(loads.NextCaseName<ModeShapeCase>(), 1, null, Cartesian.Y, 0)));
+            Assert.True(VA.Controller.AddServiceCase(new ServiceCase("Sway", LoadSource.Live_Loads, false, true, false)));
+            var sway = loads.ServiceCases.Single(c => c.Name == "Sway");
+            double ei = member.Material.E * ((DB_Base)member.Section.Shape).Ix;
+            double p = 0.4 * Math.PI * Math.PI * ei / (4 * L * L), h = 0.01 * p, kl = Math.Sqrt(p / ei) * L;
+            Assert.True(VA.Controller.AddLoad(new NodeLoad(top, sway) { Type = NodeLoadType.ForceY, Magnitude = -p }, sway));
+            Assert.True(VA.Controller.AddLoad(new NodeLoad(top, sway) { Type = NodeLoadType.ForceX, Magnitude = h }, sway));
+            SaveAndClose("modes.vap");
+
+            string F(double v) => v.ToString("R", CultureInfo.InvariantCulture);
+            double frequency = Math.Sqrt(3 * ei / (L * L * L) / mass) / (2 * Math.PI);
+            var (passed, report) = await Validate(
+                "modes.vap",
+                "Analyze",
+                $"ValNode N2 \"Mode #1 ({F(frequency)} Hz)\" DX 1",
+                $"ValNode N2 \"Mode #1 ({F(1.05 * frequency)} Hz)\" DX 1",
+                $"ValDynamics \"Mode Shape Set 1\" X {F(mass * 386.4)}",
+                $"ValNode N1 \"Sway P-Delta\" MZ {F(h * L * Math.Tan(kl) / kl)}",
+                $"ValNode N1 \"Sway Second Order\" MZ {F(h * L)}");
+
+            Assert.False(passed);
+            Assert.StartsWith("PASS  3:", report.Single(l => l.Contains(F(frequency) + " Hz")));
+            Assert.StartsWith("FAIL  4:", report.Single(l => l.Contains(F(1.05 * frequency) + " Hz)\" DX")));
+            Assert.StartsWith("PASS  5:", report.Single(l => l.Contains("ValDynamics")));
+            Assert.StartsWith("PASS  6:", report.Single(l => l.Contains("Sway P-Delta")));
+            // The first-order moment H L is far from the second-order one.
+            Assert.StartsWith("FAIL  7:", report.Single(l => l.Contains("ValNode N1 \"Sway Second Order\"")));
+            Assert.Contains("5 passed, 2 failed.", report);
         }
     }
 }

@@ -178,6 +178,36 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
                 return StartPressure + ratio * (EndPressure - StartPressure);
             }
 
+            /// <summary>
+            /// The force of the load over a polygon: the pressure integrated over its part between
+            /// the ends, and, unless the load stops at its ends, over the parts beyond them at the
+            /// end pressures.
+            /// </summary>
+            internal double ForceOver(IEnumerable<IPoint3D> outline)
+            {
+                var corners = outline.Select(c => (IPoint3D)new Point3D(c.X, c.Y, c.Z)).ToList();
+                double low = Math.Min(Start, End), high = Math.Max(Start, End);
+                double force = PieceForce(Clip(Clip(corners, p => Coordinate(p) - low), p => high - Coordinate(p)), null);
+                if (!BetweenEnds)
+                {
+                    force += PieceForce(Clip(corners, p => low - Coordinate(p)), low);
+                    force += PieceForce(Clip(corners, p => Coordinate(p) - high), high);
+                }
+                return force;
+            }
+
+            /// <summary>
+            /// The force over one piece on which the pressure is linear: its area times the pressure
+            /// at its centroid (or at the given coordinate, where the pressure is held constant).
+            /// </summary>
+            private double PieceForce(List<IPoint3D> corners, double? at)
+            {
+                var piece = Polygon3D.TryConstructPolygon3D(corners);
+                if (piece == null)
+                    return 0.0;
+                return piece.Area * PressureAt(at ?? Coordinate(piece.Center()));
+            }
+
             public Linear WithStart(double value) => new Linear(LinearAxis, value, End, StartPressure, EndPressure, false);
             public Linear WithEnd(double value) => new Linear(LinearAxis, Start, value, StartPressure, EndPressure, false);
             public Linear WithStartPressure(double value) => new Linear(LinearAxis, Start, End, value, EndPressure, BetweenEnds);
@@ -415,6 +445,28 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
                         default: yield return 0.0; break;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The total force of the load: its pressure integrated over the area less its holes (for a
+        /// uniform load, the corridor pressure over the load regions and the field pressure over the rest).
+        /// </summary>
+        public double CalculateResultant(VACriteria criteria)
+        {
+            if (mArea == null)
+                return 0.0;
+            switch (mMagnitudeData)
+            {
+                case Uniform u:
+                    return u.Field * (mArea.NetArea - mArea.CorridorArea) + u.Corridor * mArea.CorridorArea;
+                case Linear l:
+                    return l.ForceOver(mArea.OutsideBoundary.CornerPoints)
+                        - mArea.Embeds.Where(e => e.IsHole).Sum(e => l.ForceOver(e.OutsideBoundary.CornerPoints));
+                case Wind w:
+                    return w.Magnitude(this, criteria) * mArea.NetArea;
+                default:
+                    return 0.0;
             }
         }
 

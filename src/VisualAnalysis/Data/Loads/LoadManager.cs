@@ -145,7 +145,8 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
 
         /// <summary>
         /// The first free name of the form "prefix n" for a new case of the kind: "S" for service
-        /// cases, "C" combinations, "M" mode shapes, "R" response, "TH" time history, "ML" moving
+        /// cases, "C" combinations, "Mode Shape Set" mode shapes (the name validation files give the
+        /// first one), "R" response, "TH" time history, "ML" moving
         /// load and "SP" superposition cases.
         /// </summary>
         public string NextCaseName<T>() where T : IResultParent
@@ -163,7 +164,7 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
         {
             if (type == typeof(ServiceCase)) return "S";
             if (type == typeof(FactoredCombination)) return "C";
-            if (type == typeof(ModeShapeCase)) return "M";
+            if (type == typeof(ModeShapeCase)) return "Mode Shape Set";
             if (type == typeof(ResponseCase)) return "R";
             if (type == typeof(TimeHistoryCase)) return "TH";
             if (type == typeof(MovingLoadCase)) return "ML";

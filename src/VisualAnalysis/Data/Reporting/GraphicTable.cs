@@ -1,76 +1,43 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using IXRARIX.Data.Report;
 
 namespace IXRARIX.VisualAnalysis.Data.Reporting
 {
     /// <summary>
-    /// A picture in a report (a view copied and pasted into the report view): a report item of the
-    /// Graphic group that holds an image under a title instead of rows of data.
+    /// A picture in a report (a view copied and pasted into the report view): a report table of the
+    /// Graphic group that holds an image under a title instead of rows of data. The table factory
+    /// does not offer it, so it never appears among the tables a report can add.
     /// </summary>
-    public class GraphicTable : IReportTable
+    public class GraphicTable : ReportTable
     {
+        /// <summary>The kind every picture shares: no columns, not a primary table.</summary>
+        static readonly TableType sType = new TableType("Image", TableGroup.Graphic, typeof(GraphicTable), Array.Empty<TableColumn>(), false);
+
         public GraphicTable(string title, BitmapSource image)
+            : base(sType)
         {
-            mTitle = title ?? string.Empty;
+            Title = title;
             mImage = image;
         }
 
         /// <summary>The picture.</summary>
         public BitmapSource Image => mImage;
 
-        public string Title => mTitle;
-
-        public string Description => "A picture pasted into the report.";
-
-        public TableGroup Group => TableGroup.Graphic;
+        public override string Description => "A picture pasted into the report.";
 
         /// <summary>A picture lists no objects.</summary>
-        public Type DataType => null;
+        public override Type DataType => null;
 
-        public bool IsPrimary => false;
+        /// <summary>Another table with the same picture and the default title.</summary>
+        public override ReportTable CloneDefault() => new GraphicTable(null, mImage);
 
-        public IReadOnlyList<ITableColumn> AvailableColumns => Array.Empty<ITableColumn>();
-
-        public IReadOnlyList<ITableColumn> IncludedColumns => Array.Empty<ITableColumn>();
-
-        public bool IsColumnIncluded(ITableColumn column) => false;
-
-        public int SortColumn => -1;
-
-        public ColumnSortOrder SortOrder => ColumnSortOrder.Ascending;
-
-        public TableWidthType WidthType => TableWidthType.Full;
-
-        public int MemberResultLocations => ReportTable.DefaultMemberResultLocations;
-
-        public ExtremeFilter ExtremeFilter => ExtremeFilter.ShowAllDefault;
-
-        public bool CouldShowExtremesOnly => false;
-
-        public Conciseness ConcisenessLevel => Conciseness.Typical;
-
-        public bool EchoInput => false;
-
-        public bool HasSubTables => false;
-
-        public PlaneFilter PlatePlaneFilter => PlaneFilter.MidPlane;
-
-        public bool NeedsPlaneFilter => false;
-
-        public Justification ColumnJustification(ITableColumn column) => Justification.Left;
-
-        /// <summary>True while the picture has an image to show.</summary>
-        public bool WouldGenerateRows(ITextReport report) => mImage != null;
-
-        /// <summary>A picture has no data table to start a new one from: null.</summary>
-        public ReportTable CloneDefault() => null;
+        /// <summary>A picture makes no rows; it has something to show while it has an image.</summary>
+        protected override bool GenerateRows(ITextReport report, bool testOnly) => mImage != null;
 
         /// <summary>The picture's title in brackets (a picture has no text rows).</summary>
-        public string AsDelimitedText(ITextReport report, char delimiter) => "[Image: " + mTitle + "]";
+        public new string AsDelimitedText(ITextReport report, char delimiter) => "[Image: " + Title + "]";
 
-        readonly string mTitle;
         readonly BitmapSource mImage;
     }
 }

@@ -74,6 +74,10 @@ namespace IXRARIX.VisualAnalysis.Data.Results
         public IReadOnlyList<double> Values<T>(T kind) where T : struct, Enum
             => kind is CableResults c ? Values(c) : throw new ArgumentException("Not a cable result: " + kind);
 
+        /// <summary>The values of a cable result kind at <paramref name="count"/> equally spaced points from end to end.</summary>
+        public IReadOnlyList<double> Values<T>(T kind, int count) where T : struct, Enum
+            => kind is CableResults c ? Values(c, count) : throw new ArgumentException("Not a cable result: " + kind);
+
         /// <summary>The value at a ratio of the length, interpolated between stations.</summary>
         public double ValueAtRatio(CableResults result, double ratio) => LineResultExtensions.InterpolateAt(mRatios, mValues[(int)result], ratio);
 

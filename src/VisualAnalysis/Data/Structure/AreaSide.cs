@@ -147,6 +147,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public IReadOnlyList<AreaEmbed> Embeds => (Model?.Areas.SelectMany(a => a.Embeds).Where(e => IsOn(e)) ?? Enumerable.Empty<AreaEmbed>()).ToList();
 
         /// <summary>
+        /// The outlines the side lies on: the areas and the embedded regions it borders.
+        /// </summary>
+        public IEnumerable<Panel> Boundaries => Areas.Cast<Panel>().Concat(Embeds);
+
+        /// <summary>
         /// True when the side joins the two vertices (either order).
         /// </summary>
         public bool Joins(Vertex a, Vertex b) => (V1 == a && V2 == b) || (V1 == b && V2 == a);

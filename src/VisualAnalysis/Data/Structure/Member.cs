@@ -443,6 +443,12 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
             => new Line3D(OffsetCenterLineLocation(0, beamTopAtNodes, ignoreOffsets, verticalDirection),
                           OffsetCenterLineLocation(1, beamTopAtNodes, ignoreOffsets, verticalDirection));
 
+        /// <summary>
+        /// The point at the ratio along the centerline moved as <see cref="GetCenterlineOffsets"/> places it.
+        /// </summary>
+        public Point3D OffsetPointAtRatio(double ratio, bool beamTopAtNodes, bool ignoreOffsets, Cartesian verticalDirection)
+            => OffsetCenterLine(beamTopAtNodes, ignoreOffsets, verticalDirection).PointAtRatio(ratio);
+
         public Point3D OffsetPointAtRatio(double ratio)
         {
             Point3D p = PointAtRatio(ratio);

@@ -12,7 +12,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
     /// A flat region of the model bounded by a loop of shared <see cref="Vertex"/> objects: the
     /// common part of areas, area embeds and foundations. Enumerating it yields its vertices.
     /// </summary>
-    public abstract class Panel : StructureObject, IVertexBoundary
+    public abstract class Panel : StructureObject, IVertexBoundary, IPolygon3D
     {
         protected List<Vertex> mVertices;
 
@@ -43,6 +43,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public IEnumerable<IPoint3D> CornerPoints => mVertices;
 
         public int CornerCount => mVertices.Count;
+
+        /// <summary>
+        /// The boundary as a polygon: its vertices in order.
+        /// </summary>
+        IReadOnlyList<IPoint3D> IPolygon3D.CornerPoints => mVertices;
 
         public void SetBoundary(IEnumerable<Vertex> verts)
         {
