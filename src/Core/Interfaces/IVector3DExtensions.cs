@@ -14,6 +14,11 @@ namespace IXRARIX.Core.Interfaces
         public static double Dot(this IVector3D v, IVector3D other) => v.X * other.X + v.Y * other.Y + v.Z * other.Z;
 
         /// <summary>
+        /// The vector scaled by <paramref name="factor"/>.
+        /// </summary>
+        public static Geometry.Vector3D WithMultiply(this IVector3D v, double factor) => new Geometry.Vector3D(v.X * factor, v.Y * factor, v.Z * factor);
+
+        /// <summary>
         /// True when the vector points along a global axis (either sense).
         /// </summary>
         public static bool IsGlobalDirection(this IVector3D v) => Direction(v) != VectorDirection.Skewed;

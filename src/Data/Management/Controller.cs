@@ -316,11 +316,19 @@ namespace IXRARIX.Data.Management
         }
 
         /// <summary>
+        /// The reading of the shape database that start-up began; code that looks shapes up right
+        /// after start-up (batch runs) waits for it. Completed when none was started.
+        /// </summary>
+        public System.Threading.Tasks.Task ShapesLoaded { get; private set; } = System.Threading.Tasks.Task.CompletedTask;
+
+        /// <summary>
         /// Reads the shape database in the background; its problems are shown when it is done.
         /// </summary>
         protected void LoadShapesAsync()
         {
-            ShapeDatabase.LoadShapesAsync().ContinueWith(task =>
+            var load = ShapeDatabase.LoadShapesAsync();
+            ShapesLoaded = load;
+            load.ContinueWith(task =>
             {
                 if (task.IsFaulted)
                 {

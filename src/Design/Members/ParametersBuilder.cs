@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Design.Members.Model;
@@ -14,12 +16,17 @@ namespace IXRARIX.Design.Members
     /// </summary>
     public abstract class ParametersBuilder
     {
-        private const int Version = 20261215;
+        private const int Version = 20261216;
 
         /// <summary>
         /// The first version that holds Enabled; older files read as enabled.
         /// </summary>
         private const int EnabledVersion = 20261215;
+
+        /// <summary>
+        /// The first version whose bracing holds the brace types.
+        /// </summary>
+        private const int BraceTypesVersion = 20261216;
 
         private Bracing mBracing = Bracing.Default;
         private SizeConstraint mSizeConstraints = SizeConstraint.None;
@@ -81,6 +88,29 @@ namespace IXRARIX.Design.Members
         public DeflectionLimit WeakDeflectionLimit { get { return mWeakDeflectionLimit; } set { mWeakDeflectionLimit = value; } }
 
         /// <summary>
+        /// Where the braces of a location lie along a member of the given length, as fractions of
+        /// it in order, for drawing: the member's split points (meshPositions, the fractions where
+        /// other members frame in) when it is braced at connecting members, leaving out those at
+        /// its ends (within the length tolerance); none for no bracing or continuous bracing.
+        /// </summary>
+        public IReadOnlyList<double> DrawingFractions(BraceLocation location, double length, IEnumerable<double> meshPositions)
+        {
+            if (mBracing.Type(location) != BraceType.AtIntersections || length <= 0)
+                return new List<double>();
+            double tolerance = DoubleUtility.Tolerance / length;
+            var fractions = new List<double>();
+            foreach (double r in meshPositions.OrderBy(r => r))
+            {
+                if (r <= tolerance || r >= 1 - tolerance)
+                    continue;
+                if (fractions.Count > 0 && r - fractions[fractions.Count - 1] <= tolerance)
+                    continue;
+                fractions.Add(r);
+            }
+            return fractions;
+        }
+
+        /// <summary>
         /// Writes the shared values in a block framed by its version. A subclass overrides this to
         /// call it first and then write its own values (ParameterFactory frames the whole).
         /// </summary>
@@ -101,7 +131,7 @@ namespace IXRARIX.Design.Members
         public virtual void Read(BinaryReader stream, IReadReference project)
         {
             int version = ReadFile.CheckVersion(stream, "ParametersBuilder", Version);
-            mBracing = Bracing.Read(stream);
+            mBracing = Bracing.Read(stream, version >= BraceTypesVersion);
             mSizeConstraints = SizeConstraint.Read(stream);
             mStrongDeflectionLimit = DeflectionLimit.Read(stream);
             mWeakDeflectionLimit = DeflectionLimit.Read(stream);

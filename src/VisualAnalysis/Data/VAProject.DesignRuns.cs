@@ -166,7 +166,7 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             double allowed = limit.IsRatioLimit ? result.Length / raw : raw;
             string group = limit.IsRatioLimit ? $"{rc.FullName}: L/{raw:0}" : $"{rc.FullName}: {Unit.ShowWithUnit(raw, ETUnit.LENGTH_SMALL_UNIT)}";
-            checks.Add(new IXRARIX.Design.Members.Results.CheckResult(new CheckType(title), new CheckPoint(at),
+            checks.Add(new IXRARIX.Design.Members.Results.CheckResult(new CheckType(title), new CheckPoint(at, rc),
                 new CheckUnity(worst, allowed, ETUnit.LENGTH_SMALL_UNIT, group)));
         }
 
@@ -452,9 +452,11 @@ namespace IXRARIX.VisualAnalysis.Data
                     if (need == null)
                         continue;
                     double provided = with.GetBars(layer.MomentSign, layer.X).AreaPerInch;
+                    // The moments did not change, so the place that governs carries over.
+                    var governing = check.Checks.FirstOrDefault(c => c.CheckTitle == layer.Title)?.Point;
                     results.Add(new PlateCheckResult(layer.Title, provided > 0
                         ? new CheckUnity(need.Value / provided, "As required / As provided")
-                        : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided")));
+                        : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided"), governing));
                 }
                 checks.Add(new ConcretePlateCheck(results, check.Warnings, check.Errors, required));
             }

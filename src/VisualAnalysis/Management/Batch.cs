@@ -175,13 +175,15 @@ namespace IXRARIX.VisualAnalysis.Management
             return TaskMessage(null);
         }
 
-        private Task<string> SetupController()
+        private async Task<string> SetupController()
         {
             VA.Controller.SetUI(mUI);
             var action = VA.Controller.Startup(null);
+            // The import looks up sections in the shape database, which start-up reads in the background.
+            await VA.Controller.ShapesLoaded;
             // Any launch action other than Start counts as failure to initialize.
             var result = action == LaunchAction.Start ? null : "Failed to initialize the program.";
-            return TaskMessage(result);
+            return result;
         }
 
         private Task<string> SetupProject()

@@ -1,3 +1,4 @@
+using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes;
@@ -11,7 +12,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
     /// yet applied to the model, and its unity checks (null until a design run sets them). The
     /// project keeps one for every member; it takes the member's name.
     /// </summary>
-    public class DesignMember : BaseData
+    public class DesignMember : BaseData, IVector3D
     {
         private readonly Member mMember;
         private MemberSection mDesignSection;
@@ -53,6 +54,15 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         public Material Material => mMember.Material;
 
         public double Length => mMember.Length;
+
+        /// <summary>
+        /// The member's vector, Node1 to Node2 (see <see cref="Structure.Member.X"/>).
+        /// </summary>
+        public double X => mMember.X;
+
+        public double Y => mMember.Y;
+
+        public double Z => mMember.Z;
 
         /// <summary>
         /// The unity checks of the last design run; null before one or once the model changed.

@@ -174,7 +174,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 double Mx = result.ValueAtOffset(MemberForce.Mx, offset);
                 double My = result.ValueAtOffset(MemberForce.My, offset);
                 double Mz = result.ValueAtOffset(MemberForce.Mz, offset);
-                var point = new CheckPoint(offset);
+                var point = new CheckPoint(offset, result.Case);
                 if (Fx >= 0)
                     Keep(worst, "Tension", point, spec.CheckTension(shape, sp, Fx));
                 else
@@ -249,7 +249,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 double Mx = result.ValueAtOffset(MemberForce.Mx, offset);
                 double My = result.ValueAtOffset(MemberForce.My, offset);
                 double Mz = result.ValueAtOffset(MemberForce.Mz, offset);
-                var point = new CheckPoint(offset);
+                var point = new CheckPoint(offset, result.Case);
 
                 if (Fx >= 0)
                     Keep(worst, "Tension", point, spec.CheckTension(shape, Fx));

@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.Design.Results;
 using IXRARIX.VisualAnalysis.Data.Results;
 using PlateCheckResult = IXRARIX.Design.Plates.Results.CheckResult;
+using PlateCheckPoint = IXRARIX.Design.Plates.Results.CheckPoint;
 
 namespace IXRARIX.VisualAnalysis.Data.Design
 {
@@ -16,7 +18,8 @@ namespace IXRARIX.VisualAnalysis.Data.Design
     /// |Mxy| and My ± |Mxy|, positive putting the top face in tension), each layer of bars gets
     /// the steel the worst of them requires (ACI 318, ConcreteSlabUtility), at least the minimum
     /// steel of the mesh's parameters, and the check is the steel required over the steel
-    /// provided. The bars run along the plate's local axes.
+    /// provided. The bars run along the plate's local axes. Each layer's check records where and
+    /// in which case its governing moment acts.
     /// </summary>
     public static class PlateDesigner
     {
@@ -43,8 +46,11 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 errors.Add($"The design mesh of plate {plate.Name} has no reinforcement.");
             else
             {
-                // The largest moments of each sign in each bar direction.
+                // The largest moments of each sign in each bar direction, and where and in which
+                // case each acts (null while no moment of that sign was found).
                 double topX = 0, bottomX = 0, topY = 0, bottomY = 0;
+                PlateCheckPoint topXAt = null, bottomXAt = null, topYAt = null, bottomYAt = null;
+                var corners = plate.Plate.CornerPoints;
                 bool any = false;
                 foreach (var rc in cases)
                 {
@@ -52,14 +58,34 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                     if (result == null)
                         continue;
                     any = true;
-                    foreach (var location in result.AllLocations)
+                    // The locations are the corners in order, then the centre.
+                    var locations = result.AllLocations;
+                    for (int i = 0; i < locations.Count; i++)
                     {
+                        var location = locations[i];
                         double mx = location[PlateLocalForce.MomentX], my = location[PlateLocalForce.MomentY];
                         double mxy = Math.Abs(location[PlateLocalForce.MomentXY]);
-                        topX = Math.Max(topX, mx + mxy);
-                        bottomX = Math.Min(bottomX, mx - mxy);
-                        topY = Math.Max(topY, my + mxy);
-                        bottomY = Math.Min(bottomY, my - mxy);
+                        IPoint3D at = i < corners.Count ? corners[i] : plate.Plate.Centroid;
+                        if (mx + mxy > topX)
+                        {
+                            topX = mx + mxy;
+                            topXAt = new PlateCheckPoint(at, rc);
+                        }
+                        if (mx - mxy < bottomX)
+                        {
+                            bottomX = mx - mxy;
+                            bottomXAt = new PlateCheckPoint(at, rc);
+                        }
+                        if (my + mxy > topY)
+                        {
+                            topY = my + mxy;
+                            topYAt = new PlateCheckPoint(at, rc);
+                        }
+                        if (my - mxy < bottomY)
+                        {
+                            bottomY = my - mxy;
+                            bottomYAt = new PlateCheckPoint(at, rc);
+                        }
                     }
                 }
                 if (!any)
@@ -72,29 +98,37 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                         var moments = layer.Positive == true ? new[] { layer.X ? topX : topY }
                                     : layer.Positive == false ? new[] { layer.X ? bottomX : bottomY }
                                     : new[] { layer.X ? topX : topY, layer.X ? bottomX : bottomY };
+                        var points = layer.Positive == true ? new[] { layer.X ? topXAt : topYAt }
+                                   : layer.Positive == false ? new[] { layer.X ? bottomXAt : bottomYAt }
+                                   : new[] { layer.X ? topXAt : topYAt, layer.X ? bottomXAt : bottomYAt };
                         double? need = 0;
                         double provided = 0;
-                        foreach (double mu in moments)
+                        PlateCheckPoint governing = null;
+                        for (int k = 0; k < moments.Length; k++)
                         {
+                            double mu = moments[k];
                             var flexure = ConcreteSlabUtility.Flexure(mu, layer.X, thickness, concrete.Fc, reinforcement);
                             provided = flexure.AsProvided;
                             if (flexure.AsFlexRequired == null)
                             {
                                 errors.Add($"Plate {plate.Name}: the moment {Unit.ShowWithUnit(mu, ETUnit.LINEAR_MOMENT_UNIT)} on the {layer.Title.Substring("Flexure ".Length)} is more than the slab can carry with tension steel that yields.");
                                 need = null;
+                                governing = points[k];
                                 break;
                             }
+                            if (governing == null || flexure.AsFlexRequired.Value > need.Value)
+                                governing = points[k] ?? governing;
                             need = Math.Max(need.Value, flexure.AsFlexRequired.Value);
                         }
                         if (need != null)
                             need = Math.Max(need.Value, ConcreteSlabUtility.MinimumSteel(parameters, layer.X, thickness, reinforcement.Fy, twoMats));
                         required.Add(new KeyValuePair<Tuple<bool?, bool>, double?>(Tuple.Create(layer.Positive, layer.X), need));
                         if (need == null)
-                            results.Add(new PlateCheckResult(layer.Title, new CheckUnity(0, ETUnit.AREA_SMALL_UNIT, "The steel required could not be found.", "As required / As provided")));
+                            results.Add(new PlateCheckResult(layer.Title, new CheckUnity(0, ETUnit.AREA_SMALL_UNIT, "The steel required could not be found.", "As required / As provided"), governing));
                         else
                             results.Add(new PlateCheckResult(layer.Title, provided > 0
                                 ? new CheckUnity(need.Value / provided, "As required / As provided")
-                                : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided")));
+                                : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided"), governing));
                     }
                 }
             }

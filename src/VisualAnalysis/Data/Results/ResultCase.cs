@@ -15,8 +15,9 @@ namespace IXRARIX.VisualAnalysis.Data.Results
     /// The results of one analysed case (a service case, combination, mode, time step, influence
     /// line or envelope): one result per model object, set by the analysis, with summaries and
     /// extremes computed from them. Result cases are recomputed, never written to project files.
+    /// The design checks record the result case they were made with (ICheckCase).
     /// </summary>
-    public class ResultCase
+    public class ResultCase : IXRARIX.Design.Results.ICheckCase
     {
         #region Constructor
 
@@ -64,6 +65,9 @@ namespace IXRARIX.VisualAnalysis.Data.Results
 
         /// <summary>The case that produced these results.</summary>
         public IResultParent Parent { get; }
+
+        /// <summary>The case that produced these results, as the design checks name it.</summary>
+        IBaseData IXRARIX.Design.Results.ICheckCase.Parent => (IBaseData)Parent;
 
         /// <summary>The unique name of the result case, shown everywhere it is listed.</summary>
         public string FullName { get; }

@@ -17,7 +17,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
     /// square to x (for a member along the vertical axis, y is global X, or global Y when X is
     /// vertical); z = x × y; Beta then turns y and z about x.
     /// </summary>
-    public class Member : StructureObject, System.ICloneable
+    public class Member : StructureObject, IVector3D, System.ICloneable
     {
         /// <summary>
         /// The usual end connections; Other is any other set of releases.
@@ -392,13 +392,14 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         public double Length => Node1 == null || Node2 == null ? 0 : Node1.DistanceTo(Node2);
 
         /// <summary>
-        /// The midpoint's coordinates.
+        /// The member as a vector: from Node1 to Node2 (its direction and length), as the views
+        /// draw and orient it.
         /// </summary>
-        public double X => (Node1.X + Node2.X) / 2;
+        public double X => Node2.X - Node1.X;
 
-        public double Y => (Node1.Y + Node2.Y) / 2;
+        public double Y => Node2.Y - Node1.Y;
 
-        public double Z => (Node1.Z + Node2.Z) / 2;
+        public double Z => Node2.Z - Node1.Z;
 
         public Point3D MidPoint() => PointAtRatio(0.5);
 
