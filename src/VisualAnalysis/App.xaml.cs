@@ -71,6 +71,8 @@ namespace IXRARIX.VisualAnalysis
                 StartUp.Close(); // Close the validation window
                 Controller.SetUI(VAValidationUI.Instance);
                 Controller.Startup(null);
+                // The files opened next look up sections in the shape database, which start-up reads in the background.
+                Controller.ShapesLoaded.Wait();
                 // Commands must be registered before RunValidation, which opens files through
                 // VAActions.Open.
                 VAActions.AddCommands();

@@ -1,3 +1,5 @@
+// Stand-in for the maker's separate ShapeBuilder program, which is not rebuilt: every hand-over is refused with a
+// message the callers show, and no shape comes back.
 using IXRARIX.Data.Shapes.Database;
 
 namespace IXRARIX.UI.Controls
