@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using static VisualAnalysis.Tests.Project.TextModels;
 using Xunit;
 
 namespace VisualAnalysis.Tests.Batch
@@ -15,23 +16,6 @@ namespace VisualAnalysis.Tests.Batch
         private readonly string mFolder = Directory.CreateTempSubdirectory("bat").FullName;
 
         public void Dispose() => Directory.Delete(mFolder, true);
-
-        private static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines) + Environment.NewLine;
-
-        /// <summary>
-        /// A W12X26 cantilever column 10 ft high (ft, kip): N1 fixed at the base, a 10 kip lateral
-        /// load at the top.
-        /// </summary>
-        private static readonly string Cantilever = Lines(
-            "Nodes", "Name\tX\tY\tZ\tSupport",
-            "N1\t0\t0\t0\tFixed", "N2\t0\t10\t0\tFree",
-            "",
-            "Members", "Name\tNode 1\tNode 2\tSection\tMaterial\tBeta\tAction",
-            "M1\tN1\tN2\tW12X26\tA992\t0\tNormal",
-            "",
-            "Service Cases", "Name\tSource", "L\tLive_Loads",
-            "",
-            "Node Loads", "Case\tNode\tType\tMagnitude", "L\tN2\tForceX\t10");
 
         /// <summary>Runs batch mode with these arguments; returns its exit code.</summary>
         private static int RunBatch(params string[] args)

@@ -7,6 +7,7 @@ using IXRARIX.Data.Shapes.Database;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Integration;
 using IXRARIX.VisualAnalysis.Data.Loads;
+using static VisualAnalysis.Tests.Project.TextModels;
 using Xunit;
 
 namespace VisualAnalysis.Tests.Data
@@ -22,8 +23,6 @@ namespace VisualAnalysis.Tests.Data
         }
 
         public void Dispose() => Directory.Delete(mFolder, true);
-
-        private static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines) + Environment.NewLine;
 
         /// <summary>
         /// Nodes in ft, members, a plate, a service case, loads and a custom combination, as the

@@ -20,6 +20,7 @@ using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
 using IXRARIX.VisualAnalysis.Validation;
 using VisualAnalysis.Tests.Project;
+using static VisualAnalysis.Tests.Project.TextModels;
 using Xunit;
 
 namespace VisualAnalysis.Tests.Validation
@@ -45,23 +46,6 @@ namespace VisualAnalysis.Tests.Validation
             VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
             Directory.Delete(mFolder, true);
         }
-
-        private static string Lines(params string[] lines) => string.Join(Environment.NewLine, lines) + Environment.NewLine;
-
-        /// <summary>
-        /// A W12X26 cantilever column 10 ft high (ft, kip): N1 fixed at the base, a 10 kip lateral
-        /// load at the top, so the base reaction FX is -10 kip.
-        /// </summary>
-        private static readonly string Cantilever = Lines(
-            "Nodes", "Name\tX\tY\tZ\tSupport",
-            "N1\t0\t0\t0\tFixed", "N2\t0\t10\t0\tFree",
-            "",
-            "Members", "Name\tNode 1\tNode 2\tSection\tMaterial\tBeta\tAction",
-            "M1\tN1\tN2\tW12X26\tA992\t0\tNormal",
-            "",
-            "Service Cases", "Name\tSource", "L\tLive_Loads",
-            "",
-            "Node Loads", "Case\tNode\tType\tMagnitude", "L\tN2\tForceX\t10");
 
         /// <summary>
         /// Builds the cantilever through the text import and writes it as a .vap the way the
