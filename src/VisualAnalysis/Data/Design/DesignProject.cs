@@ -282,13 +282,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         /// </summary>
         public void ReplaceGroup(DesignGroup original, DesignGroup replacement)
         {
-            int index = mGroups.IndexOf(original);
-            if (index < 0)
-                return;
-            mGroups[index] = replacement;
-            foreach (var group in mGroups.Where(g => g != replacement))
-                foreach (var member in replacement)
-                    group.Remove(member);
+            Replace(mGroups, original, replacement, (DesignGroup g, DesignMember m) => g.Remove(m));
         }
 
         /// <summary>
@@ -296,9 +290,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         /// </summary>
         public void RemoveFromGroups(IEnumerable<DesignMember> members)
         {
-            foreach (var member in members.ToList())
-                foreach (var group in mGroups)
-                    group.Remove(member);
+            RemoveFrom(mGroups, members, (g, m) => g.Remove(m));
         }
 
         public void AddMesh(DesignMesh mesh)
@@ -311,20 +303,12 @@ namespace IXRARIX.VisualAnalysis.Data.Design
 
         public void ReplaceMesh(DesignMesh original, DesignMesh replacement)
         {
-            int index = mMeshes.IndexOf(original);
-            if (index < 0)
-                return;
-            mMeshes[index] = replacement;
-            foreach (var mesh in mMeshes.Where(m => m != replacement))
-                foreach (var plate in replacement)
-                    mesh.Remove(plate);
+            Replace(mMeshes, original, replacement, (DesignMesh m, DesignPlate p) => m.Remove(p));
         }
 
         public void RemoveFromMeshes(IEnumerable<DesignPlate> plates)
         {
-            foreach (var plate in plates.ToList())
-                foreach (var mesh in mMeshes)
-                    mesh.Remove(plate);
+            RemoveFrom(mMeshes, plates, (m, p) => m.Remove(p));
         }
 
         public void AddConnectionGroup(ConnectionGroup group)
@@ -337,20 +321,35 @@ namespace IXRARIX.VisualAnalysis.Data.Design
 
         public void ReplaceConnectionGroup(ConnectionGroup original, ConnectionGroup replacement)
         {
-            int index = mConnectionGroups.IndexOf(original);
-            if (index < 0)
-                return;
-            mConnectionGroups[index] = replacement;
-            foreach (var group in mConnectionGroups.Where(g => g != replacement))
-                foreach (var connection in replacement)
-                    group.Remove(connection);
+            Replace(mConnectionGroups, original, replacement, (ConnectionGroup g, Connection c) => g.Remove(c));
         }
 
         public void RemoveFromConnectionGroups(IEnumerable<Connection> connections)
         {
-            foreach (var connection in connections.ToList())
-                foreach (var group in mConnectionGroups)
-                    group.Remove(connection);
+            RemoveFrom(mConnectionGroups, connections, (g, c) => g.Remove(c));
+        }
+
+        /// <summary>
+        /// Puts the replacement in the place of the original, and takes its items out of the
+        /// other groups, as an item is in one group at most.
+        /// </summary>
+        private static void Replace<TGroup, TItem>(List<TGroup> groups, TGroup original, TGroup replacement, Func<TGroup, TItem, bool> remove)
+            where TGroup : class, IEnumerable<TItem>
+        {
+            int index = groups.IndexOf(original);
+            if (index < 0)
+                return;
+            groups[index] = replacement;
+            foreach (var group in groups.Where(g => g != replacement))
+                foreach (var item in replacement)
+                    remove(group, item);
+        }
+
+        private static void RemoveFrom<TGroup, TItem>(List<TGroup> groups, IEnumerable<TItem> items, Func<TGroup, TItem, bool> remove)
+        {
+            foreach (var item in items.ToList())
+                foreach (var group in groups)
+                    remove(group, item);
         }
 
         #endregion
