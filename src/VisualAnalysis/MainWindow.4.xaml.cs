@@ -449,6 +449,11 @@ namespace IXRARIX.VisualAnalysis
 
         #endregion
 
+        private Task LetUIClose()
+        {
+            return Task.Delay(150);
+        }
+
         /// <summary>
         /// Walks up the visual tree recursively until it finds a Window. It returns null when the
         /// top of the tree is reached without one, including for elements that are not in any

@@ -51,30 +51,6 @@ namespace IXRARIX.VisualAnalysis
 			VA.Controller.DesignConnectionGroup(cgTemp.First());
 		}
 		// ON-SCREEN CONTROLS #############################################################################################################################
-		public async Task LetUIClose()
-		{
-			Window window = new Window();
-			window.Width = 50;
-			window.Height = 50;
-			window.Show();
-			bool forward = false;
-			DateTime until = DateTime.Now.AddMilliseconds(150); // the slip mended: the old loop never ended (MainWindow.4 waited 150 ms)
-			while (DateTime.Now < until)
-			{
-				await Task.Delay(2);
-				if(forward)
-				{
-					window.Left = window.Left - 5;
-					forward = window.Left > 1;
-					continue;
-				}
-				window.Left = window.Left + 5;
-				forward = window.Left > 2400; ;
-
-
-			}
-			window.Close();
-		}
 		private async void ExportQuickFooting(object sender, RoutedEventArgs e)
 		{
 

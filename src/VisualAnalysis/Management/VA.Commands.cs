@@ -49,21 +49,17 @@ namespace IXRARIX.VisualAnalysis.Management
         #region Connection and footing design (outside programs)
 
         /// <summary>
-        /// The message shown when a design is handed to one of the maker's separate programs,
-        /// which are not part of this build.
-        /// </summary>
-        private const string kOutsideProgramMessage =
-            "{0} is a separate program that is not available in this installation, so no {1} design was made.";
-
-        /// <summary>
         /// Hands the selected connection groups to VAConnect for design and returns the designed
-        /// groups paired with the originals. VAConnect is a separate program that is not part of
-        /// this build: the user is told so and no design comes back.
+        /// groups paired with the originals. Each group goes the way the Design command sends it
+        /// (<see cref="VAProject.DesignCxnGroup"/>), whose messages the user is shown.
         /// </summary>
         public ModificationSet<ConnectionGroup> VAConnectConnect()
         {
             Log.Information("Design with VAConnect");
-            mUI.BroadcastMessage(kOutsideProgramMessage, "VAConnect", "connection");
+            foreach (var group in mCurrentProject.Design.ConnectionGroups.Where(g => g.IsSelected).ToList())
+            {
+                mCurrentProject.DesignCxnGroup(group, s => mUI.BroadcastMessage(s));
+            }
             return new ModificationSet<ConnectionGroup>();
         }
 
@@ -81,15 +77,23 @@ namespace IXRARIX.VisualAnalysis.Management
         }
 
         /// <summary>
-        /// Hands the footings, pier shafts and mats to QuickFooting for design. QuickFooting is a
-        /// separate program that is not part of this build: the user is told so, and the
-        /// foundations stay as they are.
+        /// Hands the footings, pier shafts and mats to QuickFooting for design, each with the
+        /// number of result cases whose reactions go with it; the user is shown why any of them
+        /// was not designed.
         /// </summary>
         public void QuickFootingDesign(IEnumerable<Foundation> footings, IEnumerable<Foundation> pierShafts, IEnumerable<Foundation> mats)
         {
-            var count = (footings?.Count() ?? 0) + (pierShafts?.Count() ?? 0) + (mats?.Count() ?? 0);
-            Log.Information($"Design {count} foundation(s) with QuickFooting");
-            mUI.BroadcastMessage(kOutsideProgramMessage, "QuickFooting", count == 1 ? "foundation" : $"foundation ({count} objects)");
+            var foundations = new[] { footings, pierShafts, mats }.Where(f => f != null).SelectMany(f => f).ToList();
+            Log.Information($"Design {foundations.Count} foundation(s) with QuickFooting");
+            foreach (var foundation in foundations)
+            {
+                string error = IXRARIX.QuickFooting.FootingDesigner.Design(CurrentFileName ?? "Unsaved", foundation.Name,
+                    foundation.NetArea, foundation.Thickness, mCurrentProject.Results.Count);
+                if (error != null)
+                {
+                    mUI.BroadcastMessage(error);
+                }
+            }
         }
 
         #endregion
