@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
@@ -14,8 +15,9 @@ namespace IXRARIX.VisualAnalysis.Data
     /// Writes the model and its loads as text tables, the format <see cref="TextImport"/> reads
     /// (clipboard copy to a spreadsheet and back, and batch input). Each table is a title line,
     /// a line of column names and one line a row, the cells separated by tabs; a blank line ends
-    /// the table. Tables: Nodes, Members, Springs, Plates, Service Cases, Node Loads, Member Loads,
-    /// Plate Loads and Custom Combinations (a name followed by factor and service case pairs).
+    /// the table. Tables: Nodes, Members, Springs, Plates, Service Cases (with their self weight),
+    /// Node Loads, Member Loads, Plate Loads and Custom Combinations (a name followed by factor and
+    /// service case pairs).
     /// Numbers are in the current unit style; with units, each number is followed by its unit
     /// ("12 ft"), which the import then reads whatever the current style is.
     /// </summary>
@@ -35,7 +37,7 @@ namespace IXRARIX.VisualAnalysis.Data
         internal static readonly string[] MemberColumns = { "Name", "Node 1", "Node 2", "Section", "Material", "Beta", "Action" };
         internal static readonly string[] SpringColumns = { "Name", "Node", "Direction X", "Direction Y", "Direction Z", "Stiffness", "Type", "Action" };
         internal static readonly string[] PlateColumns = { "Name", "Node 1", "Node 2", "Node 3", "Node 4", "Thickness", "Material", "Membrane Only" };
-        internal static readonly string[] ServiceCaseColumns = { "Name", "Source" };
+        internal static readonly string[] ServiceCaseColumns = { "Name", "Source", "Self Weight", "Self Weight X", "Self Weight Y", "Self Weight Z" };
         internal static readonly string[] NodeLoadColumns = { "Case", "Node", "Type", "Magnitude" };
         internal static readonly string[] MemberLoadColumns = { "Case", "Member", "Type", "Direction", "Start Magnitude", "End Magnitude", "Start Offset", "End Offset", "Full Length", "Projected" };
         internal static readonly string[] PlateLoadColumns = { "Case", "Plate", "Type", "Value 1", "Value 2", "Value 3", "Value 4" };
@@ -153,7 +155,10 @@ namespace IXRARIX.VisualAnalysis.Data
                 .Concat(combinations.SelectMany(c => c.CasesAndFactors.Keys)).Distinct().ToList();
             if (usedCases.Any())
             {
-                tables.Add(Table(ServiceCasesTitle, ServiceCaseColumns, usedCases.Select(c => new[] { c.Name, c.LoadSource.ToString() })));
+                // The self weight's custom factors are written only for a case that uses them.
+                tables.Add(Table(ServiceCasesTitle, ServiceCaseColumns, usedCases.Select(c =>
+                    new[] { c.Name, c.LoadSource.ToString(), c.SelfWeightType.ToString() }.Concat(Enum.GetValues<Cartesian>().Select(a =>
+                        c.SelfWeightType == ServiceCase.SelfWeight.CustomFactors ? Plain(c.SelfWeightFactor(a, model.VerticalAxis)) : "")).ToArray())));
             }
             if (nodeLoads.Any())
             {

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Materials;
@@ -541,7 +542,12 @@ namespace IXRARIX.VisualAnalysis.Data
             if (mLoads.ServiceCases.Any(c => c.Name == name))
                 throw new FormatException($"the service case {name} is given twice.");
             var source = row.Enum("Source", LoadSource.Dead_Loads);
-            mLoads.AddServiceCase(new ServiceCase(name, source, false, true, false));
+            var serviceCase = new ServiceCase(name, source, false, true, false);
+            // Without the Self Weight column (older tables) the case keeps its source's default.
+            serviceCase.SelfWeightType = row.Enum("Self Weight", serviceCase.SelfWeightType);
+            foreach (var axis in Enum.GetValues<Cartesian>())
+                serviceCase.SelfWeightFactor(row.Number("Self Weight " + axis, 0), axis);
+            mLoads.AddServiceCase(serviceCase);
             Count("service cases");
         }
 

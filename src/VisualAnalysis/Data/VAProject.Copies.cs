@@ -312,7 +312,8 @@ namespace IXRARIX.VisualAnalysis.Data
         /// <summary>
         /// Adds another project's model and its loads to this one: objects whose names are taken
         /// get new names, and the loads go into this project's load cases of the same names (made
-        /// when missing). The progress may be null.
+        /// when missing); its other cases are taken as <see cref="MergeCases"/> says. The progress
+        /// may be null.
         /// </summary>
         public Change AddProject(IReadOnlyVAProject newProject, CancelTaskProgress progress)
         {
@@ -323,8 +324,7 @@ namespace IXRARIX.VisualAnalysis.Data
         /// Merges another project (an import) into this one like <see cref="AddProject(IReadOnlyVAProject, CancelTaskProgress)"/>,
         /// except that an imported node, member, cable, plate or spring named like an existing object
         /// of its kind is that object: it takes the imported values, and imported loads on it land
-        /// on it. An imported custom combination is added, or, named like an existing custom
-        /// combination, gives it its factors.
+        /// on it.
         /// </summary>
         public Change MergeProject(IReadOnlyVAProject importProject, CancelTaskProgress progress)
         {
@@ -353,10 +353,7 @@ namespace IXRARIX.VisualAnalysis.Data
                         change.Add(newCase);
                     }
                 }
-                if (byName)
-                {
-                    MergeCombinations(loads.FactoredCombinations, change);
-                }
+                MergeCases(loads, change);
                 CopyLoads(loads.Loads, map, l => mLoadManager.FindCase(l.LoadCase?.Name), change);
             }
             return change.IsEmpty ? Refuse("Everything in the project to add is already in this one.") : Done(change);
@@ -366,10 +363,13 @@ namespace IXRARIX.VisualAnalysis.Data
         /// Takes the imported custom combinations, their factors naming this project's service cases
         /// of the same names: one named like a custom combination here replaces its factors, the
         /// others are added. A name taken by a case of another kind (or a code combination) is left.
+        /// Then the imported mode-shape, response-spectrum and time-history cases whose names are
+        /// free here are added, a response case using this project's mode-shape case and spectrum of
+        /// its names (the spectrum added when missing); time-history loads follow with the loads.
         /// </summary>
-        private void MergeCombinations(IEnumerable<FactoredCombination> imported, Change change)
+        private void MergeCases(LoadManager imported, Change change)
         {
-            foreach (var combination in imported.Where(c => c.IsCustom))
+            foreach (var combination in imported.FactoredCombinations.Where(c => c.IsCustom))
             {
                 var template = new FactoredCombination(combination);
                 template.CasesAndFactors.Clear();
@@ -391,6 +391,22 @@ namespace IXRARIX.VisualAnalysis.Data
                     mLoadManager.ModifyCombination(old, template);
                     change.Modify(old);
                 }
+            }
+            foreach (var other in imported.ModeShapeCases.Cast<LoadCase>().Concat(imported.ResponseCases).Concat(imported.TimeHistoryCases))
+            {
+                if (mLoadManager.FindCase(other.Name) != null)
+                    continue;
+                var copy = (LoadCase)other.Clone();
+                if (copy is ResponseCase response)
+                {
+                    response.ModeShapeCase = mLoadManager.ModeShapeCases.FirstOrDefault(m => m.Name == response.ModeShapeCase?.Name);
+                    response.Spectrum = mLoadManager.CurrentSpectra.FirstOrDefault(s => s.Name == response.Spectrum?.Name) ?? response.Spectrum;
+                    if (response.Spectrum != null && !mLoadManager.CurrentSpectra.Contains(response.Spectrum))
+                        mLoadManager.AddSpectrum(response.Spectrum);
+                }
+                copy.ID = 0;
+                mLoadManager.AddCase(copy);
+                change.Add(copy);
             }
         }
     }

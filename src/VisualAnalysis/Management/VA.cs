@@ -503,12 +503,14 @@ of data, including:
         private Change InternalImportVAP(string filePath)
         {
             var project = VAProject.GetMergeProject();
-            // The reader is never disposed here, so the file stays open until the stream is
-            // collected.
-            var stream = new BinaryReader(new FileStream(filePath, FileMode.Open));
-            // The layout flag is discarded because an imported project's layout is not applied to
-            // the current window.
-            var error = ReadProject(stream, filePath, project, out var warning, out _ );
+            string error, warning;
+            // The reader is disposed once the file is read, so the file is closed before the merge.
+            using (var stream = new BinaryReader(new FileStream(filePath, FileMode.Open)))
+            {
+                // The layout flag is discarded because an imported project's layout is not applied to
+                // the current window.
+                error = ReadProject(stream, filePath, project, out warning, out _ );
+            }
             if(error != null)
             {
                 return new Change(ChangeType.Data, error);

@@ -100,6 +100,21 @@ namespace VisualAnalysis.Tests.Dialogs
         }
 
         [Fact]
+        public void SpringDialogGivesEachNodeItsOwnSpringOnANewProject()
+        {
+            C.AddNode(0, 0, 0);
+            C.AddNode(120, 0, 0);
+
+            // As the dialog takes a template for each node and its OK adds them.
+            var springs = Model.Nodes.Select(n => { var s = Model.NextSpringTemplate; s.Node = n; return s; }).ToList();
+            Assert.True(C.AddSprings(springs));
+
+            Assert.Equal(2, Model.Springs.Count);
+            Assert.NotSame(Model.Springs[0], Model.Springs[1]);
+            Assert.Equal(Model.Nodes, Model.Springs.Select(s => s.Node));
+        }
+
+        [Fact]
         public void ModelIsRenamedWithPrefixesAndAClashWithAKeptNameIsRefused()
         {
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(120, 0, 0), false));

@@ -171,6 +171,61 @@ namespace VisualAnalysis.Tests.Project
         }
 
         [Fact]
+        public void MergedFileBringsItsCustomCombinationAndModeShapeCase()
+        {
+            BuildFrameAndPlate();
+            var dead = AddCase("Dead", LoadSource.Dead_Loads);
+            var combo = new FactoredCombination("1.4D", null, CombinationType.Strength, false, true, false);
+            combo.AddServiceCase(dead, 1.4);
+            Assert.True(C.AddCustomCombination(combo));
+            Assert.True(C.AddModeShapeCase(new ModeShapeCase("Modes", 3, "Dead", Cartesian.Y, 0)));
+            WriteProjectFile();
+            C.CloseProject(ProjectFile.CloseOption.Discard);
+            C.NewProject();
+
+            Assert.True(C.ImportVAP(mPath));
+
+            var manager = C.Project.LoadManager;
+            var merged = manager.FactoredCombinations.Single(f => f.Name == "1.4D");
+            Assert.Same(manager.ServiceCases.Single(s => s.Name == "Dead"), merged.CasesAndFactors.Single().Key);
+            Assert.Single(manager.ModeShapeCases, m => m.Name == "Modes");
+        }
+
+        [Fact]
+        public void MergedFileCanBeOpenedForWritingRightAfterTheMerge()
+        {
+            BuildFrameAndPlate();
+            WriteProjectFile();
+            C.CloseProject(ProjectFile.CloseOption.Discard);
+            C.NewProject();
+
+            Assert.True(C.ImportVAP(mPath));
+
+            using (File.Open(mPath, FileMode.Open, FileAccess.Write, FileShare.None)) { }
+        }
+
+        [Fact]
+        public void TextRoundTripKeepsEachCaseSelfWeight()
+        {
+            Assert.True(C.AddServiceCase(new ServiceCase("D", LoadSource.Dead_Loads, true, true, false)));
+            Assert.True(C.AddServiceCase(new ServiceCase("L", LoadSource.Live_Loads, false, true, false) { SelfWeightType = ServiceCase.SelfWeight.VerticalDirection }));
+            var combo = new FactoredCombination("D+L", null, CombinationType.Strength, false, true, false);
+            foreach (var serviceCase in C.Project.LoadManager.ServiceCases)
+                combo.AddServiceCase(serviceCase, 1.0);
+            Assert.True(C.AddCustomCombination(combo));
+            Assert.True(C.ExportProjectAsText(new TextExport.Options(false, false, false, false, false, null, false, false, false, true, false), out var text));
+            C.CloseProject(ProjectFile.CloseOption.Discard);
+            C.NewProject();
+
+            // As the clipboard import dialog reads the text and merges it.
+            Assert.True(C.MergeProject(new TextImport(text, C.Project, null).Project));
+
+            var cases = C.Project.LoadManager.ServiceCases;
+            Assert.Equal(ServiceCase.SelfWeight.Exclude, cases.Single(c => c.Name == "D").SelfWeightType);
+            Assert.Equal(ServiceCase.SelfWeight.VerticalDirection, cases.Single(c => c.Name == "L").SelfWeightType);
+        }
+
+        [Fact]
         public void CommandsRefuseAMemberBetweenCoincidentPointsAndADuplicateCaseName()
         {
             Assert.False(C.AddMember(new Point3D(10, 10, 10), new Point3D(10, 10, 10), false));

@@ -68,7 +68,11 @@ namespace IXRARIX.VisualAnalysis.Data.Loads
 
         public double ZScale => mZScale;
 
-        public ResponseSpectrum Spectrum => mSpectrum;
+        public ResponseSpectrum Spectrum
+        {
+            get => mSpectrum;
+            internal set => mSpectrum = value;
+        }
 
         public ResponseAnalysisMethod ResponseMethod => mResponseMethod;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
@@ -97,7 +98,19 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 
         public Plate NextPlateTemplate { get; set; }
 
-        public Spring NextSpringTemplate { get; set; }
+        private Spring mNextSpringTemplate;
+
+        /// <summary>
+        /// A fresh spring on each read, so that no two new springs share one: a copy of the stored
+        /// template when there is one, else a translational spring of 100 kip/in along the vertical
+        /// axis. Setting it stores the template.
+        /// </summary>
+        public Spring NextSpringTemplate
+        {
+            get => mNextSpringTemplate != null ? new Spring(mNextSpringTemplate)
+                : new Spring(string.Empty, null, Vector3D.GlobalVector(VerticalAxis), 100.0, DOFType.Translational, false, OneWayAction.Normal);
+            set => mNextSpringTemplate = value;
+        }
 
         #region Collections
 
@@ -559,8 +572,8 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
             NextMemberTemplate?.Write(stream, this);
             stream.Write(NextPlateTemplate != null);
             NextPlateTemplate?.Write(stream, this);
-            stream.Write(NextSpringTemplate != null);
-            NextSpringTemplate?.Write(stream, this);
+            stream.Write(mNextSpringTemplate != null);
+            mNextSpringTemplate?.Write(stream, this);
             stream.Write(mVersion);
         }
 
