@@ -8,9 +8,9 @@ namespace IXRARIX.FEA.Model
     /// The elastic catenary: a cable of unstressed length L0, axial stiffness EA and weight w per
     /// unstressed length hanging between two end points. In the vertical plane of the chord, with
     /// s the unstressed length from end 1, H the (constant) horizontal tension and V the upward
-    /// tension component at end 1 (Irvine):
+    /// force of end 1's support on the cable (Irvine, y up):
     /// x(s) = H s/EA + (H/w)[asinh(V/H) − asinh((V − w s)/H)],
-    /// y(s) = (V s − w s²/2)/EA + (H/w)[√(1 + (V/H)²) − √(1 + ((V − w s)/H)²)].
+    /// y(s) = (w s²/2 − V s)/EA + (H/w)[√(1 + ((V − w s)/H)²) − √(1 + (V/H)²)].
     /// Solve finds H and V that put the cable's end at the chord's span and rise (Newton on the
     /// analytic flexibility); the vertical is global Y unless a direction is given.
     /// </summary>
@@ -57,8 +57,9 @@ namespace IXRARIX.FEA.Model
         }
 
         /// <summary>
-        /// A solved cable: the horizontal tension, the upward tension component at end 1, the
-        /// span and rise of the chord and the unit horizontal direction from end 1 toward end 2.
+        /// A solved cable: the horizontal tension, the vertical tension at end 1 (up on its
+        /// support), the span and rise of the chord and the unit horizontal direction from end 1
+        /// toward end 2.
         /// A slack weightless cable has zero tension.
         /// </summary>
         public class Results
@@ -79,7 +80,7 @@ namespace IXRARIX.FEA.Model
             /// <summary>H, the horizontal component of the tension (the same all along).</summary>
             public double HorizontalTension { get; }
 
-            /// <summary>V, the upward component of the tension at end 1.</summary>
+            /// <summary>V, the vertical component of the tension at end 1 (the upward force of its support).</summary>
             public double VerticalTension { get; }
 
             public double Span { get; }
@@ -113,7 +114,7 @@ namespace IXRARIX.FEA.Model
                         f[i] = l > 0 ? (end == 1 ? 1 : -1) * HorizontalTension * c[i] / l : 0;
                     return f;
                 }
-                double vertical = end == 1 ? VerticalTension : -(VerticalTension - Input.Weight * Input.UnstressedLength);
+                double vertical = end == 1 ? -VerticalTension : VerticalTension - Input.Weight * Input.UnstressedLength;
                 double horizontal = end == 1 ? HorizontalTension : -HorizontalTension;
                 for (int i = 0; i < 3; i++)
                     f[i] = horizontal * Horizontal[i] + vertical * up[i];
@@ -135,7 +136,7 @@ namespace IXRARIX.FEA.Model
                     return new Point3D(c.Start.X + t * (c.End.X - c.Start.X), c.Start.Y + t * (c.End.Y - c.Start.Y), c.Start.Z + t * (c.End.Z - c.Start.Z));
                 }
                 Shape(s, HorizontalTension, VerticalTension, c.Weight, c.AxialStiffness, out x, out y);
-                slope = Math.Atan2(VerticalTension - c.Weight * s, HorizontalTension);
+                slope = Math.Atan2(c.Weight * s - VerticalTension, HorizontalTension);
                 double[] up = c.Up;
                 return new Point3D(c.Start.X + x * Horizontal[0] + y * up[0], c.Start.Y + x * Horizontal[1] + y * up[1], c.Start.Z + x * Horizontal[2] + y * up[2]);
             }
@@ -206,7 +207,7 @@ namespace IXRARIX.FEA.Model
             double ratio = (l0 * l0 - rise * rise) / (span * span);
             double lambda = ratio > 1 ? Math.Sqrt(3 * (ratio - 1)) : 0.2;
             double h = Math.Max(Math.Abs(w * span / (2 * lambda)), ea * Math.Max(0, chord - l0) / l0 * span / chord);
-            double v = h * rise / span + w * l0 / 2;
+            double v = w * l0 / 2 - h * rise / span;
             double scale = Math.Max(span, Math.Abs(rise)) + l0;
             for (int iteration = 0; iteration < 200; iteration++)
             {
@@ -235,7 +236,7 @@ namespace IXRARIX.FEA.Model
         {
             double vb = v - w * s;
             x = h * s / ea + h / w * (Asinh(v / h) - Asinh(vb / h));
-            y = (v * s - w * s * s / 2) / ea + h / w * (Math.Sqrt(1 + v * v / (h * h)) - Math.Sqrt(1 + vb * vb / (h * h)));
+            y = (w * s * s / 2 - v * s) / ea + h / w * (Math.Sqrt(1 + vb * vb / (h * h)) - Math.Sqrt(1 + v * v / (h * h)));
         }
 
         /// <summary>The derivatives of the end position (x, y) with respect to H and V.</summary>
@@ -245,8 +246,8 @@ namespace IXRARIX.FEA.Model
             double ta = Math.Sqrt(h * h + v * v), tb = Math.Sqrt(h * h + vb * vb);
             fxh = l0 / ea + (Asinh(v / h) - Asinh(vb / h)) / w - (v / ta - vb / tb) / w;
             fxv = (h / ta - h / tb) / w;
-            fyh = fxv;
-            fyv = l0 / ea + (v / ta - vb / tb) / w;
+            fyh = -fxv;
+            fyv = -l0 / ea - (v / ta - vb / tb) / w;
         }
 
         private static double[] Perpendicular(double[] up)

@@ -22,10 +22,10 @@ namespace IXRARIX.VisualAnalysis.Data
     /// The analysis pipeline: after each change of the model (and on RestartAllWork) the project
     /// runs, on a worker task, the model check, the meshing of the areas, the member meshing
     /// (crossings and intermediate nodes), the load generation, the linear static analysis of the
-    /// service cases (combinations and envelopes by superposition), the result check and the
-    /// design checks. Each stage sets its TaskInfo and reports its end through the ThreadDone
-    /// callback with a change of its ChangeType. A new change cancels the running pipeline and
-    /// starts it again.
+    /// service cases (combinations and envelopes by superposition), the result check, the
+    /// automatic design groups and meshes and the design checks. Each stage sets its TaskInfo and
+    /// reports its end through the ThreadDone callback with a change of its ChangeType. A new
+    /// change cancels the running pipeline and starts it again.
     /// </summary>
     public partial class VAProject
     {
@@ -280,7 +280,10 @@ namespace IXRARIX.VisualAnalysis.Data
                 // 6. Result check.
                 RunResultCheck(cancel, triple);
 
-                // 7. Design checks of the design groups.
+                // 7. Automatic design groups and meshes.
+                RunAutoGrouping(cancel);
+
+                // 8. Design checks of the design groups.
                 RunDesignChecks(cancel, triple);
             }
             catch (OperationCanceledException)
@@ -608,6 +611,35 @@ namespace IXRARIX.VisualAnalysis.Data
                 triple.CheckerTask.Reset();
             }
             Report(cancel, new Change(ChangeType.ResultCheckDone));
+        }
+
+        /// <summary>
+        /// Groups the ungrouped members and meshes the ungrouped plates for design when the
+        /// criteria ask for it (AutoGroupMembers, AutoGroupPlates), and sets the infos of both.
+        /// </summary>
+        private void RunAutoGrouping(CancellationToken cancel)
+        {
+            var change = new Change(ChangeType.Design) { IsAutoGroup = true };
+            TaskInfo Group(bool on, string what, Func<IEnumerable<BaseData>> make)
+            {
+                if (!on)
+                    return new TaskInfo(new[] { $"Automatic grouping of {what} is off." });
+                try
+                {
+                    change.Add(make());
+                    return new TaskInfo((IEnumerable<string>)null);
+                }
+                catch (Exception e)
+                {
+                    return new TaskInfo(new PipelineError($"The {what} could not be grouped.", new[] { e.Message }));
+                }
+            }
+            if (Commit(cancel, () =>
+            {
+                AGMembersInfo = Group(mCriteria.AutoGroupMembers, "members", GroupUngroupedMembers);
+                AGPlatesInfo = Group(mCriteria.AutoGroupPlates, "plates", MeshUngroupedPlates);
+            }))
+                Report(cancel, change);
         }
 
         /// <summary>

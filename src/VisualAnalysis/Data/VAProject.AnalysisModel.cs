@@ -253,7 +253,8 @@ namespace IXRARIX.VisualAnalysis.Data
                 AddMember(build, member, truss);
             }
 
-            // Cables: two-force (truss) members for now.
+            // Cables: two-force (truss) members; the nonlinear pass solves them as catenaries unless
+            // the criteria neglect it.
             foreach (var cable in mModel.Cables)
             {
                 if (cable.Node1 == null || cable.Node2 == null || cable.StraightLength <= build.Tolerance)
@@ -265,7 +266,8 @@ namespace IXRARIX.VisualAnalysis.Data
                 e.A = cable.Area;
                 e.Density = cable.Material?.Gamma ?? 0;
                 build.Cables[cable] = e;
-                build.Warn("Cables are analyzed as straight two-force members (no sag).");
+                if (mCriteria.NeglectNonLinear)
+                    build.Warn("Cables are analyzed as straight two-force members (no sag).");
             }
 
             // Plates: the model's and the meshed ones.

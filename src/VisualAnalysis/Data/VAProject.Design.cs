@@ -7,6 +7,7 @@ using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Data.Loads;
+using IXRARIX.VisualAnalysis.Data.Meshing;
 
 namespace IXRARIX.VisualAnalysis.Data
 {
@@ -145,6 +146,18 @@ namespace IXRARIX.VisualAnalysis.Data
         /// </summary>
         public Change AddGroups()
         {
+            var added = GroupUngroupedMembers();
+            if (added.Count == 0)
+                return Refuse("No ungrouped member has a design type that fits it.");
+            return DesignChange(added, null);
+        }
+
+        /// <summary>
+        /// The groups AddGroups makes (also the automatic grouping of the pipeline): one for each
+        /// ungrouped member that a design type fits.
+        /// </summary>
+        private List<DesignGroup> GroupUngroupedMembers()
+        {
             var added = new List<DesignGroup>();
             var criteria = DesignCriteria();
             foreach (var member in mDesign.DesignMembers.Where(m => mDesign.FindGroup(m) == null).ToList())
@@ -156,9 +169,7 @@ namespace IXRARIX.VisualAnalysis.Data
                 mDesign.AddGroup(group);
                 added.Add(group);
             }
-            if (added.Count == 0)
-                return Refuse("No ungrouped member has a design type that fits it.");
-            return DesignChange(added, null);
+            return added;
         }
 
         public Change AddToGroup(DesignGroup group, IEnumerable<DesignMember> toAdd)
@@ -237,6 +248,23 @@ namespace IXRARIX.VisualAnalysis.Data
             var mesh = new DesignMesh(name.Trim(), new ConcreteSlabParameterBuilder(mCriteria.MetricRebarSizes), list, areaID);
             mDesign.AddMesh(mesh);
             return DesignChange(new[] { mesh }, null);
+        }
+
+        /// <summary>
+        /// The automatic grouping of the pipeline: a design mesh for the ungrouped concrete plates
+        /// of each meshed area and for those of each thickness among the other plates.
+        /// </summary>
+        private List<DesignMesh> MeshUngroupedPlates()
+        {
+            var added = new List<DesignMesh>();
+            var ungrouped = mDesign.DesignPlates.Where(p => mDesign.FindMesh(p) == null && p.Plate.Material?.IsConcrete() == true);
+            foreach (var plates in ungrouped.GroupBy(p => ((p.Plate as MeshedPlate)?.AreaID, p.Plate.Thickness)).ToList())
+            {
+                var mesh = new DesignMesh(mDesign.NextPlateMeshName(), new ConcreteSlabParameterBuilder(mCriteria.MetricRebarSizes), plates, plates.Key.AreaID);
+                mDesign.AddMesh(mesh);
+                added.Add(mesh);
+            }
+            return added;
         }
 
         public Change AddToMesh(DesignMesh mesh, IEnumerable<DesignPlate> toAdd)

@@ -117,5 +117,35 @@ namespace VisualAnalysis.Tests.Analysis
             Assert.Equal(sag, (end - mid) / w, 0.01 * sag);
             Assert.Equal(sag, cable.SagLength(out _), 0.01 * sag);
         }
+
+        [Fact]
+        public void InclinedCableHangsBelowItsChordAndPullsItsSupportsDown()
+        {
+            const double S = 400, R = 100;
+            Assert.True(C.AddCable(new Point3D(0, 0, 0), new Point3D(S, R, 0)));
+            var cable = Model.Cables.Single();
+            double l0 = 1.05 * Math.Sqrt(S * S + R * R);
+            Assert.True(C.ModifyCables(ModificationSet.Create(cable, new Cable(cable) { CatenaryLength = l0 })));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Fixed);
+            Support(NodeAt(S, R, 0), SupportDOFs.Fixed);
+            AddCase("Weight", LoadSource.Dead_Loads);
+
+            Analyze();
+            var rc = Case("Weight");
+            var result = rc.CableResults.Single();
+
+            // Along the cable dT = w dy (to T/EA): the upper end carries w·R more than the lower;
+            // both supports hold the cable up and together carry its weight w·L0.
+            double w = cable.Material.Gamma * cable.Area;
+            bool upperIsEnd2 = cable.Node2.Y > cable.Node1.Y;
+            double upper = result.ValueAtRatio(CableResults.Force, upperIsEnd2 ? 1 : 0), lower = result.ValueAtRatio(CableResults.Force, upperIsEnd2 ? 0 : 1);
+            Assert.Equal(w * R, upper - lower, 0.01 * w * R);
+            double low = ResultOf(rc, NodeAt(0, 0, 0))[NodeResults.FY], high = ResultOf(rc, NodeAt(S, R, 0))[NodeResults.FY];
+            Assert.True(low > 0 && high > low);
+            Assert.Equal(w * l0, low + high, 0.001 * w * l0);
+            Assert.Equal(-w * l0, rc.StaticsCheck.Applied(GlobalDOF.DY), 0.001 * w * l0);
+            Assert.True(rc.StaticsCheck.PercentError(GlobalDOF.DY) <= VAProject.StaticsCheckLimit);
+            Assert.DoesNotContain(Project.AnalysisInfo.Warnings, m => m.Contains("no sag"));
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Geometry;
@@ -98,6 +99,31 @@ namespace VisualAnalysis.Tests.DesignRuns
         }
 
         [Fact]
+        public async Task AutomaticGroupingGroupsTheMemberAndMeshesTheConcretePlate()
+        {
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
+            Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(0, 0, 0), new Point3D(L, 0, 0), new Point3D(L, 0, L), new Point3D(0, 0, L) }));
+            var plate = Project.Model.Plates.Single();
+            Assert.True(C.ModifyPlates(ModificationSet.Create(plate, new Plate(plate) { Material = Concrete.Default, Thickness = 8 })));
+            foreach (var (x, z) in new[] { (0.0, 0.0), (L, 0.0), (L, L), (0.0, L) })
+                Support(NodeAt(x, 0, z), SupportDOFs.Pinned);
+            LiveWithCombination();
+            Analyze(60);
+
+            // The criteria group members and mesh plates by default: the steel member gets a steel
+            // group, the plate a mesh, both stages report done and the script's waits return.
+            var group = Assert.Single(Project.Design.DesignGroups);
+            Assert.Equal(MemberDesignType.Steel, group.DesignType);
+            Assert.Same(Project.Model.Members.Single(), group.Members.Single().Member);
+            Assert.Same(plate, Assert.Single(Project.Design.DesignMeshes).Plates.Single().Plate);
+            Assert.Null(Project.AGMembersInfo.Error);
+            Assert.Null(Project.AGPlatesInfo.Error);
+            var script = new VAScript(new Script.ScriptConsoleTests.ScriptUI());
+            Assert.Equal("Finished", await script.DesignGrouping().WaitAsync(TimeSpan.FromSeconds(10)));
+            Assert.Equal("Finished", await script.DesignMeshing().WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
         public void ConcreteSlabMeshGetsTheSteelItsMomentsRequire()
         {
             // A 96 x 96 in slab of four plates, 8 in of 4 ksi concrete, pinned at its corners, under 1.6 x 2 ksf.
@@ -123,7 +149,7 @@ namespace VisualAnalysis.Tests.DesignRuns
             // Each layer of each plate by hand (ACI 318): the Wood-Armer moment mu = Mx ± |Mxy| (or My) of the
             // worst location, As = 0.85f'c·d/fy·(1 - √(1 - 2mu/(0.9·0.85f'c·d²))) per inch, at least half of
             // 0.0018h (shrinkage and temperature steel split between the mats), against #4 at 12 (0.2/12 in²/in).
-            var mesh = Project.Design.DesignMeshes.Single();
+            var mesh = Project.Design.DesignMeshes.Single(m => m.Name == "Slab");
             var reinforcement = mesh.Parameters.Reinforcement;
             var combination = Project.Results.Single(r => r.FullName == "1.6L");
             bool flexureGoverns = false;

@@ -68,7 +68,7 @@ namespace VisualAnalysis.Tests.Script
             Assert.Equal(10.0, state.ReturnValue);
         }
 
-        private sealed class ScriptUI : IScriptUI
+        internal sealed class ScriptUI : IScriptUI
         {
             public void ZoomToObject(BaseData data) { }
 
