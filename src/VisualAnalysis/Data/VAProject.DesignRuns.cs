@@ -7,6 +7,7 @@ using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
+using IXRARIX.Data.Load;
 using IXRARIX.Data.Shapes;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Design.Members;
@@ -137,8 +138,28 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
+        /// The kind of deflection limit a service case or combination takes from its load sources
+        /// (a case's self weight counts as dead load): live only, wind only (the load sources hold
+        /// no snow), dead plus live, or other.
+        /// </summary>
+        private static DeflectionCaseType DeflectionCase(IResultParent parent)
+        {
+            var cases = parent is FactoredCombination fc ? fc.CasesAndFactors.Where(p => p.Value != 0).Select(p => p.Key) : new[] { parent as ServiceCase };
+            var sources = cases.SelectMany(c => c.SelfWeightType == ServiceCase.SelfWeight.Exclude ? new[] { c.LoadSource } : new[] { c.LoadSource, LoadSource.Dead_Loads })
+                .Distinct().ToList();
+            if (sources.Count == 0)
+                return DeflectionCaseType.Other;
+            if (sources.All(s => s == LoadSource.Live_Loads))
+                return DeflectionCaseType.LiveOnly;
+            if (sources.All(s => s.IsWind()))
+                return DeflectionCaseType.WindOrSnow;
+            return sources.Count == 2 && sources.Contains(LoadSource.Dead_Loads) && sources.Contains(LoadSource.Live_Loads)
+                ? DeflectionCaseType.DeadPlusLive : DeflectionCaseType.Other;
+        }
+
+        /// <summary>
         /// The deflection check of one direction in one result case: the largest deflection along
-        /// the member against the limit of the case (service cases take the "other" limit).
+        /// the member against the limit of the case's kind (DeflectionCase).
         /// </summary>
         private static void AddDeflectionCheck(List<IXRARIX.Design.Members.Results.CheckResult> checks, MemberResult result, ResultCase rc,
             DeflectionLimit limit, MemberDisplacement direction, double scale, string title)
@@ -149,7 +170,7 @@ namespace IXRARIX.VisualAnalysis.Data
             if (rc.Parent is FactoredCombination fc && (fc.CombinationType == CombinationType.Strength || fc.CombinationType == CombinationType.Allowable))
                 return;
 
-            double raw = limit.RawLimit(DeflectionCaseType.Other);
+            double raw = limit.RawLimit(DeflectionCase(rc.Parent));
             if (raw <= 0)
                 return;
             bool total = limit.Type == DeflectionType.TotalSpanRatio;
@@ -432,21 +453,23 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The checks of the plates with new reinforcement: the flexure checks of the layers are
-        /// made again (steel required against steel provided); the other checks carry over.
+        /// The checks of the plates with new reinforcement: the flexure and spacing checks of the
+        /// layers are made again (steel required against steel provided); the other checks carry over.
         /// </summary>
         private static List<ConcretePlateCheck> RecheckPlates(IReadOnlyList<(DesignPlate Plate, ConcretePlateCheck Check)> plates,
-            ISlabReinforcement checkedWith, ISlabReinforcement with)
+            ConcreteSlabParameterBuilder parameters, ISlabReinforcement checkedWith, ISlabReinforcement with)
         {
             var layers = SlabLayer.All(with).ToList();
             var checks = new List<ConcretePlateCheck>();
             foreach (var (plate, check) in plates)
             {
                 double thickness = plate.Thickness ?? 0;
-                var results = check.Checks.Where(c => !layers.Any(l => l.Title == c.CheckTitle)).ToList();
+                var results = check.Checks.Where(c => !layers.Any(l => l.Title == c.CheckTitle || l.SpacingTitle == c.CheckTitle)).ToList();
                 var required = new List<KeyValuePair<Tuple<bool?, bool>, double?>>();
                 foreach (var layer in layers)
                 {
+                    if (PlateDesigner.SpacingCheck(parameters, thickness, with, layer) is { } spacing)
+                        results.Add(spacing);
                     double? need = Required(check, thickness, checkedWith, with, layer);
                     required.Add(new KeyValuePair<Tuple<bool?, bool>, double?>(Tuple.Create(layer.Positive, layer.X), need));
                     if (need == null)
@@ -466,7 +489,7 @@ namespace IXRARIX.VisualAnalysis.Data
         /// <summary>
         /// Finds, for each layer the settings optimize, the bars of least steel per unit width
         /// (bar sizes and spacings within the settings' limits) that give every plate of the mesh
-        /// the steel its check requires, and returns the reinforcement with its new checks; null
+        /// the steel its check requires within the largest spacing its thickness allows, and returns the reinforcement with its new checks; null
         /// when the plates have no usable checks or no bars are enough.
         /// </summary>
         public Task<Tuple<ISlabReinforcement, IReadOnlyList<ConcretePlateCheck>>> OptimizeMeshReinforcement(DesignMesh mesh,
@@ -474,7 +497,8 @@ namespace IXRARIX.VisualAnalysis.Data
         {
             var plates = mesh?.Plates.Select(p => (Plate: p, Check: p.Check as ConcretePlateCheck)).ToList()
                 ?? new List<(DesignPlate Plate, ConcretePlateCheck Check)>();
-            var checkedWith = mesh?.Parameters.Reinforcement;
+            var parameters = mesh?.Parameters;
+            var checkedWith = parameters?.Reinforcement;
             return Task.Run(() =>
             {
                 if (searchParams == null || initialReinforcing == null || checkedWith == null || searchParams.Error() != null
@@ -520,7 +544,7 @@ namespace IXRARIX.VisualAnalysis.Data
                             double? need = Required(check, plate.Thickness ?? 0, checkedWith, trial, layer);
                             if (need == null)
                                 return null;
-                            if (need.Value > bars.AreaPerInch)
+                            if (need.Value > bars.AreaPerInch || bars.Spacing > (PlateDesigner.MaxSpacing(parameters, plate.Thickness ?? 0) ?? double.MaxValue))
                             {
                                 enough = false;
                                 break;
@@ -538,7 +562,7 @@ namespace IXRARIX.VisualAnalysis.Data
                 }
                 if (progress != null)
                     progress.ProgressMessage = "Checking the plates";
-                IReadOnlyList<ConcretePlateCheck> checks = RecheckPlates(plates, checkedWith, reinforcement);
+                IReadOnlyList<ConcretePlateCheck> checks = RecheckPlates(plates, parameters, checkedWith, reinforcement);
                 return Tuple.Create(reinforcement, checks);
             });
         }
@@ -565,7 +589,7 @@ namespace IXRARIX.VisualAnalysis.Data
             change.Modify((BaseData)mesh);
             if (checkedWith != null && plates.All(p => p.Check != null))
             {
-                var checks = RecheckPlates(plates, checkedWith, result.Reinforcement);
+                var checks = RecheckPlates(plates, mesh.Parameters, checkedWith, result.Reinforcement);
                 for (int i = 0; i < plates.Count; i++)
                     plates[i].Plate.Check = checks[i];
             }

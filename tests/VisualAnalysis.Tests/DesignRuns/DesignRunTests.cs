@@ -44,19 +44,19 @@ namespace VisualAnalysis.Tests.DesignRuns
         }
 
         /// <summary>
-        /// A simply supported W16X26 (A992) of span L along x under a uniform live load W (kip/in)
-        /// down y, in a steel design group of its own, analysed.
+        /// A simply supported W16X26 (A992), or the shape given, of span L along x under a uniform
+        /// live load W (kip/in) down y, in a design group (steel) of its own, analysed.
         /// </summary>
-        private static DesignGroup AnalyzedBeamGroup()
+        private static DesignGroup AnalyzedBeamGroup(string shape = "W16X26", double span = L, double load = W, MemberDesignType type = MemberDesignType.Steel)
         {
-            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(span, 0, 0), false));
             var member = Project.Model.Members.Single();
-            Assert.True(C.ModifyMembers(new[] { member }, ShapeDatabase.DB.FindShape("W16X26", false, true)));
+            Assert.True(C.ModifyMembers(new[] { member }, ShapeDatabase.DB.FindShape(shape, false, true)));
             Support(NodeAt(0, 0, 0), SupportDOFs.Pinned | SupportDOFs.RX);
-            Support(NodeAt(L, 0, 0), SupportDOFs.DY | SupportDOFs.DZ | SupportDOFs.RX);
+            Support(NodeAt(span, 0, 0), SupportDOFs.DY | SupportDOFs.DZ | SupportDOFs.RX);
             var live = LiveWithCombination();
-            Assert.True(C.AddLoad(new MemberLoad(member) { LoadType = MemberLoadType.Uniform, Direction = MemberLoadDirection.ForceGlobalY, StartMagnitude = -W, EndMagnitude = -W }, live));
-            Assert.True(C.AddGroup("Beam", MemberDesignType.Steel, Project.Design.DesignMembers.Where(m => m.Member == member)));
+            Assert.True(C.AddLoad(new MemberLoad(member) { LoadType = MemberLoadType.Uniform, Direction = MemberLoadDirection.ForceGlobalY, StartMagnitude = -load, EndMagnitude = -load }, live));
+            Assert.True(C.AddGroup("Beam", type, Project.Design.DesignMembers.Where(m => m.Member == member)));
             Analyze(60);
             return Project.Design.DesignGroups.Single(g => g.Name == "Beam");
         }
@@ -98,10 +98,58 @@ namespace VisualAnalysis.Tests.DesignRuns
         }
 
         [Fact]
-        public void ConcreteSlabMeshGetsTheSteelItsMomentsRequire()
+        public void RolledWShapeWebTakesPhiOneInShear()
         {
-            // A 96 x 96 in slab of four plates, 8 in of 4 ksi concrete, pinned at its corners, under 1.6 x 2 ksf.
-            const double h = 8, fc = 4, S = 48;
+            // W16X31: h/tw = (d - 2kdes)/tw = (15.9 - 2 x 0.842)/0.275 = 51.7 (published 51.6) ≤ 2.24√(E/Fy) = 53.9, so
+            // G2.1(a) gives φv = 1.0 and Cv = 1: φVn = 0.6·Fy·d·tw = 131.2 k (not 0.9 x that, as with h = d - 2tf,
+            // h/tw = 54.6); Vu = 1.6·W·L/2 = 11.52 k.
+            var shear = AnalyzedBeamGroup("W16X31").Members.Single().Check.WorstCheck("Strong Shear");
+            Assert.Equal(0.6 * 50 * 15.9 * 0.275, shear.Unity.Capacity, 6);
+            Assert.Equal(1.6 * W * L / 2 / (0.6 * 50 * 15.9 * 0.275), shear.Unity.Ratio, 4);
+        }
+
+        [Fact]
+        public void EachDeflectionCaseTakesTheLimitOfItsLoadSources()
+        {
+            // A simply supported W10X33 (Ix = 171) of span 288 in, in a generic group, deflects 5wL⁴/(384EI) = 0.903 in
+            // under the live load w = 0.05 kip/in: over the live-only limit L/360 = 0.80 in, within the L/240 of other cases.
+            const double span = 288, w = 0.05;
+            var group = AnalyzedBeamGroup("W10X33", span, w, MemberDesignType.Generic);
+            // A dead case (self weight) takes the "other" limit; the deflection combination D+L the group's dead-plus-live one.
+            var dead = AddCase("Dead", LoadSource.Dead_Loads);
+            var combination = new FactoredCombination("D+L", "Test", CombinationType.Deflections, false, true, false);
+            combination.AddServiceCase(dead, 1);
+            combination.AddServiceCase(Project.LoadManager.ServiceCases.Single(c => c.Name == "Live"), 1);
+            Assert.True(C.AddCustomCombination(combination));
+            var template = new DesignGroup(group, true);
+            template.Parameters.StrongDeflectionLimit = template.Parameters.StrongDeflectionLimit.WithLimit(DeflectionCaseType.DeadPlusLive, 300);
+            Assert.True(C.ModifyDesignGroups(ModificationSet.Create(group, template)));
+            Analyze(60);
+
+            double deflection = 5 * w * Math.Pow(span, 4) / (384 * 29000 * 171);
+            var check = group.Members.Single().Check;
+            var live = check.WorstCheck("Strong Deflection");
+            Assert.Equal("Live: L/360", live.Unity.Group);
+            Assert.Equal(deflection / (span / 360), live.Unity.Ratio, 3);
+            var limits = check.Checks.Where(c => c.CheckTitle == "Strong Deflection").Select(c => c.Unity.Group).ToList();
+            Assert.Equal(new[] { "D+L: L/300", "Dead: L/240", "Live: L/360" }, limits.OrderBy(g => g));
+
+            // The optimizer leaves out the W10X33 and the W8X31; the lightest W14X22 (Ix = 199) passes L/360 at 0.970.
+            var set = Project.OptimizeAsync(group, group.InitializeOptimization(), null, CancellationToken.None, null).Result;
+            Assert.DoesNotContain(set.Results, r => r.Section.SectionName == "W10X33" || r.Section.SectionName == "W8X31");
+            Assert.Equal("W14X22", set.Results.First().Section.SectionName);
+            Assert.Equal(deflection * 171 / 199 / (span / 360), set.Results.First().Unity, 3);
+        }
+
+        private const double h = 8, fc = 4, S = 48;
+
+        /// <summary>
+        /// A 96 x 96 in slab of four plates, h of 4 ksi concrete, pinned at its corners, under 1.6 x
+        /// the pressure given (ksi), in a design mesh of its own with the default parameters (two mats
+        /// of #4 at 12, two-way slab spacing limits), analysed.
+        /// </summary>
+        private static DesignMesh AnalyzedSlab(double pressure)
+        {
             for (int i = 0; i < 2; i++)
                 for (int j = 0; j < 2; j++)
                     Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(i * S, 0, j * S), new Point3D((i + 1) * S, 0, j * S),
@@ -114,19 +162,25 @@ namespace VisualAnalysis.Tests.DesignRuns
             foreach (var plate in plates)
             {
                 var load = new PlateLoad(plate, live) { LoadType = PlateLoadType.Uniform };
-                load.SetNodePressure(0, -2.0 / 144);
+                load.SetNodePressure(0, -pressure);
                 Assert.True(C.AddLoad(load, live));
             }
             Assert.True(C.AddMesh("Slab", Project.Design.DesignPlates, null));
             Analyze(60);
+            return Project.Design.DesignMeshes.Single();
+        }
 
-            // Each layer of each plate by hand (ACI 318): the Wood-Armer moment mu = Mx ± |Mxy| (or My) of the
-            // worst location, As = 0.85f'c·d/fy·(1 - √(1 - 2mu/(0.9·0.85f'c·d²))) per inch, at least half of
+        [Fact]
+        public void ConcreteSlabMeshGetsTheSteelItsMomentsRequire()
+        {
+            // Each layer of each plate by hand (ACI 318), under 1.6 x 300 psf: the Wood-Armer moment mu = Mx ± |Mxy| (or My)
+            // of the worst location, As = 0.85f'c·d/fy·(1 - √(1 - 2mu/(0.9·0.85f'c·d²))) per inch, raised to the
+            // flexural minimum 200/fy·d (f'c = 4000 psi, 318-14 9.6.1.2) but not past 4/3 As (9.6.1.3), at least half of
             // 0.0018h (shrinkage and temperature steel split between the mats), against #4 at 12 (0.2/12 in²/in).
-            var mesh = Project.Design.DesignMeshes.Single();
+            var mesh = AnalyzedSlab(0.3 / 144);
             var reinforcement = mesh.Parameters.Reinforcement;
             var combination = Project.Results.Single(r => r.FullName == "1.6L");
-            bool flexureGoverns = false;
+            bool minimumGoverns = false;
             foreach (var designPlate in mesh.Plates)
             {
                 var check = designPlate.Check as ConcretePlateCheck;
@@ -143,13 +197,31 @@ namespace VisualAnalysis.Tests.DesignRuns
                     }).Max());
                     double d = reinforcement.GetD(top ? 1 : -1, x, h);
                     double flexure = 0.85 * fc * d / 60 * (1 - Math.Sqrt(1 - 2 * mu / (0.9 * 0.85 * fc * d * d)));
-                    double required = Math.Max(flexure, 0.0018 * h / 2);
-                    flexureGoverns |= flexure > 0.0018 * h / 2;
+                    double required = Math.Max(Math.Max(flexure, Math.Min(200.0 / 60000 * d, 4.0 / 3 * flexure)), 0.0018 * h / 2);
+                    minimumGoverns |= required > Math.Max(flexure, 0.0018 * h / 2);
                     Assert.Equal(required, check.AsReqd(top, x).Value, 6);
                     Assert.Equal(required / (0.2 / 12), check.WorstCheck(title).Unity.Ratio, 6);
                 }
             }
-            Assert.True(flexureGoverns);
+            Assert.True(minimumGoverns);
+        }
+
+        [Fact]
+        public void SlabBarsStayWithinTheTwoWaySpacingLimit()
+        {
+            // Under 1.6 x 50 psf the shrinkage steel 0.0018h/2 = 0.0072 in²/in governs every layer, which #4 at 18 would
+            // carry, but a two-way slab's bars may be at most 2h = 16 in. apart (ACI 318-14 8.7.2.2): the spacing of #4 at
+            // 12 governs each plate's check at 12/16, and the optimizer (#4 to #8 at 6 to 18 in.) gives #4 at 16.
+            var mesh = AnalyzedSlab(0.05 / 144);
+            Assert.All(mesh.Plates, p => Assert.StartsWith("Spacing", p.Check.WorstCheck().CheckTitle));
+            Assert.All(mesh.Plates, p => Assert.Equal(12.0 / 16, p.Check.WorstUnity, 6));
+
+            var settings = mesh.Parameters.OptimizationSettings;
+            var optimized = C.OptimizeMeshReinforcement(mesh, settings, mesh.Parameters.Reinforcement, null, CancellationToken.None).Result;
+            var mats = (TwoMatReinforcement)optimized.Item1;
+            Assert.All(new[] { mats.Top.XBars, mats.Top.YBars, mats.Bottom.XBars, mats.Bottom.YBars }, b => Assert.Equal(16, b.Spacing));
+            Assert.True(C.ApplyMeshOptimization(new MeshOptimization(mesh, optimized.Item1, settings)));
+            Assert.All(mesh.Plates, p => Assert.Equal(1.0, p.Check.WorstUnity, 6));
         }
     }
 }

@@ -26,8 +26,8 @@ namespace VisualAnalysis.Tests.DesignRuns
         {
             // A simply supported bent channel (default 5 x 3 x 0.5) of span L along x under a
             // uniform live load W down y, in a generic design group: only the deflection limit of
-            // the live case, L/240, is checked.
-            const double L = 120, W = 0.225;
+            // the live case, L/360, is checked.
+            const double L = 120, W = 0.15;
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
             var member = Project.Model.Members.Single();
             Assert.True(C.ModifyMembers(new[] { member }, new BentChannelShape()));
@@ -47,9 +47,9 @@ namespace VisualAnalysis.Tests.DesignRuns
             var set = Project.OptimizeAsync(group, search, null, CancellationToken.None, 1).Result;
             Assert.Null(set.Error);
 
-            // By hand: δ = 5WL⁴/(384·E·Ix) ≤ L/240 needs Ix ≥ 1200·W·L³/(384·E); the lightest size is
+            // By hand: δ = 5WL⁴/(384·E·Ix) ≤ L/360 needs Ix ≥ 1800·W·L³/(384·E); the lightest size is
             // the shallowest channel whose Ix (from its outline) reaches that, with some margin.
-            double needed = 1200 * W * L * L * L / (384 * member.Material.E);
+            double needed = 1800 * W * L * L * L / (384 * member.Material.E);
             var depths = Enumerable.Range(3, 8).Select(d => (double)d).ToList();
             double expected = depths.First(d => new BentChannelShape(d, 3, 0.5, 0.25).Properties.Ix >= needed);
             Assert.True(new BentChannelShape(expected - 1, 3, 0.5, 0.25).Properties.Ix < 0.95 * needed);

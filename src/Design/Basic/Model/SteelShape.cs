@@ -42,15 +42,19 @@ namespace IXRARIX.Design.Basic.Model
         private readonly double mFy;
         private readonly double mE;
         private readonly double mG;
+        private readonly double? mKdes;
 
         /// <summary>
         /// Depth and width are overall; tf and tw are the flange and web thicknesses (the leg
         /// thicknesses of an angle, horizontal and vertical; the wall of a tube or pipe); spacing
         /// is the gap between double angles (null for other shapes), whose width includes it.
-        /// Cw is null where it is not known; the shear centre is measured from the centroid.
+        /// Cw is null where it is not known; the shear centre is measured from the centroid. kdes is
+        /// the published distance from a flange's outer face to the toe of the web fillet of a
+        /// rolled I-shape (null where it is not known).
         /// </summary>
         public SteelShape(ShapeType type, IParametricBase shape, double depth, double width, double tf, double tw, double? spacing,
-                          SimpleProperties properties, double J, double? Cw, double shearCenterX, double shearCenterY, double Fy, double E, double G)
+                          SimpleProperties properties, double J, double? Cw, double shearCenterX, double shearCenterY, double Fy, double E, double G,
+                          double? kdes = null)
         {
             mType = type;
             mShape = shape;
@@ -67,6 +71,7 @@ namespace IXRARIX.Design.Basic.Model
             mFy = Fy;
             mE = E;
             mG = G;
+            mKdes = kdes;
         }
 
         public ShapeType Type => mType;
@@ -171,6 +176,12 @@ namespace IXRARIX.Design.Basic.Model
                 }
             }
         }
+
+        /// <summary>
+        /// The web slenderness as AISC 360-10 takes it (B4.1, G2.1): for a rolled I-shape whose
+        /// kdes is known, the clear height less the fillets, (d - 2kdes)/tw; otherwise h_tw.
+        /// </summary>
+        public double h_twAisc => IsIShape && mKdes.HasValue ? (mDepth - 2.0 * mKdes.Value) / mTw : h_tw;
 
         public double Area => mProperties.Area;
 

@@ -68,8 +68,9 @@ namespace IXRARIX.Design.Members.Steel
 
         /// <summary>
         /// G2 to G7. Strong direction (shear along the section's y): the web of I-shapes and
-        /// channels (G2, Aw = d·tw; rolled I-shape webs with h/tw ≤ 2.24√(E/Fy) take φv = 1.0, Ω =
-        /// 1.5), the two webs of a rectangular HSS (G5, h = d - 3t), round HSS (G6), solid bars.
+        /// channels (G2, Aw = d·tw; rolled I-shape webs with h/tw ≤ 2.24√(E/Fy), h the clear height
+        /// less the fillets, take φv = 1.0, Ω = 1.5), the two webs of a rectangular HSS (G5, h = d -
+        /// 3t), round HSS (G6), solid bars.
         /// Weak direction: the flanges of I-shapes and channels (G7, kv = 1.2), the two flanges of
         /// a rectangular HSS (G5).
         /// </summary>
@@ -90,8 +91,8 @@ namespace IXRARIX.Design.Members.Steel
                         double ratio = shape.IsIShape ? shape.Width / (2.0 * shape.Tf) : shape.Width / shape.Tf;
                         return new CheckUnity(shearForce, Factor(0.9, 1.67), WebShear(shape, flanges, ratio, 1.2, "AISC 360-10 G7"));
                     }
-                    bool rolled = shape.IsIShape && shape.h_tw <= 2.24 * root;
-                    SpecCapacity web = WebShear(shape, shape.Depth * shape.Tw, shape.h_tw, 5.0, "AISC 360-10 G2-1");
+                    bool rolled = shape.IsIShape && shape.h_twAisc <= 2.24 * root;
+                    SpecCapacity web = WebShear(shape, shape.Depth * shape.Tw, shape.h_twAisc, 5.0, "AISC 360-10 G2-1");
                     return new CheckUnity(shearForce, rolled ? Factor(1.0, 1.5) : Factor(0.9, 1.67), web);
                 case SteelShape.ShapeType.RectangularTube:
                     double h = (isWeak ? shape.Width : shape.Depth) - 3.0 * shape.Tw;
@@ -356,8 +357,8 @@ namespace IXRARIX.Design.Members.Steel
                     double Qs = bt <= 0.56 * root ? 1.0
                               : bt < 1.03 * root ? 1.415 - 0.74 * bt / root
                               : 0.69 * shape.E / (shape.Fy * bt * bt);
-                    double h = shape.Depth - 2.0 * shape.Tf;
-                    double ht = shape.h_tw;
+                    double ht = shape.h_twAisc;
+                    double h = ht * shape.Tw;
                     double lost = 0.0;
                     if (ht >= 1.49 * rootF)
                     {
@@ -402,7 +403,7 @@ namespace IXRARIX.Design.Members.Steel
         private static SpecCapacity IShapeBending(SteelShape shape, double Lb, double Cb)
         {
             double root = Math.Sqrt(shape.E / shape.Fy);
-            if (shape.h_tw > 3.76 * root)
+            if (shape.h_twAisc > 3.76 * root)
             {
                 return new SpecCapacity("Members with noncompact or slender webs (AISC 360-10 F4, F5) are not designed here.", ETUnit.MOMENT_UNIT, "AISC 360-10 F4");
             }
@@ -443,7 +444,7 @@ namespace IXRARIX.Design.Members.Steel
                 }
                 else
                 {
-                    double kc = Math.Min(Math.Max(4.0 / Math.Sqrt(shape.h_tw), 0.35), 0.76);
+                    double kc = Math.Min(Math.Max(4.0 / Math.Sqrt(shape.h_twAisc), 0.35), 0.76);
                     local = new SpecCapacity(0.9 * shape.E * kc * Sx / (ratio * ratio), ETUnit.MOMENT_UNIT, "AISC 360-10 F3-2");
                 }
             }

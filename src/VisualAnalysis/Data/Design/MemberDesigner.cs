@@ -71,7 +71,9 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             switch (shape)
             {
                 case DB_WideFlange w:
-                    return new SteelShape(SteelShape.ShapeType.IShape, null, w.Depth, w.Width, w.FlangeThickness, w.WebThickness, null, properties, J, Cw, 0, 0, fy, E, G);
+                    double kdes = w.Value("kdes");
+                    return new SteelShape(SteelShape.ShapeType.IShape, null, w.Depth, w.Width, w.FlangeThickness, w.WebThickness, null, properties, J, Cw, 0, 0, fy, E, G,
+                        double.IsNaN(kdes) ? (double?)null : kdes);
                 case DB_Channel c:
                 {
                     // The shear centre lies behind the web, e0 = 3b'²tf/(6b'tf + h0tw) from its

@@ -17,12 +17,41 @@ namespace IXRARIX.VisualAnalysis.Data.Design
     /// plate's moments per unit width give the design moments of the bars (Wood-Armer: Mx ±
     /// |Mxy| and My ± |Mxy|, positive putting the top face in tension), each layer of bars gets
     /// the steel the worst of them requires (ACI 318, ConcreteSlabUtility), at least the minimum
-    /// steel of the mesh's parameters, and the check is the steel required over the steel
-    /// provided. The bars run along the plate's local axes. Each layer's check records where and
-    /// in which case its governing moment acts.
+    /// steel of the mesh's parameters (and, where the parameters ask, the flexural minimum of bars
+    /// in tension), and the check is the steel required over the steel provided; each layer's bar
+    /// spacing is checked against the largest spacing the parameters allow. The bars run along
+    /// the plate's local axes. Each layer's check records where and in which case its governing
+    /// moment acts.
     /// </summary>
     public static class PlateDesigner
     {
+        /// <summary>
+        /// The largest bar spacing the parameters allow in a slab of the thickness given (ACI
+        /// 318-14): two-way slabs 2h and 18 in. (8.7.2.2), one-way slabs and walls 3h and 18 in.
+        /// (7.7.2.3, 11.7.2.1, 11.7.3.1); null when no spacing is checked.
+        /// </summary>
+        public static double? MaxSpacing(ConcreteSlabParameterBuilder parameters, double thickness)
+        {
+            switch (parameters.SpacingCheckOption)
+            {
+                case SpacingCheckOption.TWOWAYSLAB: return Math.Min(2 * thickness, 18);
+                case SpacingCheckOption.ONEWAYSLAB:
+                case SpacingCheckOption.WALL: return Math.Min(3 * thickness, 18);
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// The spacing check of a layer's bars in a plate of the thickness given, or null when no
+        /// spacing is checked.
+        /// </summary>
+        internal static PlateCheckResult SpacingCheck(ConcreteSlabParameterBuilder parameters, double thickness, ISlabReinforcement reinforcement, SlabLayer layer)
+        {
+            double? max = MaxSpacing(parameters, thickness);
+            return max == null ? null : new PlateCheckResult(layer.SpacingTitle,
+                new CheckUnity(reinforcement.GetBars(layer.MomentSign, layer.X).Spacing, max.Value, ETUnit.LENGTH_SMALL_UNIT, "Spacing / Maximum spacing"), null);
+        }
+
         /// <summary>
         /// The checks of a plate of a mesh with the parameters given in the result cases given;
         /// <paramref name="warning"/>, when given, is the check's first warning.
@@ -116,9 +145,14 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                                 governing = points[k];
                                 break;
                             }
-                            if (governing == null || flexure.AsFlexRequired.Value > need.Value)
+                            double area = flexure.AsFlexRequired.Value;
+                            // ACI 318-14 9.6.1 (318-11 10.5): bars in tension take at least
+                            // max(3√f'c, 200)/fy·d per inch (psi), or 4/3 of what the moment needs.
+                            if (parameters.CheckFlexuralAsMin && area > 0)
+                                area = Math.Max(area, Math.Min(Math.Max(3 * Math.Sqrt(1000 * concrete.Fc), 200) / (1000 * reinforcement.Fy) * flexure.d, 4.0 / 3.0 * area));
+                            if (governing == null || area > need.Value)
                                 governing = points[k] ?? governing;
-                            need = Math.Max(need.Value, flexure.AsFlexRequired.Value);
+                            need = Math.Max(need.Value, area);
                         }
                         if (need != null)
                             need = Math.Max(need.Value, ConcreteSlabUtility.MinimumSteel(parameters, layer.X, thickness, reinforcement.Fy, twoMats));
@@ -129,6 +163,8 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                             results.Add(new PlateCheckResult(layer.Title, provided > 0
                                 ? new CheckUnity(need.Value / provided, "As required / As provided")
                                 : new CheckUnity(need.Value, ETUnit.AREA_SMALL_UNIT, "No bars are provided.", "As required / As provided"), governing));
+                        if (SpacingCheck(parameters, thickness, reinforcement, layer) is { } spacing)
+                            results.Add(spacing);
                     }
                 }
             }

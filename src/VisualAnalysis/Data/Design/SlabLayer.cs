@@ -26,6 +26,11 @@ namespace IXRARIX.VisualAnalysis.Data.Design
         public double MomentSign => Positive == false ? -1 : 1;
 
         /// <summary>
+        /// The title of the layer's bar spacing check, e.g. "Spacing top x-bars".
+        /// </summary>
+        public string SpacingTitle => "Spacing" + Title.Substring("Flexure".Length);
+
+        /// <summary>
         /// Every bar layer of the reinforcement: x and y bars of the single mat, or of the top and bottom mats.
         /// </summary>
         public static IEnumerable<SlabLayer> All(ISlabReinforcement reinforcement)
