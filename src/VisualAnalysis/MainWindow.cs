@@ -107,7 +107,8 @@ namespace IXRARIX.VisualAnalysis
             CustomMaterialDialog.SetModificationFunctions(
                 Controller.AddMaterial,
                 Controller.ReplaceMaterial,
-                Controller.RemoveMaterial);
+                Controller.RemoveMaterial,
+                () => Controller.IsProjectOpen ? Controller.Project.Materials : null);
         }
 
         void OnSourceInitialized(object sender, EventArgs e)

@@ -42,9 +42,9 @@ namespace IXRARIX.Core.Licensing
         public static ProductLevel VALevel => ProductLevel.AnalysisOnly;
 
         /// <summary>
-        /// Whether the licence unlocks design of 2-D frames (or more).
+        /// Whether the licence is the 2-D design level (design of 2-D frames only).
         /// </summary>
-        public static bool VAHas2DDesign => VALevel >= ProductLevel.TwoDDesign;
+        public static bool VAHas2DDesign => VALevel == ProductLevel.TwoDDesign;
 
         /// <summary>
         /// Whether the licence unlocks full design (or more).

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Data;
+using IXRARIX.Data.Materials;
 using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Data.Loads;
@@ -42,6 +43,11 @@ namespace IXRARIX.VisualAnalysis.Data
         /// The load cases, loads, combinations and libraries (trucks, spectra).
         /// </summary>
         IReadonlyLoadManager LoadManager { get; }
+
+        /// <summary>
+        /// The materials added to this project (its custom materials).
+        /// </summary>
+        IEnumerable<Material> Materials { get; }
 
         /// <summary>
         /// The design groups, meshes and connections.

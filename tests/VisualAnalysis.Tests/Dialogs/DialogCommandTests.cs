@@ -5,6 +5,7 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Load.ASCE7;
+using IXRARIX.UI.Dialogs.Materials;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Dialogs;
@@ -131,6 +132,43 @@ namespace VisualAnalysis.Tests.Dialogs
             var joint = Model.Members[0].Node1;
             Assert.Same(joint, Model.Members[1].Node1);
             Assert.True(joint.IsClose(new Point3D(0.25, 0, 0), 1e-9));
+        }
+
+        [Fact]
+        public void OnlyTheSelectedMembersAreCombined()
+        {
+            for (int i = 0; i < 3; i++)
+                Assert.True(C.AddMember(new Point3D(100 * i, 0, 0), new Point3D(100 * i + 100, 0, 0), false));
+            var third = Model.Members[2];
+            C.ChangeSelection(Model.Members.Take(2).Cast<BaseData>().ToList());
+
+            // As the command hands it every beam of the model.
+            var combiner = new MemberCombiner(Model.Members.Where(m => m.Type == MemberType.BEAM).ToList());
+            Assert.Null(combiner.IsValid());
+            Assert.True(C.CombineMembers(combiner));
+
+            Assert.Equal(2, Model.Members.Count);
+            Assert.Equal(200, Model.Members[0].Length, 9);
+            Assert.Same(third, Model.Members[1]);
+        }
+
+        [Fact]
+        public void CustomMaterialIsAddedEditedAndRemovedThroughItsDialog()
+        {
+            // As the main window registers the controller's commands.
+            CustomMaterialDialog.SetModificationFunctions(C.AddMaterial, C.ReplaceMaterial, C.RemoveMaterial, () => C.Project.Materials);
+            var glulam = new CustomMaterialDialog.UICustomMaterial(null) { Name = "Glulam", E = 1800 }.ToMaterial();
+            Assert.True(CustomMaterialDialog.Add(glulam));
+            Assert.Equal(new[] { glulam }, Project.Materials);
+            Assert.False(CustomMaterialDialog.Add(new CustomMaterialDialog.UICustomMaterial(glulam).ToMaterial()));
+
+            var stiffer = new CustomMaterialDialog.UICustomMaterial(glulam) { E = 2000 }.ToMaterial();
+            Assert.True(CustomMaterialDialog.Replace(glulam, stiffer));
+            Assert.Equal(new[] { stiffer }, CustomMaterialDialog.Materials);
+
+            // Adding records no undo step (the library is kept outside the undo history): Remove takes it back out.
+            Assert.True(CustomMaterialDialog.Remove(stiffer));
+            Assert.Empty(Project.Materials);
         }
 
         [Fact]

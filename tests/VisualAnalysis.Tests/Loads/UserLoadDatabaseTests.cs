@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Load.ASCE7;
+using IXRARIX.VisualAnalysis.Dialogs;
 using Xunit;
 
 namespace VisualAnalysis.Tests.Loads
@@ -50,6 +51,21 @@ namespace VisualAnalysis.Tests.Loads
             UserLoadDatabase.LoadDatabase();
             Assert.Equal(new[] { heavier }, UserLoadDatabase.DB.AllLoads);
             Assert.Equal(0.0005, UserLoadDatabase.DB.AllLoads[0].Magnitude, 12);
+        }
+
+        [Fact]
+        public void LoadHelperBuildsAUserLoadTheLibraryKeeps()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName);
+            UserLoadDatabase.LoadDatabase();
+
+            Assert.NotNull(LoadHelperTabbedWindow.AddLoad(LoadSource.Dead_Loads, "Roof", "Deck 3 psf"));
+            Assert.Null(LoadHelperTabbedWindow.AddLoad(LoadSource.Dead_Loads, "Roof", "Deck: 3 psf\n Insulation: 2 psf "));
+
+            UserLoadDatabase.LoadDatabase();
+            var roof = UserLoadDatabase.DB.FindLoadByName(LoadSource.Dead_Loads, "Roof");
+            Assert.Equal(5 / 144000.0, roof.Magnitude, 12);
+            Assert.Equal(new[] { ("Deck", 3 / 144000.0), ("Insulation", 2 / 144000.0) }, roof.Components);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace VisualAnalysis.Tests.MainWindow
     {
         private const string kSource = "src/VisualAnalysis";
 
-        private static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
 
         /// <summary>
         /// The folder holding VisualAnalysis.slnx above the test assembly, or above this source
@@ -42,7 +42,7 @@ namespace VisualAnalysis.Tests.MainWindow
             return root.FullName;
         }
 
-        private static string Read(string path) => File.ReadAllText(Path.Combine(Root, path));
+        internal static string Read(string path) => File.ReadAllText(Path.Combine(Root, path));
 
         /// <summary>Each UICommands command's name and the text of its declaration.</summary>
         private static Dictionary<string, string> Commands() =>
@@ -85,6 +85,9 @@ namespace VisualAnalysis.Tests.MainWindow
             Assert.Empty(executed.Except(bindings.Select(b => b.Executed)));
             // Where a partial holds the command's own predicate, the binding uses it.
             Assert.Empty(bindings.Where(b => canExecute.Contains("Can" + b.Command) && b.CanExecute != "Can" + b.Command).Select(b => b.Command));
+            // Every predicate enables a command: bound itself, or asked by one that is (CanAddNodeLoad asks IsNodeSelected).
+            var partials = string.Concat(Directory.GetFiles(Path.Combine(Root, kSource), "MainWindow*.cs").Select(File.ReadAllText));
+            Assert.Empty(canExecute.Except(bindings.Select(b => b.CanExecute)).Where(p => !partials.Contains(p + "(sender, e);")));
         }
 
         /// <summary>

@@ -39,6 +39,18 @@ namespace IXRARIX.Data.Load.ASCE7
         }
 
         /// <summary>
+        /// A load of the source with the name, whose total is the sum of the loads that make it up
+        /// (pressures in internal units).
+        /// </summary>
+        public UserLoad(string name, LoadSource source, IEnumerable<(string Name, double Magnitude)> components)
+        {
+            mName = name;
+            mSource = source;
+            mComponents = components.ToList();
+            mMagnitude = mComponents.Sum(c => c.Magnitude);
+        }
+
+        /// <summary>
         /// Whether a UserLoads document was written before magnitudes were stored as numbers.
         /// </summary>
         public static bool IsLegacyFormat(XElement xml) => ((int?)xml.Element("Version") ?? 0) < mCurrentVersion;

@@ -6,13 +6,14 @@ using IXRARIX.Core.Utility;
 namespace IXRARIX.VisualAnalysis.Data.Structure
 {
     /// <summary>
-    /// Members to be joined into one: they must form a single straight chain, end to end.
+    /// Members to be joined into one: the selected ones among those handed to it, which must form
+    /// a single straight chain, end to end.
     /// </summary>
     public class MemberCombiner
     {
         public MemberCombiner(List<Member> members)
         {
-            Members = members ?? new List<Member>();
+            Members = (members ?? new List<Member>()).Where(m => m.IsSelected).ToList();
         }
 
         public List<Member> Members { get; }
