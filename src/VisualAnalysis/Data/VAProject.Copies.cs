@@ -310,8 +310,8 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// Adds another project's model and its loads to this one: objects whose names are taken
-        /// get new names, and the loads go into this project's load cases of the same names (made
+        /// Adds another project's model, its library materials of names new here and its loads to
+        /// this one: objects whose names are taken get new names, and the loads go into this project's load cases of the same names (made
         /// when missing); its other cases are taken as <see cref="MergeCases"/> says. The progress
         /// may be null.
         /// </summary>
@@ -340,6 +340,7 @@ namespace IXRARIX.VisualAnalysis.Data
             var change = new Change(ChangeType.Data);
             progress?.StartNew("Adding the model");
             var map = CopyObjects(ObjectsOf(other.Model), p => new Point3D(p.X, p.Y, p.Z), change, byName);
+            mMaterials.AddRange(other.Materials.Where(m => FindLibraryMaterial(m.ShortName) == null).ToList());
             if (other.LoadManager is LoadManager loads)
             {
                 if (progress != null)

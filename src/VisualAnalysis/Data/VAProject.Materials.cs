@@ -104,31 +104,42 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// Writes the library (each material by its name, as the model writes materials).
+        /// Writes the library: each material's path, name and properties.
         /// </summary>
         private void WriteMaterials(BinaryWriter stream)
         {
             stream.Write(mMaterials.Count);
             foreach (var material in mMaterials)
             {
+                stream.Write(material.Path ?? string.Empty);
                 stream.Write(material.ShortName ?? string.Empty);
+                stream.Write(material.E);
+                stream.Write(material.Nu);
+                stream.Write(material.Gamma);
+                stream.Write(material.Alpha);
             }
         }
 
         /// <summary>
-        /// Reads the library written by <see cref="WriteMaterials"/>, sharing the material objects
-        /// the model read.
+        /// Reads the library written by <see cref="WriteMaterials"/>. The model knows its materials
+        /// by name alone, so its objects (and templates) of a library material's name take that
+        /// material.
         /// </summary>
         private void ReadMaterials(BinaryReader stream)
         {
             mMaterials.Clear();
-            var used = mModel.Members.Select(m => m.Material).Concat(mModel.Plates.Select(p => p.Material))
-                .Concat(mModel.Cables.Select(c => c.Material)).Where(m => m != null).ToList();
             int count = stream.ReadInt32();
             for (int i = 0; i < count; i++)
             {
-                string name = stream.ReadString();
-                mMaterials.Add(used.FirstOrDefault(m => m.ShortName == name) ?? new Material(name));
+                var material = new Material(stream.ReadString(), stream.ReadString(), stream.ReadDouble(), stream.ReadDouble(), stream.ReadDouble(), stream.ReadDouble());
+                mMaterials.Add(material);
+                bool Named(Material m) => m?.ShortName == material.ShortName;
+                foreach (var member in mModel.Members.Append(mModel.NextMemberTemplate).Where(m => Named(m?.Material)))
+                    member.Material = material;
+                foreach (var plate in mModel.Plates.Append(mModel.NextPlateTemplate).Where(p => Named(p?.Material)))
+                    plate.Material = material;
+                foreach (var cable in mModel.Cables.Where(c => Named(c.Material)))
+                    cable.Material = material;
             }
         }
     }

@@ -5,6 +5,7 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
+using IXRARIX.Data.Materials;
 using IXRARIX.Data.Management;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
@@ -57,7 +58,7 @@ namespace VisualAnalysis.Tests.Project
         private static string Describe(VAModel m) => string.Join(";",
             m.Nodes.Select(n => $"{n.Name}@{n.X},{n.Y},{n.Z}")
             .Concat(m.Members.Select(b => $"{b.Name}:{b.Node1.Name}-{b.Node2.Name}:{b.Section?.SectionName}:{b.Beta}"))
-            .Concat(m.Plates.Select(p => $"{p.Name}:{p.Thickness}")));
+            .Concat(m.Plates.Select(p => $"{p.Name}:{p.Thickness}:{p.Material?.ShortName}:{p.Material?.E}")));
 
         [Fact]
         public void FrameAndPlateBuiltByCommandsAreInTheModel()
@@ -149,6 +150,9 @@ namespace VisualAnalysis.Tests.Project
             C.AddServiceCase(dead);
             dead = C.Project.LoadManager.ServiceCases.Single(s => s.Name == "Dead");
             C.AddLoad(new NodeLoad(Model.Nodes[1], dead) { Type = NodeLoadType.ForceX, Magnitude = 5 }, dead);
+            var glulam = new Material("Wood\\Glulam", "Glulam", 1800, 0.3, 0.32 / 12 / 144, 3e-6);
+            Assert.True(C.AddMaterial(glulam));
+            Assert.True(C.ModifyPlates(ModificationSet.Create(Model.Plates[0], new Plate(Model.Plates[0]) { Material = glulam })));
             var built = Describe(Model);
             WriteProjectFile();
 
@@ -168,6 +172,7 @@ namespace VisualAnalysis.Tests.Project
             C.NewProject();
             Assert.True(C.ImportVAP(mPath));
             Assert.Equal(saved, Describe(Model));
+            Assert.Equal("Glulam", C.Project.Materials.Single().ShortName);
         }
 
         [Fact]
