@@ -42,17 +42,20 @@ namespace VisualAnalysis.Tests.Project
         }
 
         /// <summary>
-        /// Writes the open project the way the program saves it (header, body, no layout), so that
-        /// it can be opened through the controller.
+        /// Writes the open project the way the program saves it (header, body, no layout, with the
+        /// background work paused), so that it can be opened through the controller.
         /// </summary>
         private void WriteProjectFile()
         {
+            var project = (VAProject)C.Project;
+            project.PauseWork();
             using (var w = new BinaryWriter(File.Create(mPath)))
             {
                 VAProject.WriteHeader(w);
-                ((VAProject)C.Project).Write(w);
+                project.Write(w);
                 w.Write(false);
             }
+            project.ResumeWork();
         }
 
         private static string Describe(VAModel m) => string.Join(";",
