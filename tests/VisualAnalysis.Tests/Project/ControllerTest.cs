@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Geometry;
@@ -50,6 +51,23 @@ namespace VisualAnalysis.Tests.Project
         {
             C.RunAnalysis();
             Assert.True(Project.PipelineTask.Wait(TimeSpan.FromSeconds(seconds)), "The analysis did not finish in time.");
+        }
+
+        /// <summary>
+        /// Writes the open project as a .vap the way the program saves it (header, body, no layout,
+        /// with the background work paused), so that it can be opened through the controller.
+        /// </summary>
+        internal static void WriteProjectFile(string path)
+        {
+            var project = (VAProject)VA.Controller.Project;
+            project.PauseWork();
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                VAProject.WriteHeader(w);
+                project.Write(w);
+                w.Write(false);
+            }
+            project.ResumeWork();
         }
 
         /// <summary>Changes a copy of the project's criteria and sets it by the controller's command.</summary>

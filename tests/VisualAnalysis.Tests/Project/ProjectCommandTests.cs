@@ -41,22 +41,7 @@ namespace VisualAnalysis.Tests.Project
             Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(0, 120, 0), new Point3D(240, 120, 0), new Point3D(240, 120, 96), new Point3D(0, 120, 96) }));
         }
 
-        /// <summary>
-        /// Writes the open project the way the program saves it (header, body, no layout, with the
-        /// background work paused), so that it can be opened through the controller.
-        /// </summary>
-        private void WriteProjectFile()
-        {
-            var project = (VAProject)C.Project;
-            project.PauseWork();
-            using (var w = new BinaryWriter(File.Create(mPath)))
-            {
-                VAProject.WriteHeader(w);
-                project.Write(w);
-                w.Write(false);
-            }
-            project.ResumeWork();
-        }
+        private void WriteProjectFile() => WriteProjectFile(mPath);
 
         private static string Describe(VAModel m) => string.Join(";",
             m.Nodes.Select(n => $"{n.Name}@{n.X},{n.Y},{n.Z}")

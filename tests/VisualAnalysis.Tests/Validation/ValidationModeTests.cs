@@ -63,19 +63,11 @@ namespace VisualAnalysis.Tests.Validation
             return SaveAndClose("cantilever.vap");
         }
 
-        /// <summary>Writes the open project as a .vap the way the program saves it (background work paused), and closes it.</summary>
+        /// <summary>Writes the open project as a .vap the way the program saves it, and closes it.</summary>
         private string SaveAndClose(string name)
         {
             string path = Path.Combine(mFolder, name);
-            var project = (VAProject)VA.Controller.Project;
-            project.PauseWork();
-            using (var w = new BinaryWriter(File.Create(path)))
-            {
-                VAProject.WriteHeader(w);
-                project.Write(w);
-                w.Write(false);
-            }
-            project.ResumeWork();
+            ControllerTest.WriteProjectFile(path);
             VA.Controller.CloseProject(ProjectFile.CloseOption.Discard);
             return path;
         }
