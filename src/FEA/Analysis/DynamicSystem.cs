@@ -37,7 +37,7 @@ namespace IXRARIX.FEA.Analysis
 
             // Supports, structure-type DOFs and DOFs without stiffness are not equations.
             Fixed = StaticAnalysis.FixedDofs(model);
-            Equation = StaticAnalysis.NumberEquations(elements, Fixed, StaticAnalysis.LockedDofs(elements, Fixed), out int count);
+            Equation = StaticAnalysis.NumberEquations(elements, Fixed, StaticAnalysis.LockedDofs(model, elements, Fixed), out int count);
             Size = count;
 
             mFirst = StaticAnalysis.Profile(elements, Equation, count);

@@ -142,7 +142,7 @@ namespace IXRARIX.FEA.Analysis
                 StaticAnalysis.CheckCancel(cancel);
                 if (rebuild)
                 {
-                    var model = new FEModel { StructureType = mModel.StructureType };
+                    var model = new FEModel { StructureType = mModel.StructureType, LockZeroStiffness = mModel.LockZeroStiffness };
                     foreach (FENode n in mModel.Nodes)
                         model.AddNode(n);
                     clones = new Member[nm];

@@ -296,7 +296,7 @@ namespace IXRARIX.FEA.Analysis
             CheckCancel(cancel);
 
             mFixed = FixedDofs(mModel);
-            bool[] locked = LockedDofs(elements, mFixed);
+            bool[] locked = LockedDofs(mModel, elements, mFixed);
             int lockedCount = locked.Count(l => l);
             mEquation = NumberEquations(elements, mFixed, locked, out int count);
             int[] first = Profile(elements, mEquation, count);
@@ -374,9 +374,11 @@ namespace IXRARIX.FEA.Analysis
             return fixedDofs;
         }
 
-        /// <summary>The free DOFs with no stiffness at all (diagonal at most 1e-13 of the largest translational or rotational one): they are locked.</summary>
-        internal static bool[] LockedDofs(List<(double[,] K, int[] Nodes)> elements, bool[] fixedDofs)
+        /// <summary>The free DOFs with no stiffness at all (diagonal at most 1e-13 of the largest translational or rotational one): they are locked, unless the model's LockZeroStiffness is off.</summary>
+        internal static bool[] LockedDofs(FEModel model, List<(double[,] K, int[] Nodes)> elements, bool[] fixedDofs)
         {
+            if (!model.LockZeroStiffness)
+                return new bool[fixedDofs.Length];
             var diagonal = new double[fixedDofs.Length];
             foreach (var (k, en) in elements)
                 for (int a = 0; a < en.Length; a++)

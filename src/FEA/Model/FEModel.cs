@@ -17,6 +17,12 @@ namespace IXRARIX.FEA.Model
 
         public FEStructureType StructureType { get; set; } = FEStructureType.SpaceFrame;
 
+        /// <summary>
+        /// Whether the analyses lock the free degrees of freedom that have no stiffness at all;
+        /// when false such a degree of freedom makes the structure a mechanism.
+        /// </summary>
+        public bool LockZeroStiffness { get; set; } = true;
+
         public IReadOnlyList<FENode> Nodes => mNodes;
 
         public IReadOnlyList<Member> Members => mMembers;

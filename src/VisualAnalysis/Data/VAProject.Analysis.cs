@@ -614,8 +614,9 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// Groups the ungrouped members and meshes the ungrouped plates for design when the
-        /// criteria ask for it (AutoGroupMembers, AutoGroupPlates), and sets the infos of both.
+        /// Groups the ungrouped members, meshes the ungrouped plates and, with connection design
+        /// enabled, groups the ungrouped connections for design when the criteria ask for it
+        /// (AutoGroupMembers, AutoGroupPlates, AutoConnections), and sets the infos of the three.
         /// </summary>
         private void RunAutoGrouping(CancellationToken cancel)
         {
@@ -636,8 +637,9 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             if (Commit(cancel, () =>
             {
-                AGMembersInfo = Group(mCriteria.AutoGroupMembers, "members", GroupUngroupedMembers);
+                AGMembersInfo = Group(mCriteria.AutoGroupMembers, "members", () => GroupUngroupedMembers(true));
                 AGPlatesInfo = Group(mCriteria.AutoGroupPlates, "plates", MeshUngroupedPlates);
+                AGConnectionInfo = Group(mCriteria.EnableConnectionDesign && mCriteria.AutoConnections, "connections", GroupUngroupedConnections);
             }))
                 Report(cancel, change);
         }

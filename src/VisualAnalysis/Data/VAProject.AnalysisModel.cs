@@ -227,6 +227,7 @@ namespace IXRARIX.VisualAnalysis.Data
                     model.StructureType = FEStructureType.SpaceFrame;
                     break;
             }
+            model.LockZeroStiffness = mCriteria.LockZeroStiffness;
             bool truss = mCriteria.StructureType == StructureType.SpaceTruss || mCriteria.StructureType == StructureType.Plane;
 
             // Nodes: the model's, then the mesh's; supported area sides support the nodes on them.

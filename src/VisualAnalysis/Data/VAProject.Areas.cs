@@ -438,14 +438,16 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// Adds an area side on each boundary edge that has none.
+        /// Adds an area side on each edge of the selected areas and embeds that has none.
         /// </summary>
         public Change AddAreaSides()
         {
+            var selected = mModel.Areas.Where(a => a.IsSelected).Cast<IVertexBoundary>()
+                .Concat(mModel.Areas.SelectMany(a => a.Embeds).Where(e => e.IsSelected)).ToList();
             var change = new Change(ChangeType.Data);
-            change.Add(mModel.GenerateMissingAreaSides());
+            change.Add(mModel.GenerateMissingAreaSides(selected));
             if (change.IsEmpty)
-                return Refuse("Every area boundary already has its sides.");
+                return Refuse("No selected area or embed is missing a side.");
             return Done(change);
         }
 

@@ -354,7 +354,7 @@ namespace IXRARIX.VisualAnalysis.Data
                         change.Add(newCase);
                     }
                 }
-                MergeCases(loads, change);
+                MergeCases(loads, map, change);
                 CopyLoads(loads.Loads, map, l => mLoadManager.FindCase(l.LoadCase?.Name), change);
             }
             return change.IsEmpty ? Refuse("Everything in the project to add is already in this one.") : Done(change);
@@ -364,11 +364,14 @@ namespace IXRARIX.VisualAnalysis.Data
         /// Takes the imported custom combinations, their factors naming this project's service cases
         /// of the same names: one named like a custom combination here replaces its factors, the
         /// others are added. A name taken by a case of another kind (or a code combination) is left.
-        /// Then the imported mode-shape, response-spectrum and time-history cases whose names are
-        /// free here are added, a response case using this project's mode-shape case and spectrum of
-        /// its names (the spectrum added when missing); time-history loads follow with the loads.
+        /// Then the imported mode-shape, response-spectrum, time-history, moving-load and result
+        /// superposition cases whose names are free here are added, a response case using this
+        /// project's mode-shape case and spectrum of its names (the spectrum added when missing), a
+        /// moving-load case this project's counterparts of its members (<paramref name="map"/>) and
+        /// its truck of that name (added when missing); a superposition case keeps the names of its
+        /// cases. Time-history loads follow with the loads.
         /// </summary>
-        private void MergeCases(LoadManager imported, Change change)
+        private void MergeCases(LoadManager imported, Dictionary<BaseData, BaseData> map, Change change)
         {
             foreach (var combination in imported.FactoredCombinations.Where(c => c.IsCustom))
             {
@@ -393,7 +396,8 @@ namespace IXRARIX.VisualAnalysis.Data
                     change.Modify(old);
                 }
             }
-            foreach (var other in imported.ModeShapeCases.Cast<LoadCase>().Concat(imported.ResponseCases).Concat(imported.TimeHistoryCases))
+            foreach (var other in imported.ModeShapeCases.Cast<LoadCase>().Concat(imported.ResponseCases).Concat(imported.TimeHistoryCases)
+                         .Concat(imported.MovingLoadCases).Concat(imported.ResultSuperpositionCases))
             {
                 if (mLoadManager.FindCase(other.Name) != null)
                     continue;
@@ -404,6 +408,13 @@ namespace IXRARIX.VisualAnalysis.Data
                     response.Spectrum = mLoadManager.CurrentSpectra.FirstOrDefault(s => s.Name == response.Spectrum?.Name) ?? response.Spectrum;
                     if (response.Spectrum != null && !mLoadManager.CurrentSpectra.Contains(response.Spectrum))
                         mLoadManager.AddSpectrum(response.Spectrum);
+                }
+                if (copy is MovingLoadCase moving)
+                {
+                    moving.MovingLoadMembers = moving.MovingLoadMembers.Select(m => (Member)map[m]);
+                    moving.Truck = mLoadManager.CurrentTrucks.FirstOrDefault(t => t.Name == moving.Truck?.Name) ?? moving.Truck;
+                    if (moving.Truck != null && !mLoadManager.CurrentTrucks.Contains(moving.Truck))
+                        mLoadManager.AddTruck(moving.Truck);
                 }
                 copy.ID = 0;
                 mLoadManager.AddCase(copy);

@@ -1,4 +1,5 @@
 using System.Linq;
+using IXRARIX.Data;
 
 namespace IXRARIX.VisualAnalysis.Data
 {
@@ -11,7 +12,8 @@ namespace IXRARIX.VisualAnalysis.Data
         /// Takes the template's settings. What becomes out of date depends on the earliest stage
         /// the change reaches (<see cref="CriteriaChange.Level"/>): model settings drop the mesh
         /// and everything after it, load and analysis settings the generated loads and results,
-        /// design settings the unity checks.
+        /// design settings the unity checks. Disabling connection design removes the connection
+        /// groups.
         /// </summary>
         public Change ModifyCriteria(VACriteria template)
         {
@@ -34,6 +36,15 @@ namespace IXRARIX.VisualAnalysis.Data
                     break;
             }
             mCriteria.CopyFrom(template);
+            if (change.ChangedConnections && !template.EnableConnectionDesign)
+            {
+                // Disabling connection design deletes the connection groups.
+                foreach (var group in mDesign.ConnectionGroups.ToList())
+                {
+                    mDesign.RemoveConnectionGroup(group);
+                    change.Remove((BaseData)group);
+                }
+            }
             DropDerivedData(change);
             return change;
         }

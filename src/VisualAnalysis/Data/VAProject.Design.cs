@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Data;
 using IXRARIX.Design.Members;
@@ -8,6 +10,7 @@ using IXRARIX.VisualAnalysis.Data.Design;
 using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Meshing;
+using IXRARIX.VisualAnalysis.Data.Structure;
 
 namespace IXRARIX.VisualAnalysis.Data
 {
@@ -153,10 +156,11 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The groups AddGroups makes (also the automatic grouping of the pipeline): one for each
-        /// ungrouped member that a design type fits.
+        /// The groups of the ungrouped members that a design type fits: one for each member
+        /// (AddGroups), or, for the automatic grouping of the pipeline (<paramref name="alike"/>),
+        /// one for the members of each design type that are <see cref="AutoGroup.Alike"/>.
         /// </summary>
-        private List<DesignGroup> GroupUngroupedMembers()
+        private List<DesignGroup> GroupUngroupedMembers(bool alike = false)
         {
             var added = new List<DesignGroup>();
             var criteria = DesignCriteria();
@@ -165,6 +169,12 @@ namespace IXRARIX.VisualAnalysis.Data
                 var type = AutoGroup.BestType(member, LicenseeInformation.VAHasAdvanced, mCriteria.VerticalDirection);
                 if (type == MemberDesignType.Unknown)
                     continue;
+                var same = alike ? added.FirstOrDefault(g => g.DesignType == type && AutoGroup.Alike(g[0], member, mCriteria.VerticalDirection)) : null;
+                if (same != null)
+                {
+                    same.Add(new[] { member });
+                    continue;
+                }
                 var group = new DesignGroup(mDesign.NextMemberGroupName(), ParameterFactory.Create(criteria, type), new[] { member });
                 mDesign.AddGroup(group);
                 added.Add(group);
@@ -252,15 +262,24 @@ namespace IXRARIX.VisualAnalysis.Data
 
         /// <summary>
         /// The automatic grouping of the pipeline: a design mesh for the ungrouped concrete plates
-        /// of each meshed area and for those of each thickness among the other plates.
+        /// of each meshed area and thickness, and for those of the other plates that share a
+        /// material, a plane orientation and a thickness.
         /// </summary>
         private List<DesignMesh> MeshUngroupedPlates()
         {
             var added = new List<DesignMesh>();
-            var ungrouped = mDesign.DesignPlates.Where(p => mDesign.FindMesh(p) == null && p.Plate.Material?.IsConcrete() == true);
-            foreach (var plates in ungrouped.GroupBy(p => ((p.Plate as MeshedPlate)?.AreaID, p.Plate.Thickness)).ToList())
+            bool Alike(Plate a, Plate b) => a.Thickness == b.Thickness && a.Material.ShortName == b.Material.ShortName
+                                            && Math.Abs(new Vector3D(a.Normal).Dot(b.Normal)) >= 1 - 1e-6;
+            foreach (var plate in mDesign.DesignPlates.Where(p => mDesign.FindMesh(p) == null && p.Plate.Material?.IsConcrete() == true).ToList())
             {
-                var mesh = new DesignMesh(mDesign.NextPlateMeshName(), new ConcreteSlabParameterBuilder(mCriteria.MetricRebarSizes), plates, plates.Key.AreaID);
+                int? areaID = (plate.Plate as MeshedPlate)?.AreaID;
+                var same = added.FirstOrDefault(m => m.AreaID == areaID && Alike(m[0].Plate, plate.Plate));
+                if (same != null)
+                {
+                    same.Add(new[] { plate });
+                    continue;
+                }
+                var mesh = new DesignMesh(mDesign.NextPlateMeshName(), new ConcreteSlabParameterBuilder(mCriteria.MetricRebarSizes), new[] { plate }, areaID);
                 mDesign.AddMesh(mesh);
                 added.Add(mesh);
             }
@@ -318,6 +337,32 @@ namespace IXRARIX.VisualAnalysis.Data
             var group = new ConnectionGroup(name.Trim(), type, list);
             mDesign.AddConnectionGroup(group);
             return DesignChange(new[] { group }, null);
+        }
+
+        /// <summary>
+        /// The automatic grouping of the pipeline: a connection group for the ungrouped
+        /// connections of each type that <see cref="AutoConnections.BestType"/> gives them and
+        /// that they can be checked as.
+        /// </summary>
+        private List<ConnectionGroup> GroupUngroupedConnections()
+        {
+            var added = new List<ConnectionGroup>();
+            foreach (var connection in mDesign.Connections.Where(c => mDesign.FindGroup(c) == null).ToList())
+            {
+                var type = AutoConnections.BestType(connection, mModel);
+                if (ConnectionController.ValidateConnection(connection, type, mModel) != null)
+                    continue;
+                var same = added.FirstOrDefault(g => g.ConnectionType == type);
+                if (same != null)
+                {
+                    same.Add(new[] { connection });
+                    continue;
+                }
+                var group = new ConnectionGroup(mDesign.NextConnectionGroupName(), type, new[] { connection });
+                mDesign.AddConnectionGroup(group);
+                added.Add(group);
+            }
+            return added;
         }
 
         public Change AddToCxnGroup(ConnectionGroup group, IEnumerable<Connection> toAdd)

@@ -208,6 +208,28 @@ namespace VisualAnalysis.Tests.Analysis
         }
 
         [Fact]
+        public void RotationThatOnlyReleasedEndsMeetIsLockedOrAMechanismByTheSetting()
+        {
+            // Two fixed-ended members hinged in z at the middle node: its RZ has no stiffness.
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(120, 0, 0), false));
+            Assert.True(C.AddMember(new Point3D(120, 0, 0), new Point3D(240, 0, 0), false));
+            Assert.True(C.ModifyMembers(ModificationSet.Create(Model.Members[0], new Member(Model.Members[0]) { ReleaseMz2 = true })));
+            Assert.True(C.ModifyMembers(ModificationSet.Create(Model.Members[1], new Member(Model.Members[1]) { ReleaseMz1 = true })));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Fixed);
+            Support(NodeAt(240, 0, 0), SupportDOFs.Fixed);
+            var hinge = NodeAt(120, 0, 0);
+            NodeForce(hinge, AddCase("Hinge"), NodeLoadType.ForceY, -1);
+
+            Analyze();
+            Assert.True(ResultOf(Case("Hinge"), hinge)[NodeResults.DY] < 0);
+
+            Criteria(c => c.LockZeroStiffness = false);
+            Analyze();
+            Assert.True(Project.HasMechanismResults());
+            Assert.Contains(Project.AnalysisInfo.Warnings, w => w.Contains("mechanism") && w.Contains(hinge.Name + ", RZ"));
+        }
+
+        [Fact]
         public void ModelCheckCatchesAnUnsupportedModel()
         {
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(120, 0, 0), false));

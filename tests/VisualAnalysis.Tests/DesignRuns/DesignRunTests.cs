@@ -15,6 +15,7 @@ using IXRARIX.Design.Members;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Design;
+using IXRARIX.VisualAnalysis.Data.Design.Connections;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualAnalysis.Management;
@@ -99,9 +100,13 @@ namespace VisualAnalysis.Tests.DesignRuns
         }
 
         [Fact]
-        public async Task AutomaticGroupingGroupsTheMemberAndMeshesTheConcretePlate()
+        public async Task AutomaticGroupingGroupsAlikeMembersAndMeshesTheConcretePlate()
         {
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
+            Assert.True(C.AddMember(new Point3D(0, 0, L), new Point3D(L, 0, L), false));
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, 0, L), false));
+            var other = Project.Model.Members[2];
+            Assert.True(C.ModifyMembers(new[] { other }, ShapeDatabase.DB.FindShape("W10X33", false, true)));
             Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(0, 0, 0), new Point3D(L, 0, 0), new Point3D(L, 0, L), new Point3D(0, 0, L) }));
             var plate = Project.Model.Plates.Single();
             Assert.True(C.ModifyPlates(ModificationSet.Create(plate, new Plate(plate) { Material = Concrete.Default, Thickness = 8 })));
@@ -110,17 +115,42 @@ namespace VisualAnalysis.Tests.DesignRuns
             LiveWithCombination();
             Analyze(60);
 
-            // The criteria group members and mesh plates by default: the steel member gets a steel
-            // group, the plate a mesh, both stages report done and the script's waits return.
-            var group = Assert.Single(Project.Design.DesignGroups);
-            Assert.Equal(MemberDesignType.Steel, group.DesignType);
-            Assert.Same(Project.Model.Members.Single(), group.Members.Single().Member);
+            // The criteria group members and mesh plates by default: the two beams of one section
+            // and length share a steel group, the other section gets its own, the plate a mesh, the
+            // stages report done and the script's waits return.
+            Assert.Equal(2, Project.Design.DesignGroups.Count);
+            Assert.All(Project.Design.DesignGroups, g => Assert.Equal(MemberDesignType.Steel, g.DesignType));
+            Assert.Same(other, Project.Design.DesignGroups.Single(g => g.Count == 1).Members.Single().Member);
             Assert.Same(plate, Assert.Single(Project.Design.DesignMeshes).Plates.Single().Plate);
             Assert.Null(Project.AGMembersInfo.Error);
             Assert.Null(Project.AGPlatesInfo.Error);
             var script = new VAScript(new Script.ScriptConsoleTests.ScriptUI());
             Assert.Equal("Finished", await script.DesignGrouping().WaitAsync(TimeSpan.FromSeconds(10)));
             Assert.Equal("Finished", await script.DesignMeshing().WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+
+        [Fact]
+        public void ConnectionDesignGroupsConnectionsByTypeAndDisablingItRemovesThem()
+        {
+            // A portal frame of W10X33 on pinned bases; the beam is fixed to the column tops.
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, 120, 0), false));
+            Assert.True(C.AddMember(new Point3D(0, 120, 0), new Point3D(L, 120, 0), false));
+            Assert.True(C.AddMember(new Point3D(L, 120, 0), new Point3D(L, 0, 0), false));
+            Assert.True(C.ModifyMembers(Project.Model.Members.ToList(), ShapeDatabase.DB.FindShape("W10X33", false, true)));
+            Support(NodeAt(0, 0, 0), SupportDOFs.Pinned);
+            Support(NodeAt(L, 0, 0), SupportDOFs.Pinned);
+            LiveWithCombination();
+            Criteria(c => c.EnableConnectionDesign = true);
+            Analyze(60);
+
+            Assert.Null(Project.AGConnectionInfo.Error);
+            var groups = Project.Design.ConnectionGroups;
+            Assert.Equal(2, groups.Single(g => g.ConnectionType == CxnType.BasePlate).Count);
+            Assert.Equal(4, groups.Single(g => g.ConnectionType == CxnType.WeldedFlangePlate).Count);
+            Assert.Equal(2, groups.Count);
+
+            Criteria(c => c.EnableConnectionDesign = false);
+            Assert.Empty(Project.Design.ConnectionGroups);
         }
 
         [Fact]

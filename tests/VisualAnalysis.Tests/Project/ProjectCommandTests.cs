@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IXRARIX.Core.Geometry;
@@ -182,6 +183,45 @@ namespace VisualAnalysis.Tests.Project
             var merged = manager.FactoredCombinations.Single(f => f.Name == "1.4D");
             Assert.Same(manager.ServiceCases.Single(s => s.Name == "Dead"), merged.CasesAndFactors.Single().Key);
             Assert.Single(manager.ModeShapeCases, m => m.Name == "Modes");
+        }
+
+        [Fact]
+        public void MergedFileBringsItsMovingLoadCaseOnTheCopiedMembersAndItsSuperpositionCase()
+        {
+            BuildFrameAndPlate();
+            AddCase("Live");
+            var truck = new Truck("Cart", FEATruck.ETTruck.GENERAL_TRUCK, 0, new List<FEAAxleLoad> { new FEAAxleLoad(8, 0), new FEAAxleLoad(8, 60) });
+            Assert.True(C.AddTruck(truck));
+            Assert.True(C.AddMovingLoadCase(new MovingLoadCase("Moving", truck) { MovingLoadMembers = new[] { Model.Members[1] } }));
+            var superposition = new ResultSuperpositionCase { Name = "Sum" };
+            superposition.AssignCases(new[] { new DependentCase("Live", "Service Case", 1.5) });
+            Assert.True(C.AddResultSuperpositionCase(superposition));
+            WriteProjectFile();
+            C.CloseProject(ProjectFile.CloseOption.Discard);
+            C.NewProject();
+
+            Assert.True(C.ImportVAP(mPath));
+
+            var manager = C.Project.LoadManager;
+            var moving = manager.MovingLoadCases.Single(m => m.Name == "Moving");
+            Assert.Same(Model.Members.Single(m => m.Name == Model.Members[1].Name), moving.MovingLoadMembers.Single());
+            Assert.Contains(moving.Truck, manager.CurrentTrucks);
+            Assert.Equal("Cart", moving.Truck.Name);
+            Assert.Equal("Live", manager.ResultSuperpositionCases.Single(s => s.Name == "Sum").DependentCases.Single().CaseName);
+        }
+
+        [Fact]
+        public void AddAreaSidesGivesSidesToTheSelectedAreaOnly()
+        {
+            Assert.True(C.SetAreaSideGenerate(false));
+            Assert.True(C.AddArea(new IPoint3D[] { new Point3D(0, 0, 0), new Point3D(120, 0, 0), new Point3D(120, 0, 120), new Point3D(0, 0, 120) }));
+            Assert.True(C.AddArea(new IPoint3D[] { new Point3D(240, 0, 0), new Point3D(360, 0, 0), new Point3D(360, 0, 120), new Point3D(240, 0, 120) }));
+            C.ChangeSelection((BaseData)Model.Areas[0]);
+
+            Assert.True(C.AddAreaSides());
+
+            Assert.Equal(4, Model.AreaSides.Count);
+            Assert.All(Model.AreaSides, s => Assert.Contains(s.V1, Model.Areas[0].Vertices));
         }
 
         [Fact]

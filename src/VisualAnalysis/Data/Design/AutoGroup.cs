@@ -1,6 +1,7 @@
 using System;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Utility;
 using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Design.Members;
 
@@ -45,6 +46,18 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             if (!hasAdvanced && type != MemberDesignType.Steel && type != MemberDesignType.Generic)
                 return MemberDesignType.Generic;
             return type;
+        }
+
+        /// <summary>
+        /// The members can be designed in one group: the same material, section and length, and
+        /// both vertical or both not.
+        /// </summary>
+        public static bool Alike(DesignMember a, DesignMember b, Cartesian verticalDirection)
+        {
+            return a.Member.Material?.ShortName == b.Member.Material?.ShortName
+                   && a.Member.Section.IsSameSection(b.Member.Section)
+                   && DoubleUtility.EngineeringEquals(a.Length, b.Length)
+                   && IsVertical(a, verticalDirection) == IsVertical(b, verticalDirection);
         }
 
         /// <summary>

@@ -335,13 +335,13 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
         }
 
         /// <summary>
-        /// Adds an area side for each area (and embedded region) boundary edge that has none.
-        /// Returns the sides added.
+        /// Adds an area side for each boundary edge that has none, of the given areas and embedded
+        /// regions, or of all when none are given. Returns the sides added.
         /// </summary>
-        public List<AreaSide> GenerateMissingAreaSides()
+        public List<AreaSide> GenerateMissingAreaSides(IEnumerable<IVertexBoundary> boundaries = null)
         {
             var added = new List<AreaSide>();
-            var boundaries = mAreas.Cast<IVertexBoundary>().Concat(mAreas.SelectMany(a => a.Embeds));
+            boundaries = boundaries ?? mAreas.Cast<IVertexBoundary>().Concat(mAreas.SelectMany(a => a.Embeds));
             foreach (var b in boundaries)
             {
                 var verts = b.ToList();
