@@ -102,11 +102,15 @@ namespace VisualAnalysis.Tests.DesignRuns
         [Fact]
         public async Task AutomaticGroupingGroupsAlikeMembersAndMeshesTheConcretePlate()
         {
+            // Built with the background work paused, so that no automatic grouping runs before
+            // the third member gets its own section.
+            Project.PauseWork();
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(L, 0, 0), false));
             Assert.True(C.AddMember(new Point3D(0, 0, L), new Point3D(L, 0, L), false));
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, 0, L), false));
             var other = Project.Model.Members[2];
             Assert.True(C.ModifyMembers(new[] { other }, ShapeDatabase.DB.FindShape("W10X33", false, true)));
+            Project.ResumeWork();
             Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(0, 0, 0), new Point3D(L, 0, 0), new Point3D(L, 0, L), new Point3D(0, 0, L) }));
             var plate = Project.Model.Plates.Single();
             Assert.True(C.ModifyPlates(ModificationSet.Create(plate, new Plate(plate) { Material = Concrete.Default, Thickness = 8 })));

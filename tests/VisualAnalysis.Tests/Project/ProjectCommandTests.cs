@@ -44,6 +44,15 @@ namespace VisualAnalysis.Tests.Project
 
         private void WriteProjectFile() => WriteProjectFile(mPath);
 
+        /// <summary>Writes the project, then merges the file into a new project as Merge does.</summary>
+        private void MergeIntoANewProject()
+        {
+            WriteProjectFile();
+            C.CloseProject(ProjectFile.CloseOption.Discard);
+            C.NewProject();
+            Assert.True(C.ImportVAP(mPath));
+        }
+
         private static string Describe(VAModel m) => string.Join(";",
             m.Nodes.Select(n => $"{n.Name}@{n.X},{n.Y},{n.Z}")
             .Concat(m.Members.Select(b => $"{b.Name}:{b.Node1.Name}-{b.Node2.Name}:{b.Section?.SectionName}:{b.Beta}"))
@@ -173,11 +182,7 @@ namespace VisualAnalysis.Tests.Project
             combo.AddServiceCase(dead, 1.4);
             Assert.True(C.AddCustomCombination(combo));
             Assert.True(C.AddModeShapeCase(new ModeShapeCase("Modes", 3, "Dead", Cartesian.Y, 0)));
-            WriteProjectFile();
-            C.CloseProject(ProjectFile.CloseOption.Discard);
-            C.NewProject();
-
-            Assert.True(C.ImportVAP(mPath));
+            MergeIntoANewProject();
 
             var manager = C.Project.LoadManager;
             var merged = manager.FactoredCombinations.Single(f => f.Name == "1.4D");
@@ -196,11 +201,7 @@ namespace VisualAnalysis.Tests.Project
             var superposition = new ResultSuperpositionCase { Name = "Sum" };
             superposition.AssignCases(new[] { new DependentCase("Live", "Service Case", 1.5) });
             Assert.True(C.AddResultSuperpositionCase(superposition));
-            WriteProjectFile();
-            C.CloseProject(ProjectFile.CloseOption.Discard);
-            C.NewProject();
-
-            Assert.True(C.ImportVAP(mPath));
+            MergeIntoANewProject();
 
             var manager = C.Project.LoadManager;
             var moving = manager.MovingLoadCases.Single(m => m.Name == "Moving");
@@ -228,11 +229,7 @@ namespace VisualAnalysis.Tests.Project
         public void MergedFileCanBeOpenedForWritingRightAfterTheMerge()
         {
             BuildFrameAndPlate();
-            WriteProjectFile();
-            C.CloseProject(ProjectFile.CloseOption.Discard);
-            C.NewProject();
-
-            Assert.True(C.ImportVAP(mPath));
+            MergeIntoANewProject();
 
             using (File.Open(mPath, FileMode.Open, FileAccess.Write, FileShare.None)) { }
         }
