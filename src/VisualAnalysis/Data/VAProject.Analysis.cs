@@ -637,9 +637,9 @@ namespace IXRARIX.VisualAnalysis.Data
             }
             if (Commit(cancel, () =>
             {
-                AGMembersInfo = Group(mCriteria.AutoGroupMembers, "members", () => GroupUngroupedMembers(true));
-                AGPlatesInfo = Group(mCriteria.AutoGroupPlates, "plates", MeshUngroupedPlates);
-                AGConnectionInfo = Group(mCriteria.EnableConnectionDesign && mCriteria.AutoConnections, "connections", GroupUngroupedConnections);
+                AGMembersInfo = Group(mCriteria.AutoGroupMembers, "members", () => GroupUngroupedMembers(change));
+                AGPlatesInfo = Group(mCriteria.AutoGroupPlates, "plates", () => MeshUngroupedPlates(change));
+                AGConnectionInfo = Group(mCriteria.EnableConnectionDesign && mCriteria.AutoConnections, "connections", () => GroupUngroupedConnections(change));
             }))
                 Report(cancel, change);
         }

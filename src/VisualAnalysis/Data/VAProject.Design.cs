@@ -156,11 +156,13 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The groups of the ungrouped members that a design type fits: one for each member
-        /// (AddGroups), or, for the automatic grouping of the pipeline (<paramref name="alike"/>),
-        /// one for the members of each design type that are <see cref="AutoGroup.Alike"/>.
+        /// The new groups of the ungrouped members that a design type fits: one for each member
+        /// (AddGroups), or, for the automatic grouping of the pipeline (<paramref name="change"/>),
+        /// a member joins the first group with members of its design type whose first member it is
+        /// <see cref="AutoGroup.Alike"/> with (recorded in the change as modified when it is an
+        /// earlier one), and gets a new group only when there is none.
         /// </summary>
-        private List<DesignGroup> GroupUngroupedMembers(bool alike = false)
+        private List<DesignGroup> GroupUngroupedMembers(Change change = null)
         {
             var added = new List<DesignGroup>();
             var criteria = DesignCriteria();
@@ -169,10 +171,12 @@ namespace IXRARIX.VisualAnalysis.Data
                 var type = AutoGroup.BestType(member, LicenseeInformation.VAHasAdvanced, mCriteria.VerticalDirection);
                 if (type == MemberDesignType.Unknown)
                     continue;
-                var same = alike ? added.FirstOrDefault(g => g.DesignType == type && AutoGroup.Alike(g[0], member, mCriteria.VerticalDirection)) : null;
+                var same = change != null ? mDesign.DesignGroups.FirstOrDefault(g => g.Count > 0 && g.DesignType == type && AutoGroup.Alike(g[0], member, mCriteria.VerticalDirection)) : null;
                 if (same != null)
                 {
                     same.Add(new[] { member });
+                    if (!added.Contains(same))
+                        change.Modify((BaseData)same);
                     continue;
                 }
                 var group = new DesignGroup(mDesign.NextMemberGroupName(), ParameterFactory.Create(criteria, type), new[] { member });
@@ -261,11 +265,12 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The automatic grouping of the pipeline: a design mesh for the ungrouped concrete plates
-        /// of each meshed area and thickness, and for those of the other plates that share a
-        /// material, a plane orientation and a thickness.
+        /// The automatic grouping of the pipeline: an ungrouped concrete plate joins the first design
+        /// mesh with plates of its area (or of none) whose first plate shares its material, plane
+        /// orientation and thickness (recorded in <paramref name="change"/> as modified when it is
+        /// an earlier one), and gets a new mesh only when there is none. Returns the new meshes.
         /// </summary>
-        private List<DesignMesh> MeshUngroupedPlates()
+        private List<DesignMesh> MeshUngroupedPlates(Change change)
         {
             var added = new List<DesignMesh>();
             bool Alike(Plate a, Plate b) => a.Thickness == b.Thickness && a.Material.ShortName == b.Material.ShortName
@@ -273,10 +278,12 @@ namespace IXRARIX.VisualAnalysis.Data
             foreach (var plate in mDesign.DesignPlates.Where(p => mDesign.FindMesh(p) == null && p.Plate.Material?.IsConcrete() == true).ToList())
             {
                 int? areaID = (plate.Plate as MeshedPlate)?.AreaID;
-                var same = added.FirstOrDefault(m => m.AreaID == areaID && Alike(m[0].Plate, plate.Plate));
+                var same = mDesign.DesignMeshes.FirstOrDefault(m => m.Count > 0 && m.AreaID == areaID && Alike(m[0].Plate, plate.Plate));
                 if (same != null)
                 {
                     same.Add(new[] { plate });
+                    if (!added.Contains(same))
+                        change.Modify((BaseData)same);
                     continue;
                 }
                 var mesh = new DesignMesh(mDesign.NextPlateMeshName(), new ConcreteSlabParameterBuilder(mCriteria.MetricRebarSizes), new[] { plate }, areaID);
@@ -340,11 +347,12 @@ namespace IXRARIX.VisualAnalysis.Data
         }
 
         /// <summary>
-        /// The automatic grouping of the pipeline: a connection group for the ungrouped
-        /// connections of each type that <see cref="AutoConnections.BestType"/> gives them and
-        /// that they can be checked as.
+        /// The automatic grouping of the pipeline: each ungrouped connection that can be checked as
+        /// the type <see cref="AutoConnections.BestType"/> gives it joins the first connection group
+        /// of that type (recorded in <paramref name="change"/> as modified when it is an earlier
+        /// one), and gets a new group only when there is none. Returns the new groups.
         /// </summary>
-        private List<ConnectionGroup> GroupUngroupedConnections()
+        private List<ConnectionGroup> GroupUngroupedConnections(Change change)
         {
             var added = new List<ConnectionGroup>();
             foreach (var connection in mDesign.Connections.Where(c => mDesign.FindGroup(c) == null).ToList())
@@ -352,10 +360,12 @@ namespace IXRARIX.VisualAnalysis.Data
                 var type = AutoConnections.BestType(connection, mModel);
                 if (ConnectionController.ValidateConnection(connection, type, mModel) != null)
                     continue;
-                var same = added.FirstOrDefault(g => g.ConnectionType == type);
+                var same = mDesign.ConnectionGroups.FirstOrDefault(g => g.ConnectionType == type);
                 if (same != null)
                 {
                     same.Add(new[] { connection });
+                    if (!added.Contains(same))
+                        change.Modify((BaseData)same);
                     continue;
                 }
                 var group = new ConnectionGroup(mDesign.NextConnectionGroupName(), type, new[] { connection });

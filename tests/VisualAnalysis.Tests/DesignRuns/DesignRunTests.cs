@@ -131,6 +131,36 @@ namespace VisualAnalysis.Tests.DesignRuns
             var script = new VAScript(new Script.ScriptConsoleTests.ScriptUI());
             Assert.Equal("Finished", await script.DesignGrouping().WaitAsync(TimeSpan.FromSeconds(10)));
             Assert.Equal("Finished", await script.DesignMeshing().WaitAsync(TimeSpan.FromSeconds(10)));
+
+            // An alike plate drawn later joins that mesh.
+            Assert.True(C.AddPlate(new IPoint3D[] { new Point3D(L, 0, 0), new Point3D(2 * L, 0, 0), new Point3D(2 * L, 0, L), new Point3D(L, 0, L) }));
+            var later = Project.Model.Plates[1];
+            Assert.True(C.ModifyPlates(ModificationSet.Create(later, new Plate(later) { Material = Concrete.Default, Thickness = 8 })));
+            Analyze(60);
+            Assert.Equal(2, Assert.Single(Project.Design.DesignMeshes).Count);
+        }
+
+        [Fact]
+        public void BeamsDrawnOneAtATimeJoinTheAlikeGroupMadeEarlier()
+        {
+            // As a user draws with the analysis running: each beam is grouped before the next is drawn.
+            void Wait() => Assert.True(Project.PipelineTask.Wait(TimeSpan.FromSeconds(60)), "The pipeline did not finish in time.");
+            Assert.True(C.AddMember(new Point3D(0, 120, 0), new Point3D(L, 120, 0), false));
+            Wait();
+            var group = Assert.Single(Project.Design.DesignGroups);
+            Assert.True(C.AddMember(new Point3D(0, 240, 0), new Point3D(L, 240, 0), false));
+            Wait();
+            Assert.Contains(group, mUI.Changes.Last(c => c.IsAutoGroup).Modified);
+            // The third beam gets its section in the same pause as a command would, before any grouping.
+            Project.PauseWork();
+            Assert.True(C.AddMember(new Point3D(0, 360, 0), new Point3D(L, 360, 0), false));
+            Assert.True(C.ModifyMembers(new[] { Project.Model.Members[2] }, ShapeDatabase.DB.FindShape("W10X33", false, true)));
+            Project.ResumeWork();
+            Wait();
+
+            Assert.Equal(2, Project.Design.DesignGroups.Count);
+            Assert.Equal(Project.Model.Members.Take(2), group.Members.Select(m => m.Member));
+            Assert.Same(Project.Model.Members[2], Project.Design.DesignGroups.Single(g => g != group).Members.Single().Member);
         }
 
         [Fact]
@@ -151,6 +181,18 @@ namespace VisualAnalysis.Tests.DesignRuns
             var groups = Project.Design.ConnectionGroups;
             Assert.Equal(2, groups.Single(g => g.ConnectionType == CxnType.BasePlate).Count);
             Assert.Equal(4, groups.Single(g => g.ConnectionType == CxnType.WeldedFlangePlate).Count);
+            Assert.Equal(2, groups.Count);
+
+            // A second bay drawn later: its connections join the groups of their types.
+            Project.PauseWork();
+            Assert.True(C.AddMember(new Point3D(L, 120, 0), new Point3D(2 * L, 120, 0), false));
+            Assert.True(C.AddMember(new Point3D(2 * L, 120, 0), new Point3D(2 * L, 0, 0), false));
+            Assert.True(C.ModifyMembers(Project.Model.Members.Skip(3).ToList(), ShapeDatabase.DB.FindShape("W10X33", false, true)));
+            Support(NodeAt(2 * L, 0, 0), SupportDOFs.Pinned);
+            Project.ResumeWork();
+            Analyze(60);
+            Assert.Equal(3, groups.Single(g => g.ConnectionType == CxnType.BasePlate).Count);
+            Assert.Equal(7, groups.Single(g => g.ConnectionType == CxnType.WeldedFlangePlate).Count);
             Assert.Equal(2, groups.Count);
 
             Criteria(c => c.EnableConnectionDesign = false);
