@@ -267,11 +267,10 @@ namespace IXRARIX.Data.Load.ASCE7.Wind
 
          public BuildingParameters ToImmutable()
          {
-            // The base level reuses the Level 1 height and eR values, so the story lists must hold
-            // at least one entry here even when IncludeForceAtGround is false, because the
-            // indexing happens before BaseLevel checks the flag.
+            // The base level reuses the Level 1 height and eR values; with no stories, zeros are
+            // passed and IsValid reports the missing story.
             return new BuildingParameters( PlanNSDim, PlanEWDim, MeanRoofHt, BuildStories( mStoryHeights, mEsubRNS, mEsubREW ),
-               BaseLevel( IncludeForceAtGround, mStoryHeights[ 0 ], mEsubRNS[ 0 ], mEsubREW[ 0 ] ) );
+               BaseLevel( IncludeForceAtGround, mStoryHeights.FirstOrDefault(), mEsubRNS.FirstOrDefault(), mEsubREW.FirstOrDefault() ) );
          }
 
          public static IEnumerable<SingleStory> BuildStories( IReadOnlyList<double> storyHeights, IReadOnlyList<double> erNS, IReadOnlyList<double> erEW )
