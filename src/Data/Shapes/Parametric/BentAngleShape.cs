@@ -226,9 +226,9 @@ namespace IXRARIX.Data.Shapes.Parametric
             // = 4.25.
             double b = mWidth - mThickness;
             double r1 = mInsideRadius;
-            // A radius above half the thickness is set to zero here, so J then uses the
-            // square-corner formula.
-            if (mInsideRadius > mThickness / 2) r1 = 0;
+            // A radius above the thickness (see JWarning) is set to zero here, so J then uses
+            // the square-corner formula.
+            if (mInsideRadius > mThickness) r1 = 0;
             SetCalculatedJ(AngleCalculator.J(mDepth, b, mThickness, r1));
 
             // The shear centre is taken from the centroid and thickness only, so the bend radius
@@ -242,8 +242,8 @@ namespace IXRARIX.Data.Shapes.Parametric
 
         protected override string JWarning()
         {
-            // The bend radius is left out of J, Cw and shear centre, so a warning is shown when it
-            // exceeds the thickness.
+            // Cw and the shear centre ignore the bend, and J drops it above the thickness, so a
+            // warning is shown when it exceeds the thickness.
             if (mInsideRadius > mThickness) return "Property calculations (J, Cw, and Shear Center) assume fillet < thickness";
             return AngleCalculator.DimensionWarning(mDepth, mWidth, mThickness);
 
