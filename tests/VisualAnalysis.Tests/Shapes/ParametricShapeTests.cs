@@ -78,6 +78,9 @@ namespace VisualAnalysis.Tests.Shapes
             Assert.Equal(0.25 * (10.5 + 0.5 + 4 * bend25), new BentChannelLipsShape().Properties.Area, 9);
             // Zee 3 x 5, lips 0.75 at 0 degrees: web 3 - 0.75 = 2.25, flanges 1.875, four bends.
             Assert.Equal(0.25 * (2.25 + 3.75 + 1.5 + 4 * bend125), new BentZeeLipsShape().Properties.Area, 9);
+            // A zee whose flange width is set afterwards is rebuilt as one made with that width.
+            var zee = new BentZeeLipsShape { FlangeWidth = 3 };
+            Assert.Equal(new BentZeeLipsShape(3, 5.75, 0.25, 0.125, 0.75, 0).Properties.Area, zee.Properties.Area, 9);
             // Hat 5 x 2, opening 2: lips 2.5 - 1 - 0.375 = 1.125, flanges 1.25, web 1.75, four bends.
             Assert.Equal(0.25 * (2.25 + 2.5 + 1.75 + 4 * bend125), new BentHatShape().Properties.Area, 9);
             // Eave strut 5 x 3 x 3, square flanges, lips 0.75 parallel to the web: web 4, flanges 2, four bends.

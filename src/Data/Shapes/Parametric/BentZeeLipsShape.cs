@@ -256,6 +256,7 @@ namespace IXRARIX.Data.Shapes.Parametric
 			set
 			{
 				mWidth = 2 * value - mThickness;
+				SetupShape(false);
 			}
 		}
 
