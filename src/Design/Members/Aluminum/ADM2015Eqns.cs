@@ -992,7 +992,7 @@ namespace IXRARIX.Design.Members.Aluminum
 			if (!DoubleUtility.Equals(a.Depth, a.Width))
 				return (4.9 * a.E * a.I2 * Cb / Pow(Lb, 2) * (Sqrt(Pow(a.B1, 2) + 0.052 * Pow(Lb * a.Tf / a.Shape.r2, 2)) - a.B1), Equations.Mn_BB6_Eqn_50_51);
 
-			return (Cb * 0.46 * a.E * Pow(a.Depth, 2) * Pow(a.Width, 2) / Lb, Equations.Mn_B6_Eqn_49);
+			return (Cb * 0.46 * a.E * Pow(a.Width, 2) * Pow(a.Tf, 2) / Lb, Equations.Mn_B6_Eqn_49);
 		}
 		#endregion
 
@@ -1382,9 +1382,9 @@ namespace IXRARIX.Design.Members.Aluminum
 			double h = a.Depth - t;
 			double b = a.Width - t;
 
-			// The tube torsion modulus 2t(b-t)(h-t) - 4.5t³(4-π) is evaluated after b and h are
-			// already reduced by one t.
-			return 2 * t * (b - t) * (h - t) - 4.5 * Pow(t, 3) * (4 - PI);
+			// The tube torsion modulus 2t(b-t)(h-t) - 4.5t³(4-π) uses outer dimensions; here b and
+			// h already hold the outer dimensions reduced by one t.
+			return 2 * t * b * h - 4.5 * Pow(t, 3) * (4 - PI);
 		}
 		#endregion
 	}

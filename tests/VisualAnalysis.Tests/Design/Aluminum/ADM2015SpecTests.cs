@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.ShapeCalculator;
 using IXRARIX.Design.Members;
@@ -104,6 +105,25 @@ namespace VisualAnalysis.Tests.Design.Aluminum
             Assert.Equal(4.9704, torsion.Capacity, 4);
             Assert.Equal("ADM H.3 (open shapes, Fs·J/t)", torsion.Group);
             Assert.Equal(Strings.Warning_EulerTorsionalBuckling, torsion.Warning);
+        }
+
+        [Fact]
+        public void EqualLegAngleBucklingAndTubeTorsionUseTheWallThickness()
+        {
+            // Angle 4 x 4 x 0.25: Me = 0.46 E b^2 t^2 Cb / Lb = 0.46 (10100) 16 (0.0625)/120 = 38.7167.
+            double[] x = { 0, 4, 4, 0.25, 0.25, 0 };
+            double[] y = { 0, 0, 0.25, 0.25, 4, 4 };
+            var edges = new List<ShapeEdge>();
+            for (int i = 0; i < x.Length; i++)
+                edges.Add(new ShapeEdge(new Point3D(x[i], y[i]), new Point3D(x[(i + 1) % x.Length], y[(i + 1) % x.Length])));
+            var angle = new AluminumShape(AluminumShape.ShapeType.Angle, 4, 4, 0.25, 0.25, 0.25, SectionCalculator.Calculate(edges),
+                0.0404, null, 0, 0, 0, 10100, AluminumMaterialOverrides.Default, false);
+            var me = ADM2015Eqns.MnSingleAngle(angle, false, true, 120, 1).Details.Single(d => d.Key.StartsWith(Equations.Me_Eqn));
+            Assert.Equal(38.7167, me.Value, 4);
+            // Tube 4 x 4 x 0.25 on its outer size: C = 2t(B - t)(H - t) - 4.5 t^3 (4 - pi) = 6.970893.
+            var tube = new AluminumShape(AluminumShape.ShapeType.RectangularTube, 4, 4, 0.25, 0.25, 0.25, new SimpleProperties.Builder().ToImmutable(),
+                10.7, null, 0, 0, 0, 10100, AluminumMaterialOverrides.Default, false);
+            Assert.Equal(6.970893, ADM2015Eqns.TnRupture(tube).Details.Single(d => d.Key == Equations.Ct).Value, 6);
         }
 
         [Fact]
