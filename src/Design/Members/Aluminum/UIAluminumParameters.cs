@@ -46,12 +46,12 @@ namespace IXRARIX.Design.Members.Aluminum
         {
             get
             {
-                // A pending edit already in mTemplate takes precedence here. Only when nothing is
-                // pending and the material overrides differ from the original is a fresh builder
-                // made to carry them.
-                if (mTemplate == null && !MaterialOverrides.AMO.Equals(mOriginal.MaterialOverrides))
+                // When the material overrides differ from the original they are added to any
+                // pending edit in mTemplate, or a fresh builder is made to carry them.
+                if (!MaterialOverrides.AMO.Equals(mOriginal.MaterialOverrides))
                 {
-                    UpdateTemplate();
+                    if (mTemplate == null)
+                        UpdateTemplate();
                     mTemplate.MaterialOverrides = MaterialOverrides.AMO;
                 }
                 return base.Template;
