@@ -34,6 +34,8 @@ namespace VisualAnalysis.Tests.Design.Concrete
             var round = Shape(false, RoundPattern.SixNumberFours.WithSpiralConfinement(true));
             Assert.Equal(5.745, ConcreteColumnUtility.VolumeOfSpiralPerLoop(round), 3);
             Assert.Equal(226.98, ConcreteColumnUtility.AchSpiral(20, 1.5), 2);
+            // Round 6-#4: each of the five bars with Z < 6 has its own area, 5 x 0.20 = 1.00.
+            Assert.Equal(1.0, ConcreteColumnUtility.LongitudinalBarArea(round, 0.2, true), 6);
 
             // Parme, beta 0.65: both ratios 0.65 give 0.5 + 0.5 = 1; round: sqrt(30^2 + 40^2) / 100 = 0.5.
             var (unity, group) = ConcreteColumnUtility.ParmeContourUnity(eight, 65, 32.5, 100, 50, 0.65);

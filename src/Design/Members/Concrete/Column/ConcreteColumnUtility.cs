@@ -118,11 +118,11 @@ namespace IXRARIX.Design.Members.Concrete.Column
             }
 
             double shapeDimension = majorAxisDirection ? shape.Width : shape.Depth;
-            // Round patterns divide the total area evenly over circleCountOverride bars, or over 1
-            // when it is null.
-            double barArea = shape.Reinforcement.IsRectanglePattern() ?
+            // Round patterns divide the total area evenly over circleCountOverride bars, or use
+            // the single bar area when it is null.
+            double barArea = shape.Reinforcement.IsRectanglePattern() || !circleCountOverride.HasValue ?
                 Rebar.RebarArea(shape.Reinforcement.BarSize) :
-                shape.Reinforcement.LongitudinalAs() / (circleCountOverride ?? 1);
+                shape.Reinforcement.LongitudinalAs() / circleCountOverride.Value;
 
             // A bar counts if its coordinate is below (0.5 − beyondRatio)·dimension; with ratio
             // 0.2 and dimension 20, that means bars below 6.
