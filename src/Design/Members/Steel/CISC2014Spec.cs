@@ -433,7 +433,7 @@ namespace IXRARIX.Design.Members.Steel
                     return Classify (ratio, 1700.0 * (1.0 - 0.61 * axialRatio) / sqrtFy, 1900.0 * (1.0 - 0.65 * axialRatio) / sqrtFy);
                   case ElementCase.RoundWall:
                     // Round-wall limits are divided by Fy, not by sqrt(Fy).
-                    return Classify (ratio, 1800d / fy, 66000d / fy);
+                    return Classify (ratio, 18000d / fy, 66000d / fy);
                 }
             }
 
@@ -1001,7 +1001,7 @@ namespace IXRARIX.Design.Members.Steel
                     double wallLength = isWeak ? shape.Width : shape.Depth;
                     // Each tube wall length is reduced by three wall thicknesses before
                     // multiplying by the thickness.
-                    return (wallLength - 3.0 * shape.Tw) * shape.Tw;
+                    return 2.0 * (wallLength - 3.0 * shape.Tw) * shape.Tw;
                   case SteelShape.ShapeType.Angle:
                     if (isWeak) {
                         return shape.Width * shape.Tf;
@@ -1059,15 +1059,15 @@ namespace IXRARIX.Design.Members.Steel
 
             private static CheckUnity CombinedTensionBending (SteelShape shape, CheckUnity unityFa, double fb, double fw) {
                 SectionClass strongFlange = FlangeClass (shape, false, fb > 0.0);
-                SectionClass strongWeb = WebClass (shape, unityFa.Demand, false, fw > 0.0);
-                SectionClass weakFlange = FlangeClass (shape, true, fb > 0.0);
+                SectionClass strongWeb = WebClass (shape, unityFa.Demand, false, fb > 0.0);
+                SectionClass weakFlange = FlangeClass (shape, true, fw > 0.0);
                 SectionClass weakWeb = WebClass (shape, unityFa.Demand, true, fw > 0.0);
                 double strongCapacity = SectionBendingCapacity (shape, strongFlange, strongWeb, false).Capacity;
                 double weakCapacity = SectionBendingCapacity (shape, weakFlange, weakWeb, true).Capacity;
-                // The moment sign is taken from fb and fw, and the ratios are unfactored moment
-                // over capacity.
-                double strongRatio = fb / strongCapacity;
-                double weakRatio = fw / weakCapacity;
+                // The signs of fb and fw pick the compressed elements; the ratios are the
+                // unfactored moments' magnitudes over capacity.
+                double strongRatio = Math.Abs (fb) / strongCapacity;
+                double weakRatio = Math.Abs (fw) / weakCapacity;
                 return new CheckUnity ((double) unityFa + strongRatio + weakRatio, Default.LocRM (707046)).WithDetail ("fa/Fa", (double) unityFa, ETUnit.UNITLESS_UNIT).WithDetail ("fb/Fbn", strongRatio, ETUnit.UNITLESS_UNIT).WithDetail ("fw/Fw", weakRatio, ETUnit.UNITLESS_UNIT);
             }
 

@@ -55,6 +55,23 @@ namespace VisualAnalysis.Tests.Design.Steel
         }
 
         [Fact]
+        public void HollowSectionsAndTensionWithBendingOfCsaS16()
+        {
+            var spec = CISC2014Spec.LRFD;
+            // Pipe 6.625 x 0.28, Fy 35: D/t = 23.7 is within the class 2 limit 18000/Fy = 514, so
+            // Mr = 0.9 Z Fy = 0.9 x 11.3 x 35.
+            var pipe = new SteelShape(ShapeType.Pipe, null, 6.625, 6.625, 0.28, 0.28, null, Properties(5.58, 28.1, 28.1, 8.5, 8.5, 8.5, 8.5, 11.3, 11.3), 56.2, 0, 0, 0, 35, 29000, 11200);
+            Assert.Equal(100 / (0.9 * 35 * 11.3), spec.CheckStrongBending(pipe, 100, 0, 0, 1.0).Ratio, 6);
+            // Tube 8 x 4 x 0.233, Fy 46: both walls carry the shear, Aw = 2 (8 - 3 t) t.
+            var tube = new SteelShape(ShapeType.RectangularTube, null, 8, 4, 0.233, 0.233, null, Properties(5.24, 42.5, 14.4, 10.6, 10.6, 7.21, 7.21, 13.6, 8.36), 36.5, 0, 0, 0, 46, 29000, 11200);
+            Assert.Equal(50 / (0.9 * 2 * (8 - 3 * 0.233) * 0.233 * 0.66 * 46), spec.CheckShear(tube, 50, false).Ratio, 6);
+            // W12x50 in tension with a negative moment: 200/657 + 1200/3595 (the moment's magnitude).
+            var w = new SteelShape(ShapeType.IShape, null, 12.2, 8.08, 0.64, 0.37, null, Properties(14.6, 391, 56.3, 64.2, 64.2, 13.9, 13.9, 71.9, 21.3), 1.71, 1880, 0, 0, 50, 29000, 11200);
+            var bracing = new BracingLengths(240, 240, 240, 144, 144, 144);
+            Assert.Equal(200 / 657.0 + 1200 / 3595.0, spec.CheckCombined(w, 200, -1200, 0, bracing, 1.0, false).Ratio, 4);
+        }
+
+        [Fact]
         public void AngleBendingGoesToAisc360()
         {
             // L4x4x1/4, sharp corners: A = 1.9375, heel to centroid 1.09274, I = 3.03933, S toe = 1.04543, S heel = 2.78137;
