@@ -157,6 +157,9 @@ namespace IXRARIX.Design.Plates.Concrete
         /// </summary>
         public bool ClearTemplate(ConcreteSlabParameterBuilder original)
         {
+            // A CUSTOM choice that has no vector yet is kept while the vector is unchanged.
+            if (original.RebarXVector != mOriginal.RebarXVector)
+                mXDirectionType = SetRebarXDirection(original.RebarXVector);
             mOriginal = original;
             mTemplate = null;
 
@@ -208,7 +211,7 @@ namespace IXRARIX.Design.Plates.Concrete
             mTemplate = null;
 
             mThickness = thickness;
-            // The direction type is derived once from the vector. Later vector edits go into
+            // The direction type is derived from the original's vector. Later vector edits go into
             // mTemplate and do not change it.
             mXDirectionType = SetRebarXDirection(mOriginal.RebarXVector);
         }
