@@ -34,7 +34,7 @@ namespace IXRARIX.UI.Dialogs.LoadHelper
 
             remove = @"(";
 
-            if (fullText.Contains(remove))
+            if (fullText.StartsWith(remove))
             {
                 fullText = fullText.Remove(0, remove.Length);
             }
