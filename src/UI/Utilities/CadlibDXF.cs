@@ -340,7 +340,8 @@ namespace IXRARIX.UI.Utilities {
             config.NoOfSplineLineSegments = (short)segmentCount;
 
             if (entity is DxfArc arc) {
-                double arcPoints = Math.Abs(arc.EndAngle - arc.StartAngle);
+                double arcPoints = arc.EndAngle - arc.StartAngle;
+                if (arcPoints < 0) { arcPoints += System.Math.PI * 2.0; }
                 if (arcPoints > 0) {
                     // The segment count is scaled by a full turn over the arc's sweep, so the arc
                     // gets roughly the share of segments it would have as part of a whole circle.
@@ -676,6 +677,7 @@ namespace IXRARIX.UI.Utilities {
                     List<double> tempX = new List<double>();
                     List<double> tempY = new List<double>();
                     bool restartMatching = true;
+                    bool chainHeadPending = false;
                     double startX = 0;
                     double startY = 0;
                     int totLineCount = strayX1.Count();
@@ -737,6 +739,7 @@ namespace IXRARIX.UI.Utilities {
                             strayY1.RemoveAt(0);
                             strayX2.RemoveAt(0);
                             strayY2.RemoveAt(0);
+                            chainHeadPending = true;
                             restartMatching = false;
                         }
 
@@ -768,7 +771,8 @@ namespace IXRARIX.UI.Utilities {
                                 foundLine = true;
                                 // This bookkeeping on the copy lists follows the removals made
                                 // from the working lists.
-                                if (DoubleUtility.Equals(tempX[0], originalX1[0]) && DoubleUtility.Equals(tempY[0], originalY1[0])) {
+                                if (chainHeadPending && DoubleUtility.Equals(tempX[0], originalX1[0]) && DoubleUtility.Equals(tempY[0], originalY1[0])) {
+                                    chainHeadPending = false;
                                     originalX1.RemoveAt(0);
                                     originalY1.RemoveAt(0);
                                     originalX2.RemoveAt(0);

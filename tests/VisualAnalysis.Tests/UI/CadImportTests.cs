@@ -96,6 +96,18 @@ namespace VisualAnalysis.Tests.UI
             Assert.Equal("(1, 2, 3)", Assert.Single(cad.ReadCADFilePoints(copy, 1)).Print());
         }
 
+        [Fact]
+        public void CadlibJoinsLinesFromOneCornerAndDividesAnArcAcrossZero()
+        {
+            var cad = new CadlibDXF();
+            // Two lines start at the same corner, so the chain is drawn from both of its ends.
+            string lines = WriteDxf("0 LINE 8 W 10 0 20 0 11 100 21 0", "0 LINE 8 W 10 0 20 0 11 0 21 100",
+                "0 LINE 8 W 10 100 20 0 11 100 21 100", "0 LINE 8 W 10 100 20 100 11 0 21 100");
+            Assert.True(Assert.Single(cad.ReadCADFilePolygons(lines, 1, 10)).LocationEqual(Square(0, 0, 100)));
+            // An arc from 350 to 10 degrees sweeps 20 degrees, divided into ten segments.
+            Assert.Equal(10, cad.ReadCADFileLines(WriteDxf("0 ARC 8 A 10 0 20 0 40 100 50 350 51 10"), false, 1).Count);
+        }
+
         private static Polygon3D Square(double x, double y, double size) => Polygon((x, y), (x + size, y), (x + size, y + size), (x, y + size));
 
         private static Polygon3D Polygon(params (double X, double Y)[] corners) => Polygon3D.TryConstructPolygon3D(corners.Select(c => new Point3D(c.X, c.Y)));
