@@ -407,6 +407,8 @@ namespace IXRARIX.VisualAnalysis.Controls
             if (mDraggedItem != null)
             {
                 mSelectedItem = mDraggedItem;
+                mDraggedItem = null;
+                mReportTree.ReleaseMouseCapture();
                 CreateReport();
             }
         }
