@@ -238,7 +238,7 @@ namespace IXRARIX.VisualAnalysis.Controls
             Mouse.OverrideCursor = Cursors.Wait;
 
             // reset the cut planes
-            if (needGenerationOfAutoPlanes)
+            if (mDirtyAutoPlanes)
             {
                 // The auto planes are regenerated before AutoCutPlanes is read below, so the tree
                 // lists the new set.
