@@ -83,9 +83,11 @@ namespace IXRARIX.VisualAnalysis.Controls
             mItems.Clear();
             foreach (string s in names)
             {
-                // Items are matched back to names by the first equal name. If two planes share a
-                // name, the first item is added twice and the second is dropped.
-                mItems.Add(items.FirstOrDefault(it => it.Name == s));
+                // Items are matched back to names by the first equal name not yet added, so planes
+                // that share a name each appear once.
+                int index = items.FindIndex(it => it.Name == s);
+                mItems.Add(items[index]);
+                items.RemoveAt(index);
             }
         }
 
