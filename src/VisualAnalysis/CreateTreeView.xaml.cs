@@ -5,6 +5,7 @@ using IXRARIX.VisualAnalysis.Properties;
 using System.Windows;
 using System.Windows.Interop;
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using IXRARIX.VisualAnalysis;
@@ -49,6 +50,10 @@ namespace IXRARIX.VisualAnalysis
 
     }
 
+    [DllImport("gdi32.dll")]
+    [return: MarshalAs(UnmanagedType.Bool)]
+    private static extern bool DeleteObject(IntPtr hObject);
+
     /// <summary>
     /// Loads a 16x16 section of the create tree image resource
     /// </summary>
@@ -61,7 +66,17 @@ namespace IXRARIX.VisualAnalysis
       // the top 16 rows.
       System.Drawing.Rectangle currentRectangle = new System.Drawing.Rectangle(16 * offset, 0, 16, 16);
       System.Drawing.Bitmap img = b.Clone(currentRectangle, b.PixelFormat);
-      return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(img.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+      IntPtr hBitmap = img.GetHbitmap();
+      try
+      {
+        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+      }
+      finally
+      {
+        DeleteObject(hBitmap);
+        img.Dispose();
+        b.Dispose();
+      }
     }
 
     #region MouseDrag
