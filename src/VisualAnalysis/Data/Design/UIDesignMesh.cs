@@ -63,6 +63,8 @@ public class UIDesignMesh : UIObject
 			if (this.MeshName != value)
 			{
 				this.mTemplate = new DesignMesh(this.mOriginal);
+				if (this.Parameters.Template != null)
+					this.mTemplate.AssignParameterValues(this.Parameters.Template);
 				this.mTemplate.Name = value;
 			}
 		}
