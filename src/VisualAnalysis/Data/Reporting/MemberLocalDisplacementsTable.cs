@@ -18,7 +18,7 @@ namespace IXRARIX.VisualAnalysis.Data.Reporting
 
 		public override ReportTable CloneDefault() { return new MemberLocalDisplacementsTable(); }
 
-		public override Type DataType => typeof(double);
+		public override Type DataType => typeof(Member);
 
 		protected override bool GenerateTable(IVATextReport report, bool testOnly)
 		{
