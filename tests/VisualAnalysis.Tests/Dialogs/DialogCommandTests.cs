@@ -150,6 +150,23 @@ namespace VisualAnalysis.Tests.Dialogs
         }
 
         [Fact]
+        public void NodesOrVerticesCloseThroughAMiddleOneFormOneGroup()
+        {
+            // Nodes at x = 0, 1.6 and 0.8: the ends are each close to the middle one only.
+            Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(0, 120, 0), false));
+            Assert.True(C.AddMember(new Point3D(1.6, 0, 0), new Point3D(1.6, 120, 0), false));
+            Assert.True(C.AddMember(new Point3D(0.8, 0, 0), new Point3D(240, 0, 0), false));
+            // Vertices the same way apart, away from the nodes, and a last one near them.
+            Assert.True(C.AddVertex("V1", 0, 500, 0));
+            Assert.True(C.AddVertex("V2", 1.6, 500, 0));
+            Assert.True(C.AddVertex("V3", 0.8, 500, 0));
+            Assert.True(C.AddVertex("V4", 0.4, 0, 0));
+
+            var groups = new NodeConsolidator(Model.Nodes, 1.0, Model.Vertices).CloseGroups;
+            Assert.Equal(new[] { (3, 1), (0, 3) }, groups.Select(g => (g.Item1.Count, g.Item2.Count)));
+        }
+
+        [Fact]
         public void OnlyTheSelectedMembersAreCombined()
         {
             for (int i = 0; i < 3; i++)

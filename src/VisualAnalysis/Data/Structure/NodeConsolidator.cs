@@ -503,12 +503,22 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                         //calc and test distance squared
                         if (ni.DistanceSquaredTo(nj) <= rangeSquared)
                         {
-                            // A group is found through ni only, so chains join up as the outer
-                            // index moves on. With A near B and B near C, i = A creates {A, B},
-                            // and then i = B finds that group and adds C.
-                            var group = rawGroups.FirstOrDefault(l => l.Item1.Contains(ni));
-                            if (group != null)
+                            // A group is found through ni or nj, and groups holding either are
+                            // merged, so chains join up. With A near B and B near C, i = A creates
+                            // {A, B}, and then i = B finds that group and adds C.
+                            var matches = rawGroups.Where(l => l.Item1.Contains(ni) || l.Item1.Contains(nj)).ToList();
+                            if (matches.Count > 0)
                             {
+                                var group = matches[0];
+                                for (int k = 1; k < matches.Count; k++)
+                                {
+                                    group.Item1.AddRange(matches[k].Item1);
+                                    rawGroups.Remove(matches[k]);
+                                }
+                                if (!group.Item1.Contains(ni))
+                                {
+                                    group.Item1.Add(ni);
+                                }
                                 if (!group.Item1.Contains(nj))
                                 {
                                     group.Item1.Add(nj);
@@ -532,7 +542,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                 // Each vertex first tries to join a group that already has a node within range.
                 // Only if none is found is it paired with later vertices. So nodes must be grouped
                 // before this loop runs.
-                for (int i = 0; i < mSelectedVertices.Count() - 1; i++)
+                for (int i = 0; i < mSelectedVertices.Count(); i++)
                 {
                     //inner
                     Vertex vi = mSelectedVertices.ElementAt(i);
@@ -562,12 +572,23 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                             //calc and test distance squared
                             if (vi.DistanceSquaredTo(vj) <= rangeSquared)
                             {
-                                // Vertex groups are looked up through vi in the same way as node
-                                // groups. This includes groups that started from nodes and already
-                                // hold vi.
-                                var group = rawGroups.FirstOrDefault(l => l.Item2.Contains(vi));
-                                if (group != null)
+                                // Vertex groups are looked up through vi or vj in the same way as
+                                // node groups, and groups holding either are merged. This includes
+                                // groups that started from nodes.
+                                var matches = rawGroups.Where(l => l.Item2.Contains(vi) || l.Item2.Contains(vj)).ToList();
+                                if (matches.Count > 0)
                                 {
+                                    var group = matches[0];
+                                    for (int k = 1; k < matches.Count; k++)
+                                    {
+                                        group.Item1.AddRange(matches[k].Item1);
+                                        group.Item2.AddRange(matches[k].Item2);
+                                        rawGroups.Remove(matches[k]);
+                                    }
+                                    if (!group.Item2.Contains(vi))
+                                    {
+                                        group.Item2.Add(vi);
+                                    }
                                     if (!group.Item2.Contains(vj))
                                     {
                                         group.Item2.Add(vj);
