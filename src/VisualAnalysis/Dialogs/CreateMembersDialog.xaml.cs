@@ -620,7 +620,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 				case "EndNodeList":
 					return EndNodeType == ETNodeType2.ExistingNode;
 				case "Length":
-					return EndNodeType == ETNodeType2.LengthAndAngle && !(VA.Controller.Project.Criteria.IsPlaneStructure);
+					return EndNodeType == ETNodeType2.LengthAndAngle;
 				case "xAngle":
 					return EndNodeType == ETNodeType2.LengthAndAngle && !(VA.Controller.Project.Criteria.IsPlaneStructure);
 				case "yAngle":
