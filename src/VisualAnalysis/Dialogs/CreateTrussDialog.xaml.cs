@@ -398,6 +398,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             {
                 Assign(this, mCopy);
                 mCopy = null;
+                OnPropertyChanged(string.Empty);
+                UpdateStatusBinding();
             }
         }
 
