@@ -35,6 +35,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     /// Static, so the column layout saved by Close carries over to the next tab instance.
     /// </summary>
     private static DataGridColumnState.State[] mColumnState;
+    private bool mPopulatingCodeList;
 
     /// <summary>
     /// Reads the current project's manager on every access, so it follows project changes.
@@ -116,6 +117,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
     private void SetupBuildingCodeList()
     {
+      // Clearing and refilling the list raise SelectionChanged, which is ignored meanwhile.
+      mPopulatingCodeList = true;
       this.BuildingCodeListBox.Items.Clear();
 
       foreach (string codeName in mBuildingCodeNames)
@@ -126,12 +129,11 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
           if (mLoadCaseManager.IsCodeEnabled(codeName))
           {
-            // Selecting here raises BuildingCodeListBox_SelectionChanged. That handler returns
-            // early because these codes are already enabled.
             this.BuildingCodeListBox.SelectedItems.Add(codeName);
           }
         }
       }
+      mPopulatingCodeList = false;
     }
 
     /// <summary>
@@ -271,11 +273,15 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     private void BuildingCodeListBox_SelectionChanged(object sender,
                                                       SelectionChangedEventArgs e)
     {
+      if (mPopulatingCodeList)
+      {
+        return;
+      }
+
       IEnumerable<string> selectedItems = e.AddedItems.Cast<string>();
       IEnumerable<string> deselectedItems = e.RemovedItems.Cast<string>();
 
-      // Only calls the controller when a toggled code differs from its enabled state, so
-      // repopulating the list makes no changes.
+      // Only calls the controller when a toggled code differs from its enabled state.
       bool changed =
         selectedItems.Any(c => !VA.Controller.Project.LoadManager.IsCodeEnabled(c)) ||
           deselectedItems.Any(c => VA.Controller.Project.LoadManager.IsCodeEnabled(c));
