@@ -125,7 +125,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                     case UIMemberLoad.UILoadTypes.Evenly_Spaced_Points:
                         // Offsets run from the first offset up to but excluding the member length,
                         // e.g. offset 2, spacing 3, length 10 gives points at 2, 5 and 8. A
-                        // spacing of zero or less never ends the loop.
+                        // spacing is always positive, as its Units range refuses zero or less.
                         for (var offset = load.EvenlySpacedOffset; offset < member.Length; offset += load.EvenlySpacedSpacing)
                         {
                             var pointLoad = new MemberLoad(load.WrappedLoad);
@@ -147,12 +147,12 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                             endLoad.StartOffset = member.Length;
                             loads.Add(endLoad);
                         }
-                        // Floating-point stepping can leave a last offset just below the length,
-                        // which would add an extra point close to the end.
-                        for (var offset = spacing; offset < member.Length; offset += spacing)
+                        // Inner points are counted by index, so rounding cannot add an extra point
+                        // close to the end.
+                        for (var i = 1; i < load.FractionalPoints; i++)
                         {
                             var pointLoad = new MemberLoad(load.WrappedLoad);
-                            pointLoad.StartOffset = offset;
+                            pointLoad.StartOffset = spacing * i;
                             loads.Add(pointLoad);
                         }
                         break;
