@@ -37,6 +37,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         [DllImport("User32.dll")]
         public static extern int SendMessage(IntPtr hwnd, int wMsg, IntPtr wParam, IntPtr lParam);
 
+        [DllImport("User32.dll")]
+        private static extern bool ChangeClipboardChain(IntPtr hWndRemove, IntPtr hWndNewNext);
+
         public MultipleNodeView(Window owner)
         {
             LastKeyTabKey = true;
@@ -79,6 +82,12 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             hWndSource = HwndSource.FromHwnd(_windowInteropHelper.Handle);
             hWndSource.AddHook(WinProc);
             hWndNextViewer = SetClipboardViewer(hWndSource.Handle);
+            IntPtr hWndThis = hWndSource.Handle;
+            this.Closed += (s, args) =>
+            {
+                ChangeClipboardChain(hWndThis, hWndNextViewer);
+                hWndSource.RemoveHook(WinProc);
+            };
             this.mPasteButton.IsEnabled = ClipboardHasData(false);
         }
 
