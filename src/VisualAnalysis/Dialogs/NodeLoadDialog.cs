@@ -248,8 +248,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         }
         private NodeLoad GetInitialLoad(Node node)
         {
-            // The type is always set to ForceX here, whatever type the template holds.
-            var load = new NodeLoad(mLoadTemplate, node) { Parent = SelectedCase, Type = NodeLoadType.ForceX };
+            // The type is taken from the template, so the dialog opens from the last added values.
+            var load = new NodeLoad(mLoadTemplate, node) { Parent = SelectedCase };
             return load;
         }
     }
