@@ -822,8 +822,12 @@ namespace IXRARIX.VisualAnalysis
             string filePath;
             if (FileDialogs.GetFilePathAndName("SDNF", ".sdnf", out filePath))
             {
+                // Closing the options dialog without OK cancels the export.
                 var options = SDNFExportDialog.GetOptions();
-                VA.Controller.ExportProjectAsSDNF(filePath, options);
+                if (options != null)
+                {
+                    VA.Controller.ExportProjectAsSDNF(filePath, options);
+                }
             }
         }
 

@@ -14,14 +14,14 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     private ExportOptions mOptions;
 
     /// <summary>
-    /// The ShowDialog result is ignored. Callers get the options object even when the window is
-    /// closed without OK.
+    /// Returns the options when the window is closed with OK, and null when it is closed
+    /// without OK.
     /// </summary>
     public static ExportOptions GetOptions()
     {
       SDNFExportDialog sdnfExportDialog = new SDNFExportDialog();
-      sdnfExportDialog.ShowDialog();
-      return sdnfExportDialog.mOptions;
+      bool? result = sdnfExportDialog.ShowDialog();
+      return result.GetValueOrDefault() ? sdnfExportDialog.mOptions : null;
     }
 
     private SDNFExportDialog()
