@@ -212,9 +212,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                     return;
                 }
 
-                // This only skips a write that would store the same value, so the outcome equals a
-                // plain assignment.
-                if (value == ETAxis.NodeDefined || value != mAxis)
+                // This compares against the start axis, so a fixed axis equal to the start axis is
+                // rejected. NodeDefined is always accepted when nodes exist.
+                if (value == ETAxis.NodeDefined || value != mStartAxis)
                 {
                     mAxis = value;
                 }
