@@ -452,7 +452,7 @@ public class UITimeHistoryCase : UIObject
             return base.Visible(propertyName, categoryName);
         }
         // Y and Z factor summaries show only for support displacements or support accelerations;
-        // for applied forces they are hidden even though the import fills them.
+        // for applied forces they are hidden, matching the import, which does not fill them.
         if (mLoadType != TimeHistoryCase.ForcingFunctionType.SupportDisplacements)
         {
             return mLoadType == TimeHistoryCase.ForcingFunctionType.SupportAccelerations;
@@ -511,9 +511,9 @@ public class UITimeHistoryCase : UIObject
                 mUserXFactors = new double[mTimeSteps];
                 mUserYFactors = null;
                 mUserZFactors = null;
-                // Y and Z columns are read only for applied forces and support displacements; for
-                // support accelerations they stay null and display as "None".
-                if (mLoadType == TimeHistoryCase.ForcingFunctionType.AppliedForces || mLoadType == TimeHistoryCase.ForcingFunctionType.SupportDisplacements)
+                // Y and Z columns are read only for support accelerations and support displacements;
+                // for applied forces they stay null and display as "None".
+                if (mLoadType == TimeHistoryCase.ForcingFunctionType.SupportAccelerations || mLoadType == TimeHistoryCase.ForcingFunctionType.SupportDisplacements)
                 {
                     mUserYFactors = new double[mTimeSteps];
                     mUserZFactors = new double[mTimeSteps];
@@ -525,7 +525,7 @@ public class UITimeHistoryCase : UIObject
                 {
                     mUserTimes[i] = result.Function[i].Time;
                     mUserXFactors[i] = result.Function[i].X;
-                    if (mLoadType == TimeHistoryCase.ForcingFunctionType.AppliedForces || mLoadType == TimeHistoryCase.ForcingFunctionType.SupportDisplacements)
+                    if (mLoadType == TimeHistoryCase.ForcingFunctionType.SupportAccelerations || mLoadType == TimeHistoryCase.ForcingFunctionType.SupportDisplacements)
                     {
                         mUserYFactors[i] = result.Function[i].Y;
                         mUserZFactors[i] = result.Function[i].Z;
