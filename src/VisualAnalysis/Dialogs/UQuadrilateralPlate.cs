@@ -350,14 +350,19 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                 corners[3].X = corners[0].X;
                 corners[3].Y = corners[2].Y;
 
-                // Only the Z-axis branch leaves Z of corners 1-3 untouched when planeStructure is
-                // false; they keep whatever Z the previous call or the constructor left in the
-                // shared corners array.
+                // Z of corners 1-3 follows corner 0, so none keeps a Z left from a previous call
+                // in the shared corners array.
                 if (planeStructure)
                 {
                     corners[1].Z = oz;
                     corners[2].Z = oz;
                     corners[3].Z = oz;
+                }
+                else
+                {
+                    corners[1].Z = 0;
+                    corners[2].Z = 0;
+                    corners[3].Z = 0;
                 }
             }
             else if (mAxis == ETRotationAxis.XAxis)
