@@ -340,7 +340,9 @@ namespace IXRARIX.VisualAnalysis
                 }
 
                 mCurrentViewType = BaseGraphics.ActiveViewType;
-                mTabControl.SelectedItem = mCurrentTab;
+                selected = mCurrentTab;
+                mCurrentTab = null;
+                mTabControl.SelectedItem = selected;
             }
             else
             {
