@@ -114,9 +114,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
             // then throw.
             mResult = r as AreaSideResult;
 
-            // Resetting to 0 forces CreateGeometry to rebuild on the next call, even when the
+            // Clearing the children forces CreateGeometry to rebuild on the next call, even when the
             // amplification factor has not changed.
             mLastDisplacementAmplification = 0;
+            Children.Clear();
             lineViewVisuals.Children.Clear();
 			dataObject = r;
         }
@@ -262,9 +263,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
             base.SetTransformation(type);
 
-			// Only a change of orientation, geometry or model shape needs new lines; other change
+			// Only a full update or a change of orientation, geometry or model shape needs new lines; other change
 			// types keep the current ones.
-			if (type == BaseVisual3D.ETGraphicChangeType.Orientation ||
+			if (type == BaseVisual3D.ETGraphicChangeType.Everything ||
+				 type == BaseVisual3D.ETGraphicChangeType.Orientation ||
 				 type == BaseVisual3D.ETGraphicChangeType.Geometry ||
 				 type == BaseVisual3D.ETGraphicChangeType.ModelShape)
 				CreateGeometry();
