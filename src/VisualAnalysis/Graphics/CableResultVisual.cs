@@ -295,6 +295,8 @@ namespace IXRARIX.VisualAnalysis.Graphics
 		{
 			get
 			{
+				if (mResult == null)
+					return "Cable: " + CableName;
 				var text = "Cable: " + mResult.Name;
 				if (VAResultFilter.Filter.VisibleResultCase.ResultCaseType == IXRARIX.FEA.ResultCaseType.ModeShape)
 					return text;
