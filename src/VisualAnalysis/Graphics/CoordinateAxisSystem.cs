@@ -32,6 +32,8 @@ namespace IXRARIX.VisualAnalysis.Graphics {
 
         private UnitCoordinateAxisSystem mModel;
 
+        private Visual3D parent;
+
         /// <summary>
         /// Rescales the triad to the current pixel size and rebuilds its model around the existing
         /// line transform.
@@ -53,12 +55,12 @@ namespace IXRARIX.VisualAnalysis.Graphics {
                 transformGroup.Children[index] = scale;
             }
 
-            // This rebuild omits the offset and axis arguments the constructor passes, so a triad
-            // made with custom axes may not keep them after this call.
+            // This rebuild passes the same parent, offset and axis arguments the constructor passes.
             mModel = new UnitCoordinateAxisSystem(length, thickness, 
                                                   true,
                                                   xColor, yColor, zColor, 
-                                                  this, 10, 16.0, pixelSize);
+                                                  parent, 10, 16.0, pixelSize,
+                                                  0.0, xAxis, yAxis);
 
             mModel.ModelGroup.Transform = lineTransform.Transform;
 
@@ -120,6 +122,7 @@ namespace IXRARIX.VisualAnalysis.Graphics {
             //----------------------------------
 
             lineTransform = null;
+            parent = _parent;
 
             // NaN means no pixel size was given, so unit scale is used.
             double pixelSize = 1.0;
