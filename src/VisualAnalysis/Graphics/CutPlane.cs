@@ -381,7 +381,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 		{
 			if ( !IsPointVisible( element.Node1 ) )
 				return false;
-			if ( !IsPointVisible( element.Node1 ) )
+			if ( !IsPointVisible( element.Node2 ) )
 				return false;
 			return true;
 		}

@@ -59,6 +59,9 @@ namespace VisualAnalysis.Tests.Views
             Assert.False(filter.Visible(MemberFrom(120, 120)));   // crosses the volume's side
             Assert.True(filter.Visible(NodeAt(120, 120, 0)));
             Assert.False(filter.Visible(NodeAt(240, 120, 0)));
+            // A cable from inside the volume to a point past its side is cut off too.
+            Assert.True(C.AddCable(new Point3D(0, 120, 0), new Point3D(240, 0, 0)));
+            Assert.False(filter.Visible(Assert.Single(Model.Cables)));
 
             filter.IgnoreCutPlanes(true);
             Assert.True(filter.Visible(MemberFrom(120, 120)));
