@@ -114,21 +114,15 @@ namespace IXRARIX.VisualAnalysis.Graphics {
         /// <c>true</c> if visible; otherwise, <c>false</c>.
         /// </returns>
         public bool ArePointsVisible( IReadOnlyList<IPoint3D> nodes ) {
-            // Unlike the single-point checks, this requires every point to be visible in every
-            // non-null plane, so a list passes only if all planes accept all its points.
-            if ( !mIgnoreAll || mCutPlanes.Count == 0 ) {
-                foreach ( ICutPlane cp in mCutPlanes ) {
-                    if ( cp != null ) {
-                        foreach ( IPoint3D n in nodes ) {
-                            if ( !cp.IsPointVisible( n ) ) 
-                                return false;
-                        }
-                    }
-                }
+            // Same union rule as the single-point checks: the list is visible if any one non-null
+            // plane accepts all its points.
+            if ( mIgnoreAll || mCutPlanes.Count == 0 ) return true;
+
+            foreach ( ICutPlane cp in mCutPlanes ) {
+                if ( cp != null && nodes.All( n => cp.IsPointVisible( n ) ) ) return true;
             }
 
-            // An empty node list, or IgnoreAll with planes present, returns true.
-            return true;
+            return false;
         }
 
         /// <summary>
