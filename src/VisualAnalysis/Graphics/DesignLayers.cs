@@ -258,6 +258,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
         {
             // The slider's brush is cloned so that the visuals never share the instance the colour
             // bar goes on to change.
+            GradientBrush = null;
             ResetResults(e.NewGradientBrush.Clone());
         }
 
