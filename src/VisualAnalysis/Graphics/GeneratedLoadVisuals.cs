@@ -404,9 +404,12 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 				if (VAPreferences.ScaleLoadVisuals.BoolValue == false)
 				{
-					maxValue = p1;
+					maxValue = Math.Abs(p1);
 				}
 
+				// A zero load is not drawn, as in the linear branch.
+				if (maxValue <= 0.0 || DoubleUtility.IsZero(p1))
+					return new Model3DGroup();
 				return CreateUniformLineLoad(pStart, pEnd, true, direction, (Math.Abs(p1) / maxValue) * loadArrowPixelLength);
 			}
 			else
@@ -553,11 +556,11 @@ namespace IXRARIX.VisualAnalysis.Graphics
 			offsetLineModel.Geometry = LoadUnitLine;
 			if (VAPreferences.DrawLoadsAway.BoolValue == true)
 			{
-				CreateOffsetLineTransform(offsetLineModel, p1, p2, BaseVisual3D.loadArrowPixelLength, loadDirection);
+				CreateOffsetLineTransform(offsetLineModel, p1, p2, loadArrowLength, loadDirection);
 			}
 			else
 			{
-				CreateOffsetLineTransform(offsetLineModel, p1, p2, BaseVisual3D.loadArrowPixelLength, -loadDirection);
+				CreateOffsetLineTransform(offsetLineModel, p1, p2, loadArrowLength, -loadDirection);
 			}
 			offsetLineModel.Material = loadMaterial;
 			groupModel.Children.Add(offsetLineModel);
@@ -587,7 +590,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					if (lastArrow || i != arrowCount - 1)
 					{
 						arrow.Geometry = PosLoadArrow;
-						CreateArrowTransform(arrow, new Point3D(px, py, pz), loadDirection);
+						CreateArrowTransform(arrow, new Point3D(px, py, pz), loadDirection, loadArrowLength / BaseVisual3D.loadArrowPixelLength);
 						arrow.Material = loadMaterial;
 						groupModel.Children.Add(arrow);
 					}
@@ -604,7 +607,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					if (lastArrow || i != arrowCount - 1)
 					{
 						arrow.Geometry = UpPosLoadArrow;
-						CreateArrowTransform(arrow, new Point3D(px, py, pz), loadDirection);
+						CreateArrowTransform(arrow, new Point3D(px, py, pz), loadDirection, loadArrowLength / BaseVisual3D.loadArrowPixelLength);
 						arrow.Material = loadMaterial;
 						groupModel.Children.Add(arrow);
 					}
