@@ -1557,14 +1557,13 @@ namespace IXRARIX.VisualAnalysis.Graphics
             mCamera.MoveDown(yTrans * unitsPerPixel);
 
             // The ratio that leaves the whole box visible is chosen. For example, a 1000x500 view
-            // with a 100x100 box gives xratio 10 and yratio 5. Since origRatio*xratio = 20 is not
+            // with a 100x100 box gives xratio 10 and yratio 5. Since xratio 10 is not
             // below 5, the zoom is by 5 and the box height fills the view.
             double xratio = width / delta.X;
             double yratio = height / delta.Y;
-            double origRatio = width / height;
             double ratio = yratio;
 
-            if (origRatio * xratio < yratio)
+            if (xratio < yratio)
             {
                 ratio = xratio;
             }
