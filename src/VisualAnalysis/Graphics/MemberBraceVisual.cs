@@ -231,13 +231,13 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 {
                     // Strong-direction markers lie along LocalY with no depth offset, so they sit
                     // on the member axis.
-                    AddBrace(mDesignMember.Member.LocalY, 0, 0.5, true);
+                    AddBrace(mDesignMember.Member.LocalY, 0, 0.5, true, true);
                 }
                 else if (strongFractions != null && strongFractions.Count > 0)
                 {
                     foreach (double loc in strongFractions)
                     {
-                        AddBrace(mDesignMember.Member.LocalY, 0, loc);
+                        AddBrace(mDesignMember.Member.LocalY, 0, loc, false, true);
                     }
                 }
             }
