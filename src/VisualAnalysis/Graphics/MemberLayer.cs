@@ -41,14 +41,17 @@ namespace IXRARIX.VisualAnalysis.Graphics
             }
             else if (e.PropertyName == "ShowMembers" || e.PropertyName == "MemberNameFilter")
             {
-                // Member visibility and name filter changes affect meshed members only; they are
-                // redrawn as a whole.
+                // Member visibility and name filter changes affect member visuals and meshed
+                // members; meshed members are redrawn as a whole. The members are walked, not
+                // Children, since a hidden visual leaves the layer.
+                foreach (var m in VA.Controller.Project.Model.Members)
+                    (m.Visual as MemberVisual)?.UpdateFilterVisibility();
                 DrawMeshedMembers();
             }
             else if(e.PropertyName == "ShowRigidLinks")
             {
-                foreach (var c in Children)
-                    if (c is MemberVisual) ((MemberVisual)c).UpdateFilterVisibility();
+                foreach (var m in VA.Controller.Project.Model.Members)
+                    (m.Visual as MemberVisual)?.UpdateFilterVisibility();
             }
         }
 
