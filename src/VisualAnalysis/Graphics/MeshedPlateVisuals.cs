@@ -115,6 +115,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			springPixelLength = VAGraphicSizes.SpringLength;
 			springPixelLineThickness = VAGraphicSizes.SpringThickness;
+			lock (mSpringDictionary)
+			{
+				mSpringDictionary.Clear();
+			}
 		}
 
 		protected override void InitializeClass()
@@ -300,6 +304,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				mlVisual.LineThickness = 2;
 				Children.Add(mlVisual);
 			}
+			else
+			{
+				Children.Clear();
+			}
 			// Supports are skipped by the filter here, so toggling ShowSupports only needs
 			// UpdateSupports, not a new drawing task.
 			if (mResultingMeshGeometry.Item2 != null && mResultingMeshGeometry.Item2.Positions.Count > 2 &&
@@ -450,21 +458,25 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				MeshGeometry3D springBase = null;
 				// Spring geometry is cached per direction in a static dictionary and reused across
 				// redraws, so the rotation is built once per distinct normal. The dictionary is
-				// only touched from the drawing task, and only one task runs at a time.
-				Vector3D springDirection = mSpringDictionary.Keys.FirstOrDefault(dict =>
-					dict.IsSameDirection(spring.Item2, .001));
-				if (springDirection != null)
+				// locked because a preference change clears it from another thread.
+				lock (mSpringDictionary)
 				{
-					springBase = mSpringDictionary[springDirection];
-				}
-				else
-				{
-					System.Windows.Media.Media3D.Transform3D transform = IXRARIX.UI.Graphics.VisualTransform
-						.SingleAxisRotation(new Vector3D(1, 0, 0), spring.Item2);
+					Vector3D springDirection = mSpringDictionary.Keys.FirstOrDefault(dict =>
+						dict.IsSameDirection(spring.Item2, .001));
+					if (springDirection != null)
+					{
+						springBase = mSpringDictionary[springDirection];
+					}
+					else
+					{
+						System.Windows.Media.Media3D.Transform3D transform = IXRARIX.UI.Graphics.VisualTransform
+							.SingleAxisRotation(new Vector3D(1, 0, 0), spring.Item2);
 
-					springBase = IXRARIX.UI.Graphics.BaseVisual3D.TranslationalSpring(
-						springPixelLength, springPixelLineThickness / 2, 1, transform);
-					mSpringDictionary.Add(spring.Item2, springBase);
+						springBase = IXRARIX.UI.Graphics.BaseVisual3D.TranslationalSpring(
+							springPixelLength, springPixelLineThickness / 2, 1, transform);
+						springBase.Freeze();
+						mSpringDictionary.Add(spring.Item2, springBase);
+					}
 				}
 
 				Point3DCollection updatedPoints = new Point3DCollection();
