@@ -455,10 +455,10 @@ public class ModelLayers : GraphicObjectLayer
 			serviceCaseLayer = new ServiceCaseLayer(c, this);
 			mServiceCaseLayers.Add(serviceCaseLayer);
 		}
-		// Unlike GetLoadLayer, the layer is always attached here, and the whole case layer is
-		// returned, not its MovingLoadLayer.
+		// Unlike GetLoadLayer, the layer is always attached here, and its MovingLoadLayer is
+		// returned.
 		AddChildLayer(serviceCaseLayer);
-		return serviceCaseLayer;
+		return serviceCaseLayer.MovingLoadLayer;
 	}
 
 	public void DrawMeshedPlates()
