@@ -260,7 +260,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				if (mStartDragSnapPoint != null)
 					mStartDragPoint = mStartDragSnapPoint;
 				else
-					mStartDragPoint = GetSnapPoint();
+					mStartDragPoint = GetSnapPoint() ?? mStartDragPoint;
 				
 				Point cp = e.GetPosition(this);
 				if (mStartDragPoint != null && (Math.Abs(cp.X - mMouseDownPoint.X) > 5 || Math.Abs(cp.Y - mMouseDownPoint.Y) > 5))
