@@ -412,7 +412,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 {
                     return "";
                 }
-                // Unlike RefreshGeometry, this reads mLoad.Truck without a null check.
+                // Like RefreshGeometry, a missing truck is treated as a normal state.
+                if (mLoad.Truck == null)
+                    return "Moving Load For: " + mLoad.Name +
+                           "\n Loaded Members: " + mLoad.MovingLoadMembers.Count().ToString();
                 return "Moving Load For: " + mLoad.Name + 
                        "\n Loaded Members: " + mLoad.MovingLoadMembers.Count().ToString() + 
                        "\n Truck: " + mLoad.Truck.Name + 
