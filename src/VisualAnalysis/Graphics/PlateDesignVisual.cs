@@ -109,7 +109,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					0, 1, 2,       // front
 								  7, 6, 9, 9, 10, 7,  // top
 								  14, 13, 16, 16, 17, 14, // left
-								  18, 20, 23, 23, 21, 18,   // right
+								  12, 8, 11, 11, 15, 12,   // right
 								  3, 5, 4        // Back
 				});
 
@@ -349,8 +349,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					else
 					{
 						geom = triangleMesh.Clone();
-						// There are 18 positions here, matching the 18 texture coordinates of
-						// triangleMesh. The indices up to 23 in triangleMesh run past this list.
+						// The order of the positions must match the index list in triangleMesh.
 						geom.Positions = new Point3DCollection()
 							  {
 										// front
