@@ -669,6 +669,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 // This path casts myLayer to PlateLayer without checking, so it assumes a plate
                 // layer whenever a selected plate has releases.
                 mReleases = new PlateReleaseVisual(mPlate, ((PlateLayer)myLayer).ReleaseGroup);
+                VisualChildren.Add(mReleases);
                 mReleases.Update(); // load it up with the correct data
                 lineViewVisuals.Children.Add(mReleases.LineViewVisuals);
                 pictureViewVisuals.Children.Add(mReleases.LineViewVisuals);
