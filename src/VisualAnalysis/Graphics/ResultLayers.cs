@@ -49,6 +49,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 		private double mDisplacementAmplification;
 		private double mLastFilterDisplacementAmplification;
 		private string mLastDisplacementAmplificationCase;
+		private VAResultFilter.DispAmplificationType mLastDisplacementAmplificationType;
 		/// <summary>Indexes the NodalResultVisuals by node name. </summary>
 		private Dictionary<string, NodalResultVisual> mNodeResultVisuals;
 		private Dictionary<string, AreaSideResultVisual> mAreaSideResultVisuals;
@@ -401,11 +402,12 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				{
 					filterFactor = 0;
 				}
-				// Geometry is rebuilt only when the filter factor or the case name changed since
-				// the last build, since rebuilding every result visual is costly. The value passed
-				// to the setter is ignored; the factor is always recalculated. mResultCase must
-				// not be null here.
-				if (mLastFilterDisplacementAmplification != filterFactor || mLastDisplacementAmplificationCase != mResultCase.FullName)
+				// Geometry is rebuilt only when the filter factor, the amplification type or the
+				// case name changed since the last build, since rebuilding every result visual is
+				// costly. The value passed to the setter is ignored; the factor is always
+				// recalculated. mResultCase must not be null here.
+				if (mLastFilterDisplacementAmplification != filterFactor || mLastDisplacementAmplificationCase != mResultCase.FullName ||
+					mLastDisplacementAmplificationType != VAResultFilter.Filter.DisplacementAmplificationType)
 				{
 					mDisplacementAmplification = CalculateDisplacementAmplification();
 					// Rebuilds every result-object visual so nodes move to the new amplified
@@ -415,6 +417,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 					// next set.
 					mLastFilterDisplacementAmplification = filterFactor;
 					mLastDisplacementAmplificationCase = mResultCase.FullName;
+					mLastDisplacementAmplificationType = VAResultFilter.Filter.DisplacementAmplificationType;
 
 					// Diagrams sit on the deflected member lines, so they are redrawn after the
 					// geometry moves.
@@ -1532,9 +1535,14 @@ namespace IXRARIX.VisualAnalysis.Graphics
 						{
 							// Keeps the signed value with the largest magnitude. Example: values
 							// -8, 3, 5 give extreme -8.
-							if (Math.Abs(textureValues[i]) > Math.Abs(extreme))
+							double value = textureValues[i];
+							if ((mCableColorBar.RangeEnd - mCableColorBar.RangeStart) > 0.0)
 							{
-								extreme = textureValues[i];
+								value = value * (mCableColorBar.RangeEnd - mCableColorBar.RangeStart) + mCableColorBar.RangeStart;
+							}
+							if (Math.Abs(value) > Math.Abs(extreme))
+							{
+								extreme = value;
 							}
 						}
 						rv.SetExtreme(extreme, unit);
