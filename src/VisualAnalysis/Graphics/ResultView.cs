@@ -145,7 +145,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 				// The start plate or area is captured once per drag, from the first move that hits
 				// a shape.
-				if (mStartDragPoint != null && mStartDragArea == null && mStartDragPlate == null && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
+				if (mStartDragPoint != null && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Shape)
 				{
 					//must see the reference point
 					var visual = mHitTestResult[0].Shape;
@@ -411,8 +411,9 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				}
 			}
 
-			// A zero-length line, such as a plain click, produces no plot.
-			if (mRubberBanding.DraggingLine && mRubberBanding.CurrentDraggingLine.Length > 0)
+			// The rubber band always ends on release; a zero-length line, such as a plain click,
+			// produces no plot.
+			if (mRubberBanding.DraggingLine)
 			{
 				var line = mRubberBanding.CurrentDraggingLine;
 
