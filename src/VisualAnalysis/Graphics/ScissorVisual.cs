@@ -157,13 +157,14 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 }
             }
 
+            lineViewVisuals.Children.Clear();
             foreach (Cartesian dir in mDirections)
             {
                 InsertVisual(dir);
             }
 
-            lineViewVisuals.Children.Clear();
-            lineViewVisuals.Children.Add(lineViewLines);
+            if (!lineViewVisuals.Children.Contains(lineViewLines))
+                lineViewVisuals.Children.Add(lineViewLines);
             pictureViewVisuals = lineViewVisuals;
             base.RefreshGeometry();
         }
@@ -191,8 +192,8 @@ namespace IXRARIX.VisualAnalysis.Graphics
             CreateObjectTransform(model, point, dir);
             model.Material = this.Material;
 
-            // Each call replaces lineViewLines instead of adding to a group. When more than one
-            // axis is found, only the last ring is placed in lineViewVisuals below.
+            // Each ring is added to lineViewVisuals; lineViewLines refers to the last one added.
+            lineViewVisuals.Children.Add(model);
             this.lineViewLines = model;
         }
 
