@@ -111,8 +111,9 @@ namespace IXRARIX.VisualAnalysis
 
             // A simple open chain of n members has exactly two end nodes used once and n - 1
             // interior nodes used twice. Example: three members A-B, B-C and C-D give A and D a
-            // count of 1 and B and C a count of 2. Any branch, loop or gap fails this test, and
-            // only the first member is then kept, as not reversed.
+            // count of 1 and B and C a count of 2. Any branch or second chain fails this test, and
+            // only the first member is then kept, as not reversed. A closed loop apart from the
+            // chain passes it; the walk below stops at the chain's far end and leaves the loop out.
             if (count1 != 2 || count2 != memberCollection.Count - 1 || abnormal)
             {        
                 memberList.Add(memberCollection[0]);
@@ -149,6 +150,7 @@ namespace IXRARIX.VisualAnalysis
                 // end. isReversed stays index-aligned with memberList.
                 while (memberCollection.Count > 0)
                 {
+                    int remaining = memberCollection.Count;
                     foreach (Member m in memberCollection)
                     {
                         if (m.Node1 == currentNode)
@@ -170,6 +172,9 @@ namespace IXRARIX.VisualAnalysis
                             break;
                         }
                     }
+                    // Stop when no remaining member touches the current node.
+                    if (memberCollection.Count == remaining)
+                        break;
                 }
 
 
@@ -233,7 +238,7 @@ namespace IXRARIX.VisualAnalysis
             get
             {
                 if (memberList.Count >= 1)
-                    return memberList[0].Node1;
+                    return isReversed[0] ? memberList[0].Node2 : memberList[0].Node1;
                 else
                     return null;
             }
@@ -243,9 +248,9 @@ namespace IXRARIX.VisualAnalysis
         {
             get
             {
-                // This returns the last member's own Node2 whether or not that member is reversed.
+                // This returns the far end of the last member, taking its reversal into account.
                 if (memberList.Count >= 1)
-                    return memberList[memberList.Count - 1].Node2;
+                    return isReversed[memberList.Count - 1] ? memberList[memberList.Count - 1].Node1 : memberList[memberList.Count - 1].Node2;
                 else
                     return null;
             }

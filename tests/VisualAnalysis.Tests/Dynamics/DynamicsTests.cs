@@ -8,6 +8,7 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Management;
 using IXRARIX.FEA;
+using IXRARIX.VisualAnalysis;
 using IXRARIX.VisualAnalysis.Data;
 using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Data.Results;
@@ -168,6 +169,28 @@ namespace VisualAnalysis.Tests.Dynamics
             var low = results.Single(r => r.FullName == "ML Low Extreme").MemberResults.Single(r => r.ModelObject == left);
             double extreme = Math.Max(Math.Abs(high.ValueAtOffset(MemberForce.Mz, span / 2)), Math.Abs(low.ValueAtOffset(MemberForce.Mz, span / 2)));
             Assert.Equal(force * span / 4, extreme, 4);
+        }
+
+        [Fact]
+        public void InfluenceDiagramRunsBetweenTheEndsOfItsChain()
+        {
+            PlaneFrame();
+            Members(new Point3D(0, 0, 0), new Point3D(240, 0, 0), 2);
+            Support(NodeAt(0, 0), SupportDOFs.DX | SupportDOFs.DY);
+            Support(NodeAt(240, 0), SupportDOFs.DY);
+            var span = Model.Members.ToList();
+            var truck = new Truck("Point", FEATruck.ETTruck.GENERAL_TRUCK, 0, new List<FEAAxleLoad> { new FEAAxleLoad(10, 0) });
+            Assert.True(C.AddTruck(truck));
+            // The right half first, so both halves of the chain run against their own direction.
+            Assert.True(C.AddMovingLoadCase(new MovingLoadCase("ML", truck) { MovingLoadMembers = new[] { span[1], span[0] }, Direction = MemberLoadDirection.ForceGlobalY }));
+            Results();
+            VAResultFilter.Filter.OnChange(mUI.Changes.Last(c => c.Type == ChangeType.AnalysisDone));
+            VAResultFilter.Filter.VisibleResultCase = C.Project.Results.OfType<InfluenceLineResultCase>().First();
+
+            var info = new InfluenceDiagramInformation("ML");
+            Assert.Equal(new[] { span[1], span[0] }, info.Members);
+            Assert.Same(NodeAt(240, 0), info.Node1);
+            Assert.Same(NodeAt(0, 0), info.Node2);
         }
     }
 }
