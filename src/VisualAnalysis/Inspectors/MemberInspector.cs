@@ -122,6 +122,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
 
                     // collect members
                     members = new List<Member>();
+                    var shapeBuilderMembers = new List<Member>();
                     // Members needing neither dialog are skipped. A member that needs the blob
                     // dialog is never checked for the shape builder.
                     foreach (UIMember uiMember in mObjects)
@@ -134,7 +135,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
                         else if (uiMember.NeedShapeBuilder)
                         {
                             needShapeBuilder = true;
-                            members.Add(uiMember.WrappedMember);
+                            shapeBuilderMembers.Add(uiMember.WrappedMember);
                         }
                     }
 
@@ -152,7 +153,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
                             VA.Controller.ModifyMembers(members, newBlob);
                         }
                     }
-                    else if (needShapeBuilder && members.Count > 0)
+                    if (needShapeBuilder && shapeBuilderMembers.Count > 0)
                     {
                         DB_Base shape;
                         var windowResult = ShapeBuilder.RunShapebuilder(out shape);
@@ -161,7 +162,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
                         if (windowResult == null && shape != null)
                         {
                             // create new section
-                            VA.Controller.ModifyMembers(members, shape);
+                            VA.Controller.ModifyMembers(shapeBuilderMembers, shape);
                         }
                     }
                 }
