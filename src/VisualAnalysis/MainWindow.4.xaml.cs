@@ -76,10 +76,11 @@ namespace IXRARIX.VisualAnalysis
         {
             LogUIFeatureUsage(e.Command);
 
-            // Unlike the animate command, this does not check VisibleResultCase for null before
+            // Like the animate command, this checks VisibleResultCase for null before
             // reading its type, so the node plot needs a visible case to be set. It also requires
             // exactly one selected node, so zero or several nodes do nothing.
             if (VA.Controller.IsProjectOpen && VA.Controller.Project.Results.Any() && GraphicsViewport.IsActiveResultlView &&
+                VAResultFilter.Filter.VisibleResultCase != null &&
                 VAResultFilter.Filter.VisibleResultCase.ResultCaseType == ResultCaseType.TimeStep && VA.Controller.Project.SelectedNodes().Count() == 1)
             {
                 mTabbedWindowFrame.SwitchToNodePlot(true);
@@ -93,6 +94,7 @@ namespace IXRARIX.VisualAnalysis
             // Mode shape cases are excluded from member plots; every other result type passes this
             // check when at least one member is selected.
             if (VA.Controller.IsProjectOpen && VA.Controller.Project.Results.Any() && GraphicsViewport.IsActiveResultlView &&
+                VAResultFilter.Filter.VisibleResultCase != null &&
                 VAResultFilter.Filter.VisibleResultCase.ResultCaseType != ResultCaseType.ModeShape)
             {
                 if (VA.Controller.Project.SelectedModelObjects().Count(mo => mo is Member) > 0)
