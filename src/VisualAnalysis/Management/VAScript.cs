@@ -851,8 +851,8 @@ namespace IXRARIX.VisualAnalysis.Management
 		{
 			CheckCancel();
 
-			// The point is used as given, with no unit conversion, unlike coordinates elsewhere.
-			var pt = new Point3D(x, y, z);
+			// The point is converted from display units, like coordinates elsewhere.
+			var pt = new Point3D(ConvLL(x), ConvLL(y), ConvLL(z));
 			var sides = Project.Model.AreaSides.Where(s => s.IsOnSegment(pt)).ToArray();
 			if (!sides.Any())
 				return "The specified point is not on an area side.";

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Geometry;
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
@@ -66,6 +68,16 @@ namespace VisualAnalysis.Tests.Script
             // The member's nodes are the script's nodes, not copies.
             Assert.Same(model.Nodes.First(), member.Node1);
             Assert.Equal(10.0, state.ReturnValue);
+        }
+
+        [Fact]
+        public void FindSideTakesItsPointInDisplayUnits()
+        {
+            // A 10 ft square area in the XZ plane; the point (10, 0, 5) ft is on its side at x = 120 in.
+            Assert.True(VA.Controller.AddArea(new IPoint3D[] { new Point3D(0, 0, 0), new Point3D(120, 0, 0), new Point3D(120, 0, 120), new Point3D(0, 0, 120) }));
+            var side = VA.Controller.Project.Model.AreaSides.Single(s => s.IsOnSegment(new Point3D(120, 0, 60)));
+
+            Assert.Equal(side.Name, new VAScript(new ScriptUI()).FindSide(10, 0, 5));
         }
 
         internal sealed class ScriptUI : IScriptUI
