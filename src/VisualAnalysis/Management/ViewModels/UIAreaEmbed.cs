@@ -96,14 +96,12 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 				// Mesh edits live in the mesh view model, so a copy is made lazily here only when
 				// its settings differ from the wrapped embed's mesh; a null result means nothing
 				// changed.
-				if (mTemplate == null)
+				if (!mWrappedEmbed.Mesh.Equals(mUIMesh.Settings))
 				{
-					if (!mWrappedEmbed.Mesh.Equals(mUIMesh.Settings))
-					{
-						// changed...
+					// changed...
+					if (mTemplate == null)
 						mTemplate = new AreaEmbed(mWrappedEmbed);
-						mTemplate.Mesh = mUIMesh.Settings;
-					}
+					mTemplate.Mesh = mUIMesh.Settings;
 				}
 				return mTemplate;
 			}
