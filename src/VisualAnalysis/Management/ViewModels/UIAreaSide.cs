@@ -40,10 +40,9 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 			}
 			set
 			{
-				// Each set replaces the staged copy, so setting the name and then the override
-				// keeps only the last change.
-				mTemplate = null;
-				if (value != SideName)
+				if (mTemplate != null)
+					mTemplate.Name = value;
+				else if (value != SideName)
 				{
 					mTemplate = new AreaSide(mOriginal);
 					mTemplate.Name = value;
@@ -108,8 +107,9 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 			}
 			set
 			{
-				mTemplate = null;
-				if (value != mOriginal.OverrideUserNodeSupports)
+				if (mTemplate != null)
+					mTemplate.OverrideUserNodeSupports = value;
+				else if (value != mOriginal.OverrideUserNodeSupports)
 				{
 					mTemplate = new AreaSide(mOriginal);
 					mTemplate.OverrideUserNodeSupports = value;
@@ -130,15 +130,13 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 		{
 			get
 			{
-				// Support edits are held by the support view model; a copy carrying its DOFs is
-				// built only when one is pending and no other edit was staged.
-				if (mTemplate == null)
+				// Support edits are held by the support view model; pending DOFs are applied to the
+				// staged copy, which is built when no other edit was staged.
+				if (mUISupport.Template != null)
 				{
-					if (mUISupport.Template != null)
-					{
+					if (mTemplate == null)
 						mTemplate = new AreaSide(mOriginal);
-						mTemplate.Support.DOFs = mUISupport.Template.DOFs;
-					}
+					mTemplate.Support.DOFs = mUISupport.Template.DOFs;
 				}
 				return mTemplate;
 			}
