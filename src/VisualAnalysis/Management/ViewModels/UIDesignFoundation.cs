@@ -152,12 +152,12 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
             {
                 IVector3D normal = mOriginal.NormalDirection;
 
-                // The normal is formatted with the small length unit and no suffix on any
-                // component, so the parts show as plain numbers inside angle brackets.
+                // The normal is a unitless direction with no suffix on any component, so the
+                // parts show as plain numbers inside angle brackets.
                 return String.Format("<{0}, {1}, {2}>",
-                    Unit.show(ETUnit.LENGTH_SMALL_UNIT, normal.X, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT),
-                    Unit.show(ETUnit.LENGTH_SMALL_UNIT, normal.Y, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT),
-                    Unit.show(ETUnit.LENGTH_SMALL_UNIT, normal.Z, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)
+                    Unit.show(ETUnit.UNITLESS_UNIT, normal.X, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT),
+                    Unit.show(ETUnit.UNITLESS_UNIT, normal.Y, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT),
+                    Unit.show(ETUnit.UNITLESS_UNIT, normal.Z, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)
                 );
             }
         }
