@@ -310,6 +310,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels {
         public void ClearTemplate(Load load) {
             mTemplate = null;
             mParentLoad = load;
+            mServiceCase = mParentLoad.Parent as ServiceCase;
             mOriginal = load.UserLoadHelper;
             mNeedHelper = false;
         }
