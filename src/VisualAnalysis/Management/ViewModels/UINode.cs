@@ -150,14 +150,14 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
         {
             get
             {
-                // The node-level template wins; support edits are checked before location edits,
-                // and only one of the two is picked up, so a pending location edit is dropped
-                // while a support edit exists.
+                // The node-level template wins; otherwise a support edit is applied on top of any
+                // pending location edit, so both are kept.
                 if (mTemplate == null)
                 {
                     if (mUISupport.Template != null)
                     {
-                        mTemplate = new Node(mWrappedNode);
+                        Node locationTemplate = mUILocation.Template as Node;
+                        mTemplate = new Node(locationTemplate ?? mWrappedNode);
                         mTemplate.Support.DOFs = mUISupport.Template.DOFs;
                     }
                     else if (mUILocation.Template != null)
