@@ -36,7 +36,8 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 				if (value != Name)
 				{
 					// Name edits are staged on a clone, so the wrapped vertex is left unchanged.
-					mTemplate = mWrappedVertex.Clone();
+					Vertex source = (object)mLocation.Template as Vertex;
+					mTemplate = (source ?? mWrappedVertex).Clone();
 					mTemplate.Name = value;
 				}
 			}
@@ -60,7 +61,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 			get
 			{
 				// With no name edit pending, the location editor's template is used instead. It is
-				// cached here, so later Name edits overwrite it rather than combine with it.
+				// cached here, and later Name edits are staged on a clone of it.
 				if (mTemplate == null && mLocation.Template != null)
 				{
 					mTemplate = (object)mLocation.Template as Vertex;
