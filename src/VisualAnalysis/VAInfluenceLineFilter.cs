@@ -637,9 +637,9 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						// "Not Used" removes the slot, so later results move up one place. The
-						// setter assumes this slot exists.
-						mCurrentResults.RemoveAt( 0 );
+						// "Not Used" removes the slot, so later results move up one place. An
+						// empty slot is left as it is.
+						if( mCurrentResults.Count > 0 ) mCurrentResults.RemoveAt( 0 );
 					}
 					else if( mCurrentResults.Count < 1 )
 					{
@@ -682,7 +682,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						mCurrentResults.RemoveAt( 1 );
+						if( mCurrentResults.Count > 1 ) mCurrentResults.RemoveAt( 1 );
 					}
 					else if( mCurrentResults.Count < 2 )
 					{
@@ -725,7 +725,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						mCurrentResults.RemoveAt( 2 );
+						if( mCurrentResults.Count > 2 ) mCurrentResults.RemoveAt( 2 );
 					}
 					else if( mCurrentResults.Count < 3 )
 					{
@@ -768,7 +768,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						mCurrentResults.RemoveAt( 3 );
+						if( mCurrentResults.Count > 3 ) mCurrentResults.RemoveAt( 3 );
 					}
 					else if( mCurrentResults.Count < 4 )
 					{
@@ -811,7 +811,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						mCurrentResults.RemoveAt( 4 );
+						if( mCurrentResults.Count > 4 ) mCurrentResults.RemoveAt( 4 );
 					}
 					else if( mCurrentResults.Count < 5 )
 					{
@@ -854,7 +854,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if( value == "Not Used" )
 					{
-						mCurrentResults.RemoveAt( 5 );
+						if( mCurrentResults.Count > 5 ) mCurrentResults.RemoveAt( 5 );
 					}
 					else if( mCurrentResults.Count < 6 )
 					{
@@ -889,7 +889,7 @@ namespace IXRARIX.VisualAnalysis
 			{
 				// Only moving load cases that have at least one result case are listed. Cases that
 				// have not been analysed are hidden.
-				return VA.Controller.Project.LoadManager.MovingLoadCases.Where( mlc => VA.Controller.Project.Results.Any( res => ( res.Parent.Name == mlc.Name ) ) ).Select( mlc => mlc.Name ).ToList();
+				return VA.Controller.Project.LoadManager.MovingLoadCases.Where( mlc => VA.Controller.Project.Results.Any( res => ( res.Parent != null && res.Parent.Name == mlc.Name ) ) ).Select( mlc => mlc.Name ).ToList();
 			}
 		}
 		/// <see cref="UIPlot.StringDropDownOptions"/>
@@ -1091,6 +1091,7 @@ namespace IXRARIX.VisualAnalysis
 		private void Reset()
 		{
 			mCurrentResults.Clear();
+			mLastType = (InfluenceLineType)( -1 );
 			mMemberName = null;
 			mNodeName = null;
 			if( VA.Controller.IsProjectOpen )
@@ -1194,8 +1195,8 @@ namespace IXRARIX.VisualAnalysis
 			}
 			else if( mType == InfluenceLineType.NodeInfluenceLine )
 			{
-				// Node defaults are rebuilt only when the type has just switched to node. Later
-				// resets keep the list that Reset already cleared, which leaves it empty.
+				// Node defaults are rebuilt only when the type has just switched to node, or
+				// after a reset has cleared the list.
 				if( mLastType != mType )
 				{
 					mLastType = mType;
