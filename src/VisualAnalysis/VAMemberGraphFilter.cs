@@ -377,10 +377,12 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     // RemoveAt shifts later slots down by one. With three results, clearing Plot 1
-                    // moves Plot 2 into slot 0. The remove is only safe when the slot index is
-                    // below the count.
+                    // moves Plot 2 into slot 0. An empty slot is left as it is.
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(0);
+                        {
+                        if (mCurrentResults.Count > 0)
+                            mCurrentResults.RemoveAt(0);
+                        }
                     else if (mCurrentResults.Count < 1)
                         mCurrentResults.Add(value);
                     else
@@ -408,7 +410,10 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(1);
+                        {
+                        if (mCurrentResults.Count > 1)
+                            mCurrentResults.RemoveAt(1);
+                        }
                     else if (mCurrentResults.Count < 2)
                         mCurrentResults.Add(value);
                     else
@@ -436,7 +441,10 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(2);
+                        {
+                        if (mCurrentResults.Count > 2)
+                            mCurrentResults.RemoveAt(2);
+                        }
                     else if (mCurrentResults.Count < 3)
                         mCurrentResults.Add(value);
                     else
@@ -464,7 +472,10 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(3);
+                        {
+                        if (mCurrentResults.Count > 3)
+                            mCurrentResults.RemoveAt(3);
+                        }
                     else if (mCurrentResults.Count < 4)
                         mCurrentResults.Add(value);
                     else
@@ -491,7 +502,10 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(4);
+                        {
+                        if (mCurrentResults.Count > 4)
+                            mCurrentResults.RemoveAt(4);
+                        }
                     else if (mCurrentResults.Count < 5)
                         mCurrentResults.Add(value);
                     else
@@ -518,7 +532,10 @@ namespace IXRARIX.VisualAnalysis
                 if (!mCurrentResults.Contains(value))
                     {
                     if (value == "Not Used")
-                        mCurrentResults.RemoveAt(5);
+                        {
+                        if (mCurrentResults.Count > 5)
+                            mCurrentResults.RemoveAt(5);
+                        }
                     else if (mCurrentResults.Count < 6)
                         mCurrentResults.Add(value);
                     else
