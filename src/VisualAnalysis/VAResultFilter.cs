@@ -1169,9 +1169,9 @@ namespace IXRARIX.VisualAnalysis
 		[Category("Area Side Results")]
 		public AreaSideResultType SideResultType
 		{
-			// The hidden check uses "Area Results", but the case in Visible is "Area Side
-			// Results", so this check falls through to the base class rather than to that case.
-			get => Visible("", "Area Results") ? mSideResult : AreaSideResultType.None;
+			// Like PlateResult, this reports None while the "Area Side Results" category is
+			// hidden and keeps the stored value.
+			get => Visible("", "Area Side Results") ? mSideResult : AreaSideResultType.None;
 			set
 			{
 				if (mSideResult != value)
