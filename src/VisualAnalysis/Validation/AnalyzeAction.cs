@@ -92,14 +92,13 @@ namespace IXRARIX.VisualAnalysis.Validation
         }
         async Task<string> Analyze(TimeToFinish timeLimit) => await AnalyzeAsync(timeLimit, 2);
         /// <summary>
-        /// The handler is subscribed after RunAnalysis starts, so a completion event raised during
-        /// that call is not seen and the task would never complete. The timeOutMinutes argument has
-        /// no effect in this body.
+        /// The handler is subscribed before RunAnalysis starts, so a completion event raised during
+        /// that call is seen. If no final state arrives within timeOutMinutes beyond the time limit the task completes
+        /// with a timeout error.
         /// </summary>
         Task<string> AnalyzeAsync(TimeToFinish timeLimit, int timeOutMinutes)
         {
             var clock = Stopwatch.StartNew();
-            VA.Controller.RunAnalysis();
 
             var tcs = new TaskCompletionSource<string>();
             EventHandler<Change> handler = null;
@@ -118,6 +117,12 @@ namespace IXRARIX.VisualAnalysis.Validation
                 }
             };
             VAValidationUI.Instance.MessageEvent += handler;
+            Task.Delay(TimeSpan.FromMinutes(timeOutMinutes) + timeLimit.MaxTime).ContinueWith(_ =>
+            {
+                VAValidationUI.Instance.MessageEvent -= handler;
+                tcs.TrySetResult("Analysis timed out.");
+            });
+            VA.Controller.RunAnalysis();
             return tcs.Task;
         }
         static RunState OnChange(Change change)
