@@ -43,10 +43,13 @@ namespace IXRARIX.VisualAnalysis.Validation
 
             if (rc == null)
                 return Fail($"Unable to locate the result case '{tokens[2]}' in the project.");
-            // Neither lookup is null-checked, so a missing node result is not reported as a clean
-            // failure.
+            // A missing node result for either node is reported as a failure.
             NodeResult nr1 = GetResult<NodeResult>(rc, node1);
+            if (nr1 == null)
+                return Fail($"Unable to locate results for the node {tokens[1]} in the result case '{tokens[2]}'.");
             NodeResult nr2 = GetResult<NodeResult>(rc, node2);
+            if (nr2 == null)
+                return Fail($"Unable to locate results for the node {tokens[4]} in the result case '{tokens[2]}'.");
 
             // Accepts any NodeResults enum name; the parse below ignores case.
             sError = CheckSingleInputToken(tokens[3], Enum.GetNames(typeof(NodeResults)));
