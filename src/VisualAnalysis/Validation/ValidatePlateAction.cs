@@ -325,6 +325,9 @@ namespace IXRARIX.VisualAnalysis.Validation
       // Only "bearing" is accepted, after lower-casing the token.
       bool bearingStress = BearingOptions.Contains(token.ToLower());
 
+      if (plateResult == null)
+        return null;
+
       if (displacement)
         return plateResult.Displacement(DisplacementOptionsMap[token], location);
 
