@@ -382,7 +382,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
       get
       {
         var normalVector = mOriginal.NormalDirection;
-        return $"<{Unit.show(ETUnit.LENGTH_SMALL_UNIT, normalVector.X, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}, {Unit.show(ETUnit.LENGTH_SMALL_UNIT, normalVector.Y, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}, {Unit.show(ETUnit.LENGTH_SMALL_UNIT, normalVector.Z, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}>";
+        return $"<{Unit.show(ETUnit.UNITLESS_UNIT, normalVector.X, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}, {Unit.show(ETUnit.UNITLESS_UNIT, normalVector.Y, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}, {Unit.show(ETUnit.UNITLESS_UNIT, normalVector.Z, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT)}>";
       }
     }
 
@@ -406,12 +406,12 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
     {
       get
       {
-        // Mesh edits live in mUIMesh and are staged here only on demand. They are copied in only
-        // when no other edit is staged. If another edit already made a template, that template
-        // keeps the original's mesh.
-        if (mTemplate is null && !mOriginal.Mesh.Equals(mUIMesh.Settings))
+        // Mesh edits live in mUIMesh and are staged here only on demand, on top of any other
+        // staged edit.
+        if (!mOriginal.Mesh.Equals(mUIMesh.Settings))
         {
-          mTemplate = new Area(mOriginal);
+          if (mTemplate is null)
+            mTemplate = new Area(mOriginal);
           mTemplate.Mesh = mUIMesh.Settings;
         }
         return mTemplate;
