@@ -969,6 +969,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                             (VAModelFilter.Filter.HighlightMode == false) && CurrentlyVisible)
             {
                 mReleases = new MemberReleaseVisual(mMember, mLayer.ReleaseGroup);
+                VisualChildren.Add(mReleases);
                 mReleases.Update();
 
                 lineViewVisuals.Children.Add(mReleases.LineViewVisuals);
@@ -997,6 +998,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 (mMember.EndZone1 != EndZoneType.RIGID || mMember.EndZone2 != EndZoneType.RIGID))
             {
                 mEndVisuals = new MemberEndVisual(mMember, mLayer.EndZoneGroup);
+                VisualChildren.Add(mEndVisuals);
                 mEndVisuals.Update();
                 lineViewVisuals.Children.Add(mEndVisuals.LineViewVisuals);
                 pictureViewVisuals.Children.Add(mEndVisuals.LineViewVisuals);
