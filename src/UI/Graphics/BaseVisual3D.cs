@@ -156,7 +156,7 @@ namespace IXRARIX.UI.Graphics
         /// <summary>Distance (world units at pixel size 1) connection symbols are shifted off a framing member's end.</summary>
         public static double FramingCxnShiftFactor = 10;
         /// <summary>A scale that leaves geometry unchanged (a shared placeholder in transform groups).</summary>
-        protected static readonly ScaleTransform3D IdentityScaleTransform = new ScaleTransform3D(1, 1, 1);
+        protected static readonly ScaleTransform3D IdentityScaleTransform = (ScaleTransform3D)new ScaleTransform3D(1, 1, 1).GetAsFrozen();
         /// <summary>Brush of failed design checks.</summary>
         protected static Brush errorBrush = Brushes.Red;
         /// <summary>Brush of design objects in no design group.</summary>
@@ -575,6 +575,8 @@ namespace IXRARIX.UI.Graphics
             PosLoadArrow = Arrow(new Vector3D(0, 0, -1), loadArrowPixelLength, loadArrowPixelLineThickness, false, 4);
             NegLoadArrow = Arrow(new Vector3D(0, 0, 1), loadArrowPixelLength, loadArrowPixelLineThickness, false, 4);
             UpPosLoadArrow = Arrow(new Vector3D(0, 0, 1), loadArrowPixelLength, loadArrowPixelLineThickness, true, 4);
+            // Frozen, so that load drawing tasks on other threads can share them.
+            foreach (var mesh in new[] { LoadUnitLine, UnitLine, PosLoadArrow, NegLoadArrow, UpPosLoadArrow }) { mesh.Freeze(); }
             UpdateStaticBrushes();
         }
 
