@@ -60,7 +60,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
     {
       get
       {
-        return mWrappedLoadCase.Truck.Name;
+        return mWrappedLoadCase.Truck?.Name;
       }
       set
       {
