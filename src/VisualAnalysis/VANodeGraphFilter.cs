@@ -235,7 +235,7 @@ namespace IXRARIX.VisualAnalysis
 					{
 						// Removing shifts the later plots down one slot, and the next plot then
 						// shows what was after the removed one.
-						mCurrentResults.RemoveAt(0);
+						if (mCurrentResults.Count > 0) mCurrentResults.RemoveAt(0);
 					}
 					else if (mCurrentResults.Count < 1)
 					{
@@ -271,7 +271,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if (value == "Not Used")
 					{
-						mCurrentResults.RemoveAt(1);
+						if (mCurrentResults.Count > 1) mCurrentResults.RemoveAt(1);
 					}
 					else if (mCurrentResults.Count < 2)
 					{
@@ -304,7 +304,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if (value == "Not Used")
 					{
-						mCurrentResults.RemoveAt(2);
+						if (mCurrentResults.Count > 2) mCurrentResults.RemoveAt(2);
 					}
 					else if (mCurrentResults.Count < 3)
 					{
@@ -337,7 +337,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if (value == "Not Used")
 					{
-						mCurrentResults.RemoveAt(3);
+						if (mCurrentResults.Count > 3) mCurrentResults.RemoveAt(3);
 					}
 					else if (mCurrentResults.Count < 4)
 					{
@@ -370,7 +370,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if (value == "Not Used")
 					{
-						mCurrentResults.RemoveAt(4);
+						if (mCurrentResults.Count > 4) mCurrentResults.RemoveAt(4);
 					}
 					else if (mCurrentResults.Count < 5)
 					{
@@ -403,7 +403,7 @@ namespace IXRARIX.VisualAnalysis
 				{
 					if (value == "Not Used")
 					{
-						mCurrentResults.RemoveAt(5);
+						if (mCurrentResults.Count > 5) mCurrentResults.RemoveAt(5);
 					}
 					else if (mCurrentResults.Count < 6)
 					{
