@@ -242,7 +242,7 @@ namespace IXRARIX.VisualAnalysis
                 // case parent's information.
                 string info = "Select the visible result case.";
                 if (SelectedResultCase?.Case is ResultCase theCase)
-                 info += "\nEffective Equation: " + theCase.Parent.Information;
+                 info += "\nEffective Equation: " + theCase.Parent?.Information;
 
                 return info;
             }

@@ -118,7 +118,7 @@ namespace IXRARIX.VisualAnalysis
             
             // only show influence diagram for moving load cases.
             mInfluenceDiagramTab.Visibility = (HaveResults && VAResultFilter.Filter.VisibleResultCase != null
-                                                    && VA.Controller.Project.LoadManager.MovingLoadCases.Count(mc => mc.Name == VAResultFilter.Filter.VisibleResultCase.Parent.Name) > 0) ? Visibility.Visible : Visibility.Collapsed;
+                                                    && VA.Controller.Project.LoadManager.MovingLoadCases.Count(mc => mc.Name == VAResultFilter.Filter.VisibleResultCase.Parent?.Name) > 0) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
