@@ -26,12 +26,6 @@ namespace IXRARIX.VisualAnalysis.Validation
 
             var tcs = new TaskCompletionSource<string>();
 
-            if (ModelCheck != null)
-            {
-                tcs.TrySetResult(Validate(tokens));
-                return tcs.Task;
-            }
-
             EventHandler<Change> handler = null;
             handler = (s, change) =>
             {
@@ -44,6 +38,13 @@ namespace IXRARIX.VisualAnalysis.Validation
             };
 
             VAValidationUI.Instance.MessageEvent += handler;
+
+            // Checked after subscribing, so a ModelCheckDone sent before that is not missed.
+            if (ModelCheck != null)
+            {
+                VAValidationUI.Instance.MessageEvent -= handler;
+                tcs.TrySetResult(Validate(tokens));
+            }
 
             return tcs.Task;
         }
