@@ -18,7 +18,7 @@ namespace IXRARIX.Design.Members
     /// apply), which then hands the new parameters back through ClearTemplate.
     /// The rows every code shares (deflection limits and size constraints) are edited through
     /// their own wrappers, UIDeflectionLimit and UISizeConstraint; Template carries their
-    /// changes onto a fresh copy when no other edit is pending.
+    /// changes onto the pending edit, or onto a fresh copy.
     /// </summary>
     public abstract class UIDesignParameters<TBuilder> : UIDesignParameters where TBuilder : ParametersBuilder
     {
@@ -59,9 +59,10 @@ namespace IXRARIX.Design.Members
         {
             get
             {
-                if (mTemplate == null && (mStrongDeflection.HasChange || mWeakDeflection.HasChange || !mSizeConstraint.Wrapped.Equals(mOriginal.SizeConstraints)))
+                if (mStrongDeflection.HasChange || mWeakDeflection.HasChange || !mSizeConstraint.Wrapped.Equals(mOriginal.SizeConstraints))
                 {
-                    UpdateTemplate();
+                    if (mTemplate == null)
+                        UpdateTemplate();
                     mTemplate.StrongDeflectionLimit = mStrongDeflection.Template;
                     mTemplate.WeakDeflectionLimit = mWeakDeflection.Template;
                     mTemplate.SizeConstraints = mSizeConstraint.Wrapped;
