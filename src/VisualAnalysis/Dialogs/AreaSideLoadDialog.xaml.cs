@@ -113,7 +113,6 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 			return new AreaSideLoad(mLoadTemplate, side)
 			{
 				Parent = SelectedCase,
-				Type = NodeLoadType.ForceX,
 			};
 		}
 	}
