@@ -513,11 +513,11 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             set
             {
                 // NodeDefined is refused while the model has fewer than two nodes, so the setter
-                // silently keeps the previous axis. The inner test only skips a redundant write of
-                // the same fixed axis.
+                // silently keeps the previous axis. The inner test refuses a fixed axis equal to
+                // the start axis.
                 if (value != ETAxis.NodeDefined || mHaveNodes)
                 {
-                    if (value == ETAxis.NodeDefined || value != mAxis)
+                    if (value == ETAxis.NodeDefined || value != mStartAxis)
                     {
                         mAxis = value;
                     }
@@ -617,7 +617,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             {
                 if(value != ETAxis.NodeDefined || mHaveNodes)
                 {
-                    if(value == ETAxis.NodeDefined || value != mStartAxis)
+                    if(value == ETAxis.NodeDefined || value != mAxis)
                     {
                         mStartAxis = value;
                     }
