@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.ComponentModel;
 using System.Linq;
@@ -388,6 +389,10 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             OnPropertyChanged("Percent");
         }
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         private void SetImage(string imageName)
         {
             object image = Properties.Resources.ResourceManager.GetObject(imageName);
@@ -400,10 +405,19 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                     // at least that size, or Clone throws.
                     System.Drawing.Rectangle rec = new System.Drawing.Rectangle(0, 0,150, 200 );
                     System.Drawing.Bitmap bcToPan = b.Clone(rec, b.PixelFormat);
-                    mImage.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bcToPan.GetHbitmap(),
-                                                                                             IntPtr.Zero,
-                                                                                             Int32Rect.Empty,
-                                                                                             System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = bcToPan.GetHbitmap();
+                    try
+                    {
+                        mImage.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                                                                                                 IntPtr.Zero,
+                                                                                                 Int32Rect.Empty,
+                                                                                                 System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        DeleteObject(hBitmap);
+                        bcToPan.Dispose();
+                    }
                 }
             }
         }
