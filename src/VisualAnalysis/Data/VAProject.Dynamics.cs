@@ -340,7 +340,9 @@ namespace IXRARIX.VisualAnalysis.Data
                 DampingRatio = th.NewmarkDelta,
                 AccelerationUnit = GravityAcceleration
             };
-            var axisLoads = loading == TimeHistoryLoading.AppliedForces ? SplitByAxis(build, CaseLoads(build, th)) : null;
+            // Applied forces have one forcing function, the X factors (the case dialogs show no Y or
+            // Z for them), which scales all of the case's loads.
+            var axisLoads = loading == TimeHistoryLoading.AppliedForces ? new[] { CaseLoads(build, th) } : null;
             foreach (var step in engine.Run(loading, axisLoads, th.TimeStepSize, x, y, z, cancel))
             {
                 cancel.ThrowIfCancellationRequested();
@@ -375,40 +377,6 @@ namespace IXRARIX.VisualAnalysis.Data
                     && load.LoadType != PlateLoadType.TemperatureChange && load.LoadType != PlateLoadType.ThermalGradient)
                     lc.AddPlateLoad(new FEPlateLoad(fe, Enumerable.Range(0, fe.Nodes.Count).Select(load.GetNodePressure).ToArray()));
             return lc;
-        }
-
-        /// <summary>
-        /// A load case split into the loads the X, Y and Z forcing factors scale: nodal loads by
-        /// their DOF's axis, global member loads by their axis, local member loads and plate
-        /// pressures by the global axis they point along most.
-        /// </summary>
-        private static FELoadCase[] SplitByAxis(EngineModel build, FELoadCase lc)
-        {
-            var axes = Enumerable.Range(0, 3).Select(a => new FELoadCase(lc.Name + " " + (Cartesian)a)).ToArray();
-            int Dominant(double x, double y, double z) => Math.Abs(x) >= Math.Abs(y) && Math.Abs(x) >= Math.Abs(z) ? 0 : Math.Abs(y) >= Math.Abs(z) ? 1 : 2;
-            foreach (var (node, dof, value) in lc.NodalLoads)
-                axes[(int)dof % 3].AddNodalLoad(node, dof, value);
-            foreach (var (node, dof, value) in lc.SupportDisplacements)
-                axes[(int)dof % 3].AddSupportDisplacement(node, dof, value);
-            foreach (var load in lc.MemberLoads)
-            {
-                int axis;
-                if (load.Direction >= FEMemberDirection.GlobalX)
-                    axis = load.Direction - FEMemberDirection.GlobalX;
-                else
-                {
-                    var t = load.Member.LocalAxes();
-                    int row = (int)load.Direction;
-                    axis = Dominant(t[row, 0], t[row, 1], t[row, 2]);
-                }
-                axes[axis].AddMemberLoad(load);
-            }
-            foreach (var load in lc.PlateLoads)
-            {
-                var t = load.Plate.LocalAxes();
-                axes[Dominant(t[2, 0], t[2, 1], t[2, 2])].AddPlateLoad(load);
-            }
-            return axes;
         }
 
         #endregion

@@ -108,6 +108,8 @@ namespace VisualAnalysis.Tests.Dynamics
             Assert.True(C.AddTimeHistoryCase(th));
             var load = new NodeLoad(NodeAt(0, 120), th) { Type = NodeLoadType.ForceX, Magnitude = force };
             Assert.True(C.AddLoad(load, th));
+            // Applied forces have only X factors; a load along Y follows them as well.
+            Assert.True(C.AddLoad(new NodeLoad(NodeAt(0, 120), th) { Type = NodeLoadType.ForceY, Magnitude = -force }, th));
 
             var steps = Results().OfType<TimeHistoryResultCase>().OrderBy(s => s.Time).ToList();
             Assert.Equal(151, steps.Count);
@@ -117,6 +119,7 @@ namespace VisualAnalysis.Tests.Dynamics
                 double actual = step.NodeResults.Single(n => n.ModelObject.Y > 100).Displacement(GlobalDOF.DX);
                 Assert.InRange(actual - expected, -0.005 * 2 * force / k, 0.005 * 2 * force / k);
             }
+            Assert.True(steps.Last().NodeResults.Single(n => n.ModelObject.Y > 100).Displacement(GlobalDOF.DY) < 0);
         }
 
         [Fact]
