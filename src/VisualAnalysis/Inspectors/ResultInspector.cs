@@ -1,38 +1,44 @@
+using System;
 using System.Collections.Generic;
-using IXRARIX.Data;
-using IXRARIX.UI.Graphics;
-using IXRARIX.VisualAnalysis.Data;
+using IXRARIX.UI.Inspector;
 
 namespace IXRARIX.VisualAnalysis.Inspectors
 {
-    public abstract class ResultInspector<TUIResult> : VABaseInspector<TUIResult>
-        where TUIResult : UIObject
+    /// <summary>
+    /// Selection inspector offering result sub-inspectors for each kind of selected object.
+    /// </summary>
+    public class ResultInspector : SelectionInspector
     {
-        protected ResultInspector(TUIResult uiAreaSideResult)
-            : base(uiAreaSideResult)
+        public ResultInspector() : base()
         {
         }
 
-        protected ResultInspector(IEnumerable<TUIResult> uiResults)
-            : base(uiResults)
-        {
-        }
+        protected override string DisplayName  => "Results";
 
-        /// <summary>
-        /// Outside the results view, changes are ignored unless they are window changes or delete
-        /// analysis results.
-        /// </summary>
-        public override bool HandleChange(Change change)
+        protected override string Category => "Results";
+
+        protected override string Description =>"Select a subset of the graphically selected objects you would like to view results for in the Project Manager";
+
+        protected override IEnumerable<Func<VABaseInspector>> InspectorFactories
         {
-            if (BaseGraphics.ActiveViewType != GraphicMode.Results
-                && change.Type != ChangeType.Window
-                && !change.DeleteAnalysisResults)
-            {
-                // Returns true without rebuilding the objects, leaving the inspector as it was.
-                return true;
+            get{
+                return smInspectorFactories;
             }
-
-            return ResetObjects();
         }
-    }
+        /// <summary>
+        /// Factories returning null are left out; the result case inspector comes last so object
+        /// results are listed before it.
+        /// </summary>
+        static readonly IEnumerable<Func<VABaseInspector>> smInspectorFactories = new List<Func<VABaseInspector>>()
+            {
+                (Func<VABaseInspector>)NodeResultInspector.TryConstruct,
+                (Func<VABaseInspector>)MemberResultInspector.TryConstruct,
+                (Func<VABaseInspector>)PlateResultInspector.TryConstruct,
+                (Func<VABaseInspector>)SpringResultInspector.TryConstruct,
+                (Func<VABaseInspector>)AreaSideResultInspector.TryConstruct,
+                (Func<VABaseInspector>)CableResultInspector.TryConstruct, 
+                (Func<VABaseInspector>)ResultCaseInspector.TryConstruct 
+            };
+
+     }
 }
