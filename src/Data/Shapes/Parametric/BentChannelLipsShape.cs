@@ -414,21 +414,21 @@ public class BentChannelLipsShape : BaseParametricShape, IChannel, ICrossSection
             return false;
 
         // We can now cast.
-        var shape2 = shape as BentChannelLipsShape;
-        if (shape2 == null)
+        var other = shape as BentChannelLipsShape;
+        if (other == null)
             return false;
 
         // Dimensions are compared with DoubleUtility.Equals instead of ==, so tiny rounding
         // differences still count as the same shape.
-        if (!DoubleUtility.Equals(mDepth, shape2.mDepth))
+        if (!DoubleUtility.Equals(mDepth, other.mDepth))
             return false;
-        if (!DoubleUtility.Equals(mWidth, shape2.mWidth))
+        if (!DoubleUtility.Equals(mWidth, other.mWidth))
             return false;
-        if (!DoubleUtility.Equals(mThickness, shape2.mThickness))
+        if (!DoubleUtility.Equals(mThickness, other.mThickness))
             return false;
-        if (!DoubleUtility.Equals(mInsideRadius, shape2.mInsideRadius))
+        if (!DoubleUtility.Equals(mInsideRadius, other.mInsideRadius))
             return false;
-        if (!DoubleUtility.Equals(mLip, shape2.mLip))
+        if (!DoubleUtility.Equals(mLip, other.mLip))
             return false;
         return true;
     }
