@@ -39,24 +39,24 @@ namespace IXRARIX.Design.Members.Aluminum
                 CheckTensionFracture(shape, sp, Fx));
         }
 
-        CheckUnity CheckTensionYield(AluminumShape a, AluminumParameters b, double c)
-            => new CheckUnity(c, ReductionFactor(b) * a.Fty * a.A, ETUnit.FORCE_UNIT, Strings.ADM2015_Tension_Compression)
-                .WithDetail(Strings.Fty, a.Fty, ETUnit.STRESS_UNIT)
-                .WithDetail(Strings.A, a.A, ETUnit.AREA_SMALL_UNIT)
+        CheckUnity CheckTensionYield(AluminumShape shape, AluminumParameters sp, double Fx)
+            => new CheckUnity(Fx, ReductionFactor(sp) * shape.Fty * shape.A, ETUnit.FORCE_UNIT, Strings.ADM2015_Tension_Compression)
+                .WithDetail(Strings.Fty, shape.Fty, ETUnit.STRESS_UNIT)
+                .WithDetail(Strings.A, shape.A, ETUnit.AREA_SMALL_UNIT)
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
-        CheckUnity CheckTensionFracture(AluminumShape a, AluminumParameters b, double c)
+        CheckUnity CheckTensionFracture(AluminumShape shape, AluminumParameters sp, double Fx)
         {
             // Fracture capacity is factor·Ftu·A/kt. A larger kt lowers the fracture capacity.
-            return new CheckUnity(c, ReductionTorsion(b) * a.Ftu * a.A / a.kt, ETUnit.FORCE_UNIT, Strings.ADM2015_Tension_Tension)
-                .WithDetail(Strings.Ftu, a.Ftu, ETUnit.STRESS_UNIT)
-                .WithDetail(Strings.A, a.A, ETUnit.AREA_SMALL_UNIT)
-                .WithDetail(Strings.LambdaT, a.kt, ETUnit.UNITLESS_UNIT)
+            return new CheckUnity(Fx, ReductionTorsion(sp) * shape.Ftu * shape.A / shape.kt, ETUnit.FORCE_UNIT, Strings.ADM2015_Tension_Tension)
+                .WithDetail(Strings.Ftu, shape.Ftu, ETUnit.STRESS_UNIT)
+                .WithDetail(Strings.A, shape.A, ETUnit.AREA_SMALL_UNIT)
+                .WithDetail(Strings.LambdaT, shape.kt, ETUnit.UNITLESS_UNIT)
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(sp), ETUnit.UNITLESS_UNIT));
         }
 
         public CheckUnity CheckCompression(AluminumShape shape, AluminumParameters sp, double Fx, double KLz, double KLy)
@@ -101,47 +101,47 @@ namespace IXRARIX.Design.Members.Aluminum
                     CheckByPrimaryYield(shape, sp, My, true, isSTP));
         }
 
-        CheckUnity CheckByBucklingMod(AluminumShape a, AluminumParameters b, double c, bool d, bool e) =>
-            new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.MnYield(a, d, e))
+        CheckUnity CheckByBucklingMod(AluminumShape shape, AluminumParameters sp, double M, bool isWeak, bool isSTP) =>
+            new CheckUnity(M, ReductionFactor(sp), ADM2015Eqns.MnYield(shape, isWeak, isSTP))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
-        CheckUnity CheckByRupture(AluminumShape a, AluminumParameters b, double c, bool d) =>
-            new CheckUnity(c, ReductionTorsion(b), ADM2015Eqns.MnRupture(a, d))
+        CheckUnity CheckByRupture(AluminumShape shape, AluminumParameters sp, double M, bool isWeak) =>
+            new CheckUnity(M, ReductionTorsion(sp), ADM2015Eqns.MnRupture(shape, isWeak))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(sp), ETUnit.UNITLESS_UNIT));
 
         /// <summary>
         /// Circles and solid rectangles get no local-buckling check here, and the null drops it
         /// from the Worst comparison.
         /// </summary>
-        CheckUnity CheckByPrimaryYield(AluminumShape a, AluminumParameters b, double c, bool d, bool e) =>
-            a.IsCircle || a.IsRectangle ? null :
-            new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.MnLB(a, d, e))
+        CheckUnity CheckByPrimaryYield(AluminumShape shape, AluminumParameters sp, double M, bool isWeak, bool isSTP) =>
+            shape.IsCircle || shape.IsRectangle ? null :
+            new CheckUnity(M, ReductionFactor(sp), ADM2015Eqns.MnLB(shape, isWeak, isSTP))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
-        CheckUnity CheckByLateralBuckling(AluminumShape a, AluminumParameters b, double c, bool d, double e, double f)
+        CheckUnity CheckByLateralBuckling(AluminumShape shape, AluminumParameters sp, double M, bool isSTP, double Lb, double Cb)
         {
             // With equal principal moments of inertia the section has no weak axis to buckle
             // laterally toward. A zero unbraced length also means lateral buckling cannot govern,
             // so both cases return null, which Worst is expected to skip.
-            if (DoubleUtility.Equals(a.I1, a.I2)) return null;
-            if (e.IsZero()) return null;
-            return new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.MnLTB(a, d, e, f))
+            if (DoubleUtility.Equals(shape.I1, shape.I2)) return null;
+            if (Lb.IsZero()) return null;
+            return new CheckUnity(M, ReductionFactor(sp), ADM2015Eqns.MnLTB(shape, isSTP, Lb, Cb))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
         }
 
-        CheckUnity CheckAngleBending(AluminumShape a, AluminumParameters b, double c, bool d, bool e, double f, double g)
-            => new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.MnSingleAngle(a, d, e, f, g))
+        CheckUnity CheckAngleBending(AluminumShape shape, AluminumParameters sp, double M, bool isWeak, bool isSTP, double Lb, double Cb)
+            => new CheckUnity(M, ReductionFactor(sp), ADM2015Eqns.MnSingleAngle(shape, isWeak, isSTP, Lb, Cb))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
         public static double CalculateCb(AluminumShape shape, double Mmax, double MA, double MB, double MC)
         {
@@ -223,17 +223,17 @@ namespace IXRARIX.Design.Members.Aluminum
             CheckShearYield(shape, sp, V, isWeak), 
             CheckShearLB(shape, sp, V, isWeak, shearLength));
 
-        CheckUnity CheckShearYield(AluminumShape a, AluminumParameters b, double c, bool d)
-            => new CheckUnity(c, ReductionTorsion(b), ADM2015Eqns.VnRupture(a, d))
+        CheckUnity CheckShearYield(AluminumShape shape, AluminumParameters sp, double V, bool isWeak)
+            => new CheckUnity(V, ReductionTorsion(sp), ADM2015Eqns.VnRupture(shape, isWeak))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(sp), ETUnit.UNITLESS_UNIT));
 
-        CheckUnity CheckShearLB(AluminumShape a, AluminumParameters b, double c, bool d, double e)
-            => new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.VnYield(a, d, e))
+        CheckUnity CheckShearLB(AluminumShape shape, AluminumParameters sp, double V, bool isWeak, double shearLength)
+            => new CheckUnity(V, ReductionFactor(sp), ADM2015Eqns.VnYield(shape, isWeak, shearLength))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
         /// <summary>
         /// Open sections and solid rectangles carry a warning, because the torsional-flexural
@@ -245,17 +245,17 @@ namespace IXRARIX.Design.Members.Aluminum
             CheckByPrimaryYield(shape, sp, T, torsionLength)
             ).MapIf(shape.IsTorsionallyOpen || shape.IsRectangle, u => u.WithWarning(Strings.Warning_EulerTorsionalBuckling));
 
-        CheckUnity CheckByBucklingMod(AluminumShape a, AluminumParameters b, double c) =>
-        new CheckUnity(c, ReductionTorsion(b), ADM2015Eqns.TnRupture(a))
+        CheckUnity CheckByBucklingMod(AluminumShape shape, AluminumParameters sp, double T) =>
+        new CheckUnity(T, ReductionTorsion(sp), ADM2015Eqns.TnRupture(shape))
             .Map(u => isASD
-                ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(b), ETUnit.UNITLESS_UNIT)
-                : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(b), ETUnit.UNITLESS_UNIT));
+                ? u.WithDetail(Strings.SafetyFactor, ADM2015Eqns_omega(sp), ETUnit.UNITLESS_UNIT)
+                : u.WithDetail(Strings.ReductionFactor, ReductionTorsion(sp), ETUnit.UNITLESS_UNIT));
 
-        CheckUnity CheckByPrimaryYield(AluminumShape a, AluminumParameters b, double c, double d) =>
-        new CheckUnity(c, ReductionFactor(b), ADM2015Eqns.TnYield(a, d))
+        CheckUnity CheckByPrimaryYield(AluminumShape shape, AluminumParameters sp, double T, double torsionLength) =>
+        new CheckUnity(T, ReductionFactor(sp), ADM2015Eqns.TnYield(shape, torsionLength))
                 .Map(u => isASD
-                    ? u.WithDetail(Strings.SafetyFactor, Safety(b), ETUnit.UNITLESS_UNIT)
-                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(b), ETUnit.UNITLESS_UNIT));
+                    ? u.WithDetail(Strings.SafetyFactor, Safety(sp), ETUnit.UNITLESS_UNIT)
+                    : u.WithDetail(Strings.ReductionFactor, ReductionFactor(sp), ETUnit.UNITLESS_UNIT));
 
         public CheckUnity CheckCombined(AluminumShape shape, AluminumParameters sp, BracingLengths lengths, 
             double Cbz, double Fx, double Mz, double My)
@@ -288,21 +288,21 @@ namespace IXRARIX.Design.Members.Aluminum
                 : CombinedForOthers(shape, sp, lengths, Cbz, Fx, Mz, My, Vy, Vz, T);
         }
 
-        CheckUnity CombinedForOthers(AluminumShape a, AluminumParameters b, BracingLengths c, double d, double e, double f, double g, double h, double i, double j)
+        CheckUnity CombinedForOthers(AluminumShape shape, AluminumParameters sp, BracingLengths lengths, double Cbz, double Fx, double Mz, double My, double Vy, double Vz, double T)
         {
             // Math.Min clamps tension to zero, so this interaction counts only axial compression
             // and ignores tensile force.
-            var Force = CheckCompression(a, b, Math.Min(e, 0), c.KLz, c.KLy);
-            var StrongBending = CheckStrongBending(a, b, f, c.Lbz, d);
-            var WeakBending = CheckWeakBending(a, b, g, c.Ly);
-            var StrongShear = CheckShear(a, b, h, false, c.MemberLength);
-            var WeakShear = CheckShear(a, b, i, true, c.MemberLength);
-            var Torque = CheckTorsion(a, b, j, c.MemberLength);
+            var Force = CheckCompression(shape, sp, Math.Min(Fx, 0), lengths.KLz, lengths.KLy);
+            var StrongBending = CheckStrongBending(shape, sp, Mz, lengths.Lbz, Cbz);
+            var WeakBending = CheckWeakBending(shape, sp, My, lengths.Ly);
+            var StrongShear = CheckShear(shape, sp, Vy, false, lengths.MemberLength);
+            var WeakShear = CheckShear(shape, sp, Vz, true, lengths.MemberLength);
+            var Torque = CheckTorsion(shape, sp, T, lengths.MemberLength);
 
             // Rectangular tubes square only the worse of the two shear ratios, while other shapes
             // add the squares of both. For example, shear ratios of 0.3 and 0.4 give 0.16 for a
             // tube and 0.25 otherwise.
-            var shearTotal = a.IsRectangularTube
+            var shearTotal = shape.IsRectangularTube
                 ? Math.Pow((double)CheckUnityComparer.Worst(StrongShear, WeakShear), 2)
                 : Math.Pow((double)StrongShear, 2) + Math.Pow((double)WeakShear, 2);
             var bendingStrong = Math.Pow((double)StrongBending, 2);
@@ -328,7 +328,7 @@ namespace IXRARIX.Design.Members.Aluminum
                 .WithWarning(warning);
         }
 
-        CheckUnity CombinedForPipesRod(AluminumShape a, AluminumParameters b, BracingLengths c, double d, double e, double f, double g, double h, double i, double j)
+        CheckUnity CombinedForPipesRod(AluminumShape shape, AluminumParameters sp, BracingLengths lengths, double Cbz, double Fx, double Mz, double My, double Vy, double Vz, double T)
         {
             double Mtotal, Vtotal;
             CheckUnity Force, Bending, Shear, Torque;
@@ -337,12 +337,12 @@ namespace IXRARIX.Design.Members.Aluminum
             // Round sections have no distinct strong or weak axis, so the two moments are combined
             // as a vector and checked about one axis. For example, My = 3 and Mz = 4 give 5. The
             // two shears are combined the same way.
-            Mtotal = Math.Sqrt(g * g + f * f);
-            Vtotal = Math.Sqrt(h * h + i * i);
-            Force = CheckCompression(a, b, Math.Min(e, 0), c.KLz, c.KLy);
-            Bending = CheckStrongBending(a, b, Mtotal, c.Lbz, d);
-            Shear = CheckShear(a, b, Vtotal, false, c.MemberLength);
-            Torque = CheckTorsion(a, b, j, c.MemberLength);
+            Mtotal = Math.Sqrt(My * My + Mz * Mz);
+            Vtotal = Math.Sqrt(Vy * Vy + Vz * Vz);
+            Force = CheckCompression(shape, sp, Math.Min(Fx, 0), lengths.KLz, lengths.KLy);
+            Bending = CheckStrongBending(shape, sp, Mtotal, lengths.Lbz, Cbz);
+            Shear = CheckShear(shape, sp, Vtotal, false, lengths.MemberLength);
+            Torque = CheckTorsion(shape, sp, T, lengths.MemberLength);
 
             var shearTotal = Math.Pow((double)Shear, 2);
             var torqueTotal = Math.Pow((double)Torque, 2);
