@@ -277,7 +277,7 @@ namespace IXRARIX.Design.Plates.Concrete
       const int VERSION = 20160323;
       // Reads and checks the leading version; the value it returns is checked again against the
       // trailing marker once all fields are read.
-      var c = ReadFile.CheckVersion(stream, nameof(TwoMatReinforcement), VERSION);
+      var version = ReadFile.CheckVersion(stream, nameof(TwoMatReinforcement), VERSION);
 
       mTop = new ReinforcingMat(stream);
       mBottom = new ReinforcingMat(stream);
@@ -286,7 +286,7 @@ namespace IXRARIX.Design.Plates.Concrete
       mTopCover = stream.ReadDouble();
       mBottomCover = stream.ReadDouble();
 
-      ReadFile.DoubleCheckVersion(stream, c);
+      ReadFile.DoubleCheckVersion(stream, version);
     }
 
     /// <summary> Equals.</summary>
