@@ -792,7 +792,7 @@ namespace IXRARIX.Design.Plates.Concrete
             // Categories are ordered by their position in mCategoryOrder. Categories not in the
             // list get index -1 and sort first. OrderBy is stable, so property order within a
             // category is kept.
-            return from @group in base.BrowsableProperties().GroupBy(p => p.Category).OrderBy(category => mCategoryOrder.IndexOf((string)category.Key))
+            return from @group in base.BrowsableProperties().GroupBy(p => p.Category).OrderBy(category => mCategoryOrder.IndexOf(category.Key))
                    from groupMember in @group
                    select groupMember;
         }
