@@ -27,15 +27,15 @@ namespace IXRARIX.UI.Utilities {
                 // A missing, unreadable or empty drawing leaves the result null rather than an
                 // empty list.
                 if (polygons != null && polygons.Count() != 0) {
-                    FindHoles(polygons, out List<Polygon3D> polygons1, out finalPolygons);
+                    FindHoles(polygons, out List<Polygon3D> holes, out finalPolygons);
                     // Polygons in finalPolygons are forced to counterclockwise order and those in
-                    // polygons1 to clockwise order. Callers can then tell the two groups apart by
+                    // holes to clockwise order. Callers can then tell the two groups apart by
                     // winding alone.
                     foreach (Polygon3D polyA in finalPolygons) { if (polyA.HasClockwiseOrdering) { polyA.ReverseCorners(); } }
-                    foreach (Polygon3D polyB in polygons1) { if (!polyB.HasClockwiseOrdering) { polyB.ReverseCorners(); } }
+                    foreach (Polygon3D polyB in holes) { if (!polyB.HasClockwiseOrdering) { polyB.ReverseCorners(); } }
                     // The clockwise group is appended after the counterclockwise group, so the
                     // counterclockwise shapes always come first in the result.
-                    finalPolygons.AddRange(polygons1);
+                    finalPolygons.AddRange(holes);
                     // Scaling is applied last, after orientation has been settled on the unscaled
                     // coordinates.
                     finalPolygons = finalPolygons.Select(b => b * scale).ToList();
