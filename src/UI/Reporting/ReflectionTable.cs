@@ -127,11 +127,11 @@ namespace IXRARIX.UI.Reporting
 				mTableData.SetSubHeading(ReflectionUtility.UnitLabel(prop));
 			}
 
-			foreach (var dapt in mDataObjects)
+			foreach (var dataObject in mDataObjects)
 			{
 				foreach (var prop in mVisibleProperties)
 				{
-					mTableData.SetData(ReflectionUtility.DisplayValue(prop, dapt, false));
+					mTableData.SetData(ReflectionUtility.DisplayValue(prop, dataObject, false));
 				}
 			}
 		}
