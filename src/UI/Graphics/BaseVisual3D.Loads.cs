@@ -20,8 +20,7 @@ namespace IXRARIX.UI.Graphics
             double scale, bool isMoment = false, Transform3DGroup transform = null, bool drawAway = false)
         {
             CreateLinearLineLoad(p1, p2, lastArrow, reversed ? -scale : scale, reversed ? -scale : scale, direction, ref group, 1.0, isMoment, drawAway);
-            var result = transform ?? new Transform3DGroup();
-            return result;
+            return transform ?? new Transform3DGroup();
         }
 
         //----------------------------------------------------------------------------------------
