@@ -120,17 +120,17 @@ public class PlateInspector : VABaseInspector<UIPlate>
 
 	private void CalculateTotals()
 	{
-		double num = 0.0;
-		double num2 = 0.0;
-		foreach (UIPlate mObject in mObjects)
+		double totalArea = 0.0;
+		double totalWeight = 0.0;
+		foreach (UIPlate plate in mObjects)
 		{
-			num += mObject.WrappedPlate.Area;
-			num2 += mObject.WrappedPlate.Weight;
+			totalArea += plate.WrappedPlate.Area;
+			totalWeight += plate.WrappedPlate.Weight;
 		}
 		// Area is shown in the small area unit and weight in the force unit.
-		string updatedValue = IXRARIX.Core.Units.Unit.show(IXRARIX.Core.Units.ETUnit.AREA_SMALL_UNIT, num);
-		mTotalArea.UpdateValue(updatedValue);
-		string updatedValue2 = IXRARIX.Core.Units.Unit.show(IXRARIX.Core.Units.ETUnit.FORCE_UNIT, num2);
-		mTotalWeight.UpdateValue(updatedValue2);
+		string areaText = IXRARIX.Core.Units.Unit.show(IXRARIX.Core.Units.ETUnit.AREA_SMALL_UNIT, totalArea);
+		mTotalArea.UpdateValue(areaText);
+		string weightText = IXRARIX.Core.Units.Unit.show(IXRARIX.Core.Units.ETUnit.FORCE_UNIT, totalWeight);
+		mTotalWeight.UpdateValue(weightText);
 	}
 }
