@@ -70,11 +70,11 @@ public class NodeResultInspector : ResultInspector<UINodeResult>
             GlobalRotationSummary rotationResults = new GlobalRotationSummary(mObjects.Select((UINodeResult o) => o.Rotation.RotationResults));
             NodeReactionSummary reactionResults = new NodeReactionSummary(mObjects.Select((UINodeResult o) => o.Reaction.ReactionResults));
 
-            foreach (UINodeResult mObject in mObjects)
+            foreach (UINodeResult nodeResult in mObjects)
             {
                 // Each selected result gets the callback so that a category change on any of them
                 // can rebuild the panel.
-                mObject.CategoriesInvalid = OnCategoriesInvalid;
+                nodeResult.CategoriesInvalid = OnCategoriesInvalid;
             }
 
             // The rows come from a combined result built from the summaries; its NodeName row is
@@ -89,17 +89,17 @@ public class NodeResultInspector : ResultInspector<UINodeResult>
             if (mObjects.Count > 1)
             {
                 // Joins names with ", ", e.g. nodes N1, N2, N3 give "N1, N2, N3".
-                string text = "";
+                string nodeNames = "";
                 for (int i = 0; i < mObjects.Count; i++)
                 {
-                    text += mObjects[i].NodeName;
+                    nodeNames += mObjects[i].NodeName;
                     if (i < mObjects.Count - 1)
                     {
-                        text += ", ";
+                        nodeNames += ", ";
                     }
                 }
                 // Inserted at index 0 so the selection list appears before all result rows.
-                list.Insert(0, new ReadOnlyPropertyInfo("Nodes", "Nodes", "The currently selected results", "Selected", text));
+                list.Insert(0, new ReadOnlyPropertyInfo("Nodes", "Nodes", "The currently selected results", "Selected", nodeNames));
             }
             string displacementDistance = NodeDistance();
             if (displacementDistance != null)
@@ -127,23 +127,23 @@ public class NodeResultInspector : ResultInspector<UINodeResult>
             return null;
         }
         // Re-reads the selection from the result case instead of mObjects.
-        List<NodeResult> list = visibleResultCase.NodeResults.Where((NodeResult d) => d.IsSelected).ToList();
-        if (list.Count != 2)
+        List<NodeResult> selectedResults = visibleResultCase.NodeResults.Where((NodeResult d) => d.IsSelected).ToList();
+        if (selectedResults.Count != 2)
         {
             return null;
         }
-        IPoint3D iPoint3D = list[0]?.DisplacedLocation();
-        if (iPoint3D == null)
+        IPoint3D firstLocation = selectedResults[0]?.DisplacedLocation();
+        if (firstLocation == null)
         {
             return null;
         }
-        IPoint3D iPoint3D2 = list[1]?.DisplacedLocation();
-        if (iPoint3D2 == null)
+        IPoint3D secondLocation = selectedResults[1]?.DisplacedLocation();
+        if (secondLocation == null)
         {
             return null;
         }
         // Straight-line distance between the displaced points, e.g. (0,0,0) and (3,4,0) give 5,
         // formatted in the large length unit.
-        return Unit.show(ETUnit.LENGTH_LARGE_UNIT, iPoint3D.DistanceTo(iPoint3D2));
+        return Unit.show(ETUnit.LENGTH_LARGE_UNIT, firstLocation.DistanceTo(secondLocation));
     }
 }
