@@ -102,10 +102,10 @@ public class SettingsInspector : VABaseInspector<UIProjectSettings>
                 {
                     // The notes are written back only on close, through the settings wrapper, and
                     // then the objects are reset so the panel shows the stored text.
-                    UIProjectSettings uIProjectSettings = mObjects.FirstOrDefault((UIProjectSettings ui) => ui != null);
-                    if (uIProjectSettings != null)
+                    UIProjectSettings settings = mObjects.FirstOrDefault((UIProjectSettings ui) => ui != null);
+                    if (settings != null)
                     {
-                        uIProjectSettings.ProjectNotes = popup.Text;
+                        settings.ProjectNotes = popup.Text;
                         ResetObjects();
                     }
                 }
@@ -121,16 +121,16 @@ public class SettingsInspector : VABaseInspector<UIProjectSettings>
 				return;
 			}
             // Copies the criteria and replaces only the risk category and seismic criteria.
-            VACriteria criteria2 = new VACriteria(criteria)
+            VACriteria updatedCriteria = new VACriteria(criteria)
             {
                 RiskCategory = seismicResult.Risk,
                 SeismicCriteria = seismicResult.SeismicCriteria
             };
 			// ModifyCriteria is called only when the copy differs from the current criteria, so an
 			// unchanged result records no modification.
-			if (criteria2 != criteria)
+			if (updatedCriteria != criteria)
 			{
-				VA.Controller.ModifyCriteria(criteria2);
+				VA.Controller.ModifyCriteria(updatedCriteria);
 			}
 		}
 	}
