@@ -86,8 +86,7 @@ public class SettingsInspector : VABaseInspector<UIProjectSettings>
 	{
 		if (propertyName == "BeamAccuracy")
 		{
-			PerformanceDialog performanceDialog = new PerformanceDialog(Application.Current.MainWindow);
-			performanceDialog.ShowDialog();
+			new PerformanceDialog(Application.Current.MainWindow).ShowDialog();
 		}
 		else if (propertyName == "ProjectNotes")
         {
