@@ -53,10 +53,10 @@ public class ModelLayers : GraphicObjectLayer
 		{
 			// Only the layer of the currently visible service case reacts to a load filter change;
 			// if that case has no layer yet, the change is ignored.
-			GraphicObjectLayer graphicObjectLayer = mAllChildLayers.FirstOrDefault((GraphicObjectLayer l) => l is ServiceCaseLayer && ((ServiceCaseLayer)l).LoadCaseID == VAModelFilter.Filter.VisibleServiceCase.ID);
-			if (graphicObjectLayer != null)
+			GraphicObjectLayer visibleCaseLayer = mAllChildLayers.FirstOrDefault((GraphicObjectLayer l) => l is ServiceCaseLayer && ((ServiceCaseLayer)l).LoadCaseID == VAModelFilter.Filter.VisibleServiceCase.ID);
+			if (visibleCaseLayer != null)
 			{
-				graphicObjectLayer.UpdateChildVisibility(e.PropertyName);
+				visibleCaseLayer.UpdateChildVisibility(e.PropertyName);
 			}
 		}
 		else
@@ -173,20 +173,20 @@ public class ModelLayers : GraphicObjectLayer
 		{
 			return;
 		}
-		GraphicObjectLayer graphicObjectLayer = mAllChildLayers.FirstOrDefault((GraphicObjectLayer l) => l is ServiceCaseLayer && ((ServiceCaseLayer)l).LoadCaseID == sc.ID);
+		GraphicObjectLayer caseLayer = mAllChildLayers.FirstOrDefault((GraphicObjectLayer l) => l is ServiceCaseLayer && ((ServiceCaseLayer)l).LoadCaseID == sc.ID);
 		// A layer that is already a child but shows no visuals is treated like a missing one, so
 		// its load visuals get rebuilt below.
-		if (graphicObjectLayer == null || graphicObjectLayer.VisibleVisualObjects().Count() == 0)
+		if (caseLayer == null || caseLayer.VisibleVisualObjects().Count() == 0)
 		{
 			// Layers are cached in mServiceCaseLayers even after leaving mAllChildLayers, so a
 			// case shown again reuses its layer instead of creating a second one.
-			graphicObjectLayer = mServiceCaseLayers.FirstOrDefault((ServiceCaseLayer lay) => lay.LoadCaseID == sc.ID);
-			if (graphicObjectLayer == null)
+			caseLayer = mServiceCaseLayers.FirstOrDefault((ServiceCaseLayer lay) => lay.LoadCaseID == sc.ID);
+			if (caseLayer == null)
 			{
-				graphicObjectLayer = new ServiceCaseLayer(sc, this);
-				mServiceCaseLayers.Add((ServiceCaseLayer)graphicObjectLayer);
+				caseLayer = new ServiceCaseLayer(sc, this);
+				mServiceCaseLayers.Add((ServiceCaseLayer)caseLayer);
 			}
-			AddChildLayer(graphicObjectLayer);
+			AddChildLayer(caseLayer);
 			// A moving load case draws through the case's own visual rather than through
 			// individual loads.
 			if (sc is MovingLoadCase)
@@ -313,17 +313,17 @@ public class ModelLayers : GraphicObjectLayer
 			if (!addedCases.Any((LoadCase lay) => lay == load.Parent))
 			{
 				addedCases.Add(load.Parent);
-				GraphicObjectLayer graphicObjectLayer = mServiceCaseLayers.FirstOrDefault((ServiceCaseLayer lay) => lay.LoadCaseID == load.Parent.ID);
-				if (graphicObjectLayer == null)
+				GraphicObjectLayer caseLayer = mServiceCaseLayers.FirstOrDefault((ServiceCaseLayer lay) => lay.LoadCaseID == load.Parent.ID);
+				if (caseLayer == null)
 				{
-					graphicObjectLayer = new ServiceCaseLayer(load.Parent, this);
-					mServiceCaseLayers.Add((ServiceCaseLayer)graphicObjectLayer);
+					caseLayer = new ServiceCaseLayer(load.Parent, this);
+					mServiceCaseLayers.Add((ServiceCaseLayer)caseLayer);
 				}
 				// The Contains check keeps a reused cached layer from being added as a child
 				// twice.
-				if (!mAllChildLayers.Contains(graphicObjectLayer))
+				if (!mAllChildLayers.Contains(caseLayer))
 				{
-					AddChildLayer(graphicObjectLayer);
+					AddChildLayer(caseLayer);
 				}
 			}
 			baseVisual3D = load.Visual as BaseVisual3D;
