@@ -353,7 +353,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     return s;
                 }
 
-                bool flag = false;
+                bool valueShown = false;
                 // Only show data if the load is not approximately zero
                 if (!mSpringResult.LocalForce.IsZero())
                 {
@@ -368,7 +368,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                         s += " M: " + Unit.show(ETUnit.MOMENT_UNIT, force);
                     }
 
-                    flag = true;
+                    valueShown = true;
                 }
 
                 double strain = 0;
@@ -393,12 +393,12 @@ namespace IXRARIX.VisualAnalysis.Graphics
                     {
                         s += "Twist: " + Unit.show(ETUnit.ANGLE_UNIT, strain);
                     }
-                    flag = true;
+                    valueShown = true;
                 }
 
-                // The flag records whether force or stretch text was added. If neither was added,
+                // valueShown records whether force or stretch text was added. If neither was added,
                 // the spring is reported as not used.
-                if (!flag)
+                if (!valueShown)
                 {
                     s += "Not Used";
                 }
