@@ -1177,24 +1177,24 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
         private double CalculatePixelSize()
         {
-            Visual3D obj;
+            Visual3D referenceVisual;
             if (mLayers.Children == null || mLayers.Children.Count == 0)
             {
-                obj = mCoordinateAxes;
+                referenceVisual = mCoordinateAxes;
             }
             else
             {
-                obj = mLayers.Children[0];
+                referenceVisual = mLayers.Children[0];
             }
             // The zoom factor is measured against the first layer, or the coordinate axes when no
             // layers are loaded. Without either, the last value is kept.
-            if (obj != null && MainViewport.Camera != null && MainViewport.Camera is PerspectiveCamera)
+            if (referenceVisual != null && MainViewport.Camera != null && MainViewport.Camera is PerspectiveCamera)
             {
-                return GraphicsMathUtils.GetCurrentZoomFactor(obj, ((PerspectiveCamera)MainViewport.Camera).UpDirection);
+                return GraphicsMathUtils.GetCurrentZoomFactor(referenceVisual, ((PerspectiveCamera)MainViewport.Camera).UpDirection);
             }
-            else if (obj != null && MainViewport.Camera != null && MainViewport.Camera is OrthographicCamera)
+            else if (referenceVisual != null && MainViewport.Camera != null && MainViewport.Camera is OrthographicCamera)
             {
-                return GraphicsMathUtils.GetCurrentZoomFactor(obj, ((OrthographicCamera)MainViewport.Camera).UpDirection);
+                return GraphicsMathUtils.GetCurrentZoomFactor(referenceVisual, ((OrthographicCamera)MainViewport.Camera).UpDirection);
             }
             return mPixelSize;
         }
@@ -2247,14 +2247,14 @@ namespace IXRARIX.VisualAnalysis.Graphics
                 if (t.Text.Count() > 0)
                 {
                     Point ctl = new Point(msgPopup.HorizontalOffset, msgPopup.VerticalOffset);
-                    StructureObject obj = null;
+                    StructureObject connectedTo = null;
                     if (type == NoteType.Relative2D || type == NoteType.Relative3D)
                     {
                         // A connected note attaches to the first selected object with an
                         // annotation point. With none, it falls back to the matching absolute
                         // type.
-                        obj = Management.VA.Controller.Project.SelectedModelObjects().FirstOrDefault(ob => ob.AnnotationPoint != null);
-                        if (obj == null)
+                        connectedTo = Management.VA.Controller.Project.SelectedModelObjects().FirstOrDefault(ob => ob.AnnotationPoint != null);
+                        if (connectedTo == null)
                         {
                             if (type == NoteType.Relative2D)
                                 type = NoteType.Absolute2D;
@@ -2271,7 +2271,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
                         cnt++;
                         name = "SN" + cnt.ToString();
                     }
-                    StickeyNote sn = new StickeyNote(name, t.Text, new IXRARIX.Core.Geometry.Point3D(), obj, type, stickyDictionary[ActiveViewType]);
+                    StickeyNote sn = new StickeyNote(name, t.Text, new IXRARIX.Core.Geometry.Point3D(), connectedTo, type, stickyDictionary[ActiveViewType]);
                     // The note is added only if its location could be set from the popup position.
                     if (NotesCanvas.SetNoteLocation(sn, ctl))
                     {
