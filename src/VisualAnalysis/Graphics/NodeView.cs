@@ -129,7 +129,7 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
 			SetDataPoints(0, tVals, "Time", ETUnit.TIME_UNIT);
 
-			double[] results2 = new double[numberPoints];
+			double[] plotValues = new double[numberPoints];
 
 			int iNumberPlots = filter.CurrentResults.Count;
 			for (int iGraphDataSet = 0; iGraphDataSet < iNumberPlots; iGraphDataSet++)
@@ -141,9 +141,9 @@ namespace IXRARIX.VisualAnalysis.Graphics
 				// This loop assumes the values from GetResults hold at least TimeSteps entries.
 				for (int i = 0; i < thc.TimeSteps; ++i)
 				{
-					results2[i] = vT[i] * unitfactor;
+					plotValues[i] = vT[i] * unitfactor;
 				}
-				SetDataPoints(iGraphDataSet + 1, results2, filter.ShortCurrentResults[iGraphDataSet] + "\n", units);
+				SetDataPoints(iGraphDataSet + 1, plotValues, filter.ShortCurrentResults[iGraphDataSet] + "\n", units);
 			}
 			ChangeGraph(fileName, width, height);
 		}
