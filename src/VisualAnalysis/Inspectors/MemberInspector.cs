@@ -220,14 +220,14 @@ namespace IXRARIX.VisualAnalysis.Inspectors
                 var blob = section.BlobClone();
                 // The section being edited may keep its own name. Any other name must be unused by
                 // every other member section.
-                var blob2 = BlobDialog.ShowDialog(blob, currBlob => VA.Controller.Project.Model.MemberSections.All(sec => sec == section || sec.SectionName != currBlob));
-                if (blob2 != null)
+                var editedBlob = BlobDialog.ShowDialog(blob, currBlob => VA.Controller.Project.Model.MemberSections.All(sec => sec == section || sec.SectionName != currBlob));
+                if (editedBlob != null)
                 {
                     // if section name is not modified then this function perform section-wide modification (done by controller)
                     // but if section name is modified then this function performs individual member level modification
                     // (i.e. for those member whose section name is modified)
 
-                    var mod = new MemberSection(section, blob2);
+                    var mod = new MemberSection(section, editedBlob);
                     // After a section-wide change, members still pointing to the old section
                     // instance keep it. Only those whose section reference changed are re-assigned
                     // the blob individually.
@@ -242,7 +242,7 @@ namespace IXRARIX.VisualAnalysis.Inspectors
 
                         // Modify individual member section
                         if (modifiedMembers.Count > 0)
-                            VA.Controller.ModifyMembers(modifiedMembers, blob2);
+                            VA.Controller.ModifyMembers(modifiedMembers, editedBlob);
                     }
                 }
             }
