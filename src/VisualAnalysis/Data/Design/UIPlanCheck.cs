@@ -68,7 +68,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
             // Every result case in mResults gets a key here, so the lookups in rangeString and the
             // deflection properties always find the case they pick.
             mResultCaseDictionary = new Dictionary<ResultCase, string>();
-            int num = 0;
+            int resultCount = 0;
             foreach (var resultCase in mResults)
             {
                 // Each result case is added only once, so the legend and the tags in the extreme
@@ -82,7 +82,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                         report.GetResultCaseID(resultCase.Item1)
                         );
                 } 
-                num++;
+                resultCount++;
             }
         }
 
@@ -361,7 +361,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                 if (mResultCaseDictionary == null || mResultCaseDictionary.Count() < 1) return "N.A.";
 
                 string rStr = "";
-                int num = 0;
+                int entryCount = 0;
                 foreach (var kvp in mResultCaseDictionary)
                 {
                     // Later legend lines are indented to sit under the first entry.
@@ -369,7 +369,7 @@ namespace IXRARIX.VisualAnalysis.Data.Design
                     // Each legend entry reads "(ID) - full case name", which pairs the short tags
                     // in the extreme values with their cases.
                     rStr += "(" + kvp.Value + ") - " + kvp.Key.FullName;
-                    num++;
+                    entryCount++;
                 }
                 return rStr;
             }
