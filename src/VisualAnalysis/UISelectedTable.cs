@@ -97,11 +97,11 @@ namespace IXRARIX.VisualAnalysis
 				// Non-numeric text and numbers outside 2–201 are dropped without error. For
 				// example "50" is applied, while "abc" or "500" are ignored and the next read
 				// shows the old value.
-				if (int.TryParse(value, out int num))
+				if (int.TryParse(value, out int locationCount))
 				{
-					if (num >= 2 && num <= 201)
+					if (locationCount >= 2 && locationCount <= 201)
 					{
-						VA.Controller.ActiveReportMemberResultLocations(num);
+						VA.Controller.ActiveReportMemberResultLocations(locationCount);
 					}
 				}
 			}
