@@ -36,7 +36,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 				if (value != Name)
 				{
 					// Name edits are staged on a clone, so the wrapped vertex is left unchanged.
-					Vertex source = (object)mLocation.Template as Vertex;
+					Vertex source = mLocation.Template as Vertex;
 					mTemplate = (source ?? mWrappedVertex).Clone();
 					mTemplate.Name = value;
 				}
@@ -64,7 +64,7 @@ namespace IXRARIX.VisualAnalysis.Management.ViewModels
 				// cached here, and later Name edits are staged on a clone of it.
 				if (mTemplate == null && mLocation.Template != null)
 				{
-					mTemplate = (object)mLocation.Template as Vertex;
+					mTemplate = mLocation.Template as Vertex;
 				}
 				return mTemplate;
 			}
