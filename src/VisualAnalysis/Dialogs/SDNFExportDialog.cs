@@ -28,7 +28,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     {
       this.mOptions = new ExportOptions();
       this.Owner = Application.Current.MainWindow;
-      this.DataContext = (object) this;
+      this.DataContext = this;
       this.InitializeComponent();
       // The inspector edits mOptions directly. This must come after InitializeComponent, which
       // creates mInspector.
@@ -37,7 +37,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
     private void OKClick(object sender, RoutedEventArgs e)
     {
-      this.DialogResult = new bool?(true);
+      this.DialogResult = true;
     }
   }
 }
