@@ -45,11 +45,10 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         return (IReadOnlyList<GroupOptimization>) null;
       }
       QuickDesignDialog quickDesignDialog = new QuickDesignDialog();
-      bool? nullable = quickDesignDialog.ShowDialog();
-      bool flag = true;
+      bool? dialogResult = quickDesignDialog.ShowDialog();
       // Only an explicit true counts. False, or null when the window is closed another way, both
       // return null.
-      if (!(nullable.GetValueOrDefault() == flag & nullable.HasValue))
+      if (dialogResult != true)
         return (IReadOnlyList<GroupOptimization>) null;
       return (IReadOnlyList<GroupOptimization>) Enumerable.ToList<GroupOptimization>((IEnumerable<GroupOptimization>) quickDesignDialog.DesignResults);
     }
