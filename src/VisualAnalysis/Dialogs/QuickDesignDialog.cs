@@ -37,29 +37,29 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       if (!DesignDialogUtilities.AreMemberDesignChecksDone)
       {
         MainWindow.ShowMessage("Please wait for design checks to be completed before quick designing all groups.");
-        return (IReadOnlyList<GroupOptimization>) null;
+        return null;
       }
-      if (!Enumerable.Any<DesignGroup>((IEnumerable<DesignGroup>) QuickDesignDialog.GetGroups()))
+      if (!Enumerable.Any<DesignGroup>(QuickDesignDialog.GetGroups()))
       {
         MainWindow.ShowMessage("Please create one ore more design groups before quick designing all.");
-        return (IReadOnlyList<GroupOptimization>) null;
+        return null;
       }
       QuickDesignDialog quickDesignDialog = new QuickDesignDialog();
       bool? dialogResult = quickDesignDialog.ShowDialog();
       // Only an explicit true counts. False, or null when the window is closed another way, both
       // return null.
       if (dialogResult != true)
-        return (IReadOnlyList<GroupOptimization>) null;
-      return (IReadOnlyList<GroupOptimization>) Enumerable.ToList<GroupOptimization>((IEnumerable<GroupOptimization>) quickDesignDialog.DesignResults);
+        return null;
+      return Enumerable.ToList<GroupOptimization>(quickDesignDialog.DesignResults);
     }
 
     private QuickDesignDialog()
     {
       this.mGlobalProgress = new EventTaskProgress();
       this.mLocalProgress = new EventTaskProgress();
-      this.mCancel = (CancellationTokenSource) null;
+      this.mCancel = null;
       this.CanCancel = true;
-      this.DataContext = (object) this;
+      this.DataContext = this;
       // The instance constructor is private, so the dialog is only reached through QuickDesignAll.
       this.Owner = Application.Current.MainWindow;
       this.mGlobal = new VAProgressVM();
@@ -82,7 +82,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         // A non-null mCancel means a run is in progress, so OK stays disabled until it finishes.
         // After that, OK needs at least one result marked Apply.
         if (this.mCancel == null)
-          return Enumerable.Any<GroupOptimization>((IEnumerable<GroupOptimization>) this.DesignResults, (Func<GroupOptimization, bool>) (r => r.Apply));
+          return Enumerable.Any<GroupOptimization>(this.DesignResults, r => r.Apply);
         return false;
       }
     }
@@ -108,7 +108,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         this.CloseRun();
       }
       else
-        this.DialogResult = new bool?(false);
+        this.DialogResult = false;
     }
 
     private void SetupRun()
@@ -122,7 +122,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     private void CloseRun()
     {
       // Clearing the source ends the run as far as CanAccept and HandleCancel are concerned.
-      this.mCancel = (CancellationTokenSource) null;
+      this.mCancel = null;
       this.mGlobalProgress.Reset();
       this.mLocalProgress.Reset();
       this.UpdateEnablers();
@@ -140,14 +140,14 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     {
       if (set == null)
         return;
-      foreach (GroupOptimization groupOptimization in (IEnumerable<GroupOptimization>) set)
+      foreach (GroupOptimization groupOptimization in set)
         this.DesignResults.Add(groupOptimization);
     }
 
     private void OnOK(object sender, RoutedEventArgs e)
     {
       // With no result marked Apply this sets false, so QuickDesignAll returns null.
-      this.DialogResult = new bool?(Enumerable.Any<GroupOptimization>((IEnumerable<GroupOptimization>) this.DesignResults, (Func<GroupOptimization, bool>) (r => r.Apply)));
+      this.DialogResult = Enumerable.Any<GroupOptimization>(this.DesignResults, r => r.Apply);
     }
 
     private void OnCancel(object sender, RoutedEventArgs e) => this.HandleCancel();
@@ -171,14 +171,14 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         this.OnPropertyChanged("CanCancel");
       }
       else
-        this.DialogResult = new bool?(false);
+        this.DialogResult = false;
     }
 
     private static List<DesignGroup> GetGroups()
     {
       // With no project open, the list is empty, and QuickDesignAll reports that as having no
       // design groups.
-      return !VA.Controller.IsProjectOpen ? new List<DesignGroup>() : Enumerable.ToList<DesignGroup>((IEnumerable<DesignGroup>) VA.Controller.Project.Design.DesignGroups);
+      return !VA.Controller.IsProjectOpen ? new List<DesignGroup>() : Enumerable.ToList<DesignGroup>(VA.Controller.Project.Design.DesignGroups);
     }
 
     public event PropertyChangedEventHandler PropertyChanged;
@@ -188,7 +188,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
       if (propertyChanged == null)
         return;
-      propertyChanged((object) this, new PropertyChangedEventArgs(info));
+      propertyChanged(this, new PropertyChangedEventArgs(info));
     }
   }
 }
