@@ -233,8 +233,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     {
       if (this.CanModify)
       {
-        object obj = this.EquationDataGrid.SelectedItems[0];
-        var combination = obj as UIFactoredCombination;
+        var combination = this.EquationDataGrid.SelectedItems[0] as UIFactoredCombination;
 
         if (combination != null)
         {
