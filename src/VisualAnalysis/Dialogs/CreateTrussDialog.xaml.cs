@@ -154,9 +154,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             if (mParent != null)
             {
                 // force each item to update on its validity status in the data grid
-                foreach (object obj in mParent.Items)
+                foreach (object item in mParent.Items)
                 {
-                    NodeGroup group = obj as NodeGroup;
+                    NodeGroup group = item as NodeGroup;
                     if (group != null)
                         group.OnPropertyChanged("Status");
                 }
@@ -247,9 +247,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
             comparer = new NameComparer();
 
-            foreach (object obj in mParent.Items)
+            foreach (object item in mParent.Items)
             {
-                NodeGroup group = obj as NodeGroup;
+                NodeGroup group = item as NodeGroup;
                 if (group != null && group != this && group.HasName())
                     comparer.Add(group.Name);
             }
@@ -278,9 +278,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
                 List<Core.Interfaces.IPoint3D> locations = new List<Core.Interfaces.IPoint3D>();
 
-                foreach (object obj in mParent.Items)
+                foreach (object item in mParent.Items)
                 {
-                    NodeGroup group = obj as NodeGroup;
+                    NodeGroup group = item as NodeGroup;
                     // Rows without a resolvable location take no part in the duplicate check.
                     if (group != null && group != this && group.HasLocation())
                         locations.Add(group.Location());
