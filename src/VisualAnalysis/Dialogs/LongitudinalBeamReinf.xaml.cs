@@ -156,9 +156,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
             public UILongitudinalReinforcement UIReinf => mUIReinf;
 
-            public PrivateInspector(UILongitudinalReinforcement obj)
+            public PrivateInspector(UILongitudinalReinforcement reinforcement)
             {
-                mUIReinf = obj;
+                mUIReinf = reinforcement;
             }
 
             protected override IEnumerable<IXRARIX.Data.UIObject> Objects

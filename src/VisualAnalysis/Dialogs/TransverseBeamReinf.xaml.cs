@@ -133,9 +133,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
 			public UITransverseReinforcement UIReinf { get { return mReinf; } }
 
-			public PrivateInspector(UITransverseReinforcement obj)
+			public PrivateInspector(UITransverseReinforcement reinforcement)
 			{
-				mReinf = obj;
+				mReinf = reinforcement;
 			}
 
 			protected override IEnumerable<UIObject> Objects

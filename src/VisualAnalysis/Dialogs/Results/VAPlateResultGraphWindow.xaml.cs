@@ -467,7 +467,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs.Results
 		#region Private Inspector
 		private class PrivateInspector : NotifyInspector
 		{
-			public PrivateInspector(VAPlateResultGraphFilter obj, Action onChange) : base(obj, onChange)
+			public PrivateInspector(VAPlateResultGraphFilter filter, Action onChange) : base(filter, onChange)
 			{
 			}
 
