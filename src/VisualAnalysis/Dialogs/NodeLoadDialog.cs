@@ -109,96 +109,96 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                         // e.g. X 5, Y 0, Z -3 gives ForceX 5 and ForceZ -3.
                         if (ui.MagnitudeX != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeX;
-                            load2.Type = NodeLoadType.ForceX;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeX;
+                            directionLoad.Type = NodeLoadType.ForceX;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeY != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeY;
-                            load2.Type = NodeLoadType.ForceY;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeY;
+                            directionLoad.Type = NodeLoadType.ForceY;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeZ != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeZ;
-                            load2.Type = NodeLoadType.ForceZ;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeZ;
+                            directionLoad.Type = NodeLoadType.ForceZ;
+                            loads.Add(directionLoad);
                         }
                         break;
 
                     case UINewNodeLoad.NodeLoadBaseType.Moment:
                         if (ui.MagnitudeX != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeX;
-                            load2.Type = NodeLoadType.MomentX;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeX;
+                            directionLoad.Type = NodeLoadType.MomentX;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeY != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeY;
-                            load2.Type = NodeLoadType.MomentY;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeY;
+                            directionLoad.Type = NodeLoadType.MomentY;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeZ != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeZ;
-                            load2.Type = NodeLoadType.MomentZ;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeZ;
+                            directionLoad.Type = NodeLoadType.MomentZ;
+                            loads.Add(directionLoad);
                         }
                         break;
 
                     case UINewNodeLoad.NodeLoadBaseType.Rotation:
                         if (ui.MagnitudeX != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeX;
-                            load2.Type = NodeLoadType.RotationX;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeX;
+                            directionLoad.Type = NodeLoadType.RotationX;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeY != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeY;
-                            load2.Type = NodeLoadType.RotationY;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeY;
+                            directionLoad.Type = NodeLoadType.RotationY;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeZ != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeZ;
-                            load2.Type = NodeLoadType.RotationZ;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeZ;
+                            directionLoad.Type = NodeLoadType.RotationZ;
+                            loads.Add(directionLoad);
                         }
                         break;
 
                     case UINewNodeLoad.NodeLoadBaseType.Settlement:
                         if (ui.MagnitudeX != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeX;
-                            load2.Type = NodeLoadType.SettlementX;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeX;
+                            directionLoad.Type = NodeLoadType.SettlementX;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeY != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeY;
-                            load2.Type = NodeLoadType.SettlementY;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeY;
+                            directionLoad.Type = NodeLoadType.SettlementY;
+                            loads.Add(directionLoad);
                         }
                         if (ui.MagnitudeZ != 0)
                         {
-                            var load2 = (NodeLoad)load.Clone();
-                            load2.Magnitude = ui.MagnitudeZ;
-                            load2.Type = NodeLoadType.SettlementZ;
-                            loads.Add(load2);
+                            var directionLoad = (NodeLoad)load.Clone();
+                            directionLoad.Magnitude = ui.MagnitudeZ;
+                            directionLoad.Type = NodeLoadType.SettlementZ;
+                            loads.Add(directionLoad);
                         }
                         break;
 
