@@ -92,19 +92,19 @@ namespace IXRARIX.VisualAnalysis
             }
 
             // nodes with count == 1 are hanging edges
-            int count1 = 0;
-            int count2 = 0;
+            int endNodeCount = 0;
+            int interiorNodeCount = 0;
             bool abnormal = false;
             List<Node> edgeNodes = new List<Node>();
             foreach (NodeInfo ni in nodeList)
             {
                 if (ni.count == 1)
                 {
-                    count1++;
+                    endNodeCount++;
                     edgeNodes.Add(ni.node);
                 }
                 else if (ni.count == 2)
-                    count2++;
+                    interiorNodeCount++;
                 else
                     abnormal = true;
             }
@@ -114,7 +114,7 @@ namespace IXRARIX.VisualAnalysis
             // count of 1 and B and C a count of 2. Any branch or second chain fails this test, and
             // only the first member is then kept, as not reversed. A closed loop apart from the
             // chain passes it; the walk below stops at the chain's far end and leaves the loop out.
-            if (count1 != 2 || count2 != memberCollection.Count - 1 || abnormal)
+            if (endNodeCount != 2 || interiorNodeCount != memberCollection.Count - 1 || abnormal)
             {        
                 memberList.Add(memberCollection[0]);
                 isReversed.Add(false);
