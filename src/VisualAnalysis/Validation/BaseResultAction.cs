@@ -115,11 +115,11 @@ namespace IXRARIX.VisualAnalysis.Validation
                     if (index > 0)
                     {
                         var remainder = caseName.Substring(index + 1);
-                        var index2 = remainder.IndexOf(' ');
+                        var spaceIndex = remainder.IndexOf(' ');
 
                         // The frequency is read up to the first space after "(", so the number
                         // must be followed by a space inside the parentheses.
-                        if(double.TryParse(remainder.Substring(0, index2), out frequency))
+                        if(double.TryParse(remainder.Substring(0, spaceIndex), out frequency))
                         {
                             wantFrequency = true;
                         }
@@ -171,8 +171,8 @@ namespace IXRARIX.VisualAnalysis.Validation
                 {
                     var index = caseName.IndexOf(@"@ t=");
                     var tString = caseName.Substring(index + 4, caseName.Length - index - 5);
-                    var index2 = caseName.IndexOf('(');
-                    var name = caseName.Substring(0, index2 - 1);
+                    var parenIndex = caseName.IndexOf('(');
+                    var name = caseName.Substring(0, parenIndex - 1);
 
                     if (double.TryParse(tString, out var t))
                     {
