@@ -186,13 +186,13 @@ namespace IXRARIX.VisualAnalysis
 
                 if (r.IsSelected)
                 {
-                    var obj = mDataGrid.Items[index];
-                    if (obj != null)
+                    var gridItem = mDataGrid.Items[index];
+                    if (gridItem != null)
                     {
-                        mDataGrid.SelectedItems.Add(obj);
+                        mDataGrid.SelectedItems.Add(gridItem);
                         if (first)
                         {
-                            ScrollIntoView(obj as DataRowView);
+                            ScrollIntoView(gridItem as DataRowView);
                             first = false;
                         }
                     }
