@@ -95,7 +95,7 @@ namespace IXRARIX.VisualAnalysis.Data.Reporting
 		public override bool IsAvailableForProject(IReadOnlyVAProject project)
 		{
 			//Members that are not rigidlinks have local x-displacements
-			return project.Results.Any((r) => r.MemberResults.Any((mr) => !((Member)(object)mr.DataObject).IsARigidLink));
+			return project.Results.Any((r) => r.MemberResults.Any((mr) => !mr.DataObject.IsARigidLink));
 
 		}
 	}
