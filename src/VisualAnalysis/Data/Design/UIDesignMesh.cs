@@ -96,7 +96,7 @@ public class UIDesignMesh : UIObject
 		return "Varies";
 	}
 
-	private bool IsEmpty => !((IEnumerable<DesignPlate>)this.mOriginal).Any<DesignPlate>();
+	private bool IsEmpty => !this.mOriginal.Any<DesignPlate>();
 
 	private bool Constant<T>(Func<DesignPlate, T> transform) =>
         !Enumerable.Select(mOriginal, transform).Varies();
@@ -109,7 +109,7 @@ public class UIDesignMesh : UIObject
 	/// MeshProperty guards the empty case before calling this.
 	/// </summary>
 	private double First(Func<DesignPlate, double?> transform) =>
-		((IEnumerable<double?>)this.mOriginal.Select<DesignPlate, double?>(transform)).FirstOrDefault().GetValueOrDefault();
+		this.mOriginal.Select<DesignPlate, double?>(transform).FirstOrDefault().GetValueOrDefault();
 
 	public UISlabParameters Parameters
 	{
