@@ -66,18 +66,18 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       foreach (IXRARIX.VisualAnalysis.Data.Structure.Plate selectedPlate in PlateLoadDialog.SelectedPlates)
       {
         IXRARIX.VisualAnalysis.Data.Structure.Plate plate = selectedPlate;
-        IXRARIX.VisualAnalysis.Data.Loads.PlateLoad plateLoad2;
+        IXRARIX.VisualAnalysis.Data.Loads.PlateLoad rebuiltLoad;
         // Matched by plate ID. Plates that have no current load are dropped from the rebuilt list
         // rather than reseeded from the template.
-        if (currentLoads.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad, bool>) (l => l.Plate.ID == plate.ID)) is IXRARIX.VisualAnalysis.Data.Loads.PlateLoad plateLoad1)
+        if (currentLoads.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad, bool>) (l => l.Plate.ID == plate.ID)) is IXRARIX.VisualAnalysis.Data.Loads.PlateLoad matchingLoad)
         {
-          plateLoad2 = new IXRARIX.VisualAnalysis.Data.Loads.PlateLoad(plateLoad1, plate);
+          rebuiltLoad = new IXRARIX.VisualAnalysis.Data.Loads.PlateLoad(matchingLoad, plate);
           // Re-parents the rebuilt load to the newly selected case.
-          plateLoad2.Parent = this.SelectedCase;
+          rebuiltLoad.Parent = this.SelectedCase;
         }
         else
           continue;
-        uiPlateLoadList.Add(new UIPlateLoad(plateLoad2));
+        uiPlateLoadList.Add(new UIPlateLoad(rebuiltLoad));
       }
       this.mInspector.Inspector = new PlateLoadInspector((IEnumerable<UIPlateLoad>) uiPlateLoadList, true);
     }
