@@ -36,7 +36,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       this.Title = "Add Plate Load(s)";
       // One load per selected plate, each built from the template and attached to the currently
       // selected case.
-      this.mInspector.Inspector = new PlateLoadInspector(PlateLoadDialog.SelectedPlates.Select<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>) (n => new UIPlateLoad(this.GetInitialLoad(n)))), true);
+      this.mInspector.Inspector = new PlateLoadInspector(PlateLoadDialog.SelectedPlates.Select<IXRARIX.VisualAnalysis.Data.Structure.Plate, UIPlateLoad>(n => new UIPlateLoad(this.GetInitialLoad(n))), true);
     }
 
     protected override bool AddLoads()
@@ -45,7 +45,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         return false;
       // Runs only after the controller accepts the loads, so a rejected add leaves the template as
       // it was. Only the first load in the list becomes the next template.
-      PlateLoadDialog.UpdatePersistance(Enumerable.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>((IEnumerable<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>) this.GetCurrentLoads()));
+      PlateLoadDialog.UpdatePersistance(Enumerable.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(this.GetCurrentLoads()));
       return true;
     }
 
@@ -69,7 +69,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         IXRARIX.VisualAnalysis.Data.Loads.PlateLoad rebuiltLoad;
         // Matched by plate ID. Plates that have no current load are dropped from the rebuilt list
         // rather than reseeded from the template.
-        if (currentLoads.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>((System.Func<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad, bool>) (l => l.Plate.ID == plate.ID)) is IXRARIX.VisualAnalysis.Data.Loads.PlateLoad matchingLoad)
+        if (currentLoads.FirstOrDefault<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(l => l.Plate.ID == plate.ID) is IXRARIX.VisualAnalysis.Data.Loads.PlateLoad matchingLoad)
         {
           rebuiltLoad = new IXRARIX.VisualAnalysis.Data.Loads.PlateLoad(matchingLoad, plate);
           // Re-parents the rebuilt load to the newly selected case.
@@ -79,17 +79,17 @@ namespace IXRARIX.VisualAnalysis.Dialogs
           continue;
         uiPlateLoadList.Add(new UIPlateLoad(rebuiltLoad));
       }
-      this.mInspector.Inspector = new PlateLoadInspector((IEnumerable<UIPlateLoad>) uiPlateLoadList, true);
+      this.mInspector.Inspector = new PlateLoadInspector(uiPlateLoadList, true);
     }
 
     /// <summary>
     /// Re-queried on every read, so it reflects the model selection at that moment.
     /// </summary>
-    private static IEnumerable<IXRARIX.VisualAnalysis.Data.Structure.Plate> SelectedPlates => (IEnumerable<IXRARIX.VisualAnalysis.Data.Structure.Plate>) Enumerable.ToList<IXRARIX.VisualAnalysis.Data.Structure.Plate>(Enumerable.Where<IXRARIX.VisualAnalysis.Data.Structure.Plate>((IEnumerable<IXRARIX.VisualAnalysis.Data.Structure.Plate>) VA.Controller.Project.Model.Plates, (System.Func<IXRARIX.VisualAnalysis.Data.Structure.Plate, bool>) (n => n.IsSelected)));
+    private static IEnumerable<IXRARIX.VisualAnalysis.Data.Structure.Plate> SelectedPlates => Enumerable.ToList<IXRARIX.VisualAnalysis.Data.Structure.Plate>(Enumerable.Where<IXRARIX.VisualAnalysis.Data.Structure.Plate>(VA.Controller.Project.Model.Plates, n => n.IsSelected));
 
     private List<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad> GetCurrentLoads()
     {
-      return Enumerable.ToList<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(Enumerable.Select<UIPlateLoad, IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(((PlateLoadInspector) this.mInspector.Inspector).UIObjects, (System.Func<UIPlateLoad, IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>) (ui => ui.WrappedLoad)));
+      return Enumerable.ToList<IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(Enumerable.Select<UIPlateLoad, IXRARIX.VisualAnalysis.Data.Loads.PlateLoad>(((PlateLoadInspector) this.mInspector.Inspector).UIObjects, ui => ui.WrappedLoad));
     }
 
     private static void UpdatePersistance(IXRARIX.VisualAnalysis.Data.Loads.PlateLoad load)
