@@ -57,7 +57,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
       mName = name;
       origin = new Point3D(x, y, z);
       mType = UIGeneratePlatesClass.ETOriginType.USER_LOCATION;
-      IEnumerable<BaseData> selectedNodes = (IEnumerable<BaseData>) VA.Controller.Project.SelectedNodes();
+      IEnumerable<BaseData> selectedNodes = VA.Controller.Project.SelectedNodes();
       // With more than one model node, every node is listed with its coordinates; otherwise the
       // list holds a single entry giving the selected-node count.
       if (VA.Controller.Project.Model.Nodes.Count<IXRARIX.VisualAnalysis.Data.Structure.Node>() > 1)
@@ -75,7 +75,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         }
       }
       else
-        nodeList.Add(((IEnumerable<BaseData>) selectedNodes).Count<BaseData>().ToString() + " Selected Node(s)");
+        nodeList.Add(selectedNodes.Count<BaseData>().ToString() + " Selected Node(s)");
       // The first list entry starts selected, so OriginNodeList always returns an item while the
       // list is non-empty.
       mNode = 0;
@@ -248,7 +248,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
     public override IReadOnlyList<string> StringDropDownOptions(string propertyName)
     {
-      return !(propertyName == "OriginNodeList") ? base.StringDropDownOptions(propertyName) : (IReadOnlyList<string>) nodeList;
+      return !(propertyName == "OriginNodeList") ? base.StringDropDownOptions(propertyName) : nodeList;
     }
 
     /// <summary>
