@@ -32,23 +32,23 @@ namespace IXRARIX.VisualAnalysis.Dialogs
     {
       {
         "Cartesian",
-        (System.Enum) DefaultCoordinateSystem.Cartesian
+        DefaultCoordinateSystem.Cartesian
       },
       {
         "Polar X",
-        (System.Enum) DefaultCoordinateSystem.PolarX
+        DefaultCoordinateSystem.PolarX
       },
       {
         "Polar Y",
-        (System.Enum) DefaultCoordinateSystem.PolarY
+        DefaultCoordinateSystem.PolarY
       },
       {
         "Polar Z",
-        (System.Enum) DefaultCoordinateSystem.PolarZ
+        DefaultCoordinateSystem.PolarZ
       },
       {
         "Spherical",
-        (System.Enum) DefaultCoordinateSystem.Spherical
+        DefaultCoordinateSystem.Spherical
       }
     };
     public NodeProperty(string name, double x, double y, double z)
@@ -243,7 +243,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
     public override IReadOnlyDictionary<string, System.Enum> EnumConverter(string propertyName)
     {
-      return propertyName == "OriginType" ? UIGeneratePlatesClass.mOriginTypeMap : (propertyName == "System" ? (IReadOnlyDictionary<string, System.Enum>) NodeProperty.mActionMap : base.EnumConverter(propertyName));
+      return propertyName == "OriginType" ? UIGeneratePlatesClass.mOriginTypeMap : (propertyName == "System" ? NodeProperty.mActionMap : base.EnumConverter(propertyName));
     }
 
     public override IReadOnlyList<string> StringDropDownOptions(string propertyName)
