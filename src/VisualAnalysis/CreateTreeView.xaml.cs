@@ -5,7 +5,6 @@ using IXRARIX.VisualAnalysis.Properties;
 using System.Windows;
 using System.Windows.Interop;
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using IXRARIX.VisualAnalysis;
@@ -50,10 +49,6 @@ namespace IXRARIX.VisualAnalysis
 
     }
 
-    [DllImport("gdi32.dll")]
-    [return: MarshalAs(UnmanagedType.Bool)]
-    private static extern bool DeleteObject(IntPtr hObject);
-
     /// <summary>
     /// Loads a 16x16 section of the create tree image resource
     /// </summary>
@@ -61,22 +56,11 @@ namespace IXRARIX.VisualAnalysis
     /// <returns>The selected portion of the image</returns>
     public static BitmapSource loadBitmap( int offset)
     {
-      System.Drawing.Bitmap b = Properties.Resources.CreateTreeImage;
+      using System.Drawing.Bitmap b = Properties.Resources.CreateTreeImage;
       // The image is a strip of 16x16 icons side by side. Offset 3 takes pixels 48 to 63 across
       // the top 16 rows.
       System.Drawing.Rectangle currentRectangle = new System.Drawing.Rectangle(16 * offset, 0, 16, 16);
-      System.Drawing.Bitmap img = b.Clone(currentRectangle, b.PixelFormat);
-      IntPtr hBitmap = img.GetHbitmap();
-      try
-      {
-        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-      }
-      finally
-      {
-        DeleteObject(hBitmap);
-        img.Dispose();
-        b.Dispose();
-      }
+      return Win32.CroppedBitmapSource(b, currentRectangle);
     }
 
     #region MouseDrag

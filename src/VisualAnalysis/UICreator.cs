@@ -5,7 +5,6 @@ using System.Windows.Media.Imaging;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using System.Runtime.InteropServices;
 using System.Windows.Media;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
@@ -357,29 +356,11 @@ namespace IXRARIX.VisualAnalysis
                     // throws OutOfMemoryException if this rectangle lies partly outside the
                     // source, so resource images must be at least that size.
                     System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, 150, 200);
-                    // GetHbitmap creates a GDI bitmap handle, which is freed once the source has
-                    // been built from it; the clone is disposed as well.
-                    BitmapSource source;
-                    using (System.Drawing.Bitmap clone = bitmap.Clone(rect, bitmap.PixelFormat))
-                        {
-                        IntPtr hBitmap = clone.GetHbitmap();
-                        try
-                            {
-                            source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                            }
-                        finally
-                            {
-                            DeleteObject(hBitmap);
-                            }
-                        }
+                    BitmapSource source = Win32.CroppedBitmapSource(bitmap, rect);
                     image = new System.Windows.Controls.Image { Source = source };
                     }
                 return image;
                 }
-
-            [DllImport("gdi32.dll")]
-            [return: MarshalAs(UnmanagedType.Bool)]
-            private static extern bool DeleteObject(IntPtr hObject);
 
             public Cursor Cursor { get { return mCursor; } }
 

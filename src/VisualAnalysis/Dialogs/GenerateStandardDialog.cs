@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.ComponentModel;
 using System.Linq;
@@ -389,10 +388,6 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             OnPropertyChanged("Percent");
         }
 
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         private void SetImage(string imageName)
         {
             object image = Properties.Resources.ResourceManager.GetObject(imageName);
@@ -404,20 +399,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
                     // The crop matches the 150×200 Image in the XAML. The resource bitmap must be
                     // at least that size, or Clone throws.
                     System.Drawing.Rectangle rec = new System.Drawing.Rectangle(0, 0,150, 200 );
-                    System.Drawing.Bitmap bcToPan = b.Clone(rec, b.PixelFormat);
-                    IntPtr hBitmap = bcToPan.GetHbitmap();
-                    try
-                    {
-                        mImage.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
-                                                                                                 IntPtr.Zero,
-                                                                                                 Int32Rect.Empty,
-                                                                                                 System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-                    }
-                    finally
-                    {
-                        DeleteObject(hBitmap);
-                        bcToPan.Dispose();
-                    }
+                    mImage.Source = Win32.CroppedBitmapSource(b, rec);
                 }
             }
         }
