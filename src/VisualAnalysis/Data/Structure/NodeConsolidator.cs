@@ -509,12 +509,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                             var matches = rawGroups.Where(l => l.Item1.Contains(ni) || l.Item1.Contains(nj)).ToList();
                             if (matches.Count > 0)
                             {
-                                var group = matches[0];
-                                for (int k = 1; k < matches.Count; k++)
-                                {
-                                    group.Item1.AddRange(matches[k].Item1);
-                                    rawGroups.Remove(matches[k]);
-                                }
+                                var group = Merge(rawGroups, matches);
                                 if (!group.Item1.Contains(ni))
                                 {
                                     group.Item1.Add(ni);
@@ -578,13 +573,7 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
                                 var matches = rawGroups.Where(l => l.Item2.Contains(vi) || l.Item2.Contains(vj)).ToList();
                                 if (matches.Count > 0)
                                 {
-                                    var group = matches[0];
-                                    for (int k = 1; k < matches.Count; k++)
-                                    {
-                                        group.Item1.AddRange(matches[k].Item1);
-                                        group.Item2.AddRange(matches[k].Item2);
-                                        rawGroups.Remove(matches[k]);
-                                    }
+                                    var group = Merge(rawGroups, matches);
                                     if (!group.Item2.Contains(vi))
                                     {
                                         group.Item2.Add(vi);
@@ -625,6 +614,22 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
             // calculation rather than the current settings.
             mGroups = finalGroups;
             return finalGroups;
+        }
+
+        /// <summary>
+        /// Moves the nodes and vertices of the other matching groups into the first one, takes
+        /// the others out of rawGroups and returns the first.
+        /// </summary>
+        private static Tuple<List<Node>, List<Vertex>, IPoint3D> Merge(List<Tuple<List<Node>, List<Vertex>, IPoint3D>> rawGroups, List<Tuple<List<Node>, List<Vertex>, IPoint3D>> matches)
+        {
+            var group = matches[0];
+            for (int k = 1; k < matches.Count; k++)
+            {
+                group.Item1.AddRange(matches[k].Item1);
+                group.Item2.AddRange(matches[k].Item2);
+                rawGroups.Remove(matches[k]);
+            }
+            return group;
         }
 
         //gets the connection point for the given nodes and vertices
