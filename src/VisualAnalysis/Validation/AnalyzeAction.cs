@@ -93,8 +93,8 @@ namespace IXRARIX.VisualAnalysis.Validation
         async Task<string> Analyze(TimeToFinish timeLimit) => await AnalyzeAsync(timeLimit, 2);
         /// <summary>
         /// The handler is subscribed before RunAnalysis starts, so a completion event raised during
-        /// that call is seen. If no final state arrives within timeOutMinutes beyond the time limit the task completes
-        /// with a timeout error.
+        /// that call is seen. If no final state arrives within timeOutMinutes beyond the time limit,
+        /// the task completes with a timeout error.
         /// </summary>
         Task<string> AnalyzeAsync(TimeToFinish timeLimit, int timeOutMinutes)
         {
