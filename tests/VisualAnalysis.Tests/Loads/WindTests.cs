@@ -1,3 +1,4 @@
+using IXRARIX.Data.Load.ASCE7;
 using IXRARIX.Data.Load.ASCE7.Wind;
 using Xunit;
 
@@ -14,6 +15,17 @@ namespace VisualAnalysis.Tests.Loads
             Assert.Equal("Ao must be less than Ag when calculating the building enclosure.", enclosure.IsValid());
             Assert.Equal(100, enclosure.ToBuilder().AoW);
             Assert.Equal("Ag must be greater than zero when calculating the building enclosure.", new CalcEnclosure(100, 100, 100, 100, 0, 0, 0, 0, 0, 0).IsValid());
+        }
+
+        [Fact]
+        public void BuildingWidthIsTakenAcrossTheWindAndLengthAlongIt()
+        {
+            // The default plan is 2400 north-south by 1200 east-west: a wind from the east meets the 2400 wall.
+            var building = BuildingParameters.Default;
+            Assert.Equal(2400, building.B(CardinalDirection.EW));
+            Assert.Equal(1200, building.L(CardinalDirection.EW));
+            Assert.Equal(1200, building.B(CardinalDirection.SN));
+            Assert.Equal(2400, building.L(CardinalDirection.SN));
         }
     }
 }

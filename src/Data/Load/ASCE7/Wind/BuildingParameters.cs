@@ -86,7 +86,7 @@ namespace IXRARIX.Data.Load.ASCE7.Wind
       #region Methods
 
       /// <summary>
-      /// B is the plan width across the wind: the E/W dimension for east or west winds, the N/S
+      /// B is the plan width across the wind: the N/S dimension for east or west winds, the E/W
       /// dimension for north or south winds. L returns the other dimension.
       /// </summary>
       public double B(CardinalDirection windwardPressure)
@@ -95,10 +95,10 @@ namespace IXRARIX.Data.Load.ASCE7.Wind
          {
             case CardinalDirection.EW:
             case CardinalDirection.WE:
-               return PlanEastWestDim;
+               return PlanNorthSouthDim;
             case CardinalDirection.NS:
             case CardinalDirection.SN:
-               return PlanNorthSouthDim;
+               return PlanEastWestDim;
             default:
                throw new ArgumentOutOfRangeException( nameof( windwardPressure ), windwardPressure, Resources.AddedANewEnumValue );
          }
@@ -110,10 +110,10 @@ namespace IXRARIX.Data.Load.ASCE7.Wind
          {
             case CardinalDirection.EW:
             case CardinalDirection.WE:
-               return PlanNorthSouthDim;
+               return PlanEastWestDim;
             case CardinalDirection.NS:
             case CardinalDirection.SN:
-               return PlanEastWestDim;
+               return PlanNorthSouthDim;
             default:
                throw new ArgumentOutOfRangeException( nameof( windwardPressure ), windwardPressure, Resources.AddedANewEnumValue );
          }
