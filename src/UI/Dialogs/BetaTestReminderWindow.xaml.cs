@@ -47,17 +47,16 @@ namespace IXRARIX.UI.Dialogs
 
         void owner_StateOrSizeChanged(object sender, EventArgs e)
         {
-            // A minimized owner hides the reminder. A maximized owner leaves its visibility and
-            // position as they were.
+            // A minimized owner hides the reminder, and any other state shows it again. A
+            // maximized owner leaves its position as it was.
             if (Owner.WindowState == WindowState.Minimized)
                 Visibility = Visibility.Hidden;
             else
             {
+                Visibility = Visibility.Visible;
 
                 if (Owner.WindowState != WindowState.Maximized)
                 {
-                    Visibility = Visibility.Visible;
-
                     AlignToOwner();
                 }
             }
