@@ -167,6 +167,17 @@ namespace VisualAnalysis.Tests.Dialogs
         }
 
         [Fact]
+        public void CopyPointSwitchedToANodeWithNoNodesKeepsItsCoordinates()
+        {
+            var centre = new PointSelection("Circular Copy", "Center", new INamedPoint[0]) { X = 10 };
+
+            centre.TypeOfPoint = PointType.Node;
+
+            Assert.Equal(10, centre.Point.X);
+            Assert.Equal("Custom Point", centre.Node);
+        }
+
+        [Fact]
         public void OnlyTheSelectedMembersAreCombined()
         {
             for (int i = 0; i < 3; i++)

@@ -850,11 +850,11 @@ namespace IXRARIX.VisualAnalysis.Data.Structure
 			{
 				// Switching to Node copies the selected node's coordinates into the point, so
 				// Point reflects the node at once. Switching back to SpecifiedPoint keeps those
-				// coordinates as the starting custom values. mNode is read without a null check,
-				// so this path assumes the node list was not empty.
+				// coordinates as the starting custom values. With no node to select, the point keeps
+				// its coordinates.
 				if (mPointType != value)
 				{
-					if (value == PointType.Node)
+					if (value == PointType.Node && mNode != null)
 					{
 						mPoint.X = mNode.X;
 						mPoint.Y = mNode.Y;
