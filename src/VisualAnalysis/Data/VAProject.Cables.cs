@@ -17,11 +17,11 @@ namespace IXRARIX.VisualAnalysis.Data
         private const double NewCableDiameter = 1.0;
 
         /// <summary>
-        /// Adds a taut cable (its unstressed length is the distance between its ends) from p1 to
-        /// p2, using the nodes there or new ones. Refused when the points are one node or a cable
-        /// already joins the two nodes.
+        /// Adds a cable from p1 to p2, using the nodes there or new ones: a copy of the template
+        /// when one is given, else a taut cable (its unstressed length is the distance between its
+        /// ends). Refused when the points are one node or a cable already joins the two nodes.
         /// </summary>
-        public Change AddCable(IPoint3D p1, IPoint3D p2)
+        public Change AddCable(IPoint3D p1, IPoint3D p2, Cable template = null)
         {
             if (p1 == null || p2 == null)
             {
@@ -41,7 +41,8 @@ namespace IXRARIX.VisualAnalysis.Data
             var change = new Change(ChangeType.Data);
             var node1 = NodeAt(p1, null, change);
             var node2 = NodeAt(p2, null, change);
-            AddObject(new Cable(string.Empty, node1, node2, Steel.Default, NewCableDiameter, node1.DistanceTo(node2)), change);
+            AddObject(template != null ? new Cable(template) { Node1 = node1, Node2 = node2 }
+                : new Cable(string.Empty, node1, node2, Steel.Default, NewCableDiameter, node1.DistanceTo(node2)), change);
             return Done(change);
         }
 

@@ -54,8 +54,9 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
         private void OKClick(object sender, RoutedEventArgs e)
         {
-            // Only the two end nodes are passed on from the settings object.
-            VA.Controller.AddCable(mData.Node1, mData.Node2);
+            // The cable is made between the two end nodes with the entered name, catenary length,
+            // material and section.
+            VA.Controller.AddCable(mData.Node1, mData.Node2, new Cable(mData.Name, mData.Node1, mData.Node2, mData.GetMaterial, mData.SectionDiameter, mData.Length));
 
             // Setting DialogResult is valid only when the window was opened with ShowDialog.
             DialogResult = true;
@@ -169,6 +170,12 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 
         [System.ComponentModel.Browsable(false)]
         public IXRARIX.Data.Materials.Material GetMaterial { get { return mMaterial; } }
+
+        /// <summary>
+        /// A cable is round: a database shape gives the diameter of a bar with its area.
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public double SectionDiameter { get { return mSectionType == ETSectionType.ROUND ? mDiameter : Math.Sqrt(4 * mSection.Area / Math.PI); } }
 
         [System.ComponentModel.Category("Material"),
         System.ComponentModel.DisplayName("Name"),

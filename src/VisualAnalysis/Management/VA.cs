@@ -579,7 +579,7 @@ of data, including:
         public bool FormatPaintMembers(UIMemberPainter painter) => this.Command($"Paint {painter?.Members?.Count()} Members", mCurrentProject.FormatPaintMembers, painter);
         public bool ReverseLocalAxes(IEnumerable<Member> members) => this.Command($"Reverse {members?.Count()} Members", mCurrentProject.ReverseLocalAxes, members);
 
-        public bool AddCable(IPoint3D p1, IPoint3D p2) => this.Command($"Add Cable", mCurrentProject.AddCable, p1, p2 );
+        public bool AddCable(IPoint3D p1, IPoint3D p2, Cable template = null) => this.Command($"Add Cable", mCurrentProject.AddCable, p1, p2, template );
         public bool ModifyCables(ModificationSet<Cable> cables) => this.Command($"Modify {cables?.Count} Cables", mCurrentProject.ModifyCables, cables);
 
         public bool SplitCable(CableSplitter splitter) => this.Command($"Split Cable(s)", mCurrentProject.SplitCable, splitter, true);

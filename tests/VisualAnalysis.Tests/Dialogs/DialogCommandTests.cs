@@ -116,6 +116,22 @@ namespace VisualAnalysis.Tests.Dialogs
         }
 
         [Fact]
+        public void CableDialogMakesTheCableWithTheEnteredLengthMaterialAndDiameter()
+        {
+            C.AddNode(0, 0, 0);
+            C.AddNode(120, 0, 0);
+            var data = new UINewCableClass(NodeAt(0, 0, 0), NodeAt(120, 0, 0)) { Name = "Stay", Length = 150, Diameter = 0.75 };
+            data.SetMaterial(IXRARIX.Data.Materials.Concrete.Default);
+
+            // As the dialog's OK hands on what was entered.
+            Assert.True(C.AddCable(data.Node1, data.Node2, new Cable(data.Name, data.Node1, data.Node2, data.GetMaterial, data.SectionDiameter, data.Length)));
+
+            var cable = Model.Cables.Single();
+            Assert.Equal(("Stay", 150.0, 0.75), (cable.Name, cable.CatenaryLength, cable.SectionDiameter));
+            Assert.Same(IXRARIX.Data.Materials.Concrete.Default, cable.Material);
+        }
+
+        [Fact]
         public void ModelIsRenamedWithPrefixesAndAClashWithAKeptNameIsRefused()
         {
             Assert.True(C.AddMember(new Point3D(0, 0, 0), new Point3D(120, 0, 0), false));
