@@ -175,8 +175,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 			Loaded += OnWindowLoaded;
 			Owner = owner;
 
-			DataContext = mInspectorControl.Inspector;
 			mInspectorControl.Inspector = new NodeDialogInspector();
+			DataContext = mInspectorControl.Inspector;
 		} //constructor
 		#endregion
 
