@@ -187,8 +187,8 @@ namespace IXRARIX.VisualAnalysis.Dialogs
             if (!LoadCaseManager.ContinueWithFeature(new IXRARIX.Core.Licensing.SimpleDesignProhibits("response cases", true)))
                 return;
 
-            // Without a UBC response spectrum, no response spectrum case can be created.
-            ResponseSpectrum currentSpectrum = VA.Controller.Project.LoadManager.CurrentSpectra.FirstOrDefault(s => s.Type == IXRARIX.Data.Load.SpectraType.UBC);
+            // Without a response spectrum, of either type, no response spectrum case can be created.
+            ResponseSpectrum currentSpectrum = VA.Controller.Project.LoadManager.CurrentSpectra.FirstOrDefault();
             if (currentSpectrum == null)
             {
                 MessageBox.Show("There must be at least one response spectrum defined before creating a response spectrum case.");
