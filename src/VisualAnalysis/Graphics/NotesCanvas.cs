@@ -127,10 +127,10 @@ namespace IXRARIX.VisualAnalysis.Graphics
 
             mTextBlocks = new List<ValueTuple<Rect, StickeyNote>>();
 
-            // The loop works on a snapshot of the notes, because UpdateNotePositions may replace
-            // notes through the controller.
-            var tmpNotes = VA.Controller.Project.Notes.ToList();
+            // The loop works on a snapshot of the notes, taken after UpdateNotePositions, which may
+            // replace notes through the controller.
             UpdateNotePositions(viewType);
+            var tmpNotes = VA.Controller.Project.Notes.ToList();
             foreach (var sn in tmpNotes)
             {
                 // Notes of the design, model or result view type are skipped outside their own
