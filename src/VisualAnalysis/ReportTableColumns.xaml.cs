@@ -29,8 +29,8 @@ namespace IXRARIX.VisualAnalysis
     public ReportTableColumns()
     {
       InitializeComponent();
-      mTableColumnsList.DataContext = this;
       Columns = new ObservableCollection<UITableColumn>();
+      mTableColumnsList.DataContext = this;
       mIncludedDragDropManager = new ListViewDragDropManager<UITableColumn>(mTableColumnsList, true);
       mTableColumnsList.DragEnter += new DragEventHandler(OnListViewDragEnter);
       mTableColumnsList.DragLeave += new DragEventHandler(OnListViewDragLeave);
