@@ -77,6 +77,10 @@ namespace IXRARIX.VisualAnalysis.Inspectors
                             uiNewLoad.WrappedLoad = pair.Template;
                     }
                 }
+                else
+                {
+                    VA.Controller.ModifyLoads(modificationSet);
+                }
             }
             else
             {

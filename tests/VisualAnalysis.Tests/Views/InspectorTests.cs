@@ -4,7 +4,9 @@ using System.Reflection;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
+using IXRARIX.VisualAnalysis.Data.Loads;
 using IXRARIX.VisualAnalysis.Inspectors;
+using IXRARIX.VisualAnalysis.Management.ViewModels;
 using VisualAnalysis.Tests.Project;
 using Xunit;
 
@@ -58,6 +60,20 @@ namespace VisualAnalysis.Tests.Views
             Type(Row(MemberInspector.TryConstruct(), "Beta"), "30");
 
             Assert.Equal(System.Math.PI / 6, Model.Members.Single().Beta, 9);
+        }
+
+        [Fact]
+        public void NodeLoadTypeChangedOutsideTheLoadDialogChangesTheLoadInTheProject()
+        {
+            C.AddNode(0, 0, 0);
+            var live = AddCase("Live");
+            NodeForce(NodeAt(0, 0, 0), live, NodeLoadType.ForceY, -10);
+
+            // Not only building (the load dialog's mode), so the edit is committed.
+            var inspector = new NewNodeLoadInspector(new[] { new UINewNodeLoad(live.NodeLoads.Single()) }, false);
+            Row(inspector, "Type").SetValue(UINewNodeLoad.NodeLoadBaseType.Moment);
+
+            Assert.Equal(NodeLoadType.MomentZ, live.NodeLoads.Single().Type);
         }
 
         [Fact]
