@@ -290,17 +290,31 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 			if(mCustomTruckListBox.SelectedItem != null)
 			{
 				string selectedItem = (string) mCustomTruckListBox.SelectedItem.ToString();
-				// Selecting only previews the truck; mTruck is unchanged, so edits still apply to
-				// the truck chosen with Change or New.
+				// Selecting only previews the truck. The fields then show it, so an unsaved Change
+				// ends and edits wait for the next Change.
 				Truck t = Controller.Project.LoadManager.CurrentTrucks.FirstOrDefault(t2 => t2.Name == selectedItem);
 
 				if(t != null)
+				{
+					EndChange();
 					UpdateTruckInformation(t);
+				}
 
 				// Only one list shows a selection at a time, matching the single truck shown in
 				// the properties.
 				mSystemTruckListBox.UnselectAll();
 			}
+		}
+
+		/// <summary>
+		/// Drops an unsaved Change of an existing truck; a new truck keeps the lists disabled until
+		/// it is saved or cancelled.
+		/// </summary>
+		private void EndChange()
+		{
+			mTruck = null;
+			mStartingTruck = null;
+			UpdateButtons();
 		}
 
 		private void mAddAxleButton_Click(object sender, RoutedEventArgs e)
@@ -495,8 +509,11 @@ namespace IXRARIX.VisualAnalysis.Dialogs
 				string selectedItem = (string) mSystemTruckListBox.SelectedItem.ToString();
 				Truck t = Controller.Project.LoadManager.CurrentTrucks.FirstOrDefault(t2 => t2.Name == selectedItem);
 
-				if(t != null)						
+				if(t != null)
+				{
+					EndChange();
 					UpdateTruckInformation(t);
+				}
 
 				mCustomTruckListBox.UnselectAll();
 			}
