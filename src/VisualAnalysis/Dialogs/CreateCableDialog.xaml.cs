@@ -56,7 +56,7 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         {
             // The cable is made between the two end nodes with the entered name, catenary length,
             // material and section.
-            VA.Controller.AddCable(mData.Node1, mData.Node2, new Cable(mData.Name, mData.Node1, mData.Node2, mData.GetMaterial, mData.SectionDiameter, mData.Length));
+            VA.Controller.AddCable(mData.Node1, mData.Node2, mData.NewCable());
 
             // Setting DialogResult is valid only when the window was opened with ShowDialog.
             DialogResult = true;
@@ -172,10 +172,14 @@ namespace IXRARIX.VisualAnalysis.Dialogs
         public IXRARIX.Data.Materials.Material GetMaterial { get { return mMaterial; } }
 
         /// <summary>
-        /// A cable is round: a database shape gives the diameter of a bar with its area.
+        /// The cable with the entered values. A cable is round: a database shape gives the
+        /// diameter of a bar with its area.
         /// </summary>
-        [System.ComponentModel.Browsable(false)]
-        public double SectionDiameter { get { return mSectionType == ETSectionType.ROUND ? mDiameter : Math.Sqrt(4 * mSection.Area / Math.PI); } }
+        public Cable NewCable()
+        {
+            double diameter = mSectionType == ETSectionType.ROUND ? mDiameter : Math.Sqrt(4 * mSection.Area / Math.PI);
+            return new Cable(mName, mNode1, mNode2, mMaterial, diameter, mLength);
+        }
 
         [System.ComponentModel.Category("Material"),
         System.ComponentModel.DisplayName("Name"),

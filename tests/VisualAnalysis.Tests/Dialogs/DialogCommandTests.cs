@@ -124,7 +124,7 @@ namespace VisualAnalysis.Tests.Dialogs
             data.SetMaterial(IXRARIX.Data.Materials.Concrete.Default);
 
             // As the dialog's OK hands on what was entered.
-            Assert.True(C.AddCable(data.Node1, data.Node2, new Cable(data.Name, data.Node1, data.Node2, data.GetMaterial, data.SectionDiameter, data.Length)));
+            Assert.True(C.AddCable(data.Node1, data.Node2, data.NewCable()));
 
             var cable = Model.Cables.Single();
             Assert.Equal(("Stay", 150.0, 0.75), (cable.Name, cable.CatenaryLength, cable.SectionDiameter));
